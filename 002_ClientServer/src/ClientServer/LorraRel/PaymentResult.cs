@@ -1,0 +1,13 @@
+using System;
+using System.Xml.Serialization;
+
+namespace ClientServer.LorraRel
+{
+    [Serializable]
+    public class PaymentResult
+    {
+        public Int32 ErrorCode { get; set; }
+
+        public String ErrorMessage { get; set; }
+    }
+}

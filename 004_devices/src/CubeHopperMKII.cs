@@ -1,0 +1,123 @@
+using System;
+using System.IO.Ports;
+using System.Threading;
+using devices.HardBinding;
+using pelranix;
+
+namespace devices
+{
+    /// <summary>
+    /// Хоппер
+    /// </summary>
+    public class CubeHopperMKII :  ComPortDevice, IHopper
+    {
+        /// <summary>
+        /// Both buffers are this size, and ReturnCoins writes the whole WriteBuffer, not just its 7
+        /// set bytes.
+        /// </summary>
+        private const uint BUFFER_LENGTH = 256;
+        
+        private byte[] WriteBuffer;
+        private byte[] ReadBuffer;
+
+        public CubeHopperMKII(string pName, PortSettings settings = null)
+            : base(pName, DeviceType.BillAcc, true)
+        {
+            if (settings != null)
+                PortSettingsSetter.SetPortSettings(CPort, settings);
+
+            this.WriteBuffer = new byte[BUFFER_LENGTH];
+            this.ReadBuffer = new byte[BUFFER_LENGTH];
+        }
+
+        public CubeHopperMKII()
+            : base(null, DeviceType.BillAcc, true)
+        { }
+
+        /// <summary>
+        /// Payout count t must fit in a byte (0-255), or Convert.ToByte throws. The reply is read
+        /// into bytes 0-7, and byte 5 is returned.
+        /// </summary>
+        public int ReturnCoins(int t) 
+        {
+            CPort.BaseStream.ReadTimeout = 100;
+            byte k = Convert.ToByte(t);
+            WriteBuffer[0] = 255;
+            WriteBuffer[1] = 7;
+            WriteBuffer[2] = 1;
+            WriteBuffer[3] = 2;
+            WriteBuffer[4] = 0;
+            WriteBuffer[5] = k;
+            WriteBuffer[6] = 242;
+            // 2 s pause before each payout command is sent.
+            Thread.Sleep(2000);
+            CPort.Write(WriteBuffer, 0, WriteBuffer.Length);
+        
+            try
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    ReadBuffer[i] = (Byte)CPort.BaseStream.ReadByte();
+                }
+            }
+            catch
+            {
+            }
+
+            // On a read timeout the loop stops early and byte 5 may still hold the previous reply.
+            return ReadBuffer[5];
+        }
+
+        #region Поиск устройства
+        /// <summary>
+        /// Находит устройство в порте
+        /// </summary>
+        /// <param name="sp">Последовательный порт</param>
+        /// <returns>Результат</returns>
+        public static bool ItsYours(SerialPort sp)
+        {
+            try
+            {
+                sp.BaseStream.ReadTimeout = 100;
+                byte[] WriteBuffer1 = new byte[5];
+                WriteBuffer1[0] = 255;
+                WriteBuffer1[1] = 5;
+                WriteBuffer1[2] = 1;
+                WriteBuffer1[3] = 1;
+                WriteBuffer1[4] = 250;
+                sp.Write(WriteBuffer1, 0, WriteBuffer1.Length);
+                byte[] ReadBuffer1 = new byte[6];
+
+                try
+                {
+                    for (int i = 0; i < 6; i++)
+                    {
+                        ReadBuffer1[i] = (Byte)sp.BaseStream.ReadByte();
+
+                    }
+                }
+                catch
+                {
+                }
+                Thread.Sleep(1000);
+
+
+                // Only this exact six-byte reply counts as the hopper; a short read leaves zeros
+                // and fails the match.
+                if (ReadBuffer1[0] == 254 && ReadBuffer1[1] == 6 && ReadBuffer1[2] == 1 && ReadBuffer1[3] == 1 && ReadBuffer1[4] == 1 && ReadBuffer1[5] == 249)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch
+            {
+                return false;
+            }
+        }
+        #endregion
+    }
+}

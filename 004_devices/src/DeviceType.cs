@@ -1,0 +1,18 @@
+namespace devices
+{
+	/// <summary>
+	/// Separate from devices.HardBinding.DeviceType with different numbers; mind which namespace is
+	/// imported.
+	/// </summary>
+	public enum DeviceType:byte
+	{
+		Wallet = 0,
+    ICTWallet = 1,
+    Modem = 2,
+    Printer = 3,
+    CoinReceptacle = 4,
+    Hopper = 5,
+    WatchDog = 6,
+    Dispenser = 7,
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using System.IO.Ports;
+
+namespace devices.HardBinding
+{    
+    [Serializable]
+    public class PortSettings
+    {
+        public int BaudRate { get; set; }
+
+        public Parity Parity { get; set; }
+
+        public StopBits StopBits { get; set; }
+
+        public bool RtsEnable { get; set; }
+
+        public bool DtrEnable { get; set; }
+
+        public int DataBits { get; set; }
+
+        public byte ParityReplace { get; set; }
+
+        public System.Text.Encoding Encoding { get; set; }
+    }
+
+    public class DeviceBindExeption : Exception
+    {
+        public DeviceBindExeption(string msg)
+            : base(msg)
+        { }
+    }    
+}

@@ -1,0 +1,48 @@
+using System.Text;
+using System.IO.Ports;
+
+namespace devices
+{
+    public class MerkuryMSK : BasePayKioskDevice
+    {
+        public MerkuryMSK(string pname)
+            : base(pname)
+        {
+        }
+        /// <summary>
+        /// Same detection as Felix02K, but the model byte must be 0x17.
+        /// </summary>
+        public static bool ItsYou(SerialPort sp, out string about)
+        {
+            byte[] v_data = new byte[] { 2, 0, 0, 165, 3, 166 }, result;
+            bool res = false;
+            about = string.Empty;
+            try
+            {
+                sp.BaudRate = 115200;
+                sp.DtrEnable = true;
+                if (!sp.IsOpen) sp.Open();
+            }
+            catch
+            {
+                return false;
+            }
+            byte last_error_code; string last_error_msg;
+            BasePayKioskDevice.ExecuteCommand(sp, v_data, out result, 2, out last_error_code, out last_error_msg);
+            if (result != null && result[1] == 0 && result[2] == 1 && result.Length > 4)
+            {
+                res = result[4] == 0x17;
+                try
+                {
+                    string name = Encoding.GetEncoding(866).GetString(result, 12, result.Length - 12 - 2);
+                    // E.g. version bytes 01 02 03 04 -> "1.2.34".
+                    string vers = string.Format("{0}.{1}.{2}{3}", FiscalHelper.BcdToInt(result[7]), FiscalHelper.BcdToInt(result[8]), FiscalHelper.BcdToInt(result[10]), FiscalHelper.BcdToInt(result[11]));
+                    BasePayKioskDevice.VersNo = name + "; Версия ПО:" + vers;
+                    about = BasePayKioskDevice.VersNo;
+                }
+                catch { }
+            }
+            return res;
+        }
+    }
+}

@@ -1,0 +1,1149 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.IO;
+using Integrator.TimingModules;
+using Integrator.windows;
+
+using pelranix;
+using pelranix.PostCall;
+
+using System.Threading;
+
+using Integrator.Remote;
+using Integrator.SystemNotifications;
+
+using devices.banknoteValidator;
+
+using JalmeTix.Remoting;
+using pelranix.ValidatorEfficiency;
+using System.Net.NetworkInformation;
+using pelranix.PTS;
+using System.Linq.Expressions;
+using devices;
+using System.Windows.Controls;
+using System.Net.Http;
+using Integrator.windows.Encashments;
+using Integrator.Incomplete;
+using pelranix.Videoleap;
+using Newtonsoft.Json;
+using pelranix.LorraRel;
+using JalmeTix.RetailServerWrapper;
+using pelranix.TVR;
+using pelranix.Templating;
+using Printers;
+using Integrator.UpdateSystem;
+using pelranix.Incomplete;
+using static pelranix.PromotionBuilder;
+using System.Security;
+using pelranix.SentPaymentsManager;
+using Integrator.windows.DeviceCheck;
+
+namespace Integrator
+{
+    public partial class App : System.Windows.Application, IDisposable
+    {
+        /// <summary>
+        /// Обновление рекламных баннеров
+        /// </summary>
+        /// <param name="files">Словарь с файлами
+        /// ключ - номер баннера
+        /// значение - имя файла</param>
+        private void UpdateAdvMethod(Dictionary<int, string> files,Theme theme,String guid)
+        {
+            if (AdvUpdateIsRuning)
+            {
+                return;
+            };
+            try
+            {
+                pelranix.Logs.AddMessageToLog("Обновление рекламных баннеров запущено");
+                if (files != null)
+                {
+                    if (System.IO.Directory.Exists(TempDirectory))
+                    {
+                        FileManager.ClearDirectory(TempDirectory);
+                    }
+                    else
+                    {
+                        System.IO.Directory.CreateDirectory(TempDirectory);
+                    };
+                    //Временной лимит на процедуру обновления
+                    int updateLimit = 40;
+                    //Время старта обновления
+                    startAdvUpdate = System.DateTime.Now;
+                    bool fileUpdate = true;
+                    foreach (int numberPath in files.Keys)
+                    {
+                        String pathName = files[numberPath];
+                        //проверяем не вышло время лимита
+                        if (DateTime.Now.Subtract(startAdvUpdate) > TimeSpan.FromMinutes(updateLimit))
+                        {
+                            //если время вышло то выходим
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Временной лимит обновления баннеров исчерпан");
+                            break;
+                        };
+                        //имя пользователя для FTP сервера
+                        string userName = "terminal";
+                        //пароль для  FTP сервера
+                        string password = "<FTP_PASSWORD>";
+                        //IP адрес сервера FTP
+
+                        string serverName = "203.0.113.10";
+
+                        string fileName = "Advertisment";
+
+                        if (!IsInsideDirectory(TempDirectory, pathName))
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Недопустимое имя файла баннера " + pathName + ". Обновление баннеров остановлено.");
+                            break;
+                        };
+
+                        bool fileSucsess = false;
+
+                        try
+                        {
+                           
+                            using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                            {
+                                client.OpenPassive();
+                                client.ChangeDirectory(fileName);
+                                client.GetFile(pathName, TempDirectory + pathName);
+
+                                Action<string, string> act = client.GetFile;
+                                IAsyncResult asyncResult = act.BeginInvoke(pathName, TempDirectory + pathName, null, null);
+
+                                if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                                {
+                                    throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                                }
+
+                                fileSucsess = true;
+                            }
+                        }
+                        catch
+                        {
+
+                            if (!NetworkInterface.GetIsNetworkAvailable())
+                            {
+                                Action<object> act = ModemListenerMethod2;
+                                act.BeginInvoke(this, null, null);
+                            }
+                            Thread.Sleep(TimeSpan.FromMinutes(2));
+
+                            using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                            {
+                                client.OpenActive();
+                                client.ChangeDirectory(fileName);
+                                client.GetFile(pathName, TempDirectory + pathName);
+
+                                Action<string, string> act = client.GetFile;
+                                IAsyncResult asyncResult = act.BeginInvoke(pathName, TempDirectory + pathName, null, null);
+
+                                if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                                {
+                                    throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                                }
+
+                                fileSucsess = true;
+                            }
+                        }
+
+                        if (!fileSucsess)
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Ошибка при загрузке баннера. Обновление баннеров остановлено.");
+                            break;
+                        };
+
+                    };
+                    //если все файлы загружены, обновим баннеры
+                    if (fileUpdate)
+                    {
+                        pelranix.Logs.AddMessageToLog("Все баннеры загружены. Конвертирование баннеров...");
+                        try
+                        {
+                            AdvertisingBuilder.PrepareBanners(TempDirectory, files,theme);
+                            clientsettings.RequaredAdvCopy = true;
+                            clientsettings.AdvertisingGUID = guid;
+                            pelranix.TerminalTask.AddTask(72);
+                            pelranix.Logs.AddMessageToLog("Конвертирование баннеров завершено");
+                            pelranix.Logs.AddMessageToLog("Оставляем задание спутнику на перезапуск клиента");
+                            clientsettings.After72TaskAdv = true;
+                        }
+                        catch
+                        {
+                            pelranix.Logs.AddMessageToLog("Ошибка при конвертировании баннеров");
+                        }
+                    }
+                }
+                pelranix.Logs.AddMessageToLog("Конец обновления рекламных баннеров");
+            }
+            catch (Exception ex)
+            {
+                pelranix.Logs.AddToProgrammerLog("private void UpdateAdvMethod(Dictionary<int, string> files)");
+                pelranix.Logs.AddToExceptionLog(ex);
+            }
+            finally
+            {
+                AdvUpdateIsRuning = false;
+            }
+        }
+
+        /// <summary>
+        /// Загрузка новых архивов
+        /// </summary>
+        /// <param name="directory">Директория архивов</param>
+        /// <param name="files">Список файлов архивов</param>
+        private void UpdateArchivesMethod(String directory, List<String> files)
+        {
+            if (ArchiveUpdateIsRuning)
+            {
+                return;
+            };
+            ArchiveUpdateIsRuning = true;
+            try
+            {
+                pelranix.Logs.AddMessageToLog("Загрузка архивов запущена");
+                if (files != null)
+                {
+                    //Временной лимит на процедуру обновления
+                    int updateLimit = 20;
+                    //Время старта обновления
+                    startArchiveUpdate = System.DateTime.Now;
+                    bool fileUpdate = true;
+                    foreach (string fileName in files)
+                    {
+                        //проверяем не вышло время лимита
+                        if (DateTime.Now.Subtract(startArchiveUpdate) > TimeSpan.FromMinutes(updateLimit))
+                        {
+                            //если время вышло то выходим
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Временной лимит обновления архивов исчерпан");
+                            break;
+                        };
+                        //имя пользователя для FTP сервера
+                        string userName = "terminal";
+                        //пароль для  FTP сервера
+                        string password = "<FTP_PASSWORD>";
+                        //IP адрес сервера FTP
+
+                        string serverName = "203.0.113.10";
+
+                        string serverDir = "Archives";
+
+                        if (!IsInsideDirectory(ArchiveDirectory, fileName))
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Недопустимое имя файла архива " + fileName + ". Обновление архивов остановлено.");
+                            break;
+                        };
+                        
+                        bool fileSucsess = false;
+
+                        try
+                        {
+                            //закачиваем файл через FTP
+
+                            using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                            {
+                                client.Open();
+                                client.ChangeDirectory(serverDir);
+                                client.ChangeDirectory(directory);
+                                client.GetFile(fileName, ArchiveDirectory + fileName);
+
+                                Action<string, string> act = client.GetFile;
+                                IAsyncResult asyncResult = act.BeginInvoke(fileName, ArchiveDirectory + fileName, null, null);
+
+                                if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                                {
+                                    throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                                }
+
+                                fileSucsess = true;
+                            }
+                        }
+                        catch
+                        {
+
+                            if (!NetworkInterface.GetIsNetworkAvailable())
+                            {
+                                Action<object> act = ModemListenerMethod2;
+                                act.BeginInvoke(this, null, null);
+                            }
+                            Thread.Sleep(TimeSpan.FromMinutes(2));
+
+                            try
+                            {
+                                using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                                {
+                                    client.OpenActive();
+                                    client.ChangeDirectory(serverDir);
+                                    client.GetFile(fileName, ArchiveDirectory + fileName);
+
+                                    Action<string, string> act = client.GetFile;
+                                    IAsyncResult asyncResult = act.BeginInvoke(fileName, ArchiveDirectory + fileName, null, null);
+
+                                    if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                                    {
+                                        throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                                    }
+                                    fileSucsess = true;
+                                }
+                            }
+                            catch { }
+
+                        }
+                        if (!fileSucsess)
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Ошибка при загрузке архива. Обновление архивов остановлено.");
+                            break;
+                        };
+
+                    };
+                    //если все файлы загружены, обновим архивы
+                    if (fileUpdate)
+                    {
+                        pelranix.Logs.AddMessageToLog("Все архивы загружены");
+                        pelranix.Logs.AddMessageToLog("Начало распаковки архивов");
+                        foreach (String file in files)
+                        {
+                            if (ZipWrapper.Extract(ArchiveDirectory + file))
+                            {
+                                pelranix.Logs.AddMessageToLog("Архив " + file + " успешно распакован");
+                                try
+                                {
+                                    System.IO.File.Delete(ArchiveDirectory + file);
+                                }
+                                catch { }
+                            }
+                            else
+                            {
+                                pelranix.Logs.AddMessageToLog("Ошибка при распаковке архива " + file);
+                            }
+                        }
+                    }
+                }
+                pelranix.Logs.AddMessageToLog("Конец загрузки архивов");
+            }
+            catch (Exception ex)
+            {
+                pelranix.Logs.AddToProgrammerLog("private void UpdateArchivesMethod(Dictionary<int, string> files)");
+                pelranix.Logs.AddToExceptionLog(ex);
+            }
+            finally
+            {
+                ArchiveUpdateIsRuning = false;
+            }
+        }
+
+        /// <summary>
+        /// Загрузка новых архивов с прошивкой купюроприемника
+        /// </summary>
+        /// <param name="directory">Директория архивов</param>
+        /// <param name="files">Список файлов архивов</param>
+        private void FirmwareDownload(string directory, List<String> files)
+        {
+            if (FirmwareDownloadIsRunning)
+            {
+                return;
+            };
+            FirmwareDownloadIsRunning = true;
+            try
+            {
+                pelranix.Logs.AddMessageToLog("Скачивание прошивки купюроприемника запущено");
+                if (files != null)
+                {
+                    //Временной лимит на процедуру обновления
+                    int updateLimit = 20;
+                    //Время старта обновления
+                    startFirmwareDownload = System.DateTime.Now;
+                    bool fileUpdate = true;
+                    foreach (string fileName in files)
+                    {
+                        //проверяем не вышло время лимита
+                        if (DateTime.Now.Subtract(startFirmwareDownload) > TimeSpan.FromMinutes(updateLimit))
+                        {
+                            //если время вышло то выходим
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Временной лимит скачивания прошивки исчерпан");
+                            break;
+                        };
+                        //имя пользователя для FTP сервера
+                        string userName = "terminal";
+                        //пароль для  FTP сервера
+                        string password = "<FTP_PASSWORD>";
+                        //IP адрес сервера FTP
+
+                        string serverName = "203.0.113.10";
+
+                        string serverDir = directory;
+
+                        if (!IsInsideDirectory(ArchiveDirectory, fileName))
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Недопустимое имя файла прошивки " + fileName + ". Скачивание остановлено.");
+                            break;
+                        };
+
+                        try
+                        {
+                            if (System.IO.File.Exists(System.IO.Path.Combine(ArchiveDirectory, fileName)))
+                            {
+                                pelranix.Logs.AddMessageToLog(String.Format("Удаляем текущий файл {0} в директории программы", fileName));
+                                System.IO.File.Delete(System.IO.Path.Combine(ArchiveDirectory, fileName));
+                            }
+                        }
+                        catch (Exception exc)
+                        {
+                            pelranix.Logs.AddMessageToLog("Ошибка удаления текущего файла " + fileName);
+                            pelranix.Logs.AddToExceptionLog("Ошибка удаления текущего файла " + fileName, exc);
+                        }
+
+                        FirmwareFileName = fileName;
+
+                        bool fileSucsess = false;
+
+                        try
+                        {
+                            //загрузка файла через FTP
+                            using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                            {
+                                client.Open();
+                                client.ChangeDirectory(serverDir);
+
+                                Action<string, string> act = client.GetFile;
+                                IAsyncResult asyncResult = act.BeginInvoke(fileName, ArchiveDirectory + fileName, null, null);
+
+                                if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                                {
+                                    throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                                }
+
+                                fileSucsess = true;
+                            }
+                        }
+                        catch(Exception exc)
+                        {
+                            pelranix.Logs.AddToExceptionLog("FTP_1 FirmwareDownload", exc);
+                            if (!NetworkInterface.GetIsNetworkAvailable())
+                            {
+                                Action<object> act = ModemListenerMethod2;
+                                act.BeginInvoke(this, null, null);
+                            }
+                            Thread.Sleep(TimeSpan.FromMinutes(2));
+
+                            try
+                            {
+                                using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                                {
+                                    client.Open();
+                                    client.ChangeDirectory(serverDir);
+
+                                    Action<string, string> act = client.GetFile;
+                                    IAsyncResult asyncResult = act.BeginInvoke(fileName, ArchiveDirectory + fileName, null, null);
+
+                                    if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                                    {
+                                        throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                                    }
+
+                                    fileSucsess = true;
+                                    clientsettings.IsFirmwareDelayed = false;
+                                    clientsettings.FirmwareName = string.Empty;
+                                }
+                            }
+                            catch (Exception excep)
+                            {
+                                pelranix.Logs.AddToExceptionLog("FTP_2 FirmwareDownload", excep);
+                            }
+                        }
+                        if (!fileSucsess)
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Ошибка при загрузке прошивки. Скачивание остановлено.");
+                            break;
+                        };
+                    };
+                    //если файл загружен, начинаем распаковку
+                    if (fileUpdate)
+                    {
+                        pelranix.Logs.AddMessageToLog("Прошивка успешно загружена");
+                        pelranix.Logs.AddMessageToLog("Диагностическое ожидание");
+                        Thread.Sleep(TimeSpan.FromSeconds(10));
+                        pelranix.Logs.AddMessageToLog("Начало распаковки архива");
+                        pelranix.Logs.AddToProgrammerLog("Firmeare Temp Path: " + System.IO.Path.GetTempPath());
+                        foreach (String file in files)
+                        {
+                            try
+                            {
+                                if (File.Exists(ArchiveDirectory + file))
+                                {
+                                    try
+                                    {
+                                        FileInfo fileInfo = new FileInfo(ArchiveDirectory + file);
+
+                                        pelranix.Logs.AddMessageToLog(String.Format("Архив {0}; Размер {1} байт ", file, fileInfo.Length));
+
+                                        if (!ZipWrapper.CheckZip(ArchiveDirectory + file))
+                                        {
+                                            pelranix.Logs.AddMessageToLog(String.Format("Архив {0} имеет некорректный формат", file));
+                                            FirmwareDownloadError = true;
+                                            FirmwareDownloadCount = FirmwareDownloadCount + 1;
+                                            clientsettings.IsFirmwareDelayed = true;
+                                            clientsettings.FirmwareName = file;
+                                            pelranix.TerminalTask.AddTask(72);
+                                            return;
+
+                                        }
+                                        else
+                                        {
+                                            pelranix.Logs.AddMessageToLog(String.Format("Архив {0} имеет корректный формат", file));
+                                        }
+                                    }
+                                    catch (Exception exti)
+                                    {
+                                        pelranix.Logs.AddToExceptionLog("Ошибка при определении размера файла прошивки", exti);
+                                    }
+                                }
+
+                                if (ZipWrapper.Extract(ArchiveDirectory + file, System.IO.Path.GetTempPath()))
+                                {
+                                    pelranix.Logs.AddMessageToLog("Архив " + file + " успешно распакован");
+
+
+                                    lock (firmwareLocker)
+                                    {
+                                        localFirmwarePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), file.Replace("zip", "ssf"));
+                                        pelranix.Logs.AddToProgrammerLog("firmware path: " + localFirmwarePath);
+                                        FirmwareIsLoaded = true;
+                                    }
+
+                                    break;
+                                }
+                                else
+                                {
+                                    pelranix.Logs.AddMessageToLog("Ошибка при распаковке архива " + file);
+                                }
+                            }
+                            catch (Exception exti)
+                            {
+                                pelranix.TerminalTask.AddTask(72);
+                                pelranix.Logs.AddMessageToLog("Ошибка при распаковке архива " + file);
+                                pelranix.Logs.AddToExceptionLog("Ошибка при распаковке архива " + file, exti);
+                            }
+                            finally
+                            {
+                                // Удаляем закачанный архив
+                                try
+                                {
+                                    Thread.Sleep(2000);
+                                    pelranix.Logs.AddMessageToLog("Удаляем закачанный архив с файлом прошивки");
+                                    File.Delete(ArchiveDirectory + file);
+                                }
+                                catch (Exception exx)
+                                {
+                                    pelranix.Logs.AddMessageToLog("Ошибка удаления закачанного архива " + file);
+                                    pelranix.Logs.AddToExceptionLog("Ошибка удаления закачанного архива " + file, exx);
+                                }
+                            }
+                        }
+                    }
+                }
+                pelranix.Logs.AddMessageToLog("Конец загрузки архивов");
+            }
+            catch (Exception ex)
+            {
+                pelranix.Logs.AddToProgrammerLog("private void UpdateArchivesMethod(Dictionary<int, string> files)");
+                pelranix.Logs.AddToExceptionLog(ex);
+            }
+            finally
+            {
+                FirmwareDownloadIsRunning = false;
+            }
+        }
+
+        private bool DownloadFromFTP(string filename, string directory, string newName)
+        {
+            if (string.IsNullOrEmpty(filename))
+                return true;
+
+            bool success = false;
+
+            string userName = "terminal";
+            string password = "<FTP_PASSWORD>";
+            string serverName = "203.0.113.10";
+            string serverDir = "Promotion";
+
+            if (!IsInsideDirectory(directory, newName))
+                return false;
+
+            try
+            {
+                using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                {
+                    client.Open();
+                    client.ChangeDirectory(serverDir);
+                    client.GetFile(filename, directory + newName);
+
+                    Action<string, string> act = client.GetFile;
+                    IAsyncResult asyncResult = act.BeginInvoke(filename, directory + newName, null, null);
+
+                    if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                    {
+                        throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                    }
+                    success = true;
+                }
+            }
+            catch
+            {
+                if (!NetworkInterface.GetIsNetworkAvailable())
+                {
+                    Action<object> act = ModemListenerMethod2;
+                    act.BeginInvoke(this, null, null);
+                }
+                Thread.Sleep(TimeSpan.FromMinutes(2));
+
+                try
+                {
+                    using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                    {
+                        client.Open();
+                        client.ChangeDirectory(serverDir);
+                        client.GetFile(filename, directory + newName);
+
+                        Action<string, string> act = client.GetFile;
+                        IAsyncResult asyncResult = act.BeginInvoke(filename, directory + newName, null, null);
+
+                        if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(10), false))
+                        {
+                            throw new FTPException(FTPException.Reason.UnreachableFTPServer);
+                        }
+                        success = true;
+                    }
+                }
+                catch { }
+            }
+
+            return success;
+        }
+
+        /// <summary>
+        /// Проверяет, что файл с указанным именем располагается внутри заданной директории
+        /// </summary>
+        private static bool IsInsideDirectory(string baseDirectory, string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName))
+                return false;
+            try
+            {
+                string root = Path.GetFullPath(string.IsNullOrEmpty(baseDirectory) ? "." : baseDirectory);
+                if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    root += Path.DirectorySeparatorChar;
+                string target = Path.GetFullPath((baseDirectory ?? string.Empty) + fileName);
+                return target.StartsWith(root, StringComparison.OrdinalIgnoreCase) && target.Length > root.Length;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        private void UpdatePromoMethod(string[] promotion)
+        {
+            string tempLocalDir = System.Environment.CurrentDirectory + "\\PromoTemp\\";
+
+            if (!System.IO.Directory.Exists(tempLocalDir))
+            {
+                System.IO.Directory.CreateDirectory(tempLocalDir);
+            }
+            else
+            {
+                FileManager.ClearDirectory(tempLocalDir);
+            }
+
+            foreach (string promo in promotion)
+            {
+                ClientServer.StringParser sp = new ClientServer.StringParser(promo);
+
+                string promoFileName = "Promo" + sp.GetParamValue("pos") + Path.GetExtension(sp.GetParamValue("banner"));
+                string bigPromoFileName = "BigPromo" + sp.GetParamValue("pos") + Path.GetExtension(sp.GetParamValue("spread"));
+
+                if (!DownloadFromFTP(sp.GetParamValue("banner"), tempLocalDir, promoFileName) || !DownloadFromFTP(sp.GetParamValue("spread"), tempLocalDir, bigPromoFileName))
+                {
+                    pelranix.Logs.AddMessageToLog("Промо баннеры не были загружены. ");
+                    return;
+                }
+            }
+
+            pelranix.Logs.AddMessageToLog("Промо баннеры загружены. Начинаем Конвертирование...");
+
+            try
+            {
+                pelranix.PromotionBuilder pb = new pelranix.PromotionBuilder();
+                pb.PreparePromo(tempLocalDir);
+                pelranix.Logs.AddMessageToLog("Конвертирование промо баннеров завершено");
+                pelranix.Logs.AddMessageToLog("Для изменения промо баннеров необходимо выполнить перезагрузку системы");
+                pelranix.Logs.AddMessageToLog("Оставляем задание на перезагрузку");
+                pelranix.TerminalTask.AddTask(72);
+            }
+            catch
+            {
+                pelranix.Logs.AddMessageToLog("Ошибка при конвертировании промо баннеров");
+                System.IO.Directory.Delete(tempLocalDir, true);
+            }
+        }
+
+        private void DownloadBdpnFromFTP(string directory, List<String> files)
+        {            
+            if(BdpnUpdateIsRunning)            
+                return;
+            
+            BdpnUpdateIsRunning = true;
+            try
+            {
+                pelranix.Logs.AddMessageToLog("Загрузка БДПН запущена, количество скачиваний " + clientsettings.BdpnDownloadCount.ToString());                
+                clientsettings.BdpnDownloadCount++;
+
+                if (files != null)
+                {                    
+                    int updateLimit = 20;                    
+                    startArchiveUpdate = System.DateTime.Now;
+                    bool fileUpdate = true;
+                    foreach (string fileName in files)
+                    {                        
+                        if (DateTime.Now.Subtract(startArchiveUpdate) > TimeSpan.FromMinutes(updateLimit))
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Временной лимит обновления архивов исчерпан");
+                            break;
+                        };                        
+                        string userName = "terminal";                        
+                        string password = "<FTP_PASSWORD>";                        
+
+                        string serverName = "203.0.113.10";
+
+                        string serverDir = "BDPN";
+
+                        if (!IsInsideDirectory(ArchiveDirectory, fileName))
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Недопустимое имя файла БДПН " + fileName + ". Обновление архива остановлено.");
+                            break;
+                        };
+                        
+                        bool fileSucsess = false;
+
+                        try
+                        {
+                                                       
+                            using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                            {
+                                client.Open();
+                                client.ChangeDirectory(serverDir);                                
+                                client.GetFile(fileName, ArchiveDirectory + fileName);                              
+
+                                fileSucsess = true;
+                            }
+                        }
+                        catch
+                        {
+
+                            if (!NetworkInterface.GetIsNetworkAvailable())
+                            {
+                                Action<object> act = ModemListenerMethod2;
+                                act.BeginInvoke(this, null, null);
+                            }
+                            Thread.Sleep(TimeSpan.FromMinutes(2));
+
+                            try
+                            {
+                                using (FTPClientWrapper client = new FTPClientWrapper(serverName, userName, password))
+                                {
+                                    client.Open();
+                                    client.ChangeDirectory(serverDir);
+                                    client.GetFile(fileName, ArchiveDirectory + fileName);
+                                    fileSucsess = true;
+                                }
+                            }
+                            catch { }
+
+                        }
+                        if (!fileSucsess)
+                        {
+                            fileUpdate = false;
+                            pelranix.Logs.AddMessageToLog("Ошибка при загрузке архива БДПН. Обновление архива остановлено.");
+                            break;
+                        };
+
+                    };                    
+                    if (fileUpdate)
+                    {
+                        pelranix.Logs.AddMessageToLog("Файл БДПН загружен");
+                        pelranix.Logs.AddMessageToLog("Начало распаковки архива");
+                        foreach (String file in files)
+                        {
+                            if (ZipWrapper.Extract(ArchiveDirectory + file))
+                            {
+                                pelranix.Logs.AddMessageToLog("Архив " + file + " успешно распакован");
+                                
+                                try
+                                {
+                                    System.IO.File.Delete(ArchiveDirectory + file);
+                                }
+                                catch
+                                {
+                                    clientsettings.LastBdpnFail = DateTime.Now;
+                                }
+                            }
+                            else
+                            {
+                                pelranix.Logs.AddMessageToLog("Ошибка при распаковке архива " + file);
+                            }
+                        }
+                        clientsettings.LastBdpnUpdate = DateTime.Now;
+                        clientsettings.BdpnDownloadCount = 0;
+                        pelranix.BDPN.Instanse.Load();
+                    }
+                    else
+                    {
+                        clientsettings.LastBdpnFail = DateTime.Now;
+                    }
+                }
+                pelranix.Logs.AddMessageToLog("Конец загрузки архивов");
+            }
+            catch (Exception ex)
+            {
+                clientsettings.LastBdpnFail = DateTime.Now;
+                pelranix.Logs.AddToProgrammerLog("private void UpdateArchivesMethod(Dictionary<int, string> files)");
+                pelranix.Logs.AddToExceptionLog(ex);
+            }
+            finally
+            {
+                BdpnUpdateIsRunning = false;
+            }
+        }
+
+        #region Работа с денегами
+        //Работа с банкнотами
+
+        /// <summary>
+        /// actionInt вместо EventHandler
+        /// </summary>
+        public event Action<int> onEscrow;
+
+        /// <summary>
+        /// Сумма последнего привнесенного платежа
+        /// </summary>
+        internal decimal LastPaymentSumm { get; set; }
+
+        /// <summary>
+        /// Общее количество отсканированных купюр
+        /// </summary>
+        private int RecognizeTotalCountCall { get; set; }
+
+        /// <summary>
+        /// Количество удачно отсканированных купюр
+        /// </summary>
+        private int RecognizeSuccessCountCall { get; set; }
+
+        //функции общего назначения
+
+        /// <summary>
+        /// Контекст максимального суммы платежа
+        /// </summary>
+        internal ClientServer.FiscalContext FiscalPaymentRequisites { get; set; }
+
+        /// <summary>
+        /// Чек на печать фискального платежа
+        /// </summary>
+        internal String CurrentNonFiscalCheckText { get; set; }
+
+        /// <summary>
+        /// Сумма текущего фискального платежа
+        /// </summary>
+        internal decimal CurrentFiscalPaymentSum { get; set; }
+
+        /// <summary>
+        /// Транзакция текущего фискального платежа
+        /// </summary>
+        internal long CurrentFiscalTransaction { get; set; }
+
+        #endregion
+
+        #region Текущий платеж
+        //Переменные текущего платежа
+        
+        /// <summary>
+        /// Сдача по текущему платежу
+        /// </summary>
+        internal PaymentSurrender currentSurrender { get; set; }
+        /// <summary>
+        /// Текущая сумма платежа
+        /// </summary>
+        internal int CurrentPaymentSum
+        {
+            get
+            {
+                return _CurrentPaymentSum;
+            }
+            set
+            {
+                _CurrentPaymentSum = value;
+            }
+        }
+        /// <summary>
+        /// Текущая сумма платежа монеты
+        /// </summary>
+        internal int CurrentPaymentSumCoin
+        {
+            get
+            {
+                return _CurrentPaymentSumCoin;
+            }
+            set
+            {
+                _CurrentPaymentSumCoin = value;
+            }
+        }
+        /// <summary>
+        /// Идентификатор провайдера текущего платежа
+        /// </summary>
+        internal String CurrentServiceId
+        {
+            get
+            {
+                return _CurrentServiceId;
+            }
+            set
+            {
+                _CurrentServiceId = value;
+            }
+        }
+        /// <summary>
+        /// Номер счета направления платежа
+        /// </summary>
+        internal String CurrentAccountNumber 
+        {
+            get
+            {
+                string ret = _CurrentAccountNumber;
+                if (!string.IsNullOrEmpty(ret) && ret.Length == 14 && ret[0] == '(' && ret[4] == ')')
+                {// тел. кошельки подогнать под формат платежей 
+                    return ret.Replace("(", string.Empty).Replace(")", string.Empty).Replace("-", string.Empty);
+                }
+
+                return ret;
+            }
+            set
+            {
+                _CurrentAccountNumber = value;
+            }
+        }
+
+        /// <summary>
+        /// Объект регистрации купюр текущего платежа
+        /// </summary>
+        internal EncashmentDAL EncashmentDal { get; set; }
+        /// <summary>
+        /// Объект регистрации монет текущего платежа
+        /// </summary>
+        internal windows.EncashmentsCoin.EncashmentCoinDAL EncashmentCoinDal { get; set; }
+
+        /// <summary>
+        /// Объект диспенсировния купюр
+        /// </summary>
+        internal FillUpMoneyDAL MoneyDispenseDAL { get; set; }
+
+        private bool CurrentPaymentIsReady
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(CurrentServiceId) || CurrentPaymentSum == 0 && (CurrentServiceId != "4996" && CurrentServiceId != "4998") || string.IsNullOrEmpty(CurrentAccountNumber))
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+        /// <summary>
+        /// Текущий принимаемый пользователь
+        /// </summary>
+        internal LorraRelUser CurrentLorraRelUser { get; set; }
+        #endregion
+
+        #region Функции общего назначения
+        
+        /// <summary>
+        /// Очищает текущий платеж
+        /// </summary>
+        internal void ClearCurrentPayment()
+        {
+            CurrentServiceId = String.Empty;
+            CurrentPaymentSum = 0;
+            CurrentPaymentSumCoin = 0;
+            CurrentAccountNumber = String.Empty;
+        }
+
+        internal void ClearCurrentFiscalPayment()
+        {
+            FiscalPaymentRequisites = null;
+            CurrentNonFiscalCheckText = String.Empty;
+            CurrentFiscalPaymentSum = 0;
+            CurrentFiscalTransaction = 0;
+        }
+
+        /// <summary>
+        /// Очищает устанавливаемую сдачу
+        /// </summary>
+        internal void ClearSurrender()
+        {
+            currentSurrender = null;
+        }
+
+        /// <summary>
+        /// Назначает устанавливаемую сдачу согласно из интервала
+        /// </summary>
+        /// <param name="service_id">Идентификатор провайдера</param>
+        /// <param name="sum_from">Мин. сумма сдачи</param>
+        /// <param name="sum_to">Макс. сумма сдачи</param>
+        internal void SetCurrentSurrender(String service_id,decimal sum_from,decimal sum_to)
+        {
+            ProviderItem provider = null;
+            try
+            {
+                provider = UIDataLayerManager.GetProviderByServiceId(service_id);
+            }
+            catch { }
+            String prov_name = provider != null ? provider.Label : "АО \"Телесеть\"";
+
+            currentSurrender = new PaymentSurrender(sum_from,sum_to,service_id,prov_name);
+        }
+        #endregion
+
+        #region Получение купюр
+
+        /// <summary>
+        /// Добавляет купюру/монету в счетчик денег для сбора
+        /// </summary>
+        /// <param name="value">Номинал купюры/монеты</param>
+        /// <param name="isCoin">Признак монеты</param>
+        private void AddMoneyToPayment(UInt32 value, bool isCoin)
+        {
+            try
+            {
+                if (!MainWindow.ItsTestWallet)
+                {
+                    if (CurrentPageType is IEnterMoney && CheckCorrectCallBack(isCoin))
+                    {
+                        if(isCoin && !TerminalStatus.InStatus(70))
+                            TerminalStatus.AddStatus(70);
+                        if (isCoin) try{ Interlocked.Add(ref _CurrentPaymentSumCoin, (int)value); } catch (Exception) {/*Последний успешный рубеж ;)*/ }
+                        try { Interlocked.Add(ref _CurrentPaymentSum, (int)value); }
+                        catch (Exception) {/*Последний успешный рубеж ;)*/ }
+                        try
+                        {
+                            if(isCoin) 
+                                EncashmentCoinDal.AddMoneyToCurrentEncashment(value);
+                            else {
+                                EncashmentDal.AddMoneyToCurrentEncashment(value);
+                                new Action(ValidatorEfficiencyFacade.AddToSuccessAttempts).BeginInvoke(null, null);
+                            }
+                        }
+                        catch (Exception) {/*Иже может никогда не случиться. Однако подстелить соломку.*/ }
+
+                        if (onEscrow != null)
+                            onEscrow.Invoke((int)value);
+
+                        try
+                        {
+                            IncompletePaymentWrapper.AddSummToActivePayment(value);
+                        }
+                        catch { }
+
+                        if(isCoin)
+                            AsyncCall(String.Format("Монетоприемник: принято {0} рублей",value));
+                        else
+                            AsyncCall(String.Format("Купюроприемник: принято {0} рублей", value));
+                    }
+                }
+                else
+                {
+                    MainWindow.TestWalletString = value.ToString() + " единиц";
+                    MainWindow.ItsTestWallet = false;
+                }
+            }
+            catch (Exception) { }
+        }
+        /// <summary>
+        /// Отсекает повторное срабатывание купюроприемника в течение 600 мс
+        /// </summary>
+        /// <param name="isCoin">Признак монеты</param>
+        private bool CheckCorrectCallBack(bool isCoin)
+        {
+            if (isCoin)
+                return true;
+
+            TimeSpan ts = DateTime.Now.Subtract(AddPaymentToSummLastTime);
+            if (ts < TimeSpan.Zero)
+            {
+                AddPaymentToSummLastTime = DateTime.Now;
+                return true;
+            }
+            if (ts.TotalMilliseconds < 600)
+                return false;
+
+            AddPaymentToSummLastTime = DateTime.Now;
+            return true;
+        }
+
+        /// <summary>
+        /// Проверка возможна ли обработка такой купюры
+        /// </summary>
+        /// <param name="value">Купюра</param>
+        private bool CheckForAccept(uint value)
+        {
+            try
+            {
+                if (!MainWindow.ItsTestWallet)
+                {
+                    if (!CheckNominal(value))
+                        return false;
+
+                    if (!(CurrentPageType is IEnterMoney))
+                        return false;
+
+                    //check provider limits
+                    try
+                    {
+                        ProviderItem ProviderOfCurrentPayment = (ProviderItem)LastItem;
+                        if (_CurrentPaymentSum + value > ProviderOfCurrentPayment.MaxPaymentSumm)
+                        {
+                            return false;
+                        }
+                    }
+                    catch { }
+
+                    //terminal limits
+                    try
+                    {
+                        if (clientsettings.MaxTerminalPaymentSumm != 0
+                            && _CurrentPaymentSum + value > clientsettings.MaxTerminalPaymentSumm)
+                        {
+                            return false;
+                        }
+                    }
+                    catch { }
+                }
+            }
+            catch (Exception) { }
+            return true;
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,5 @@
+using Pages;
+
+namespace Integrator
+{
+}

@@ -1,0 +1,89 @@
+#region
+
+using System.Windows;
+using System.Windows.Controls;
+using ClientServer;
+using Integrator.Pages;
+using Integrator.UI;
+using Integrator.UI.Animation;
+using Integrator.Validation;
+using Integrator.Validation.Attributes;
+using Integrator.Validation.Validators;
+using Integrator.windows;
+using Integrator.workers;
+using MultiForm.Model;
+using pelranix;
+using UI;
+using Validator = Integrator.Validation.Validator;
+
+#endregion
+
+namespace Integrator.States.Banner.Promotion
+{
+    /// <summary>
+    /// Shared validation page for the promo flow.
+    /// </summary>
+    public abstract class Promo_BaseValidate<T> : BasePageType<T>, IAutoRefresh
+        where T : Page, IValidatePage, new()
+    {
+
+        #region конструктор
+
+        protected Promo_BaseValidate(App app) : base(app)
+        {
+            Page = new T();
+        }
+
+        #endregion
+
+        #region Обработка событий страницы
+
+        public override void Inicialize()
+        {
+            var page = (IValidatePage)Page;
+
+            page.SetProvider(Application.LastItem);
+
+
+            page.SetNumber(Application.CurrentAccountNumber);
+
+
+
+            //Определяем последний вариант валидации, если валидор последний, то не запускаем асинхронное выполнения запроса
+            var lastValidatonType = Application.Validator.GetNextValidationResult();
+            page.SetResultValidation(lastValidatonType.GetMessage(),
+                                     lastValidatonType != ValidationResult.Yes && lastValidatonType != ValidationResult.YesWithoutCommission);
+
+            PlaySound("CheckNumbers.wav");
+
+
+        }
+
+        /// <summary>
+        /// Validation starts only after the page has loaded and is not awaited.
+        /// </summary>
+        public override void DownloadComplete()
+        {
+            Application.ValidationAsyn();
+        }
+
+        public override void BeforeNavigateOnNextPage()
+        {
+            base.BeforeNavigateOnNextPage();
+        }
+
+        public override void AfterCreate()
+        {
+            // The promotion amount is read even though this method does not use it.
+            var paymentAmount = Application.GetPaymentAmountPromotion();
+            var page = (IValidatePage)Page;
+            // The ticket message tells the user to press Done to continue and Back to change the
+            // details.
+            Application.Ticket.View.Message = StringHelper.Fix("Проверьте корректность реквизитов. Для продолжения нажмите [Г\\отово], для изменения реквизита [Н\\азад]", StringFixType2.Constant);
+            page.SetNumber(Application.CurrentAccountNumber);
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Integrator.States.Banner.SpeedTrader.Helpers
+{
+    public class DateTimeHelper
+    {
+        public static DateTime Truncate(DateTime dateTime)
+        {
+            // Drops the sub-second part and then adds 50 ms, e.g. 12:00:07.830 becomes
+            // 12:00:07.050.
+            return dateTime.AddTicks(-(dateTime.Ticks % TimeSpan.TicksPerSecond)).AddMilliseconds(50);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using ClientServer.SlotLoto;
+
+
+namespace Integrator.States.Regional.SlotLoto
+{
+    /// <summary>
+    /// Lottery server connection page for the Regional theme; it only supplies the index and game
+    /// selection targets.
+    /// </summary>
+    public class Regional_ConnectToServerPage : Base.SlotLoto.BaseConnectToServerPage
+    {
+        public Regional_ConnectToServerPage(App app)
+            : base(app)
+        {
+            
+        }
+
+        protected override IBaseState IndexPage
+        {
+            get { return Regional_IndexFactory.GetIntstance(Application); }
+        }
+
+
+        protected override IBaseState SelectGamePage
+        {
+            get { return new Regional_SelectGame(Application); }
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using Integrator.UI;
+using System.Windows.Controls;
+using Integrator.Pages;
+using System.Threading;
+using pelranix;
+
+namespace Integrator
+{
+    /// <summary>
+    /// Sends the fiscal receipt text to the e-mail address the user typed, which is held in the
+    /// page's AccountNumber.
+    /// </summary>
+    public class Tenge_CheckToEmail : BaseEnterNumberPageType<Integrator.Pages.Tenge.CheckToEmail>
+    {
+        private string CheckText = string.Empty;
+
+        public Tenge_CheckToEmail(Integrator.App app, string fiscalCheckText) : base(app)
+        {
+            CheckText = fiscalCheckText;
+        }
+
+        public override void Handle()
+        {
+            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+        }
+
+        public override void Inicialize()
+        {
+            base.Inicialize();
+
+            // The support phone is shown only if it is configured and non-empty.
+            if (Page != null && Application.AgentDetailsDictionary.ContainsKey("SupportPhone")
+                && !String.IsNullOrEmpty(Application.AgentDetailsDictionary["SupportPhone"]))
+            {
+                Page.SetCallCenterPhone(Application.AgentDetailsDictionary["SupportPhone"]);
+            }
+
+            // Pages that show a countdown timer register with the shared timer helper.
+            if (Page is ITimerVisualizePage)
+            {
+                Application.tengeTimeHelper.CurrentPage = (System.Windows.Controls.Page)Page;
+            }
+        }
+
+        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        {
+            NavigationButton _button = obj as NavigationButton;
+            if (_button != null)
+            {               
+                if (_button is VELRELINNavigationButton)
+			    { 
+                    if (_button is VELRELINNavigationButton_Menu || _button is VELRELINNavigationButton_Back)
+                    {
+	                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    }
+                    else if (_button is VELRELINNavigationButton_Next)
+                    {
+                        // With no receipt text nothing is sent, and only the deferred-delivery
+                        // message is shown.
+                        if (String.IsNullOrEmpty(CheckText))
+                        {
+                            Application.CurrentPageType = new Tenge_InformationPage(Application, "Чек будет отправлен на Вашу почту в ближайшее время");
+                            return;
+                        }
+                           
+                        try
+                        {
+
+                            // Sending runs on a background thread so the UI is not blocked. The
+                            // catch only covers starting the thread, so send failures are not
+                            // reported and the success message is always shown.
+                            new Thread(delegate()
+                                {
+                                    Application.WebService.SendCheckToEmail(this.Page.AccountNumber, CheckText);
+                                }).Start();
+                        }
+                        catch (Exception exe)
+                        {
+                            Logs.AddToProgrammerLog("sendChecktoemail exc: " + exe.Message);
+                        }
+                        finally
+                        {
+                            Application.CurrentPageType = new Tenge_InformationPage(Application, "Чек был успешно отправлен на вашу почту");
+                        }
+                  }
+			    }				
+            }
+        }
+    }
+}

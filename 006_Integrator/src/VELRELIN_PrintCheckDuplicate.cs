@@ -1,0 +1,24 @@
+using pelranix;
+using UI;
+
+namespace Integrator
+{
+	public class VELRELIN_PrintCheckDuplicate : BasePrintCheckDuplicatePageType<Pages.VELRELIN.PrintCheckDuplicate>
+	{
+		public VELRELIN_PrintCheckDuplicate(App app) : base(app)
+		{
+		}
+
+		public override void Handle()
+		{
+			Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+		}
+
+		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
+		{
+		    if (obj is UI.VELRELINNavigationButton)
+                if (obj is UI.VELRELINNavigationButton_Menu)
+                    Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+		}
+	}
+}

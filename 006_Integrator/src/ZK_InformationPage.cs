@@ -1,0 +1,45 @@
+using System.Windows.Controls;
+using Integrator.States.Tenge;
+using Integrator.UI;
+using Multimethods;
+using Pages.ZahlKult;
+
+namespace Integrator
+{
+    /// <summary>
+    /// Message page for the ZK flow; Menu, Back and timeout all return to the ZK main page.
+    /// </summary>
+    public class ZK_InformationPage : BaseInformationPageType<ZKNotEnable>
+    {
+        public ZK_InformationPage(App app, string label)
+            : base(app, label)
+        {
+           
+        }
+
+        public override void Handle()
+        {
+            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+        }
+
+        public override void Inicialize()
+        {
+            base.Inicialize();
+        }
+
+
+         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
+        {
+            if (obj is VELRELINNavigationButton)
+            {
+                if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
+                {
+                    Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                }
+
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace tellaRex
+{
+    /// <summary>
+    /// Типы кнопки выбора даты
+    /// </summary>
+    public enum ButtonType { Image, Brush}
+}

@@ -1,0 +1,7 @@
+namespace tellaRex
+{
+    /// <summary>
+    /// Варианты позиционирования календаря
+    /// </summary>
+    public enum PlacementType { Right, Left}
+}
