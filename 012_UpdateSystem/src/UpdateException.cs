@@ -81,6 +81,29 @@ namespace UpdateSystem
             this._code = code;
             this._extData = ext;
         }
+
+        public UpdateException(ExceptionCodes code) : this((int)code)
+        {
+        }
+
+        public UpdateException(ExceptionCodes code, string ext) : this((int)code, ext)
+        {
+        }
+
+        /// <summary>
+        /// Коды исключений обновления по таблице codes.
+        /// </summary>
+        public enum ExceptionCodes
+        {
+            ErrorExtractFile = 4,
+            CorruptArchive = 5,
+            ArchiveIsNotExist = 6,
+            UpdateDirectoryNotFound = 7,
+            DeleteUpdateFileError = 8,
+            UpdateFilesCopyError = 9,
+            ErrorDownloadUpdateFile = 10,
+            UpdateFilesLengthError = 11
+        }
     }
 
     /// <summary>

@@ -1,0 +1,9 @@
+namespace Comissions
+{
+    /// <summary>
+    /// Group a commission provider belongs to.
+    /// </summary>
+    public class GroupProvider
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace UpdateSystem
+{
+    /// <summary>
+    /// Запись манифеста обновления: имя относительно корня (через "/"), длина и CRC32.
+    /// </summary>
+    public class File
+    {
+        public File(string name, long length, string crc32)
+        {
+            Name = name;
+            Length = length;
+            CRC32 = crc32;
+        }
+
+        public string Name { get; private set; }
+
+        public long Length { get; private set; }
+
+        public string CRC32 { get; private set; }
+    }
+}
