@@ -160,8 +160,8 @@ namespace Sattelite
                 String destdir = curdir + "Reserv\\";
                 if (Directory.Exists(destdir))
                 {
-                    UpdateSystemCopy.FileManager.CopyFiles(destdir, curdir);
-                    UpdateSystemCopy.FileManager.ClearDirectory(destdir);
+                    UpdateSystem.FileManager.CopyFiles(destdir, curdir);
+                    UpdateSystem.FileManager.ClearDirectory(destdir);
                 }
                 //Запускаем клиент, успешно проверив наличие обновления для запущенной версии.
                 Process clientprocess = new Process();
@@ -297,11 +297,11 @@ namespace Sattelite
                         AddMessageToFile("Копируем файлы из директории Update в рабочую директорию");
                         String curdir=Environment.CurrentDirectory + "\\";
                         
-                        if (!UpdateSystemCopy.FileManager.CopyFiles(curdir + "Update\\", curdir))
+                        if (!UpdateSystem.FileManager.CopyFiles(curdir + "Update\\", curdir))
                         {
                             AddMessageToFile("Ошибка при копировании файлов!!!");
                         }
-                        if (!UpdateSystemCopy.FileManager.ClearDirectory(curdir + "Update\\"))
+                        if (!UpdateSystem.FileManager.ClearDirectory(curdir + "Update\\"))
                         {
                             AddMessageToFile("Ошибка при очистке директории!!!");
                         }
@@ -337,11 +337,11 @@ namespace Sattelite
                                 String reserv = cur + "Reserv\\";
                                 if (Directory.Exists(reserv))
                                 {
-                                    if (!UpdateSystemCopy.FileManager.CopyFiles(reserv, cur))
+                                    if (!UpdateSystem.FileManager.CopyFiles(reserv, cur))
                                     {
                                         AddMessageToFile("Ошибка при копировании файлов при откате!!!");
                                     }
-                                    if (!UpdateSystemCopy.FileManager.ClearDirectory(reserv))
+                                    if (!UpdateSystem.FileManager.ClearDirectory(reserv))
                                     {
                                         AddMessageToFile("Ошибка при чистке директории резерва");
                                     }
@@ -355,13 +355,13 @@ namespace Sattelite
                                 AddMessageToFile("Запуск восстановленного клиента");
 
                                 //Фиксируем в логе неудачное завершение обновления
-                                UpdateSystemCopy.UpdateReport curreport = UpdateSystemCopy.UpdateReporter.CurrentReport;
+                                UpdateSystem.UpdateReport curreport = UpdateSystem.UpdateReporter.CurrentReport;
                                 if (curreport != null)
                                 {
                                     curreport.EndUpdateTime = DateTime.Now;
                                     curreport.UpdateResult = false;
                                     curreport.ErrorExtensionData = "Программа не запустилась и была восстановлена из резерва!";
-                                    UpdateSystemCopy.UpdateReporter.Serialize();
+                                    UpdateSystem.UpdateReporter.Serialize();
                                 }
 
                                 return;
@@ -382,12 +382,12 @@ namespace Sattelite
 
                         //Фиксируем в логе успешное завершение обновления
                         AddMessageToFile("Фиксируем в логах окончание обновления");
-                        UpdateSystemCopy.UpdateReport currentreport = UpdateSystemCopy.UpdateReporter.CurrentReport;
+                        UpdateSystem.UpdateReport currentreport = UpdateSystem.UpdateReporter.CurrentReport;
                         if (currentreport != null)
                         {
                             currentreport.EndUpdateTime = DateTime.Now;
                             currentreport.UpdateResult = true;
-                                UpdateSystemCopy.UpdateReporter.Serialize();
+                                UpdateSystem.UpdateReporter.Serialize();
                         }
                     }
                     catch { }
@@ -562,7 +562,7 @@ namespace Sattelite
                     if (CycleCounter >= 2)
                     {
                         AddMessageToFile("Нет связи с клиентом!!! Перезагрузка по жесткой схеме!");
-                        ServiceFunctions.Halt(true, true);
+                        Integrator.ServiceFunctions.Halt(true, true);
                     }
 
                     proxy = GetProxy();

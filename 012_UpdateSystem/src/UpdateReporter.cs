@@ -17,7 +17,7 @@ namespace UpdateSystem
         {
             get
             {
-                if (currentReport == null && System.IO.File.Exists(ReportPath))
+                if (System.IO.File.Exists(ReportPath))
                 {
                     try
                     {

@@ -20,8 +20,9 @@ namespace ClientServer
             {
                 mstream = new MemoryStream(message);
                 cstream = new DeflateStream(mstream, CompressionMode.Compress);
-                buffer = new byte[cstream.BufferSize];
-                cstream.Read(buffer, 0, buffer.Length);
+                MemoryStream packed = new MemoryStream();
+                cstream.CopyTo(packed);
+                buffer = packed.ToArray();
             }
             finally
             {                

@@ -1,0 +1,7 @@
+namespace pelranix
+{
+    /// <summary>Провайдер (услуга) из меню терминала</summary>
+    public class ProviderItem
+    {
+    }
+}
