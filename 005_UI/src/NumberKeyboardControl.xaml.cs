@@ -4,7 +4,7 @@ using System;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.Windows;
-using Controls = System.Windows.Controls;
+using WinControls = System.Windows.Controls;
 using Timers = System.Windows.Forms.Timer;
 
 namespace UI
@@ -12,14 +12,14 @@ namespace UI
     /// <summary>
     /// Interaction logic for NumberKeyboardControl.xaml
     /// </summary>
-    public partial class NumberKeyboardControl : Controls.UserControl, IDisposable
+    public partial class NumberKeyboardControl : WinControls.UserControl, IDisposable
     {
         /// <summary>
         /// Handlers receive the key text taken after the first underscore of the pressed image's
         /// name, e.g. "image_clr" gives "clr" and "image_0" gives "0".
         /// </summary>
         private Action<string> ClickFunction;
-        Controls.Image currentImage;
+        WinControls.Image currentImage;
         readonly string PATH = Environment.CurrentDirectory;
         Timers timer;
         SoundPlayer simpleSound;
@@ -109,7 +109,7 @@ namespace UI
             // pressed together and the pending tick cannot revert the new key early.
             OffCurentImage();
             timer.Stop();
-            var img = sender as Controls.Image;
+            var img = sender as WinControls.Image;
             var text = img.Name.Substring(img.Name.IndexOf('_') + 1);
             if (ClickFunction != null)
                 ClickFunction(text);

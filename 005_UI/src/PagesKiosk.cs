@@ -6,7 +6,7 @@ namespace UI
     public enum EnumPageType { None, Index,  Main,  Enter_Number,Validate_Confirm, 
         Enter_Summ, Payment_Accept,  Payment_Accept_EmailCheck,  Pages, FindProviderPages,
         PrintCheckDuplicate, OnLineAuth, Offer, Commission, NotEnable, Instruction, FiscalCheckOnline
-       , FiscalCheckPreview, LegalSupportPay, AccreditationInfo, AccreditationSend}
+       , FiscalCheckPreview, LegalSupportPay, AccreditationInfo, AccreditationSend, Index_New}
      
     /// <summary>
     /// Carries the page shown before authorisation, so the handler can return to it.

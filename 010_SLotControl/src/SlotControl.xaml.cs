@@ -64,7 +64,7 @@ namespace SLotControl
                     return Environment.CurrentDirectory + "/Rent/Loto/monkey/";
                 }
 
-                if (GLobalSlotsSettings.SlotsType == SlotsTypeEnum.Haunter)
+                if (GLobalSlotsSettings.SlotsType == SlotsTypeEnum.LuckyHaunter)
                 {
                     return Environment.CurrentDirectory + "/Rent/Loto/haunter/";
                 }
@@ -386,7 +386,7 @@ namespace SLotControl
                 this.lblWin.Foreground = System.Windows.Media.Brushes.Yellow;
             }
 
-            if (GLobalSlotsSettings.SlotsType == SlotsTypeEnum.Haunter)
+            if (GLobalSlotsSettings.SlotsType == SlotsTypeEnum.LuckyHaunter)
             {
                 Canvas.SetTop(this.lblPaid, 4);
                 Canvas.SetTop(this.lblCredits, 4);

@@ -17,6 +17,16 @@ namespace pelranix
 
         /// <summary>Прогноз по дням; null, пока погода не получена</summary>
         public IList<WeatherItem> Weather { get; private set; }
+
+        /// <summary>Показать или скрыть погоду на страницах</summary>
+        public event Action<bool> onWeatherChanged;
+
+        public void VisualizeWeather(bool show)
+        {
+            Action<bool> handler = onWeatherChanged;
+            if (handler != null)
+                handler(show);
+        }
     }
 
     /// <summary>Прогноз на один день: температура, ветер (м/с), давление (мм рт. ст.) и картинка</summary>

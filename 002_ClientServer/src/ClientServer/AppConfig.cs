@@ -8,7 +8,19 @@ namespace ClientServer
         KZ,//export
         EN,
         TM,
-        DE
+        DE,
+        Ukraine,
+        Belarus,
+        Moldova,
+        Ecuador,
+        ARMENIA,
+        Ekaterinburg,
+        Kir,
+        // другие написания тех же стран
+        Russia = RU, ru = RU,
+        Kazakhstan = KZ, KAZAHSTAN = KZ, kz = KZ,
+        MOLDOVA = Moldova,
+        Ru = RU, RUS = RU, Kz = KZ, Kaz = KZ, KAZ = KZ, Kazahstan = KZ, TUR = TM, Armenia = ARMENIA
     }
 
     public static class AppConfig

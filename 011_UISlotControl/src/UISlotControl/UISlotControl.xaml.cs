@@ -1,4 +1,3 @@
-using SlotsServerConnector;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;

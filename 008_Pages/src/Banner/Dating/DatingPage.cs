@@ -1,0 +1,24 @@
+namespace Pages.Banner.Dating
+{
+    /// <summary>Шаг сценария знакомств, на который возвращается пользователь</summary>
+    public enum DatingPage
+    {
+        MainPage,
+        EnterDataAboutMeState,
+        EnterNameAboutMeState,
+        EnterDataAboutFriendState,
+        EnterPhoneNumber,
+        ConfirmPage,
+        EnterSummState,
+        PayPage,
+        PrePayment,
+        Result,
+        Main,
+        MyData,
+        MyName,
+        EnemyData,
+        Phone,
+        Confirm,
+        EnterSumm
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pages.Banner.SpeedTrader.Helpers
+{
+    /// <summary>Кнопки страниц SpeedTrader</summary>
+    public enum ControlButton
+    {
+        Cancel, Confirm, Registration, RemindPassword, ListenerNetworkAvaliable
+    }
+}
