@@ -6,7 +6,6 @@ using System.Threading;
 using pelranix;
 using pelranix.Fiscal;
 using ClientServer;
-using system;
 using devices.Protocols;
 
 

@@ -1,6 +1,5 @@
 using System.Timers;
 using System.IO.Ports;
-using Common;
 
 namespace devices
 {

@@ -1,8 +1,5 @@
 using System.IO.Ports;
 using pelranix;
-using pelranix.CashAcceptors;
-using pelranix.Payment;
-using pelranix.DataBase;
 using ClientServer;
 
 

@@ -14,5 +14,12 @@ namespace devices
     Hopper = 5,
     WatchDog = 6,
     Dispenser = 7,
+    Cim = 8,
+    None = 9,
+    // другие имена тех же типов
+    KKM = Printer, PRINTER = Printer, printer = Printer, PrinterRod80mm = Printer,
+    BillAcc = Wallet, BillAcceptor = Wallet, BillValidator = ICTWallet,
+    CoinSolve = CoinReceptacle, Validator = CoinReceptacle, coinAddapter = CoinReceptacle,
+    LCDM10 = Dispenser, WDT = WatchDog,
 	}
 }

@@ -46,5 +46,7 @@ namespace devices
     NotClosedSession,
     NotClosedCheck,
     Other,
+    SHIFT_OVERFLOW = NotClosedSession,
+    CHECK_OVERFLOW = NotClosedCheck,
   }
 }

@@ -32,6 +32,8 @@ namespace devices
     DoubleWidth = 0x20,
     Italic = 0x40,
     Underline = 0x80,
+    Double_H = DoubleHeight,
+    Double_W = DoubleWidth,
 
   }
 }

@@ -24,6 +24,11 @@ namespace devices
     NotMount = 2,
     PaperJam = 3,
     OK = 4,
+    NotFound_FirstTime = 5,
+    OtherIssue = 6,
+    // другие имена тех же состояний
+    STATUS_NORMAL = OK, STATUS_LOW_PAPER = NearendPaper, PaperThreshold = NearendPaper,
+    STATUS_NO_PAPER = NotPaper, STATUS_NOT_MOUNT = NotMount,
   }
 
   /// <summary>

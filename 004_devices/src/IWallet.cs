@@ -49,5 +49,6 @@ namespace devices
 		CasssetteFull = 65,
 		CassetteOutOfPosition = 66,
 		GenericFailure = 71,
+		BILL_STUCK = ValidatorJammed,
 	}
 }

@@ -1,4 +1,3 @@
-using MyCollections;
 using System.IO.Ports;
 using System.Web;
 using System.Net.NetworkInformation;
@@ -36,5 +35,10 @@ namespace devices
     RosTelecom = 13,
     TMCELL = 14,
     TMMTS = 15,
+    BeelineKG = 16,
+    MegafonKG = 17,
+    // другие имена тех же операторов
+    Mtc = OBMENO, TM_OBMENO = TMMTS, NoSim = Uncknown, LocalNet = Local, BaikalWestCom = BWC,
+    Tele2 = TELE2, Nss = NSS, KCell = KCELL, Activ = ACTIV, TM_Cell = TMCELL,
   }
 }

@@ -1,12 +1,9 @@
 using System;
-using MyCollections;
 using System.Web;
 using System.Net.NetworkInformation;
 using System.IO.Ports;
 using System.Management;
 using System.Security.Principal;
-using Common;
-using DotRas;
 
 namespace devices
 {

@@ -8,7 +8,6 @@ using devices.HardBinding;
 using devices.Dispenser;
 
 using pelranix;
-using pelranix.Dispenser;
 
 namespace devices
 {

@@ -5,6 +5,6 @@ namespace devices
   /// </summary>
   public enum WalletType : byte
   {
-    CashCode = 0x0A, ICT = 0x14, JCM = 0x1E, CashFlow = 0x28, NV = 0x32
+    CashCode = 0x0A, CASHCODE = CashCode, ICT = 0x14, JCM = 0x1E, CashFlow = 0x28, NV = 0x32
   }
 }

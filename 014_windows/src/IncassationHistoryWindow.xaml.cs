@@ -450,6 +450,59 @@ namespace windows
 
         }
 
+        public IncassationHistoryWindow(windows.Encashments.EncashmentDAL encashmentDal, windows.EncashmentsCoin.EncashmentCoinDAL encashmentCoinDal,
+            IPrinter printer, SerializableDictionary<String, String> sDictionary, ClientSettings clientSetting, Country currentCountry)
+            : this()
+        {
+            this.printer = printer;
+            this.sDictionary = sDictionary;
+            this.clientSetting = clientSetting;
+            this.currentCountry = currentCountry;
+
+            // Купюры раскладываются по ячейкам так же, как их собирает печать дубликата.
+            FullIncassations = new List<IncassationToShow>();
+            foreach (windows.Encashments.EncashmentTerminal e in encashmentDal.Encashments)
+            {
+                long[] n = { 0, e.Nominal1, e.Nominal2, e.Nominal3, e.Nominal4, e.Nominal5, e.Nominal6, e.Nominal7, e.Nominal8, e.Nominal9 };
+                DateTime time = e.EncashmentDate ?? DateTime.MinValue;
+                string registered = e.IsRegisteredOnServer ? "Да" : "Нет";
+                if (currentCountry == Country.Ukraine)
+                    FullIncassations.Add(new IncassationToShow(0, 0, 0, 0, n[1], n[2], n[3], n[4], n[5], n[8], 0, n[6], time, registered, false, currentCountry));
+                else if (currentCountry == Country.Kazakhstan)
+                    FullIncassations.Add(new IncassationToShow(n[1], n[2], n[3], n[4], n[5], n[6], 0, 0, 0, 0, 0, 0, time, registered, false, currentCountry));
+                else
+                    FullIncassations.Add(new IncassationToShow(0, 0, 0, n[2], n[3], n[4], n[5], n[6], n[7], n[8], n[9], 0, time, registered, false, currentCountry));
+            }
+            foreach (windows.EncashmentsCoin.EncashmentCoinTerminal e in encashmentCoinDal.Encashments)
+            {
+                FullIncassations.Add(new IncassationToShow(e.Nominal1, e.Nominal2, e.Nominal3, e.Nominal4, 0, 0, 0, 0, 0, 0, 0, 0,
+                    e.EncashmentDate ?? DateTime.MinValue, e.IsRegisteredOnServer ? "Да" : "Нет", true, currentCountry));
+            }
+            FullIncassations = FullIncassations.OrderByDescending(i => i.IncassationTime).ToList();
+
+            dictTB = new Dictionary<TextBlock, IncassationToShow>();
+            dictInc = new Dictionary<IncassationToShow, List<TextBlock>>();
+            PrevI = -1;
+            foreach (IncassationToShow inc in FullIncassations)
+            {
+                StackPanel row = new StackPanel { Orientation = Orientation.Horizontal, Background = new SolidColorBrush(lineColor), Margin = new Thickness(0, 0, 0, 1) };
+                List<TextBlock> cells = new List<TextBlock>();
+                foreach (string text in new[] { inc.IncassationTime.ToString("dd.MM.yyyy HH:mm:ss"), inc.IsCoinIncassation ? "Монеты" : "Купюры",
+                    inc.TotalCount.ToString(), moneyFormat(inc.TotalSumm.ToString()), inc.IsServerRegistrated })
+                {
+                    TextBlock cell = new TextBlock { Text = text, Width = 150, Padding = new Thickness(5, 2, 5, 2) };
+                    cell.MouseDown += OnDataRowClick;
+                    dictTB[cell] = inc;
+                    cells.Add(cell);
+                    row.Children.Add(cell);
+                }
+                dictInc[inc] = cells;
+                HistoryRows.Children.Add(row);
+            }
+            if (FullIncassations.Count > 0)
+                OnDataRowClick(dictInc[FullIncassations[0]][0], EventArgs.Empty);
+        }
+
         #region button1_Click
         /// <summary>
         /// Prints a duplicate receipt for the row at PrevI, so PrevI must be a valid index into

@@ -187,7 +187,7 @@ namespace windows
                 CurConnection = this.CheckedListBox.SelectedItem.ToString();
                 ModemConnectionString.Text = string.Empty;
                 CurNumber = string.Empty;
-                CurModem = Ras.RasEntry.GetEntry(CheckedListBox.SelectedItem.ToString()).DeviceName;
+                CurModem = Ras.Connections.RasEntry.GetEntry(CheckedListBox.SelectedItem.ToString()).DeviceName;
             }
             curSettings.CurrentConnectionName = CurConnection;
             curSettings.NumberToDial = CurNumber;

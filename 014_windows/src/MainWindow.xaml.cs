@@ -648,6 +648,30 @@ namespace windows
         }
 
         /// <summary>
+        /// запуск купюроприемника для теста
+        /// </summary>
+        private void ActivateValidator()
+        {
+            try
+            {
+                if (Wallet != null)
+                {
+                    Wallet.MustStop = false;
+                    if (Wallet.Activate())
+                    {
+                        WalletThread = new Thread(Wallet.WorkCycle);
+                        WalletThread.IsBackground = true;
+                        WalletThread.Start();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
         /// остановка купюроприемника после теста
         /// </summary>
         private void DesactivateValidator()

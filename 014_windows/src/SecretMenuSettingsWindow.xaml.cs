@@ -19,7 +19,7 @@ namespace windows
         public SecretMenuSettingsWindow()
         {
             InitializeComponent();
-            this.AKeyboard.onKeyboardClick += nKeyboard_onKeyboardClick;           
+            this.AKeyboard.KeyboardClick += nKeyboard_onKeyboardClick;           
         }
 
         /// <summary>

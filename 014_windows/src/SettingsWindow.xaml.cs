@@ -8,7 +8,6 @@ using pelranix;
 using System.IO.Ports;
 using devices.HardBinding;
 using devices;
-using devices.TerminalFiscalKZ;
 using pelranix.Enums;
 using System.Diagnostics;
 using System.IO;

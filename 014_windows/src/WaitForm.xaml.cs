@@ -50,7 +50,7 @@ namespace windows
         /// <summary>
         /// Схемы цветов текста для окна ожидания
         /// </summary>
-        public enum ColorScheme { Orange, Blue, Default }
+        public enum ColorScheme { Orange, Blue, Default, BlackWhite }
 
         /// <summary>
         /// Конструктор с параметрами
@@ -81,6 +81,13 @@ namespace windows
                     this.mainColor = Color.FromRgb(244, 100, 23);
                     this.scriptColor = Color.FromRgb(255, 255, 255);
                     this.errorColor = Color.FromRgb(208, 0, 0);
+                }
+                else if (Scheme == ColorScheme.BlackWhite)
+                {
+                    MainGrid.Background = Brushes.Black;
+                    this.mainColor = Color.FromRgb(255, 255, 255);
+                    this.scriptColor = Color.FromRgb(255, 255, 255);
+                    this.errorColor = Color.FromRgb(160, 160, 160);
                 }
             }
             catch { };
@@ -161,6 +168,14 @@ namespace windows
                 progressBar1.Width = 480;
                 progressBar1.IsIndeterminate = false;
             }
+        }
+
+        /// <summary>
+        /// Перерисовывает окно, пока поток запуска занят
+        /// </summary>
+        public void Refresh()
+        {
+            Dispatcher.Invoke(DispatcherPriority.Render, new Action(() => { }));
         }
 
     }

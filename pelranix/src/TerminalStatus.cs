@@ -13,14 +13,14 @@ namespace pelranix
         public static void ClearStatus(long status) { lock (statuses) statuses.Remove(status); }
     }
 
-    /// <summary>Коды статусов устройств (принтер 1x, купюроприёмник 2x)</summary>
+    /// <summary>Коды статусов устройств, как их выставляет интегратор (принтер 1x, купюроприёмник 2x)</summary>
     public static class TerminalStatuses
     {
-        public const long printerIsNotAvaible = 10;
-        public const long paperLack = 12;
+        public const long paperLack = 11;
+        public const long hardwareError = 12;
         public const long printerIsNotFound = 13;
-        public const long hardwareError = 14;
-        public const long walletIsNotFound = 20;
+        public const long printerIsNotAvaible = 14;
+        public const long walletIsNotFound = 21;
         public const long walletEatMoney = 22;
     }
 

@@ -45,9 +45,16 @@ namespace devices.CCTalk
     PartialEnable = 231, GetLastStatuses = 229,
     AllEnable = 228, CreationDate = 196,
     SoftLastDate = 195, GetCoinID = 184, BaseYear = 170,
+    // те же заголовки под именами спецификации
+    Simple_POLL = SimplePoll, REQUEST_MANUFACTURER_ID = VendorID,
+    REQUEST_PRODUCT_CODE = ModelName, REQUEST_SERIAL_NUMBER = Serial,
+    REQUEST_SOFTWARE_REVISION = SoftVersion, RESET_DEVICE = Reset,
+    GET_LAST_STATUS = GetLastStatuses, MODIFY_INHIBIT_STATUS = PartialEnable,
+    MODIFY_MASTER_INHIBIT_STATUS = AllEnable, ROUTE_CODE = GetCoinID,
+    REQUEST_CASH_INFORMATION = 2,
   }
 
-  public enum EDeviceType {ACK = 0, ASCII = 1, Date, Data}
+  public enum EDeviceType {ACK = 0, ASCII = 1, Date, Data, None = ACK}
 
   /// <summary>
   /// Simple is zero, the default checksum when none is set.

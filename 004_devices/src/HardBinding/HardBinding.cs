@@ -19,7 +19,9 @@ namespace devices.HardBinding
 		JCM = 2, 
 		ICT = 3, 
 		CashFlow = 4,
-		NV = 5
+		NV = 5,
+		noValidator = None,
+		CashCodeSM = CCNet
 	}
 
 	public enum PrinterModel : byte 
@@ -32,22 +34,26 @@ namespace devices.HardBinding
 		CustomTG2480, CustomVKP80, KP312, StarTSP700, StarTSP700II, Swecoin2010, PayVKP, PayPPU, 
 		PayCTS, Yarus01K, Yarus02K, StrichMiniFRK, StrichKioskFRK, StrichComboFRK, StrichLightFRK, 
 		StrichFRK, EpsonEUT422, MStarTK, Wpk833, IskraPrim, TerminalFA,
+		noPrinter = None,
 	}
 
 	public enum WatchDogModel : byte
 	{
 		None = 0,
 		VELRELIN1 = 1,
+		noWatchDog = None,
 	}
 
 	public enum CoinSolveModel : byte
 	{
-		None = 0, EU2 = 1, EU9 = 2, NRI13 = 3, Microcoin = 4, SCA1 = 5
+		None = 0, EU2 = 1, EU9 = 2, NRI13 = 3, Microcoin = 4, SCA1 = 5, MEI = 6, ICT = 7,
+		noCoinSolve = None, NRI = NRI13, MSC = Microcoin, Smart = SCA1
 	}
 
 	public enum HopperModel : byte
 	{
-		None = 0, MKII = 1
+		None = 0, MKII = 1,
+		noHopper = None, CubeHopperMKII = MKII
 	}
 
   /// <summary>
@@ -55,6 +61,7 @@ namespace devices.HardBinding
   /// </summary>
   public enum DispenserModel : byte
   {
-    None = 0, LCDM1000 = 1, LCDM2000 = 2
+    None = 0, LCDM1000 = 1, LCDM2000 = 2, CubeHopperMKII = 3, KalyaevskayMk11 = 4,
+    noDispenser = None
   }
 }

@@ -31,5 +31,8 @@ namespace devices.PinPad
     Btn_6 = 22,
     Btn_7 = 23,
     Btn_8 = 24,
+    RestartButton = 25,
+    UpdateButton = 26,
+    CancelButton = Btn_Cancel,
   }
 }

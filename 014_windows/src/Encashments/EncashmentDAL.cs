@@ -6,7 +6,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using ClientServer;
 using System.Xml.Serialization;
-using pelranix.aliases;
 
 namespace windows.Encashments
 {

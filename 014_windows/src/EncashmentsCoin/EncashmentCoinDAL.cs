@@ -23,7 +23,7 @@ namespace windows.EncashmentsCoin
             {
                 if (inheritDAO.CurrentIncassation != null)
                 {
-                    CurrentEncashment = new EncashmentCoinTerminal(country, (uint) inheritDAO.CurrentIncassation.Count1, (uint) inheritDAO.CurrentIncassation.Count2, (uint) inheritDAO.CurrentIncassation.Count5, (uint) inheritDAO.CurrentIncassation.Count10, inheritDAO.CurrentIncassation.IsRegisteredOnServer);
+                    CurrentEncashment = new EncashmentCoinTerminal(country, (uint) inheritDAO.CurrentIncassation.Count1, (uint) inheritDAO.CurrentIncassation.Count2, (uint) inheritDAO.CurrentIncassation.Count5, (uint) inheritDAO.CurrentIncassation.Count10, inheritDAO.CurrentIncassation.IsRegisteredOnServer, null);
                 }
                 else
                 {

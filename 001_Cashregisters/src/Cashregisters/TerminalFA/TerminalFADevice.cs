@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using Cashregisters.TerminalFA.Types;
-using Common;
 using Common.Cashregisters;
 using Helpers;
 

@@ -10,7 +10,7 @@ namespace Cashregisters.TerminalFA
 		/// <summary>
 		/// Only four device codes map to named states; any other nonzero code becomes UnknownError.
 		/// </summary>
-		public static CashregisterStateEnum ConvertState(ErrorCode code)
+		public static CashregisterStateEnum ConvertState(this ErrorCode code)
 		{
 			if (code == 0)
 			{

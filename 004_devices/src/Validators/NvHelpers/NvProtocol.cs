@@ -88,6 +88,7 @@ namespace devices.Validators.NvHelpers
     CommandCannotBeProcessed = 0xF5,
     SoftwareError = 0xF6,
     Fail = 0xF8,
+    FAIL = Fail,
     KeyNotSet = 0xFA,
   }
 }

@@ -1,0 +1,13 @@
+using System;
+
+namespace devices.HardBinding
+{
+    /// <summary>
+    /// Класс, описывающий линию купюроприемника
+    /// </summary>
+    [Serializable]
+    public class ValidatorLine : DeviceLine
+    {
+        public ValidatorModel Model { get; set; }
+    }
+}

@@ -1,0 +1,77 @@
+using System.IO;
+using ClientServer;
+using Tests.Pelranix;
+using windows;
+using windows.Encashments;
+using windows.EncashmentsCoin;
+using Xunit;
+
+namespace Tests.Windows
+{
+    [Collection("WorkDir")]
+    public class EncashmentTests
+    {
+        [Fact]
+        public void NoteEncashmentIsRecordedSignedAndReadBack()
+        {
+            string dir = WorkDir.Fresh();
+            EncashmentDAL dal = new EncashmentDAL(4711, Country.Russia);
+            Assert.Throws<System.Exception>(() => dal.AddCurrentEncashmentToHistory());
+            dal.AddMoneyToCurrentEncashment(200);
+            dal.AddMoneyToCurrentEncashment(20000);
+            dal.AddCurrentEncashmentToHistory();
+            dal.AddMoneyToCurrentEncashment(500);
+
+            EncashmentDAL read = new EncashmentDAL(4711, Country.Russia);
+            Assert.Equal(20200u, read.Encashments[0].TotalSumm);
+            Assert.Single(read.EncashmentsForRegistration);
+            Assert.Equal(1u, read.CurrentEncashment.Nominal2);
+            read.MarkAsRegistered(read.Encashments[0].EncashmentDate.Value);
+            Assert.Empty(new EncashmentDAL(4711, Country.Russia).EncashmentsForRegistration);
+
+            // Испорченный файл восстанавливается из backup.
+            File.WriteAllText(Path.Combine(dir, "db", "Encashments.dat"), "broken");
+            Assert.Equal(500u, new EncashmentDAL(4711, Country.Russia).CurrentEncashment.TotalSumm);
+            // Подпись привязана к номеру терминала: чужой файл не принимается.
+            Assert.Empty(new EncashmentDAL(4712, Country.Russia).Encashments);
+        }
+
+        [Fact]
+        public void CoinEncashmentIsRecordedSignedAndReadBack()
+        {
+            WorkDir.Fresh();
+            EncashmentCoinDAL dal = new EncashmentCoinDAL(4711, Country.Kazakhstan);
+            dal.AddMoneyToCurrentEncashment(50);
+            dal.AddMoneyToCurrentEncashment(100);
+            dal.AddCurrentEncashmentToHistory();
+
+            EncashmentCoinDAL read = new EncashmentCoinDAL(4711, Country.Kazakhstan);
+            Assert.Equal(150u, read.Encashments[0].TotalSumm);
+            Assert.Equal(0, read.CurrentEncashment.TotalCount);
+            Assert.Empty(new EncashmentCoinDAL(4712, Country.Kazakhstan).Encashments);
+        }
+
+        [Fact]
+        public void OldIncassationFilesAreReadAndCarriedIntoEncashments()
+        {
+            WorkDir.Fresh();
+            IncassationBaseSingleton notes = new IncassationBaseSingleton("key", 4711, Country.KAZAHSTAN);
+            notes.AddMoneyToCurrnentIncassation(1000);
+            notes.AddCurrentIncassationToHistory(Country.KAZAHSTAN);
+            notes.AddMoneyToCurrnentIncassation(500);
+            IncassationCoinBaseSingleton coins = new IncassationCoinBaseSingleton("key", 4711, Country.Kazakhstan);
+            coins.AddCoinToCurrnentIncassation(20);
+
+            IncassationBaseSingleton notesRead = new IncassationBaseSingleton("key", 4711, Country.KAZAHSTAN);
+            Assert.True(notesRead.IsReadFromFile);
+            Assert.Equal(1, notesRead.CountUnregistered);
+            Assert.Throws<System.Exception>(() => new IncassationBaseSingleton("key", 4712, Country.KAZAHSTAN));
+
+            EncashmentDAL dal = new EncashmentDAL(notesRead, 4711, Country.Russia);
+            Assert.Equal(1u, dal.Encashments[0].Nominal3);
+            Assert.Equal(1u, dal.CurrentEncashment.Nominal2);
+            EncashmentCoinDAL coinDal = new EncashmentCoinDAL(new IncassationCoinBaseSingleton("key", 4711, Country.Kazakhstan), 4711, Country.Kazakhstan);
+            Assert.Equal(20u, coinDal.CurrentEncashment.TotalSumm);
+        }
+    }
+}
