@@ -11,7 +11,10 @@ namespace pelranix
     /// </summary>
     public partial class ClientSettings
     {
-        private static readonly string PATH = Path.Combine(Environment.CurrentDirectory, "config", "settings.xml");
+        private static string PATH
+        {
+            get { return Path.Combine(Environment.CurrentDirectory, "config", "settings.xml"); }
+        }
 
         /// <summary>
         /// Левое поле чека в символах; -1 - не задано

@@ -51,7 +51,7 @@ namespace devices.CCTalk
     REQUEST_SOFTWARE_REVISION = SoftVersion, RESET_DEVICE = Reset,
     GET_LAST_STATUS = GetLastStatuses, MODIFY_INHIBIT_STATUS = PartialEnable,
     MODIFY_MASTER_INHIBIT_STATUS = AllEnable, ROUTE_CODE = GetCoinID,
-    REQUEST_CASH_INFORMATION = 2,
+    REQUEST_CASH_INFORMATION = Status,
   }
 
   public enum EDeviceType {ACK = 0, ASCII = 1, Date, Data, None = ACK}

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using ClientServer;
+using devices;
+using Xunit;
+
+namespace Tests.Devices
+{
+    /// <summary>
+    /// Stand-in ccTalk coin acceptor at address 2: coin ids RU100A, RU200A, RU500A, RU1K0A on
+    /// channels 1..4; an inserted coin raises the event counter of "read buffered credit" (229)
+    /// while the master inhibit (228) is open.
+    /// </summary>
+    internal class CoinAcceptorStandIn
+    {
+        public readonly Queue<byte> Inserted = new Queue<byte>();
+        public byte[] InhibitMask;
+        private bool open;
+        private byte counter = 1, channel;
+
+        public void Step(SerialPort p)
+        {
+            var head = PtyPair.Read(p, 4);
+            var data = PtyPair.Read(p, head[1]);
+            if (head[0] != 2 || (head.Concat(data).Sum(b => b) + PtyPair.Read(p, 1)[0]) % 256 != 0)
+                return;
+            var reply = new byte[0];
+            switch (head[3])
+            {
+                case 184: reply = Encoding.ASCII.GetBytes(data[0] <= 4 ? new[] { "RU100A", "RU200A", "RU500A", "RU1K0A" }[data[0] - 1] : "......"); break;
+                case 231: InhibitMask = data; break;
+                case 228: open = data[0] == 1; break;
+                case 229:
+                    lock (Inserted)
+                        if (open && Inserted.Count > 0)
+                        {
+                            counter++;
+                            channel = Inserted.Dequeue();
+                        }
+                    reply = new byte[] { counter, channel, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+                    break;
+            }
+            var frame = new byte[] { 1, (byte)reply.Length, 2, 0 }.Concat(reply).ToArray();
+            frame = frame.Concat(new[] { (byte)(256 - frame.Sum(b => b) % 256) }).ToArray();
+            p.Write(frame, 0, frame.Length);
+        }
+    }
+
+    public class CCTalkCoinTests
+    {
+        [Fact]
+        public void CoinIsReportedWithNominalFromItsId()
+        {
+            var acceptor = new CoinAcceptorStandIn();
+            using (var pair = new PtyPair(acceptor.Step))
+            {
+                var device = new CoinSolveMicrocoinSP(pair.DriverPort, Country.Russia);
+                var coins = new List<int>();
+                ICoinSolve coinSolve = device;
+                coinSolve.OnGetCoin = (s, e) => { lock (coins) coins.Add(((CoinSolveEventArgsEx)e).Value); };
+                Assert.True(device.GetCoinValues() && device.Init() && device.Activate());
+                Assert.Equal(new byte[] { 0x0F, 0x00 }, acceptor.InhibitMask);
+
+                coinSolve.MustStop = false;
+                var cycle = new Thread(coinSolve.WorkCycle);
+                cycle.Start();
+                lock (acceptor.Inserted)
+                    acceptor.Inserted.Enqueue(4);
+                for (int i = 0; i < 100 && coins.Count == 0; i++)
+                    Thread.Sleep(50);
+                Assert.True(device.DesActivate());
+                cycle.Join(2000);
+                Assert.Equal(new[] { 10 }, coins);
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.IO.Ports;
+using System.Linq;
+using devices;
+using pelranix;
+using Xunit;
+
+namespace Tests.Devices
+{
+    public class PuloonTests
+    {
+        /// <summary>
+        /// Stand-in LCDM-1000: EOT 50 STX 'E' count(2 ASCII) ETX BCC is answered with ACK and
+        /// SOH 50 STX 'E', notes out of the cassette, notes to the customer, error, reject cause,
+        /// notes rejected, ETX BCC; one note of each dispense goes to the reject tray.
+        /// </summary>
+        private static void Lcdm1000(SerialPort p)
+        {
+            if (p.ReadByte() != 0x04)
+                return;
+            var cmd = PtyPair.Read(p, 6);
+            if (cmd[2] != 'E' || PtyPair.Read(p, 1)[0] != cmd.Aggregate((byte)0x04, (c, b) => (byte)(c ^ b)))
+                return;
+            int count = (cmd[3] - '0') * 10 + cmd[4] - '0';
+            var reply = new byte[] { 0x01, 0x50, 0x02, (byte)'E' }
+                .Concat(System.Text.Encoding.ASCII.GetBytes(string.Format("{0:00}{1:00}00{2:00}", count + 1, count, 1)))
+                .Concat(new byte[] { 0x03 }).ToArray();
+            p.Write(new byte[] { 0x06 }, 0, 1);
+            p.Write(reply.Concat(new[] { reply.Aggregate((byte)0, (c, b) => (byte)(c ^ b)) }).ToArray(), 0, reply.Length + 1);
+        }
+
+        [Fact]
+        public void DispenseCountFromCassetteAndReadResult()
+        {
+            using (var pair = new PtyPair(Lcdm1000))
+            {
+                IDispenser dispenser = new PuloonLCDM1000(pair.DriverPort);
+                DispenseResult[] result;
+                Assert.True(dispenser.Dispense(new[] { new DispenseAction { Index = 0, Nominal = 100, Count = 3 } }, out result));
+                Assert.Equal(new[] { 4, 3, 1 }, new[] { result[0].OutCount, result[0].UserCount, result[0].RejectCount });
+            }
+        }
+    }
+}
