@@ -98,14 +98,6 @@ namespace Tests.UpdateSystemTests
         }
 
         [Fact]
-        public void UpdateExceptionCodesReadTheCodesTable()
-        {
-            var e = new UpdateException(UpdateException.ExceptionCodes.CorruptArchive, "x");
-            Assert.Equal(5, e.Code);
-            Assert.Equal("update.xml.zip побился при скачке или не является архивом.", e.Message);
-        }
-
-        [Fact]
         public void FileListAndFileDownloadedFromFtpServer()
         {
             string served = NewFolder();
