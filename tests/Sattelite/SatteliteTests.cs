@@ -1,8 +1,13 @@
 using System;
 using System.Diagnostics;
+using System.CodeDom.Compiler;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.ServiceModel;
 using System.Threading;
 using System.Xml.Serialization;
+using Microsoft.CSharp;
 using Sattelite;
 using UpdateSystem;
 using Xunit;
@@ -37,55 +42,116 @@ namespace Tests.Sattelite
             Assert.Equal(1, reserv);
         }
 
-        // Шаги перезапуска после обновления, как их делает спутник (пути с "\", MONO_IOMAP=all):
-        // Update\ в рабочую папку, затем откат из Reserv\ и отметка неудачи в отчете.
+        // Перезапуск после обновления кодом спутника: экземпляр службы поднимает onRestart(true) в обработчик спутника
+        // (подписан так же, как в Main). Именованные каналы WCF под Mono не передают вызовы, поэтому фабрика канала
+        // к киоску заменена той же по контракту на net.tcp 127.0.0.1; киоск — маленькая программа Integrator.exe
+        // в папке Update\, которую спутник копирует в рабочую папку, запускает и ждет ответа YouLive.
         [Fact]
-        public void UpdateCopiesThenRollsBackFromReservAndRecordsReport()
+        public void RestartAfterUpdateCopiesUpdateStartsKioskAndRecordsSuccess()
         {
             string old = Environment.CurrentDirectory;
             string work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sat-" + Guid.NewGuid().ToString("N"))).FullName;
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string address = "net.tcp://127.0.0.1:" + port + "/ClientService";
+            var binding = new NetTcpBinding(SecurityMode.None);
+            Type program = typeof(NetNamedPipeServiceSattelite).Assembly.GetType("Sattelite.Program");
+            var oldKiosk = new ServiceHost(new GoingDownKiosk());
             try
             {
-                Environment.CurrentDirectory = work;
-                Directory.CreateDirectory(Path.Combine(work, "Update", "config"));
+                Directory.CreateDirectory(Path.Combine(work, "Logs"));
+                Directory.CreateDirectory(Path.Combine(work, "Update"));
                 Directory.CreateDirectory(Path.Combine(work, "Reserv"));
-                File.WriteAllText(Path.Combine(work, "Integrator.exe"), "v1");
-                File.WriteAllText(Path.Combine(work, "Reserv", "Integrator.exe"), "v1");
-                File.WriteAllText(Path.Combine(work, "Update", "Integrator.exe"), "v2");
-                File.WriteAllText(Path.Combine(work, "Update", "config", "new.xml"), "n");
-                UpdateReporter.Add(new UpdateReport { StartUpdateTime = DateTime.Now, UpdateResult = true });
+                File.WriteAllText(Path.Combine(work, "Reserv", "Integrator.exe"), "old");
+                CompileKiosk(Path.Combine(work, "Update", "Integrator.exe"), address);
+                Environment.CurrentDirectory = work;
+                UpdateReporter.Add(new UpdateReport { StartUpdateTime = DateTime.Now });
 
-                string cur = Environment.CurrentDirectory + "\\";
-                Assert.True(FileManager.CopyFiles(cur + "Update\\", cur));
-                Assert.True(FileManager.ClearDirectory(cur + "Update\\"));
-                Assert.Equal("v2", File.ReadAllText(Path.Combine(work, "Integrator.exe")));
-                Assert.Equal("n", File.ReadAllText(Path.Combine(work, "config", "new.xml")));
+                oldKiosk.AddServiceEndpoint(typeof(INetNamedPipeServiceClient), binding, address);
+                oldKiosk.Open();
+                program.GetField("factory", BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, new ChannelFactory<INetNamedPipeServiceClient>(binding, new EndpointAddress(address)));
+                var instance = (NetNamedPipeServiceSattelite)program.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                instance.onRestart += (RestartQuery)Delegate.CreateDelegate(typeof(RestartQuery), program.GetMethod("instance_onRestart", BindingFlags.NonPublic | BindingFlags.Static));
+
+                ((INetNamedPipeServiceSattelite)instance).RestartMe(true);
+
+                string started = Path.Combine(work, "started.txt");
+                Assert.True(File.Exists(started));
+                Assert.Contains("nowaitform", File.ReadAllText(started));
                 Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(work, "Update")));
-
-                string reserv = cur + "Reserv\\";
-                Assert.True(Directory.Exists(reserv));
-                Assert.True(FileManager.CopyFiles(reserv, cur));
-                Assert.True(FileManager.ClearDirectory(reserv));
-                UpdateReport report = UpdateReporter.CurrentReport;
-                report.EndUpdateTime = DateTime.Now;
-                report.UpdateResult = false;
-                report.ErrorExtensionData = "Программа не запустилась и была восстановлена из резерва!";
-                UpdateReporter.Serialize();
-
-                Assert.Equal("v1", File.ReadAllText(Path.Combine(work, "Integrator.exe")));
+                Assert.Equal("old", File.ReadAllText(Path.Combine(work, "Reserv", "Integrator.exe")));
                 using (var fs = File.OpenRead(Path.Combine(work, "UpdateReport.xml")))
                 {
                     var saved = (UpdateReport)new XmlSerializer(typeof(UpdateReport)).Deserialize(fs);
-                    Assert.False(saved.UpdateResult);
-                    Assert.Equal(report.ErrorExtensionData, saved.ErrorExtensionData);
+                    Assert.True(saved.UpdateResult);
                     Assert.NotEqual(default(DateTime), saved.EndUpdateTime);
                 }
+                Assert.Contains("Фиксируем в логах окончание обновления", File.ReadAllText(Path.Combine(work, "Logs", "Sattelite.txt")));
             }
             finally
             {
                 Environment.CurrentDirectory = old;
+                oldKiosk.Abort();
+                string started = Path.Combine(work, "started.txt");
+                if (File.Exists(started))
+                    try { Process.GetProcessById(int.Parse(File.ReadAllText(started).Split(' ')[0])).Kill(); } catch (ArgumentException) { }
                 Directory.Delete(work, true);
             }
+        }
+
+        // Прежний киоск: разрешает перезапуск и по DisposeResource закрывает свою службу.
+        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
+        public class GoingDownKiosk : INetNamedPipeServiceClient
+        {
+            public long[] GetStates() { return new long[0]; }
+            public bool MayBeReebot() { return true; }
+            public bool YouLive() { return false; }
+            public void DisposeResource()
+            {
+                ServiceHost host = (ServiceHost)OperationContext.Current.Host;
+                ThreadPool.QueueUserWorkItem(_ => host.Abort());
+            }
+        }
+
+        // Новый киоск из Update\ (контракт объявлен в нем самом): отмечает запуск с аргументами и отвечает, что жив.
+        private static void CompileKiosk(string exe, string address)
+        {
+            string source = @"
+using System; using System.IO; using System.ServiceModel; using System.Threading;
+namespace Sattelite
+{
+    [ServiceContract]
+    public interface INetNamedPipeServiceClient
+    {
+        [OperationContract] long[] GetStates();
+        [OperationContract] bool MayBeReebot();
+        [OperationContract] bool YouLive();
+        [OperationContract(IsOneWay = true)] void DisposeResource();
+    }
+}
+[ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+public class Kiosk : Sattelite.INetNamedPipeServiceClient
+{
+    public long[] GetStates() { return new long[0]; }
+    public bool MayBeReebot() { return false; }
+    public bool YouLive() { return true; }
+    public void DisposeResource() { }
+    public static void Main(string[] args)
+    {
+        var host = new ServiceHost(new Kiosk());
+        host.AddServiceEndpoint(typeof(Sattelite.INetNamedPipeServiceClient), new NetTcpBinding(SecurityMode.None), """ + address + @""");
+        File.WriteAllText(""started.txt"", System.Diagnostics.Process.GetCurrentProcess().Id + "" "" + string.Join("" "", args));
+        host.Open();
+        Thread.Sleep(TimeSpan.FromMinutes(2));
+    }
+}";
+            var options = new CompilerParameters(new[] { "System.dll", "System.ServiceModel.dll" })
+            { GenerateExecutable = true, OutputAssembly = exe };
+            CompilerResults result = new CSharpCodeProvider().CompileAssemblyFromSource(options, source);
+            Assert.False(result.Errors.HasErrors, string.Join("\n", result.Errors.Cast<CompilerError>()));
         }
 
         // Запуск командой из README: в рабочей папке с Logs\, под xvfb-run, аргумент Hello.
