@@ -39,13 +39,18 @@ namespace pelranix
         /// </summary>
         private static void Append(string fileName, string text)
         {
+            AppendPlain(fileName, string.Format("[{0:HH:mm:ss}]{1}", DateTime.Now, text));
+        }
+
+        private static void AppendPlain(string fileName, string text)
+        {
             try
             {
                 lock (sync)
                 {
                     var dir = Path.Combine(Environment.CurrentDirectory, "Logs");
                     Directory.CreateDirectory(dir);
-                    File.AppendAllText(Path.Combine(dir, fileName), string.Format("[{0:HH:mm:ss}]{1}{2}", DateTime.Now, text, Environment.NewLine), Encoding.Default);
+                    File.AppendAllText(Path.Combine(dir, fileName), text + Environment.NewLine, Encoding.Default);
                 }
             }
             catch { }

@@ -17,3 +17,24 @@ namespace pelranix
         }
     }
 }
+
+namespace pelranix
+{
+    public static partial class Logs
+    {
+        /// <summary>Связи с интернетом нет: выставляется на время цикла обмена с сервером</summary>
+        public static bool LogNotEnableFlag { get; set; }
+
+        /// <summary>Журнал статистики подходов к терминалу за день (Static_dd-MM-yyyy.txt), строка со временем</summary>
+        public static void AddToStaticLog(string line)
+        {
+            Append("Static_" + DateTime.Now.ToString("dd-MM-yyyy") + ".txt", line);
+        }
+
+        /// <summary>То же, но строка пишется без отметки времени</summary>
+        public static void AddToStaticLogWithoutDate(string line)
+        {
+            AppendPlain("Static_" + DateTime.Now.ToString("dd-MM-yyyy") + ".txt", line);
+        }
+    }
+}
