@@ -26,7 +26,7 @@ namespace pelranix
     }
 
     /// <summary>Настройки реальной фискализации (config\RealFiscalization.xml)</summary>
-    public class RealFiscalSettingsManager
+    public partial class RealFiscalSettingsManager
     {
         const string FileName = "config\\RealFiscalization.xml";
 
