@@ -15,7 +15,7 @@ namespace devices
     public class CashCodeSM : ComPortDevice, IWallet
     {
         private const byte SYNC = 0x02, ADR = 0x03;
-        private const byte ACK = 0x00, RESET = 0x30, POLL = 0x33, ENABLE_BILL_TYPES = 0x34, STACK = 0x35, RETURN = 0x36, GET_BILL_TABLE = 0x41;
+        private const byte ACK = 0x00, RESET = 0x30, POLL = 0x33, ENABLE_BILL_TYPES = 0x34, STACK = 0x35, RETURN = 0x36, GET_BILL_TABLE = 0x41, DOWNLOAD = 0x50;
 
         /// <summary>
         /// Номиналы по типам купюр из таблицы купюр валидатора
@@ -161,6 +161,26 @@ namespace devices
                 table[i] = (exp & 0x80) != 0 ? (uint)(r[i * 5] / Math.Pow(10, exp & 0x7F)) : (uint)(r[i * 5] * Math.Pow(10, exp));
             }
             return table;
+        }
+
+        /// <summary>Прошивка записана полностью</summary>
+        public bool isSuccessDownload { get; private set; }
+
+        /// <summary>
+        /// Запись прошивки: каждый блок командой DOWNLOAD (номер блока, 2 байта, старший первым, и данные);
+        /// валидатор подтверждает блок ACK. Нет ответа или отказ - FirmwareException, запись прерывается.
+        /// </summary>
+        public void MakeUpdate(List<byte[]> segments)
+        {
+            isSuccessDownload = false;
+            for (int i = 0; i < segments.Count; i++)
+            {
+                byte[] r = Exchange(DOWNLOAD, new[] { (byte)(i >> 8), (byte)i }.Concat(segments[i]).ToArray());
+                if (r == null || r.Length != 1 || r[0] != ACK)
+                    throw new pelranix.Firmware.FirmwareException("Валидатор не принял блок " + i + " прошивки");
+            }
+            Exchange(RESET);
+            isSuccessDownload = true;
         }
 
         /// <summary>

@@ -5,7 +5,15 @@ namespace pelranix.Enums
     {
         Normal,
         FR,
-        FRNoMoney
+        FRNoMoney,
+        /// <summary>Фискальный сервер</summary>
+        FiscalServer,
+        IntegratorPlusFiscalServer = FiscalServer,
+        /// <summary>Виртуальная ЭКЛЗ</summary>
+        VirtualEklz,
+        VirtualeKLZ = VirtualEklz,
+        Viacks = VirtualEklz,
+        VELRELIN
     }
 }
 
@@ -16,7 +24,13 @@ namespace pelranix
     {
         NA,
         EmulReceipt,
-        RealFiscalization
+        RealFiscalization,
+        Cheque,
+        Tag1008,
+        ZReport,
+        pfmCommon,
+        pfmPup,
+        pfmZonal
     }
 
     /// <summary>Задания терминала (коды заданий сервера)</summary>
@@ -24,6 +38,21 @@ namespace pelranix
     {
         /// <summary>Обновление программы (задание 55)</summary>
         Update = 55
+    }
+
+    /// <summary>Внешние события автомата состояний страниц</summary>
+    public enum SMExternalEventType
+    {
+        ExtPayNext = 1,
+        ExtInkass = 2,
+        ExtClose = 3
+    }
+
+    public class ExternalEventArgs : System.EventArgs
+    {
+        public ExternalEventArgs(int eventType) { EventType = eventType; }
+
+        public int EventType { get; private set; }
     }
 
     public delegate void NoParamsDelegate();
