@@ -50,7 +50,8 @@ namespace pelranix
     }
 
     /// <summary>Параметры фискализации терминала, присланные сервером (XML с корнем Fiscalization)</summary>
-    public class Fiscalization
+    [XmlRoot("Fiscalization")]
+    public class FiscalizationSettings
     {
         public FiscalServerParams FiscalServer { get; set; }
         public VirtualEklzParams VirtualEklz { get; set; }
@@ -91,7 +92,7 @@ namespace pelranix
                     try
                     {
                         if (File.Exists(XmlFile.PathOf(FileName)))
-                            instance.Fiscalization = XmlFile.Load<Fiscalization>(FileName);
+                            instance.Fiscalization = XmlFile.Load<FiscalizationSettings>(FileName);
                     }
                     catch (Exception ex)
                     {
@@ -102,7 +103,7 @@ namespace pelranix
             }
         }
 
-        public Fiscalization Fiscalization { get; private set; }
+        public FiscalizationSettings Fiscalization { get; private set; }
 
         public bool IsFiscalServerExists { get { return Fiscalization != null && Fiscalization.FiscalServer != null; } }
 
@@ -112,7 +113,7 @@ namespace pelranix
         public void ApplySettingsFromServer(string xml)
         {
             using (StringReader sr = new StringReader(xml))
-                Fiscalization = (Fiscalization)new XmlSerializer(typeof(Fiscalization)).Deserialize(sr);
+                Fiscalization = (FiscalizationSettings)new XmlSerializer(typeof(FiscalizationSettings)).Deserialize(sr);
             XmlFile.Save(FileName, Fiscalization);
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
 
 namespace pelranix
 {
@@ -21,12 +23,60 @@ namespace pelranix
         /// <summary>Показать или скрыть погоду на страницах</summary>
         public event Action<bool> onWeatherChanged;
 
+        const string FileName = "config\\weather.xml";
+        DateTime actualTime = DateTime.MinValue;
+
+        WeatherManager()
+        {
+            try
+            {
+                if (File.Exists(XmlFile.PathOf(FileName)))
+                    Apply(File.ReadAllText(XmlFile.PathOf(FileName)));
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog("Чтение погоды", ex);
+            }
+        }
+
+        /// <summary>Время, на которое получен прогноз (DateTime.MinValue - прогноза нет)</summary>
+        public DateTime GetActualWeatherTime()
+        {
+            return actualTime;
+        }
+
+        /// <summary>Новый прогноз с сервера (XML: Weather с атрибутами City и Time, по элементу Day на день)</summary>
+        public void ReloadWeather(string xml)
+        {
+            Apply(xml);
+            File.WriteAllText(XmlFile.PathOf(FileName), xml);
+            VisualizeWeather(true);
+        }
+
+        void Apply(string xml)
+        {
+            WeatherData data;
+            using (StringReader sr = new StringReader(xml))
+                data = (WeatherData)new XmlSerializer(typeof(WeatherData)).Deserialize(sr);
+            City = data.City;
+            Weather = data.Days;
+            actualTime = data.Time;
+        }
+
         public void VisualizeWeather(bool show)
         {
             Action<bool> handler = onWeatherChanged;
             if (handler != null)
                 handler(show);
         }
+    }
+
+    [XmlRoot("Weather")]
+    public class WeatherData
+    {
+        [XmlAttribute] public string City { get; set; }
+        [XmlAttribute] public DateTime Time { get; set; }
+        [XmlElement("Day")] public List<WeatherItem> Days { get; set; }
     }
 
     /// <summary>Прогноз на один день: температура, ветер (м/с), давление (мм рт. ст.) и картинка</summary>
