@@ -288,10 +288,10 @@ namespace Integrator
                         }
                         try
                         {
-                            if (ValidatorEfficiency.ValidatorEfficiencyFacade.ExistsStatistic &&
+                            if (pelranix.ValidatorEfficiency.ValidatorEfficiencyFacade.ExistsStatistic &&
                                 !validator_name.Contains("%"))
                             {
-                                double efficiency = ValidatorEfficiency.ValidatorEfficiencyFacade.Efficiency;
+                                double efficiency = pelranix.ValidatorEfficiency.ValidatorEfficiencyFacade.Efficiency;
                                 validator_name = validator_name+"("+efficiency.ToString("f2")+"%)";
                             }
                         }
@@ -2336,10 +2336,10 @@ namespace Integrator
                             {
                                 try
                                 {
-                                    ThirdButtonTemplate.ThirdButtonTemplate template = WebService.GetThirdButtonTemplate();
+                                    pelranix.ThirdButtonTemplate.ThirdButtonTemplate template = WebService.GetThirdButtonTemplate();
                                     if (!string.IsNullOrEmpty(template.Name) && template.Providers != null)
                                     {
-                                        ThirdButtonTemplate.ThirdButtonTemplateManager.Instance.SaveTemplate(template);
+                                        pelranix.ThirdButtonTemplate.ThirdButtonTemplateManager.Instance.SaveTemplate(template);
                                         IntegratorGlobalSettings.ButtonType = ThirdButtonType;
                                         IntegratorGlobalSettings.ThirdButtonIsChanged = true;
                                         clientsettings.ThirdButtonCurrent = answer;

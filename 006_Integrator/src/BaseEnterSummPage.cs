@@ -127,7 +127,7 @@ namespace Integrator
             // unsubscribed in Dispose or old pages keep updating.
             Application.onEscrow += HandleCall;
             
-            if (page2 != null && Application.clientsettings.LegalSupport && Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer)
+            if (page2 != null && Application.clientsettings.LegalSupport && Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer)
             {
                 page2.SetLegalSupport();
             }
@@ -210,7 +210,7 @@ namespace Integrator
         protected bool IsFiscalOnlineRequired()
         {
             bool fiscalOnline = false;
-            if (Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer
+            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer
                 && FiscalizationSettingsManager.Instance.IsFiscalServerExists)
             {
                 var fsp = pelranix.FiscalizationSettingsManager.Instance.Fiscalization.FiscalServer;
@@ -235,7 +235,7 @@ namespace Integrator
         protected bool IsFiscalPreviewRequired()
         {
             bool isFiscalPreview = false;
-            if (Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer
+            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer
                     && FiscalizationSettingsManager.Instance.IsFiscalServerExists)
             {
                 var fsp = pelranix.FiscalizationSettingsManager.Instance.Fiscalization.FiscalServer;
@@ -249,7 +249,7 @@ namespace Integrator
         protected bool IsLegalSupportFiscalServer()
         {
             bool retVal = false;
-            if (Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer &&
+            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer &&
                 Application.clientsettings.LegalSupport)
             {
                 retVal = true;

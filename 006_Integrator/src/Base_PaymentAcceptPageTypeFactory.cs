@@ -729,7 +729,7 @@ namespace Integrator
                             // Precedence makes this read as (DoFiscalOperation &&
                             // FiscalizationTrue) || Viacks mode. Viacks mode therefore always
                             // builds the receipt as fiscal.
-                            if (Application.DoFiscalOperation && (FiscalizationTrue != false) || Application.clientsettings.IntegratorWorkMode == IntegratorWorkMode.Viacks)
+                            if (Application.DoFiscalOperation && (FiscalizationTrue != false) || Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.VirtualEklz)
                                 PrintCheck = true;
                         }
 
@@ -853,7 +853,7 @@ namespace Integrator
 
                             // In Viacks mode, a receipt printed through the virtual register
                             // replaces the plain print.
-                            if (Application.clientsettings.IntegratorWorkMode == IntegratorWorkMode.Viacks && PrintVirtualEklzFiscalCheck(text))
+                            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.VirtualEklz && PrintVirtualEklzFiscalCheck(text))
                                 return;
 
 

@@ -8,11 +8,9 @@ namespace pelranix.Enums
         FRNoMoney,
         /// <summary>Фискальный сервер</summary>
         FiscalServer,
-        IntegratorPlusFiscalServer = FiscalServer,
         /// <summary>Виртуальная ЭКЛЗ</summary>
         VirtualEklz,
         VirtualeKLZ = VirtualEklz,
-        Viacks = VirtualEklz,
         VELRELIN
     }
 }

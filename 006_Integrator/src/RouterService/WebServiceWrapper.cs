@@ -11,6 +11,7 @@ using ClientServer;
 using ClientServer.LorraRel;
 using ClientServer.RenneBex;
 using pelranix.ThirdButtonTemplate;
+using ThirdButtonTemplate = pelranix.ThirdButtonTemplate.ThirdButtonTemplate;
 using ClientServer.KzFiscalization.DTO;
 
 namespace RouterService
