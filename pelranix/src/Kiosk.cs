@@ -285,15 +285,3 @@ namespace pelranix.ValidatorEfficiency
         }
     }
 }
-
-namespace pelranix
-{
-    /// <summary>Режим онлайн-проверки номера для провайдера (присылает сервер)</summary>
-    public class OnlineCheckItem
-    {
-        /// <summary>Идентификатор провайдера</summary>
-        public long ID { get; set; }
-        /// <summary>true - номер проверяется на сервере перед оплатой</summary>
-        public bool Value { get; set; }
-    }
-}
