@@ -17,6 +17,9 @@ namespace Tests.Devices
         public readonly Queue<byte> Inserted = new Queue<byte>();
         public readonly List<byte[]> Enables = new List<byte[]>();
         public readonly List<byte> Returned = new List<byte>();
+        /// <summary>Firmware blocks received by DOWNLOAD (50h); blocks from RefuseBlock on get an invalid-command answer</summary>
+        public readonly List<byte[]> Downloaded = new List<byte[]>();
+        public int RefuseBlock = int.MaxValue;
         private bool enabled;
         private byte[] state = { 0x19 };
 
@@ -47,6 +50,12 @@ namespace Tests.Devices
                 case 0x36:
                     Returned.Add(state[1]);
                     state = new byte[] { 0x14 };
+                    break;
+                case 0x50:
+                    if ((body[1] << 8 | body[2]) >= RefuseBlock)
+                        reply = new byte[] { 0x30 };
+                    else
+                        Downloaded.Add(body.Skip(3).ToArray());
                     break;
                 case 0x33:
                     reply = state;
@@ -79,6 +88,40 @@ namespace Tests.Devices
 
     public class CashCodeSMTests
     {
+        [Fact]
+        public void FirmwareFromIntelHexIsWrittenBlockByBlockAndRefusalStopsIt()
+        {
+            string hex = System.IO.Path.GetTempFileName();
+            // 130 bytes at 0000h (two 128-byte blocks, the second padded with FFh), then end of file
+            var lines = new List<string>();
+            for (int a = 0; a < 130; a += 10)
+            {
+                byte[] rec = new byte[] { 10, (byte)(a >> 8), (byte)a, 0 }.Concat(Enumerable.Range(a, 10).Select(x => (byte)x)).ToArray();
+                lines.Add(":" + string.Concat(rec.Concat(new[] { (byte)(-rec.Sum(b => b) & 0xFF) }).Select(b => b.ToString("X2"))));
+            }
+            lines.Add(":00000001FF");
+            System.IO.File.WriteAllLines(hex, lines);
+            var fw = new pelranix.Firmware.Firmware_CashCode(hex);
+            fw.Compile();
+            Assert.True(fw.IsOk);
+            Assert.Equal(2, fw.DataSegments.Count);
+
+            var validator = new CCNetStandIn();
+            using (var pair = new PtyPair(validator.Step))
+            {
+                var wallet = new CashCodeSM(pair.DriverPort);
+                wallet.MakeUpdate(fw.DataSegments);
+                Assert.True(wallet.isSuccessDownload);
+                Assert.Equal(Enumerable.Range(0, 130).Select(x => (byte)x).Concat(Enumerable.Repeat((byte)0xFF, 126)), validator.Downloaded.SelectMany(b => b));
+
+                validator.RefuseBlock = 1;
+                Assert.Throws<pelranix.Firmware.FirmwareException>(() => wallet.MakeUpdate(fw.DataSegments));
+                Assert.False(wallet.isSuccessDownload);
+            }
+            System.IO.File.WriteAllLines(hex, new[] { ":0100000041BF" });
+            Assert.Throws<pelranix.Firmware.FirmwareException>(() => new pelranix.Firmware.Firmware_CashCode(hex).Compile());
+        }
+
         [Fact]
         public void InsertedNoteIsCreditedWithItsNominalAndRefusedOneReturned()
         {
