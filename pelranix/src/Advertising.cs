@@ -143,7 +143,7 @@ namespace pelranix
             Directory.CreateDirectory(target);
             foreach (KeyValuePair<int, string> file in files)
             {
-                string source = Path.Combine(tempDirectory, file.Value.TrimStart('\\', '/'));
+                string source = tempDirectory + file.Value;
                 foreach (string old in Directory.GetFiles(target, file.Key + ".*"))
                     File.Delete(old);
                 File.Copy(source, Path.Combine(target, file.Key + Path.GetExtension(source)), true);
