@@ -34,6 +34,8 @@ namespace pelranix
         public long Region { get { return Get("Region", 0L); } set { Set("Region", value); } }
         public string AdressLS { get { return Get("AdressLS", string.Empty); } set { Set("AdressLS", value); } }
         public string AdvertisingGUID { get { return Get("AdvertisingGUID", string.Empty); } set { Set("AdvertisingGUID", value); } }
+        /// <summary>Адреса процессингового сервера через ';' (первый - основной), например http://127.0.0.1:8083/service.svc</summary>
+        public string RouterServices { get { return Get("RouterServices", string.Empty); } set { Set("RouterServices", value); } }
         public string City { get { return Get("City", string.Empty); } set { Set("City", value); } }
         public string FirmwareName { get { return Get("FirmwareName", string.Empty); } set { Set("FirmwareName", value); } }
         public string PinPadPort { get { return Get("PinPadPort", string.Empty); } set { Set("PinPadPort", value); } }
