@@ -116,7 +116,7 @@ namespace Tests.RouterExchange
         }
 
         [Fact]
-        public void PingGetsTheTasksHeldForTheTerminalOnce()
+        public void PingGetsTheHeldTasksAndTheCommissionsTaskUntilTheCommissionsAreTaken()
         {
             using (var server = new StandIn())
             {
@@ -124,6 +124,11 @@ namespace Tests.RouterExchange
                 var ping = new Ping21RequestMapper(new long[] { 1, 4 }, 3, 700, 12.5m, -70, "wpf", "Default", TerminalId, 2, 10);
                 Send(builder, ping);
                 Assert.Equal(new long[] { 1003, 25 }, ping.Tasks);
+
+                // части 5.1 сжаты в строку через Encoding.Default: без потерь только в однобайтовой кодировке Windows, не в UTF-8 Mono
+                var commissions = new ComissionRequestMapper(TerminalId);
+                Send(builder, commissions);
+                Assert.Equal(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "commissions.xml")), commissions.XMLComissions);
 
                 var again = new Ping22RequestMapper(new long[] { 1 }, TerminalId);
                 Send(builder, again);
