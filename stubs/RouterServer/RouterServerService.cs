@@ -64,8 +64,8 @@ namespace RouterServer
             decimal balance = terminal == null ? 0m : terminal.Balance;
             decimal overdraft = terminal == null ? 0m : terminal.Overdraft;
             string salt = Security.GetRandomBigPassword();
-            string sign = terminal == null ? salt
-                : Security.GetSignForResponse(Security.Get_MD5(terminal.Password), terminal.Login, code.ToString(), balance.ToString().Replace(',', '.'), overdraft.ToString().Replace(',', '.'), salt);
+            string sign = Security.GetSignForResponse(terminal == null ? string.Empty : Security.Get_MD5(terminal.Password), terminal == null ? string.Empty : terminal.Login,
+                code.ToString(), balance.ToString().Replace(',', '.'), overdraft.ToString().Replace(',', '.'), salt);
             return MessageFactory<Response>.SetMessageFromObject("*", new Response(new ResponseHeader(code, balance, overdraft, salt, sign), body), MessageVersion.Soap11);
         }
 
@@ -78,6 +78,7 @@ namespace RouterServer
                 case "2.0": return new Response_Ping { Tasks = Ping(terminal, (Request_Ping)dto) };
                 case "2.1": return new Response_Ping21 { Tasks = Ping(terminal, (Request_Ping)dto) };
                 case "2.2": return new Response_Ping22 { Tasks = Ping(terminal, (Request_Ping)dto) };
+                case "7.2": return Authorize(terminal, (Request_LastTransactionAndReceipt_72)dto);
                 case "9.0": return OnlineCheck((Request_OnlineCheck)dto);
                 case "5.0":
                     terminal.CommissionsTaken = File.GetLastWriteTimeUtc(data.CommissionsPath);
@@ -132,6 +133,18 @@ namespace RouterServer
             long[] tasks = terminal.Tasks.ToArray();
             terminal.Tasks.Clear();
             return tasks;
+        }
+
+        /// <summary>
+        /// Авторизация терминала (7.2): подпись логина и пароля персоны со случайной строкой терминала;
+        /// в ответе - последние номера транзакции и чека из принятых сервером платежей терминала.
+        /// </summary>
+        private BaseDTO Authorize(ServerData.Terminal terminal, Request_LastTransactionAndReceipt_72 auth)
+        {
+            bool signed = auth.LoginPerson == terminal.Login && auth.SignForCheck == Security.GetSignForAuthorize(terminal.Login, terminal.Password, auth.Salt);
+            long transaction = terminal.Payments.Keys.DefaultIfEmpty(0).Max();
+            long receipt = terminal.Payments.Values.Select(p => p.ReceiptNumber).DefaultIfEmpty(0).Max();
+            return new Response_LastTransactionAndReceipt_72(transaction, receipt, signed);
         }
 
         private BaseDTO OnlineCheck(Request_OnlineCheck check)
