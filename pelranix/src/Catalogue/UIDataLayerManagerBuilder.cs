@@ -14,7 +14,8 @@ namespace pelranix
     /// вложенный Visual - IntVisualization (название и картинка), вложенный ProfilesProvider - лимиты
     /// провайдера. Parent группы и Group провайдера - номера групп (GroupID, 0 - корень).
     /// IntGroup.Notes задаёт вид группы (Mobile, MobileSng, Bank, Internet, Entertainment, Bukmeker,
-    /// Game, ZKX); IntProvider может нести ProviderType и NeedPaymentSplit.
+    /// Game, ZKX); IntProvider может нести ProviderType и NeedPaymentSplit. OnLineCheckNumber:
+    /// 0 - без проверки, 1 - онлайн-проверка, 2 - строгая проверка.
     /// </summary>
     public class UIDataLayerManagerBuilder
     {
@@ -59,6 +60,8 @@ namespace pelranix
             }
 
             UIDataLayerManager manager = new UIDataLayerManager(isVtbTerminal);
+            HashSet<string> strongCheck = new HashSet<string>();
+            List<string> noCommission = new List<string>();
             Dictionary<IntGroup, MenuItem> groupItems = new Dictionary<IntGroup, MenuItem>();
             foreach (IntGroup g in groups.Values)
             {
@@ -96,6 +99,8 @@ namespace pelranix
                 };
                 item.SetKeyboardType((KeyBoardType)p.Keyboard);
                 manager.Add(item, groupItems[p.Group]);
+                if (p.OnLineCheckNumber == 2) strongCheck.Add(p.ServiceID);
+                if (limits.NoComission) noCommission.Add(p.ServiceID);
             }
 
             if (customProviders != null)
@@ -109,6 +114,8 @@ namespace pelranix
                     manager.Add(item, groupItems[g]);
                 }
 
+            OnlineCheckListRU.Services = strongCheck;
+            NoCommissionKZProvider.Services = noCommission;
             manager.CurrentTheme = theme;
             return manager;
         }
