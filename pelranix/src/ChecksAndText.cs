@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using ClientServer;
 
@@ -7,23 +9,167 @@ namespace pelranix
     /// <summary>Тексты чеков для печати</summary>
     public static class ChecksAndText
     {
-        /// <summary>Чек платежа</summary>
-        public static string GetCheckText(string transaction, string receipt, DateTime date, decimal paid, decimal credited, string number,
-            string terminalId, string provider, string performer, string inn, string phone, string address, string addInfo,
-            bool shortCheck, bool longCheck, Country country, int printEmptyLine, string theme, int copies, string supportPhone,
-            string extra1, string extra2, string extra3, bool flag1, string extra4, bool flag2)
+        /// <summary>Признак ветки агента Artex: в чеке агент назван платёжным субагентом</summary>
+        public static bool IsArtex { get; set; }
+
+        /// <summary>Курс доллара от сервера (для платежей в валюте)</summary>
+        public static decimal UsdCourse { get; set; }
+
+        /// <summary>Заголовок предварительного (нефискального) чека перед фискализацией</summary>
+        public static string FiscalPreviewText
+        {
+            get { return "ПРЕДВАРИТЕЛЬНЫЙ ЧЕК" + Environment.NewLine + "Не является фискальным документом" + Environment.NewLine; }
+        }
+
+        /// <summary>Основания платежа по свободным реквизитам: название → код в номере счёта</summary>
+        public static IEnumerable<KeyValuePair<string, string>> FreeRequisitesBaseReason
+        {
+            get
+            {
+                return new[]
+                {
+                    new KeyValuePair<string, string>("Оплата товаров и услуг", "1"),
+                    new KeyValuePair<string, string>("Оплата налогов и сборов", "2"),
+                    new KeyValuePair<string, string>("Перевод средств", "3"),
+                    new KeyValuePair<string, string>("Погашение кредита", "4"),
+                    new KeyValuePair<string, string>("Прочее", "5")
+                };
+            }
+        }
+
+        /// <summary>
+        /// Чек платежа. customText (текст кастомного провайдера) заменяет строку номера счёта;
+        /// ksFactoryNumber и ndsAccount печатаются, если заданы (не "Default"); printEmptyLine -
+        /// пустые строки в конце. theme и groupId на текст не влияют.
+        /// </summary>
+        public static string GetCheckText(string transaction, string receipt, DateTime date, decimal amountFrom, decimal amountTo, string account,
+            string terminalId, string provider, string performer, string performerInn, string ownerPhone, string address, string addText,
+            bool shortCheck, bool longCheck, Country country, int printEmptyLine, int? theme, int groupId, string supportPhone = "",
+            string customText = null, string ksFactoryNumber = "Default", string ndsAccount = "Default", bool legalSupport = false,
+            string addressLS = "", bool printCheck = false)
         {
             StringBuilder sb = new StringBuilder();
+            PaymentLines(sb, transaction, receipt, date.ToString("dd.MM.yyyy HH:mm:ss"), amountFrom, amountTo, account, terminalId, provider,
+                performer, performerInn, ownerPhone, address, addText, shortCheck, longCheck, country, supportPhone, customText,
+                ksFactoryNumber, ndsAccount, legalSupport, addressLS, printCheck);
+            return End(sb, printEmptyLine);
+        }
+
+        /// <summary>Чек платежа для шаблона фискального регистратора: дата без секунд</summary>
+        public static string GetCheckText_TemplateDate(string transaction, string receipt, DateTime date, decimal amountFrom, decimal amountTo, string account,
+            string terminalId, string provider, string performer, string performerInn, string ownerPhone, string address, string addText,
+            bool shortCheck, bool longCheck, Country country, int printEmptyLine, int? theme, int groupId, string supportPhone = "",
+            string customText = null, string ksFactoryNumber = "Default", string ndsAccount = "Default", bool legalSupport = false,
+            string addressLS = "", bool printCheck = false)
+        {
+            StringBuilder sb = new StringBuilder();
+            PaymentLines(sb, transaction, receipt, date.ToString("dd.MM.yyyy HH:mm"), amountFrom, amountTo, account, terminalId, provider,
+                performer, performerInn, ownerPhone, address, addText, shortCheck, longCheck, country, supportPhone, customText,
+                ksFactoryNumber, ndsAccount, legalSupport, addressLS, printCheck);
+            return End(sb, printEmptyLine);
+        }
+
+        /// <summary>
+        /// Текст платежа для терминала с фискальным накопителем: суммы, дату и номер чека печатает
+        /// сам регистратор, в тексте - сведения о платёжном агенте, поставщике и платеже.
+        /// </summary>
+        public static string GetCheckText_ForTerminalFA(string transaction, string receipt, DateTime date, decimal amountFrom, decimal amountTo, string account,
+            string terminalId, string provider, string performer, string performerInn, string ownerPhone, string address, string addText,
+            bool shortCheck, bool longCheck, Country country, int printEmptyLine, int? theme, int groupId, string supportPhone = "",
+            string customText = null, string ksFactoryNumber = "Default", string ndsAccount = "Default", bool legalSupport = false,
+            string addressLS = "", bool printCheck = false)
+        {
+            StringBuilder sb = new StringBuilder();
+            Lines(sb, IsArtex ? "ПЛАТЕЖНЫЙ СУБАГЕНТ" : "ПЛАТЕЖНЫЙ АГЕНТ", performer, Labelled("ИНН: ", performerInn), address,
+                Labelled("Тел.: ", ownerPhone), "Терминал: " + terminalId, "Транзакция № " + transaction, "Поставщик: " + provider,
+                string.IsNullOrEmpty(customText) ? new AccountNumberFormater(amountTo).GetAccountNumberLabel(account) : customText,
+                Labelled("Вознаграждение агента: ", Money(amountFrom - amountTo, country)));
+            Extras(sb, addText, longCheck, supportPhone, ksFactoryNumber, ndsAccount, legalSupport, addressLS);
+            return End(sb, printEmptyLine);
+        }
+
+        static void PaymentLines(StringBuilder sb, string transaction, string receipt, string date, decimal amountFrom, decimal amountTo,
+            string account, string terminalId, string provider, string performer, string performerInn, string ownerPhone, string address,
+            string addText, bool shortCheck, bool longCheck, Country country, string supportPhone, string customText, string ksFactoryNumber,
+            string ndsAccount, bool legalSupport, string addressLS, bool printCheck)
+        {
+            Lines(sb, printCheck ? "КАССОВЫЙ ЧЕК" : "КВИТАНЦИЯ");
             if (!shortCheck)
-                Lines(sb, performer, "ИНН: " + inn, address, "Тел.: " + phone);
-            Lines(sb, "Терминал: " + terminalId, "Чек № " + receipt, "Транзакция № " + transaction, date.ToString("dd.MM.yyyy HH:mm:ss"),
-                "Услуга: " + provider, "Номер: " + number, "Принято: " + paid.ToString("0.00"), "Зачислено: " + credited.ToString("0.00"));
-            if (longCheck) Lines(sb, addInfo);
-            if (!string.IsNullOrEmpty(supportPhone)) Lines(sb, "Телефон поддержки: " + supportPhone);
-            string text = End(sb, printEmptyLine);
-            StringBuilder all = new StringBuilder();
-            for (int i = 0; i < Math.Max(copies, 1); i++) all.Append(text);
-            return all.ToString();
+                Lines(sb, IsArtex ? "Платежный субагент:" : null, performer, Labelled("ИНН: ", performerInn), address, Labelled("Тел.: ", ownerPhone));
+            Lines(sb, "Терминал: " + terminalId, "Чек № " + receipt, "Транзакция № " + transaction, date, "Услуга: " + provider,
+                string.IsNullOrEmpty(customText) ? new AccountNumberFormater(amountTo).GetAccountNumberLabel(account) : customText,
+                "Принято: " + Money(amountFrom, country), "Зачислено: " + Money(amountTo, country), "Комиссия: " + Money(amountFrom - amountTo, country));
+            Extras(sb, addText, longCheck, supportPhone, ksFactoryNumber, ndsAccount, legalSupport, addressLS);
+        }
+
+        static void Extras(StringBuilder sb, string addText, bool longCheck, string supportPhone, string ksFactoryNumber, string ndsAccount,
+            bool legalSupport, string addressLS)
+        {
+            if (longCheck) Lines(sb, addText);
+            Lines(sb, Labelled("ЗН КС: ", Given(ksFactoryNumber)), Labelled("Счет НДС: ", Given(ndsAccount)),
+                legalSupport ? Labelled("Юридическая поддержка: ", addressLS) : null, Labelled("Телефон поддержки: ", supportPhone));
+        }
+
+        static string Given(string value)
+        {
+            return value == "Default" ? null : value;
+        }
+
+        static string Labelled(string label, string value)
+        {
+            return string.IsNullOrEmpty(value) ? null : label + value;
+        }
+
+        /// <summary>Сумма в валюте страны</summary>
+        static string Money(decimal amount, Country country)
+        {
+            string currency;
+            switch (country)
+            {
+                case Country.KZ: currency = "тенге"; break;
+                case Country.TM: currency = "манат"; break;
+                case Country.Belarus: currency = "бел. руб."; break;
+                case Country.Ukraine: currency = "грн."; break;
+                case Country.DE: currency = "EUR"; break;
+                default: currency = "руб."; break;
+            }
+            return amount.ToString("0.00", CultureInfo.InvariantCulture) + " " + currency;
+        }
+
+        /// <summary>Сдача, зачисленная на телефон</summary>
+        public static string GetChangeText(string number, decimal changeFrom, decimal changeTo, decimal commission, string provider)
+        {
+            StringBuilder sb = new StringBuilder();
+            Lines(sb, "СДАЧА", "Услуга: " + provider, "Номер: " + number, "Сдача: " + Money(changeFrom, Country.RU),
+                "Комиссия: " + Money(commission, Country.RU), "Зачислено: " + Money(changeTo, Country.RU));
+            return sb.ToString();
+        }
+
+        /// <summary>Чек платежа неизвестному провайдеру (услуга не определена, деньги на счёте терминала)</summary>
+        public static string GetUnknownText(long receipt, long transaction, long terminalId, DateTime date, string account, decimal amountFrom, decimal amountTo)
+        {
+            StringBuilder sb = new StringBuilder();
+            Lines(sb, "ПЛАТЕЖ НЕ ОПРЕДЕЛЕН", "Терминал: " + terminalId, "Чек № " + receipt, "Транзакция № " + transaction,
+                date.ToString("dd.MM.yyyy HH:mm:ss"), "Номер: " + account, "Принято: " + Money(amountFrom, Country.RU),
+                "К зачислению: " + Money(amountTo, Country.RU), "Сохраните чек до зачисления платежа");
+            return sb.ToString();
+        }
+
+        /// <summary>Чек пополнения карты QIWI</summary>
+        public static string GetQWPCardText(long receipt, long transaction, long terminalId, DateTime date, string account, decimal amountFrom, decimal amountTo)
+        {
+            StringBuilder sb = new StringBuilder();
+            Lines(sb, "ПОПОЛНЕНИЕ КАРТЫ QIWI", "Терминал: " + terminalId, "Чек № " + receipt, "Транзакция № " + transaction,
+                date.ToString("dd.MM.yyyy HH:mm:ss"), "Карта: " + account, "Принято: " + Money(amountFrom, Country.RU),
+                "Зачислено: " + Money(amountTo, Country.RU));
+            return sb.ToString();
+        }
+
+        /// <summary>Уведомление о плате за пользование терминалом (платежи до 200)</summary>
+        public static string GetPaymentForTerminalText()
+        {
+            return "ПЛАТА ЗА ПОЛЬЗОВАНИЕ ТЕРМИНАЛОМ" + Environment.NewLine +
+                "С платежа взимается плата за пользование терминалом" + Environment.NewLine;
         }
 
         /// <summary>Чек купюрной инкассации (восемь позиций номиналов)</summary>

@@ -13,15 +13,21 @@ namespace pelranix
             public string Login;
             public string Password;
             public long Terminal_id;
-            public string PasswordMD;
+            public string PasswordMD5;
             public string Salt;
+
+            /// <summary>Пароль для подписи запросов и ответов сервера: сервер знает MD5 пароля</summary>
+            public string PasswordForSign { get { return PasswordMD5; } }
+
+            /// <summary>Пароль для подписи объектов, которые терминал подписывает сам (тот же MD5 пароля)</summary>
+            public string PasswordForSelfSignedObject { get { return PasswordMD5; } }
         }
 
         public static PersonDataInfo Data { get; private set; }
 
         public static void SaveData(string login, string password, long terminalId, string passwordMD, string salt)
         {
-            PersonDataInfo data = new PersonDataInfo { Login = login, Password = password, Terminal_id = terminalId, PasswordMD = passwordMD, Salt = salt };
+            PersonDataInfo data = new PersonDataInfo { Login = login, Password = password, Terminal_id = terminalId, PasswordMD5 = passwordMD, Salt = salt };
             DataFile.Save("person.dat", data);
             Data = data;
         }

@@ -18,6 +18,22 @@ namespace pelranix
             public bool Was_auth;
             public string Login;
             public bool IsCreditPayTerminal;
+
+            /// <summary>Следующие номера транзакции и чека (для очередного платежа); сохраняется сразу</summary>
+            public void Increment()
+            {
+                lock (this)
+                {
+                    Last_transaction++;
+                    Last_receipt++;
+                    DataFile.Save("terminal.dat", this);
+                }
+            }
+
+            public void SetLastTransaction(long transaction) { lock (this) { Last_transaction = transaction; DataFile.Save("terminal.dat", this); } }
+            public void SetLastReceipt(long receipt) { lock (this) { Last_receipt = receipt; DataFile.Save("terminal.dat", this); } }
+            public void SetAccount(decimal account) { lock (this) { Account = account; DataFile.Save("terminal.dat", this); } }
+            public void SetOverdraft(decimal overdraft) { lock (this) { Overdraft = overdraft; DataFile.Save("terminal.dat", this); } }
         }
 
         public static TerminalDataInfo Data { get; private set; }
