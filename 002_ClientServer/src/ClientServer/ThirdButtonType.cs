@@ -5,6 +5,9 @@ namespace ClientServer
     /// </summary>
     public enum ThirdButtonType
     {
+        /// <summary>The server set no third button (its answer 0): the theme's default button</summary>
+        None = 0,
+        ThirdDefault = None,
         Entertainment = 1,
         Bukmeker = 2,
         Game = 3,
@@ -16,6 +19,9 @@ namespace ClientServer
         LorraRel = 9,
         FMS = 10,
         Insurance = 11,
-        ZkhIrkutsk = 12
+        ZkhIrkutsk = 12,
+        SlotLotoStatus = 13,
+        /// <summary>One-provider button built from the third-button template</summary>
+        ANNA_PravobrezhneOneProvider = 14
     }
 }
