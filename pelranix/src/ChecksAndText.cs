@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using ClientServer;
 
@@ -170,6 +171,57 @@ namespace pelranix
         {
             return "ПЛАТА ЗА ПОЛЬЗОВАНИЕ ТЕРМИНАЛОМ" + Environment.NewLine +
                 "С платежа взимается плата за пользование терминалом" + Environment.NewLine;
+        }
+
+        /// <summary>Подписи чека TM на языке интерфейса: туркменский, английский, иначе русский</summary>
+        static string[] TMLabels(Country language)
+        {
+            switch (language)
+            {
+                case Country.TM: return new[] { "Çek №", "Terminal", "Hyzmat", "Hasap", "Tölenen", "Geçirilen", "Goldaw" };
+                case Country.EN: return new[] { "Receipt No", "Terminal", "Service", "Account", "Paid", "Credited", "Support" };
+                default: return new[] { "Чек №", "Терминал", "Услуга", "Номер", "Принято", "Зачислено", "Поддержка" };
+            }
+        }
+
+        /// <summary>Чек TM по частям для принтера TM: заголовок - агент, подвал - доп. текст и телефон поддержки</summary>
+        public static TM_PaymentDetails GetTMCheckDetails(Country language, string performer, string performerInn, string phone, string address,
+            long receipt, long terminalId, string account, decimal amountFrom, decimal amountTo, string addText, string supportPhone, string serviceName)
+        {
+            string[] l = TMLabels(language);
+            TM_PaymentDetails details = new TM_PaymentDetails
+            {
+                Header1 = performer,
+                Header2 = string.Join(" ", new[] { address, Labelled("INN ", performerInn), phone }.Where(x => !string.IsNullOrEmpty(x))),
+                Footer = string.Join(Environment.NewLine, new[] { addText, Labelled(l[6] + ": ", supportPhone) }.Where(x => !string.IsNullOrEmpty(x)))
+            };
+            details.Details[l[0]] = receipt.ToString(CultureInfo.InvariantCulture);
+            details.Details[l[1]] = terminalId.ToString(CultureInfo.InvariantCulture);
+            details.Details[l[2]] = serviceName;
+            details.Details[l[3]] = account;
+            details.Details[l[4]] = amountFrom.ToString("0.00", CultureInfo.InvariantCulture) + " TMT";
+            details.Details[l[5]] = amountTo.ToString("0.00", CultureInfo.InvariantCulture) + " TMT";
+            return details;
+        }
+
+        /// <summary>Чек TM одним текстом</summary>
+        public static string GetTMCheck(Country language, string performer, string performerInn, string phone, string address,
+            long receipt, long terminalId, string account, decimal amountFrom, decimal amountTo, string addText, string supportPhone, string serviceName)
+        {
+            TM_PaymentDetails d = GetTMCheckDetails(language, performer, performerInn, phone, address, receipt, terminalId, account,
+                amountFrom, amountTo, addText, supportPhone, serviceName);
+            StringBuilder sb = new StringBuilder();
+            Lines(sb, d.Header1, d.Header2);
+            foreach (KeyValuePair<string, string> line in d.Details) Lines(sb, line.Key + ": " + line.Value);
+            Lines(sb, d.Footer);
+            return sb.ToString();
+        }
+
+        /// <summary>Чек TM для платежа МТС</summary>
+        public static string GetTMMTSCheck(Country language, string performer, string performerInn, string phone, string address,
+            long receipt, long terminalId, string account, decimal amountFrom, decimal amountTo, string addText, string supportPhone)
+        {
+            return GetTMCheck(language, performer, performerInn, phone, address, receipt, terminalId, account, amountFrom, amountTo, addText, supportPhone, "МТС");
         }
 
         /// <summary>Чек купюрной инкассации (восемь позиций номиналов)</summary>
