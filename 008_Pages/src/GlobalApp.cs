@@ -10,5 +10,14 @@ namespace Pages
         {
             get { return AppConfig.CurrentCountry; }
         }
+
+        private static Country? language;
+
+        /// <summary>Язык интерфейса (страны TM, GarmeBex); пока его не выбрали, это страна сборки</summary>
+        public static Country Language
+        {
+            get { return language ?? CurrentCountry; }
+            set { language = value; }
+        }
     }
 }

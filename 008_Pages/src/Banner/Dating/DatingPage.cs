@@ -13,6 +13,8 @@ namespace Pages.Banner.Dating
         PayPage,
         PrePayment,
         Result,
+        Result1Page,
+        Result2Page,
         Main,
         MyData,
         MyName,

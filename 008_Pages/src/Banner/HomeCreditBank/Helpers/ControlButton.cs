@@ -1,0 +1,8 @@
+namespace Pages.Banner.HomeCreditBank.Helpers
+{
+    /// <summary>Кнопки страниц баннера HomeCreditBank</summary>
+    public enum ControlButton
+    {
+        Back, Debt, Home, Left, Menu, NameButton, Next, OK, Personal, Right, SubmitButton
+    }
+}

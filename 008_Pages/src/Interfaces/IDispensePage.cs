@@ -1,0 +1,9 @@
+namespace Pages
+{
+    /// <summary>Страница выдачи денег</summary>
+    public interface IDispensePage
+    {
+        void SetInfo(string info);
+        void SetWarning(string warning);
+    }
+}

@@ -1,0 +1,10 @@
+using pelranix;
+
+namespace Pages
+{
+    /// <summary>Страница номера, которой нужны настройки терминала</summary>
+    public interface IEnterNumberClientSettingsPage
+    {
+        void SetSettings(ClientSettings settings);
+    }
+}

@@ -1,0 +1,10 @@
+using pelranix;
+
+namespace Pages
+{
+    /// <summary>Страница инструкции по получателю</summary>
+    public interface IInstructionPage
+    {
+        void SetProvider(ProviderItem provider);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pages
+{
+    /// <summary>Страница ошибки музыкального терминала</summary>
+    public interface IMusicTerminalErrorPage
+    {
+    }
+}

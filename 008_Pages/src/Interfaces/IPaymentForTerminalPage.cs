@@ -1,0 +1,8 @@
+namespace Pages
+{
+    /// <summary>Страница с текстом о плате за пользование терминалом</summary>
+    public interface IPaymentForTerminalPage
+    {
+        void SetPaymentForTerminalText();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pages
+{
+    /// <summary>Страница входа RenneBex</summary>
+    public interface IRenneBexAuthorizePage
+    {
+    }
+}

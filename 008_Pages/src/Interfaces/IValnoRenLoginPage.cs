@@ -1,0 +1,8 @@
+namespace Pages
+{
+    /// <summary>Страница входа в кошелек</summary>
+    public interface IValnoRenLoginPage
+    {
+        string Password { get; }
+    }
+}
