@@ -14,35 +14,21 @@ using windows.Encashments;
 using windows.EncashmentsCoin;
 using pelranix;
 using pelranix.Enums;
-using ulogic;
 using UpdateSystem;
 using ClientServer;
 using UISlotControl;
 using RouterService;
-using Encryption;
-using Crypt;
-using ClientServer.SMSFormsOper;
 using MusicTerminal;
-using Integrator.DaltatorNotify;
 
-using Common.Sources;
 
-using ControlCallBackForm;
 
-using Integrator.Charity;
-using Integrator.QWRInteracton;
 
-using CommandExecutor;
 
-using Integrator.Cascade;
 
 using pelranix.CasSys;
 
-using Integrator.ClientLimits;
 
-using Integrator.BlackAndWhiteList;
 
-using Integrator.VirtualPayment;
 
 
 

@@ -6,7 +6,6 @@ using ClientServer;
 using pelranix;
 using System.Runtime;
 using devices;
-using ulogic;
 
 namespace Integrator
 {

@@ -17,8 +17,6 @@ using DotRas;
 using pelranix;
 using pelranix.LorraRel;
 using pelranix.Properties;
-using UI.Pages.CardValidators;
-using UI.Pages.EnterMoney;
 using UpdateSystem;
 using windows.Encashments;
 using DispenseAction = pelranix.DispenseAction;

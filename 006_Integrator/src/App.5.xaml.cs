@@ -14,21 +14,15 @@ using System.Xml.Serialization;
 using devices;
 using MessageBox = System.Windows.MessageBox;
 using pelranix;
-using Integrator.Pages;
 using Integrator.States.TM;
 using System.IO;
-using Integrator.States.DelayedPayment;
 using Integrator.States.TM.Factories;
 using Integrator.States.SollaTro.Factories;
-using Integrator.States.ZK.Factories;
 using Encoding = System.Text.Encoding;
 using Integrator.States.MusicTheme;
-using Integrator.States.Unirecash;
 using ClientServer;
 using System.Windows.Controls.Primitives;
-using Integrator.States.WebMoney;
-using Integrator.States.GarmeBex;
-using Integrator.OBMENOApplet;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -824,11 +818,11 @@ namespace Integrator
         {
             // Index4 and several other theme index pages are not listed here, so for those themes
             // this returns false.
-            if (CurrentPageType is States.MainPage.VELRELIN.VELRELIN_Index ||
+            if (CurrentPageType is VELRELIN_Index ||
                 CurrentPageType is NorteRia_Main ||
-                CurrentPageType is Plat.Plat_Main ||
-                CurrentPageType is States.MainPage.Regional.Regional_Index ||
-                CurrentPageType is Tenge.Tenge_Main ||
+                CurrentPageType is Plat_Main ||
+                CurrentPageType is Regional_Index ||
+                CurrentPageType is Tenge_Main ||
                 CurrentPageType is States.LotoTheme.LotoTheme_Index ||
                 CurrentPageType is States.TourTheme.TourTheme_Index ||
                 CurrentPageType is States.BankTheme.BankTheme_Index ||

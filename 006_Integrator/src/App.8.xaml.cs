@@ -7,16 +7,12 @@ using System.Windows.Media.Animation;
 using pelranix;
 using UI;
 using ClientServer;
-using deviceModule;
 using pelranix.TM;
 using System.Windows.Threading;
-using QUAVOLIN.Services;
 using System.Net.NetworkInformation;
 using System.Windows.Controls;
-using MultimediaTimer;
 using Integrator.States;
 using System.Management;
-using Integrator.Controls;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Channels;
 namespace Integrator
@@ -24,7 +20,6 @@ namespace Integrator
     /// <summary>
     /// Interaction logic for App.xaml
     /// </summary>
-    [Serializable]
     public partial class App : Application, IDisposable
     {
         /// <summary>

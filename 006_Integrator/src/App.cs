@@ -2,42 +2,31 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.IO;
-using Integrator.TimingModules;
-using Integrator.windows;
+using windows;
 
 using pelranix;
 using pelranix.PostCall;
 
 using System.Threading;
 
-using Integrator.Remote;
-using Integrator.SystemNotifications;
 
-using devices.banknoteValidator;
 
-using JalmeTix.Remoting;
 using pelranix.ValidatorEfficiency;
 using System.Net.NetworkInformation;
 using pelranix.PTS;
 using System.Linq.Expressions;
 using devices;
 using System.Windows.Controls;
-using System.Net.Http;
-using Integrator.windows.Encashments;
-using Integrator.Incomplete;
+using windows.Encashments;
 using pelranix.Videoleap;
-using Newtonsoft.Json;
 using pelranix.LorraRel;
-using JalmeTix.RetailServerWrapper;
 using pelranix.TVR;
 using pelranix.Templating;
-using Printers;
-using Integrator.UpdateSystem;
+using UpdateSystem;
 using pelranix.Incomplete;
 using static pelranix.PromotionBuilder;
 using System.Security;
 using pelranix.SentPaymentsManager;
-using Integrator.windows.DeviceCheck;
 
 namespace Integrator
 {

@@ -21,7 +21,6 @@ using devices;
 using windows.Encashments;
 using windows.EncashmentsCoin;
 using ClientServer;
-using ulogic;
 using System.Windows.Interop;
 using System.Windows.Controls;
 
@@ -30,6 +29,7 @@ using System.Management;
 using devices.PinPad;
 
 using Pages;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,5 +1,5 @@
 using System;
-using Integrator.Pages;
+using Pages;
 using pelranix;
 using UI;
 

@@ -1,5 +1,5 @@
 using Comissions;
-using Integrator.Pages;
+using Pages;
 using pelranix;
 using UI;
 

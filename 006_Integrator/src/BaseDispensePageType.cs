@@ -1,4 +1,4 @@
-using Integrator.Pages;
+using Pages;
 using pelranix;
 using UI;
 

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Integrator.Pages;
+using Pages;
 using pelranix;
 
 namespace Integrator

@@ -5,11 +5,9 @@ using System.Windows.Controls;
 using Microsoft.Win32;
 using Pages;
 using pelranix;
-using ulogic;
 using UI;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
-using Integrator.ExternalProcesses;
 
 namespace Integrator
 {

@@ -5,14 +5,11 @@ using MessageBox = System.Windows.MessageBox;
 using pelranix;
 using pelranix.Enums;
 using pelranix.Incomplete;
-using Integrator.Pages;
-using Integrator.UI;
-using Integrator.windows;
+using Pages;
+using windows;
 using System;
 using ClientServer;
-using MultiForm.ViewModel;
 using MultiForm.Model;
-using MultiForm.ViewModel.Type;
 using UI;
 
 namespace Integrator

@@ -1,15 +1,13 @@
 using System;
 using System.Windows.Controls;
 
-using Integrator.Pages;
+using Pages;
 using System.Threading;
 
 using Common;
 using pelranix;
 using pelranix.Incomplete;
 using ClientServer;
-using Integrator.Pages.CommonPages.Fiscal;
-using Integrator.Pages.ZainTMDevTheme;
 
 
 namespace Integrator

@@ -2,11 +2,10 @@ using System;
 using System.Windows.Controls;
 
 using UI;
-using Integrator.Pages;
+using Pages;
 
 using ClientServer;
 using pelranix;
-using Integrator.Pages.CommonPages.OBMENO;
 namespace Integrator
 {
     public abstract class BaseIndexPageType<T> : BasePageType<T>, IAutoRefresh

@@ -7,7 +7,7 @@ namespace Integrator
     /// Оплата музыкального терминала
     /// </summary>
     public abstract class BaseMusicTerminalPage<T> : BasePageType<T> , Integrator.IAutoRefresh , Integrator.IEnterMoney
-        where T : System.Windows.Controls.Page , Integrator.Pages.IEnterSummMusicTerminalPage , new()
+        where T : System.Windows.Controls.Page , Pages.IEnterSummMusicTerminalPage , new()
     {
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Integrator.Pages.Banner;
 using pelranix;
 
    namespace Integrator

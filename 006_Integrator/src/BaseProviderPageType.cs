@@ -2,7 +2,7 @@
 
 using System;
 using System.Windows;
-using Integrator.Pages;
+using Pages;
 using pelranix;
 
 

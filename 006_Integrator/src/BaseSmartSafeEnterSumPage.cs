@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using Pages;
 using UI;
-using Integrator.Tag;
 namespace Integrator
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Integrator.States.Banner.SpeedTrader.Helpers;
 using Pages.Banner.SpeedTrader.Helpers;
-using Pages.ATM;
 using Pages;
 using System.Windows.Threading;
 using System.Windows.Controls;

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Controls;
 using ClientServer.RenneBex;
-using Exceptions;
 using Pages;
 using Pages.Banner.SpeedTrader;
 using Pages.Banner.SpeedTrader.Helpers;
-using Pages.Common;
-using Pages.Common.PaymentSystem;
 using Integrator.States.Banner.SpeedTrader;
 using Integrator.States.Banner.SpeedTrader.Helpers;
 

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Controls;
 using System.Linq;
-using ClientServer.Providers;
 
 namespace Integrator
 {

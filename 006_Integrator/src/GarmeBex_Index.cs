@@ -7,7 +7,7 @@ namespace Integrator
     /// <summary>
     /// Индексная страница для терминала TM
     /// </summary>
-    public class GarmeBex_Index : BaseMainPageType<Integrator.Pages.GarmeBexTheme.Index>
+    public class GarmeBex_Index : BaseMainPageType<Pages.GarmeBexTheme.Index>
     {
         public GarmeBex_Index(App app)
             : base(app)
@@ -25,7 +25,7 @@ namespace Integrator
         {
             base.Inicialize();
 
-            var iPage = Page as Integrator.Pages.IIndexPage;
+            var iPage = Page as global::Pages.IIndexPage;
 
             if (iPage != null)
             {

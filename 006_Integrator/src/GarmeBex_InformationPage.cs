@@ -1,8 +1,7 @@
 using pelranix;
 using UI;
-using Integrator.Pages.GarmeBexTheme;
+using Pages.GarmeBexTheme;
 using Integrator.States.GarmeBexTheme.Factories;
-using Integrator.Pages;
 
 namespace Integrator
 {

@@ -1,7 +1,7 @@
 using ClientServer;
 
-using Integrator.Pages;
-using Integrator.Pages.GarmeBexTheme;
+using Pages;
+using Pages.GarmeBexTheme;
 using UI;
 
 namespace Integrator

@@ -5,7 +5,6 @@ using pelranix;
 
 using Pages;
 
-using pelranix.MusicTerminal;
 using Integrator.States.GarmeBexTheme.Factories;
 using Pages.GarmeBexTheme;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
 using Integrator.States.GarmeBexTheme.Factories;
-using Integrator.Pages.GarmeBexTheme;
+using Pages.GarmeBexTheme;
 
 namespace Integrator
 {
@@ -50,7 +50,7 @@ namespace Integrator
                     // The AgentDetailsDictionary lookups throw if a key such as "Performer" or
                     // "SupportPhone" is missing.
                     pelranix.TM_PaymentDetails _cheque =
-                        pelranix.ChecksAndText.GetTMCheckDetails(Integrator.Pages.GlobalApp.Language,
+                        pelranix.ChecksAndText.GetTMCheckDetails(Pages.GlobalApp.Language,
                                                                Application.AgentDetailsDictionary["Performer"],
                                                                Application.AgentDetailsDictionary["Performer_TYN"], "",
                                                                Application.AgentDetailsDictionary["Address"],
@@ -65,7 +65,7 @@ namespace Integrator
                 }
                 else
                 {
-                    string _cheque = pelranix.ChecksAndText.GetTMCheck(Integrator.Pages.GlobalApp.Language, Application.AgentDetailsDictionary["Performer"],
+                    string _cheque = pelranix.ChecksAndText.GetTMCheck(Pages.GlobalApp.Language, Application.AgentDetailsDictionary["Performer"],
                         Application.AgentDetailsDictionary["Performer_TYN"], "", Application.AgentDetailsDictionary["Address"],
                         pelranix.TerminalData.Data.Last_receipt, pelranix.PersonData.Data.Terminal_id, AccountNumber,
                         AmountFrom, AmountTo, Application.AgentDetailsDictionary["AddCheckText"],

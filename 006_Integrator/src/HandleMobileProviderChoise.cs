@@ -1,16 +1,16 @@
 using System;
-using Integrator.Pages.VELRELIN;
+using Pages.VELRELIN;
 using System.Windows;
 using UI;
 using ClientServer;
-using Integrator.Pages.Regional;
-using Integrator.Pages;
-using ClientServer.MsSql;
+using Pages.Regional;
+using Pages;
 using pelranix;
 using pelranix.TransactionInfo;
-using Integrator.Pages.Plat;
+using Pages.Plat;
 using System.ServiceModel;
 using DataTransferObjects;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -61,7 +61,7 @@ namespace Integrator
     /// <summary>
     /// Plat theme variant. Its Validate step goes straight to amount entry.
     /// </summary>
-    public class Plat_HandleMobileProviderChoise : BaseHandleMobileProviderChoise<Integrator.Pages.Plat.Pages>
+    public class Plat_HandleMobileProviderChoise : BaseHandleMobileProviderChoise<Pages.Plat.Pages>
     {
         public Plat_HandleMobileProviderChoise(App app)
             : base(app)

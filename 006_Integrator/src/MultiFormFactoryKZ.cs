@@ -10,7 +10,7 @@ namespace Integrator
         /// Cache of multi-part form models keyed by number; static, so one instance serves the
         /// whole process.
         /// </summary>
-        private static IDictionary<long, DTO.MultiForm.Model.MultiForm> Dictionary { get; set; }
+        private static IDictionary<long, MultiForm.Model.MultiForm> Dictionary { get; set; }
         private static IDictionary<long, String> months;
         /// <summary>
         /// Month number strings, keyed like months.

@@ -1,5 +1,3 @@
-using Integrator.Pages;
-using Integrator.Pages.Theme1;
 using pelranix;
 using UI;
 

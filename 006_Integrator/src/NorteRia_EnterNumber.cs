@@ -1,9 +1,6 @@
 using ClientServer;
 using Integrator;
-using Integrator.Pages;
-using Integrator.States.NorteRia;
 using UI;
-using Validators;
 using Pages.Theme1;
 
 namespace Integrator

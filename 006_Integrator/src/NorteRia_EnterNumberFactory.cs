@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using pelranix;
-using Integrator.States.SPB;
-using Integrator.States.NorteRia;
 using Integrator.States.Common.LorraRel;
 
 namespace Integrator

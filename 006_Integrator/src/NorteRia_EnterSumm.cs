@@ -1,12 +1,8 @@
 using System;
 using System.Windows;
 using ClientServer;
-using Integrator.Pages;
-using Integrator.Pages.Theme1.Helpers;
 using Integrator.States;
-using Integrator.States.NorteRia;
 using UI;
-using Validators;
 using Pages.Theme1;
 
 namespace Integrator

@@ -1,7 +1,6 @@
 using pelranix;
 using UI;
-using Integrator.Pages.Theme1;
-using Integrator.Pages;
+using Pages.Theme1;
 
 namespace Integrator
 {

@@ -1,9 +1,7 @@
 using System;
-using Integrator.Pages.NorteRiaTheme;
 using UI;
 using pelranix;
 using ClientServer;
-using ClientServer.Loyalty;
 using DataTransferObjects;
 
 namespace Integrator
@@ -13,7 +11,7 @@ namespace Integrator
     /// authorization or to validation.
     /// </summary>
     public class NorteRia_IndividualEnterNumber<T> : BaseEnterNumberPageType<T>
-        where T: System.Windows.Controls.Page, Integrator.Pages.IEnterNumberPage, new()
+        where T: System.Windows.Controls.Page, Pages.IEnterNumberPage, new()
     {
         public NorteRia_IndividualEnterNumber(App app)
             : base(app)

@@ -1,4 +1,3 @@
-using log4net;
 using pelranix;
 using UI;
 
@@ -20,7 +19,7 @@ namespace Integrator
 		{
             base.Inicialize();
 
-		    var iPage = Page as Integrator.Pages.IIndexPage;
+		    var iPage = Page as global::Pages.IIndexPage;
 
 		    if (iPage != null)
 		    {

@@ -1,8 +1,5 @@
 using ClientServer;
-using Integrator.Pages;
-using Integrator.States.NorteRia;
 using UI;
-using Validators;
 using Pages.Theme1;
 
 namespace Integrator

@@ -1,5 +1,6 @@
-using Integrator.UI;
-using Integrator.Pages.Theme1;
+using UI;
+using Pages.Theme1;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -7,7 +8,7 @@ namespace Integrator
     /// Page listing for the NorteRia theme. The overrides supply the NorteRia-specific screens that
     /// the shared base navigates to.
     /// </summary>
-    public class NorteRia_Pages : BasePagesPageType<Integrator.Pages.Theme1.Pages>
+    public class NorteRia_Pages : BasePagesPageType<Pages.Theme1.Pages>
     {
         public NorteRia_Pages(App app) : base(app)
         {

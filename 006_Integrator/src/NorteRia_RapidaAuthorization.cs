@@ -1,3 +1,4 @@
+using Integrator.States;
 namespace Integrator
 {
     using Pages.Theme1;

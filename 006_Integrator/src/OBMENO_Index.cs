@@ -1,5 +1,5 @@
 using System;
-using Integrator.UI;
+using UI;
 using Pages.OBMENO;
 using pelranix;
 
@@ -117,7 +117,7 @@ namespace Integrator
                         }
                         else
                         {
-                            Application.CurrentPageType = new Common.LorraRel.LorraRel_PromoMini(Application);
+                            Application.CurrentPageType = new States.Common.LorraRel.LorraRel_PromoMini(Application);
                         }
 
                     }

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Utils;
 using UI;
 using pelranix;
 using Pages;
-using Integrator.Pages.Regional;
+using Pages.Regional;
+using Integrator.States;
 
 namespace Integrator
 {

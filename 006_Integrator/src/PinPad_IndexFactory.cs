@@ -3,7 +3,6 @@ using ClientServer;
 using Integrator;
 using Integrator.States.PinPadTheme;
 using UI;
-using Pages.VELRELIN;
 
 namespace Integrator
 {

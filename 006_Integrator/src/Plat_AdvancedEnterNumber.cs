@@ -1,4 +1,3 @@
-using Pages.Plat;
 
 
 namespace Integrator
@@ -20,7 +19,7 @@ namespace Integrator
         /// Menu and Back both return to the main page; Next checks authorization before the
         /// fatal-status check.
         /// </summary>
-        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             if (obj is UI.PlatNavigationButton)
             {

@@ -3,8 +3,8 @@ using UI;
 using Pages.Plat;
 using Pages;
 using pelranix;
-using IntegratorAcceptor;
 using ClientServer;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,6 +1,7 @@
 using System;
 using pelranix;
 using Pages;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,9 +1,8 @@
 using Pages.Plat;
 
 using pelranix;
-using ClientServer.Common;
-using ClientServer.Common.DTO;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Pages.Plat;
 using pelranix;
 using Integrator.States.Common.LorraRel;
+using Integrator.States;
 
 
 namespace Integrator

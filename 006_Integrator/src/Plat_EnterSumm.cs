@@ -1,6 +1,6 @@
+using Integrator.States;
 namespace Integrator
 {
-    using ClientServer.CommissionService;
     using pelranix;
     using UI;
     using ClientServer;

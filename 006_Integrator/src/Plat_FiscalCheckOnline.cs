@@ -1,5 +1,4 @@
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
 using System.Windows.Controls;
 using ClientServer;

@@ -1,4 +1,3 @@
-using Integrator.Pages.Plat;
 using pelranix;
 using UI;
 

@@ -1,10 +1,8 @@
 using System;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
 using System.Windows.Controls;
 using ClientServer;
-using ClientServer.Client;
 using pelranix;
 
 namespace Integrator

@@ -1,5 +1,6 @@
 using System;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -22,7 +23,7 @@ namespace Integrator
 		{
 			base.Inicialize();
 
-			var iPage = Page as Pages.IIndexPage;
+			var iPage = Page as global::Pages.IIndexPage;
 			if (iPage != null)
 			{
 				iPage.onControlButtonClick += iPage_onControlButtonClick;

@@ -2,16 +2,6 @@ using System.Windows.Controls;
 using UI;
 using pelranix;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
-using Integrator.Pages;
-using Integrator.Pages.Plat;
 
 namespace Integrator
 {

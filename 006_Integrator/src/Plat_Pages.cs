@@ -1,5 +1,6 @@
 using ClientServer;
 using UI;
+using Integrator.States;
 namespace Integrator
 {
   /// <summary>

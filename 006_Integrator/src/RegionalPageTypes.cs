@@ -2,6 +2,7 @@ using System;
 using Pages;
 using pelranix;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

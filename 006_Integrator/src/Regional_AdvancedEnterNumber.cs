@@ -1,11 +1,10 @@
 using pelranix;
 using UI;
 
-using Integrator.Pages;
 
 namespace Integrator
 {
-    public class Regional_AdvancedEnterNumber : BaseEnterNumberPageType<Integrator.Pages.Regional.AdvancedKeyboard>
+    public class Regional_AdvancedEnterNumber : BaseEnterNumberPageType<Pages.Regional.AdvancedKeyboard>
     {
         public Regional_AdvancedEnterNumber(App app)
             : base(app)

@@ -1,7 +1,8 @@
 using System;
-using Integrator.UI;
+using UI;
 using ClientServer;
 using pelranix;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -9,7 +10,7 @@ namespace Integrator
     /// Regional authorization with an extended form. Next appends xml and sum data to the account,
     /// then opens the sum screen.
     /// </summary>
-    public class Regional_AuthorizationEx : BaseAuthorizationPageType<Integrator.Pages.Regional.AuthorizationEx>
+    public class Regional_AuthorizationEx : BaseAuthorizationPageType<Pages.Regional.AuthorizationEx>
     {
         public Regional_AuthorizationEx(Integrator.App app) : base(app)
         {
@@ -20,7 +21,7 @@ namespace Integrator
             Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
         }
 
-        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             NavigationButton _button = obj as NavigationButton;
             if (_button != null)

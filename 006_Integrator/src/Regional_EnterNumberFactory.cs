@@ -2,6 +2,7 @@ using System;
 using ClientServer;
 using pelranix;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

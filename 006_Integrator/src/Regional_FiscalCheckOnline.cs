@@ -8,7 +8,7 @@ namespace Integrator
     /// Screen shown while the fiscal receipt is pending in the Regional theme. Every way out of it
     /// leads back to the Regional index.
     /// </summary>
-    public class Regional_FiscalCheckOnline : BaseFiscalCheckOnlinePageType<Integrator.Pages.Regional.FiscalCheckOnline>
+    public class Regional_FiscalCheckOnline : BaseFiscalCheckOnlinePageType<Pages.Regional.FiscalCheckOnline>
     {
         public Regional_FiscalCheckOnline(App app)
             : base(app)

@@ -1,6 +1,5 @@
 using Pages;
 using pelranix;
-using ulogic;
 
 namespace Integrator
 {

@@ -4,15 +4,6 @@ using pelranix;
 using pelranix.TestStends;
 using UI;
 using UISlotControl;
-using UISlotControl.Views;
-using UISlotControl.Views.BillEater;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.GeneralElements;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5; 
 
 namespace Integrator
 {

@@ -4,7 +4,6 @@ using UI;
 using pelranix;
 using pelranix.ThirdButtonTemplate;
 
-using Integrator.Pages;
 using Pages.Banner;
 using Pages.Regional;
 using Integrator.States.Banner.Church;

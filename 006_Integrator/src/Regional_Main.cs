@@ -3,21 +3,11 @@ using ClientServer;
 using pelranix;
 using UI;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
-using UISlotControl.Views.BillEater;
 using System.Windows.Controls;
 using System.Drawing.Printing;
-using Integrator.Pages.Plat;
+using Pages.Plat;
 using Integrator.States.Common.Qiwi;
 using Integrator.States.VELRELIN.SlotLoto;
-using Integrator.Pages.Offline;
 using System.ServiceModel;
 using pelranix.TestStends;
 using devices;
@@ -133,7 +123,7 @@ namespace Integrator
             }
         }
 
-        protected virtual void Page_onBannerButtonPressed(Pages.Banner.BannerType bannerType)
+        protected virtual void Page_onBannerButtonPressed(global::Pages.Banner.BannerType bannerType)
         {
             try
             {
@@ -141,11 +131,11 @@ namespace Integrator
                 // on creation.
                 switch (bannerType)
                 {
-                    case Integrator.Pages.Banner.BannerType.MobileSNG:
+                    case global::Pages.Banner.BannerType.MobileSNG:
                         Application.LastItem = Application.UIDataLayerManager.GetMobileSng();
                         Application.CurrentPageType = new Regional_Pages(Application);
                         break;
-                    case Integrator.Pages.Banner.BannerType.Bukmeker:
+                    case global::Pages.Banner.BannerType.Bukmeker:
                         Application.LastItem = Application.UIDataLayerManager.GetBukmeker();
 
                         Application.CurrentPageType = new Regional_Pages(Application);

@@ -5,7 +5,7 @@ using UI;
 
 namespace Integrator
 {
-	public class Regional_MusicTerminal : BaseMusicTerminalPage<MusicTerminal>
+	public class Regional_MusicTerminal : BaseMusicTerminalPage<Pages.VELRELIN.MusicTerminal.MusicTerminal>
 	{
 		public Regional_MusicTerminal(App app) : base(app)
 		{

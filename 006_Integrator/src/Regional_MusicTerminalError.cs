@@ -1,6 +1,5 @@
 using System;
 using UI;
-using Integrator.Pages;
 using Pages.VELRELIN.MusicTerminal;
 using Media = System.Windows.Media;
 

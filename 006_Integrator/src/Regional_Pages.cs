@@ -1,10 +1,8 @@
 using ClientServer;
 using Integrator;
-using Integrator.Pages;
-using Integrator.Pages.VELRELIN;
 using UI;
-using Validators;
 using Pages.VELRELIN;
+using Integrator.States;
 
 namespace Integrator
 {

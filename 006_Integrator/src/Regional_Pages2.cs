@@ -3,10 +3,9 @@ using pelranix;
 using pelranix.HelperClasses;
 using pelranix.ThirdButtonTemplate;
 
-using Integrator.Pages;
 using Pages.Regional;
+using Integrator.States;
 
-using IntegratorServiceClient;
 
 namespace Integrator
 {

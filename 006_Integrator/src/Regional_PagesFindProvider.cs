@@ -5,6 +5,7 @@ using Pages;
 using UI;
 using System.Windows.Controls;
 using pelranix.Barcode;
+using Integrator.States;
 
 namespace Integrator
 {

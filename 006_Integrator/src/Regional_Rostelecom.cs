@@ -1,7 +1,6 @@
 using pelranix;
 using UI;
-using Integrator.Pages.Regional;
-using Integrator.Pages;
+using Pages.Regional;
 
 namespace Integrator
 {

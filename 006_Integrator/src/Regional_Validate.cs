@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Pages.Regional;
 using pelranix;
-using ulogic;
 using UI;
 using Integrator;
+using Integrator.States;
 
 namespace Integrator {
     /// <summary>

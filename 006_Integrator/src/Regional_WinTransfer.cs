@@ -1,6 +1,5 @@
 using Pages.Regional;
 using pelranix;
-using IntegratorAcceptor;
 using ClientServer;
 using Integrator.States.Base.SlotLoto;
 

@@ -1,8 +1,7 @@
 using Integrator.States.Base.SlotLoto;
 using Integrator.States.Banner.StoLoto.Pages;
 using Integrator.States.Regional.SlotLoto;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages.Banner.StoLoto;
 using Pages.Regional;
 using pelranix;

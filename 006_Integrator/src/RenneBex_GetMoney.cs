@@ -1,6 +1,6 @@
 using System;
-using Integrator.Pages.RenneBex;
-using Integrator.Pages;
+using Pages.RenneBex;
+using Pages;
 
 namespace Integrator
 {

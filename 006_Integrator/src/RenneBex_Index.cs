@@ -4,10 +4,7 @@ using System.Windows;
 using pelranix;
 using ClientServer;
 using Integrator.States;
-using Integrator.States.RenneBex;
-using Integrator.States.RenneBex.Pages;
-using Integrator.Pages;
-using Integrator.Pages.RenneBex;
+using Pages.RenneBex;
 using UI;
 
 namespace Integrator

@@ -4,6 +4,7 @@ using System.Windows;
 using pelranix;
 using UI;
 using UISlotControl;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -12,7 +13,7 @@ namespace Integrator
     /// is accepted once the page has loaded.
     /// </summary>
     public abstract class BaseSmartSafeAccept<T> : BasePageType<T>, Integrator.IAutoRefresh
-        where T : System.Windows.Controls.Page, Integrator.Pages.IPaymentAcceptPage, new()
+        where T : System.Windows.Controls.Page, Pages.IPaymentAcceptPage, new()
     {
         public abstract void Handle();
         protected BaseSmartSafeAccept(App app)
@@ -81,7 +82,7 @@ namespace Integrator
         }
     }
 
-    public class SmartSafe_PaymentAccept : BaseSmartSafeAccept<Integrator.Pages.SmartSafe.Accept>
+    public class SmartSafe_PaymentAccept : BaseSmartSafeAccept<Pages.SmartSafe.Accept>
     {
         public SmartSafe_PaymentAccept(App app) : base(app) { }
 
@@ -522,7 +523,7 @@ namespace Integrator
     /// lookup and printing run off the UI thread.
     /// </summary>
     public abstract class BasePrintCheckDuplicatePageType<T> : BasePageType<T>, Integrator.IAutoRefresh
-        where T : System.Windows.Controls.Page, Integrator.Pages.IPrintCheckDuplicatePage, new()
+        where T : System.Windows.Controls.Page, Pages.IPrintCheckDuplicatePage, new()
     {
         private delegate Dictionary<int, string> AsyncMethodCaller(DateTime paymentDate, long? receiptNumber, string phoneNumber);
 
@@ -540,7 +541,7 @@ namespace Integrator
             T page = Page;
             // Without a main printer the page is told that printing is unavailable.
             page.CanPrint = Application.PrinterForMainForm != null;
-            ((Integrator.Pages.IPrintCheckDuplicatePage)Page).onPrintCheck += new Action<CheckDuplicateParams>(PrintCheck);
+            ((Pages.IPrintCheckDuplicatePage)Page).onPrintCheck += new Action<CheckDuplicateParams>(PrintCheck);
         }
 
         void PrintCheck(object info)
@@ -677,7 +678,7 @@ namespace Integrator
     /// <summary>
     /// Back and Menu both return to the regional main page.
     /// </summary>
-    public class Regional_PrintCheckDuplicate : BasePrintCheckDuplicatePageType<Integrator.Pages.Regional.PrintCheckDuplicate>
+    public class Regional_PrintCheckDuplicate : BasePrintCheckDuplicatePageType<Pages.Regional.PrintCheckDuplicate>
     {
         public Regional_PrintCheckDuplicate(App app) : base(app) { }
 

@@ -2,7 +2,6 @@ using UI;
 using Pages;
 using pelranix;
 using devices;
-using IntegratorAcceptor;
 using ClientServer;
 
 namespace Integrator

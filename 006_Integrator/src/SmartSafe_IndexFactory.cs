@@ -1,7 +1,5 @@
 using System;
 using Pages;
-using Pages.QPaymentSmartSafe;
-using Pages.QPaymentSmartSafe.Helpers;
 
 namespace Integrator
 {

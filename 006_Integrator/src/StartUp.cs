@@ -1,41 +1,9 @@
 using Integrator.States.Church;
-using Integrator.States.Gascounter;
-using Integrator.States.Hockey;
-using Integrator.States.IFree;
-using Integrator.States.Ostankino;
 using Integrator.States.PinPadTheme;
-using Integrator.States.PlasticHandling;
-using Integrator.States.Special;
-using Integrator.States.Voucher;
-using Integrator.States.ZahlKult;
 using Integrator.States;
-using Integrator.UI;
-using Integrator.States.Benzin;
 using Microsoft.VisualBasic.ApplicationServices;
 using System;
-using Integrator.States.Chelal;
-using Integrator.States.Ichepetovka;
-using Integrator.States.Ifree;
-using Integrator.States.Informing;
-using Integrator.States.Insurance;
-using Integrator.States.RenneBex;
-using Integrator.States.RenneBex.Pages;
-using Integrator.States.Mti;
-using Integrator.States.MusicTerminal;
-using Integrator.States.PaymentForbidden;
-using Integrator.States.Phones;
-using Integrator.States.Quik;
-using Integrator.States.RefillPhone;
-using Integrator.States.Remontniy;
-using Integrator.States.Social;
 using Integrator.States.Tele2SP;
-using Integrator.States.Tm;
-using Integrator.States.Urfodom.FindCheck;
-using Integrator.States.Vodohod;
-using Integrator.States.ZahlKult.Handlers;
-using Integrator.States.ZahlKult.Pages;
-using Page1 = Integrator.States.Church.Page1;
-using Page2 = Integrator.States.Church.Page2;
 
 
 

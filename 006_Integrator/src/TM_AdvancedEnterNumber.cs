@@ -1,4 +1,3 @@
-using Pages.TM;
 
 using pelranix;
 using UI;

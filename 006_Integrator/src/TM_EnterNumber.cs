@@ -1,9 +1,7 @@
 using ClientServer;
-using Integrator.Pages;
-using Integrator.Pages.TM;
+using Pages.TM;
 using Integrator.States.TM.Factories;
 using UI;
-using Validators;
 
 namespace Integrator
 {

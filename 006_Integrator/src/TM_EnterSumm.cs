@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Threading;
 using ClientServer;
-using Integrator.Pages;
-using Integrator.Pages.TM;
-using Integrator.Pages.TM.Helpers;
+using Pages.TM;
 using Integrator.States.TM.Factories;
 using UI;
-using UI.TM;
 
 namespace Integrator
 {

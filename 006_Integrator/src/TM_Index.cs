@@ -1,6 +1,5 @@
 using System;
 using Integrator.States;
-using Integrator.States.Factories;
 using Integrator.States.TM;
 using Pages;
 using pelranix;

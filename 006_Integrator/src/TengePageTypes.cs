@@ -4,6 +4,7 @@ using System.Linq;
 using Pages;
 using pelranix;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
 using System.Windows.Controls;
 using Pages.Tenge;
-using Pages.TM;
 
 namespace Integrator
 {

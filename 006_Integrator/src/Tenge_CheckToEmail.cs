@@ -1,7 +1,7 @@
 using System;
-using Integrator.UI;
+using UI;
 using System.Windows.Controls;
-using Integrator.Pages;
+using Pages;
 using System.Threading;
 using pelranix;
 
@@ -11,7 +11,7 @@ namespace Integrator
     /// Sends the fiscal receipt text to the e-mail address the user typed, which is held in the
     /// page's AccountNumber.
     /// </summary>
-    public class Tenge_CheckToEmail : BaseEnterNumberPageType<Integrator.Pages.Tenge.CheckToEmail>
+    public class Tenge_CheckToEmail : BaseEnterNumberPageType<Pages.Tenge.CheckToEmail>
     {
         private string CheckText = string.Empty;
 
@@ -43,7 +43,7 @@ namespace Integrator
             }
         }
 
-        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             NavigationButton _button = obj as NavigationButton;
             if (_button != null)

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Pages;
 using Pages.Tenge;
-using Pages.ZahlKult;
 using pelranix;
-using IntegratorAcceptor;
 using ClientServer;
 
 namespace Integrator

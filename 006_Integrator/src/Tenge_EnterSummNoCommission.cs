@@ -1,18 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using CashReceiptCode;
 using ClientServer;
-using ClientServer.Client;
-using Integrator.UI;
-using Logger;
-using Multimethods;
+using UI;
 using Pages;
 using Pages.Tenge;
-using Pages.Tenge.Helpers;
-using Pages.VELRELIN.Helpers;
-using Pages.VELRELIN;
 using pelranix;
-using Integrator.States.Tenge;
 
 namespace Integrator
 {

@@ -1,4 +1,3 @@
-using Integrator.Pages.Base.Helpers;
 using pelranix;
  
 using UI;

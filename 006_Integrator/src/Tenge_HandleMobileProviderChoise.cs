@@ -1,7 +1,6 @@
 using System;
 using Pages;
 using Pages.Tenge;
-using Pages.ZahlKult;
 using UI;
 using ClientServer;
 using pelranix;

@@ -3,7 +3,6 @@ using Pages;
 using Pages.Tenge;
 using pelranix;
 using UI;
-using IntegratorAcceptor;
 using ClientServer;
 
 namespace Integrator

@@ -4,7 +4,7 @@ using UI;
 using pelranix;
 using pelranix.HelperClasses;
 
-using Integrator.Pages;
+using Pages;
 using Pages.Tenge;
 using Pages.Regional.RegionalSber;
 

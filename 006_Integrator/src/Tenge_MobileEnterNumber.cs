@@ -1,7 +1,5 @@
 using System.Windows;
-using Integrator.States.Tenge;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
 using System.Windows.Controls;
 using Pages.Tenge;

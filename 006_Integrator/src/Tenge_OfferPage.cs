@@ -1,11 +1,9 @@
 using System.Windows.Controls;
 using Integrator.States.TM.Factories;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
 using Pages.Tenge;
 using Pages.TM;
-using Pages.TM.Helpers;
 
 namespace Integrator
 {

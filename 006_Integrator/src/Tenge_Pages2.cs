@@ -2,6 +2,7 @@ using System;
 using Pages.Tenge;
 using Pages;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

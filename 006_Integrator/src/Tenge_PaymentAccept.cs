@@ -1,13 +1,9 @@
 using System;
 using System.Windows.Controls;
 using Pages.Banner;
-using Pages.Banner.Helpers;
 using Pages.Tenge;
-using Pages.ZahlKult;
-using Pages.ZahlKult.Helpers;
 using UI;
 using pelranix;
-using IntegratorAcceptor;
 using ClientServer;
 
 namespace Integrator

@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Windows.Threading;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
-using Pages.Helpers;
 using Pages.Tenge;
-using Pages.Tenge.Helpers;
 using pelranix;
 using System.Windows.Controls;
 

@@ -4,6 +4,7 @@ using Pages.VELRELIN;
 using System.Threading;
 using System.Windows.Threading;
 using ClientServer;
+using Integrator.States;
 
 namespace Integrator
 {

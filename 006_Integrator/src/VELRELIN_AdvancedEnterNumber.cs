@@ -1,6 +1,6 @@
 using pelranix;
-using Pages.VELRELIN;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,7 +1,8 @@
 using System;
-using Integrator.UI;
+using UI;
 using ClientServer;
 using pelranix;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -9,7 +10,7 @@ namespace Integrator
     /// Authorization step for VELRELIN providers. It rebuilds the previous entry screen on Back and, on
     /// Next, extends CurrentAccountNumber before it picks the sum screen.
     /// </summary>
-    public class VELRELIN_Authorization : BaseAuthorizationPageType<Integrator.Pages.VELRELIN.Authorization>
+    public class VELRELIN_Authorization : BaseAuthorizationPageType<Pages.VELRELIN.Authorization>
     {
         public VELRELIN_Authorization(Integrator.App app) : base(app)
         {
@@ -23,7 +24,7 @@ namespace Integrator
             Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
         }
 
-        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             NavigationButton _button = obj as NavigationButton;
             if (_button != null)

@@ -2,13 +2,14 @@ using System.Windows;
 using UI;
 using pelranix;
 using System.Windows.Threading;
+using Integrator.States;
 
 namespace Integrator
 {
     /// <summary>
     /// Limit check screen for the VELRELIN theme.
     /// </summary>
-    class VELRELIN_AuthorizationPrice : BaseAuthorizationPricePageType<Integrator.Pages.VELRELIN.AuthorizationPrice>
+    class VELRELIN_AuthorizationPrice : BaseAuthorizationPricePageType<Pages.VELRELIN.AuthorizationPrice>
     {
 
         public VELRELIN_AuthorizationPrice(App app)

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using Logs = pelranix.Logs;
 using System.Windows.Threading;
 using Pages;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,5 +1,6 @@
 using pelranix;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,6 +1,7 @@
 using pelranix;
 using UI;
 using Pages.VELRELIN;
+using Integrator.States;
 
 
 namespace Integrator

@@ -1,4 +1,5 @@
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

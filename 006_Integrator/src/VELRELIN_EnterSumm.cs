@@ -1,6 +1,7 @@
 using pelranix;
 using System.Windows;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

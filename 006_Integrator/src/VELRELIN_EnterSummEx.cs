@@ -1,12 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Utils;
 using UI;
 using pelranix;
 using ClientServer;
 using Pages;
-using Integrator.Pages.VELRELIN.Helpers;
-using Integrator.Pages.VELRELIN;
+using Pages.VELRELIN;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -18,8 +17,8 @@ namespace Integrator
         public VELRELIN_EnterSummEx(App app, decimal totalSum, decimal sumWithComission)
             : base(app)
         {
-            Integrator.Pages.VELRELIN.EnterSummExHelper.ServiceSumm = totalSum;
-            Integrator.Pages.VELRELIN.EnterSummExHelper.SummWithComission = sumWithComission;
+            Pages.VELRELIN.EnterSummExHelper.ServiceSumm = totalSum;
+            Pages.VELRELIN.EnterSummExHelper.SummWithComission = sumWithComission;
         }
 
         protected override void esPage_onCommissionButtonClick()

@@ -2,10 +2,9 @@ using UI;
 using pelranix;
 using pelranix.FMS;
 
-using Integrator.Pages;
 using Pages.VELRELIN;
-using IntegratorServiceClient;
 using Integrator.States.Banner.Church;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,5 +1,6 @@
 using Pages;
 using pelranix;
+using Integrator.States;
 
 namespace Integrator
 {

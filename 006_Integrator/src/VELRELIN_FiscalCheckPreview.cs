@@ -3,24 +3,12 @@ using ClientServer;
 using pelranix;
 using UI;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
-using UISlotControl.Views.BillEater;
 using System.Windows.Threading;
 using System.Windows;
 using System.ServiceModel;
 using devices;
-using Integrator.States.Common.FiscalCheck;
-using Integrator.States.Common.Nfc;
-using Integrator.Pages.Offline;
-using Integrator.States.Banner.EsiaNPA;
-using Integrator.Pages.Plat;
+using Pages.Plat;
+using Integrator.States;
 
 namespace Integrator
 {

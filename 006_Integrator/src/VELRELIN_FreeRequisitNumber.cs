@@ -1,8 +1,8 @@
 using ClientServer;
 using UI;
 using Pages.VELRELIN;
-using Validators;
 using PagesFreeRequisites = Pages.VELRELIN.FreeRequisites;
+using Integrator.States;
 
 namespace Integrator
 {

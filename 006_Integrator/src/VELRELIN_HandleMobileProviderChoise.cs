@@ -2,6 +2,7 @@ using System;
 using pelranix;
 using Logs = pelranix.Logs;
 using Pages;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,4 +1,5 @@
 using System;
+using Integrator.States;
 
 namespace Integrator
 {

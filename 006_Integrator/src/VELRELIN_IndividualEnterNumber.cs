@@ -3,31 +3,19 @@ using ClientServer;
 using pelranix;
 using UI;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
-using UISlotControl.Views.BillEater;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Windows.Input;
-using Integrator.Pages.Banner;
-using ClientServer.Payments;
 using System.Security.Cryptography;
 using devices;
 using System.Windows.Threading;
 using System.Windows;
 using Integrator.States.Common.Qiwi;
-using Integrator.Pages.Plat;
+using Pages.Plat;
 using Integrator.States.Banner.Church;
-using Integrator.Pages;
-using Integrator.States.Banner.CoralTravel;
-using Integrator.Pages.Offline;
+using Pages;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -2,18 +2,18 @@ using System;
 using System.Windows;
 using UI;
 using pelranix;
-using Integrator.Pages.VELRELIN;
-using Integrator.Pages.Banner;
+using Pages.VELRELIN;
+using Pages.Banner;
 using Integrator.States.Banner.Promotion;
 using ClientServer;
-using Integrator.Pages;
+using Integrator.States;
 
 namespace Integrator
 {
     /// <summary>
     /// Main menu of the VELRELIN theme.
     /// </summary>
-    public class VELRELIN_Main : BaseMainPageType<Integrator.Pages.VELRELIN.Main>
+    public class VELRELIN_Main : BaseMainPageType<Pages.VELRELIN.Main>
     {
         public VELRELIN_Main(App app)
             : base(app)
@@ -25,7 +25,7 @@ namespace Integrator
                 // Banner buttons are wired only for Ukraine. If the country lookup fails, the
                 // failure is logged and construction goes on without banners.
                 if (app.GetCurrentCountry == Country.Ukraine)
-                    Page.onBannerButtonPresses += new Action<Integrator.Pages.Banner.BannerType>(Page_onBannerButtonPressed);
+                    Page.onBannerButtonPresses += new Action<global::Pages.Banner.BannerType>(Page_onBannerButtonPressed);
             }
             catch (Exception ex)
             {

@@ -1,5 +1,6 @@
 using System;
-using Integrator.UI;
+using UI;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -7,7 +8,7 @@ namespace Integrator
     /// Phone number entry for mobile providers. The number may be recognized automatically,
     /// otherwise the user picks the provider by hand.
     /// </summary>
-    public class VELRELIN_MobileEnterNumber : BaseEnterNumberMobilePageType<Integrator.Pages.VELRELIN.MobileKeyboard>
+    public class VELRELIN_MobileEnterNumber : BaseEnterNumberMobilePageType<Pages.VELRELIN.MobileKeyboard>
     {
         public VELRELIN_MobileEnterNumber(Integrator.App app) : base(app)
         {
@@ -20,7 +21,7 @@ namespace Integrator
             Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
         }
 
-        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             NavigationButton _button = obj as NavigationButton;
             if (_button != null)

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Controls;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -8,7 +9,7 @@ namespace Integrator
     /// <summary>
     /// Музыкальный терминал
     /// </summary>
-    public class VELRELIN_MusicTerminal : BaseMusicTerminalPage<MusicTerminal>
+    public class VELRELIN_MusicTerminal : BaseMusicTerminalPage<Pages.VELRELIN.MusicTerminal.MusicTerminal>
     {
         /// <summary>
         /// Subscribes to the settings button, which opens the music terminal settings screen.

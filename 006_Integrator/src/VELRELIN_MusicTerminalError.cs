@@ -1,5 +1,6 @@
 using Pages.VELRELIN.MusicTerminal;
 using pelranix;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -2,6 +2,7 @@ using System;
 using devices;
 using pelranix;
 using Pages;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,6 +1,7 @@
 using Pages.VELRELIN;
 using UI;
 using pelranix;
+using Integrator.States;
 
 
 namespace Integrator

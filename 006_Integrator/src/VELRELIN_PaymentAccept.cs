@@ -1,5 +1,6 @@
 using System;
 using Pages.VELRELIN;
+using Integrator.States;
 
 
 namespace Integrator
@@ -46,7 +47,7 @@ namespace Integrator
             catch (Exception) { }
         }
 
-        protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             try
             {

@@ -3,20 +3,12 @@ using ClientServer;
 using pelranix;
 using UI;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
-using UISlotControl.Views.BillEater;
 using System.Windows.Controls;
 using System.Drawing.Printing;
-using Integrator.Pages.Plat;
+using Pages.Plat;
 using pelranix.TestStends;
 using devices;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -2,10 +2,8 @@ using pelranix;
 using UI;
 using Pages;
 using Pages.VELRELIN;
-using Integrator.States.NorteRia;
 using Integrator.States.Common.LorraRel;
-using Integrator.States.SPB;
-using Integrator.States.NBSO;
+using Integrator.States;
 
 namespace Integrator
 {

@@ -1,5 +1,6 @@
 using UI;
 using System.Windows;
+using Integrator.States;
 
 namespace Integrator
 {

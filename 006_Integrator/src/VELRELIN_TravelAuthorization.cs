@@ -1,9 +1,9 @@
-using Integrator.Pages.Tenge;
+using Pages.Tenge;
 using Integrator.States.Common.Qiwi;
 using Integrator.States.Regional;
-using log4net;
 using pelranix;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

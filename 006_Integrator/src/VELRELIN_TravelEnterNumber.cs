@@ -2,6 +2,7 @@ using System;
 using Pages.VELRELIN;
 using UI;
 using pelranix;
+using Integrator.States;
 namespace Integrator
 {
   /// <summary>

@@ -2,6 +2,7 @@ using System;
 using Pages.VELRELIN;
 using pelranix;
 using UI;
+using Integrator.States;
 
 
 

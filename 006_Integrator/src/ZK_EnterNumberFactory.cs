@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Pages;
 using pelranix;
-using IntegratorAcceptor;
 using ClientServer;
 
 namespace Integrator

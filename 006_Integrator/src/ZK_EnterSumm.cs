@@ -1,7 +1,6 @@
 using UI;
 using Pages;
 using pelranix;
-using IntegratorAcceptor;
 using ClientServer;
 
 namespace Integrator

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using Integrator.States.Tenge;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages.ZahlKult;
 
 namespace Integrator

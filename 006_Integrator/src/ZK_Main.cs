@@ -3,8 +3,7 @@ using System;
 using UI;
 using pelranix;
 
-using Integrator.Pages;
-using Pages.ZahlKult;
+using Pages;
 using Pages.Regional.RegionalSber;
 
 namespace Integrator

@@ -1,11 +1,6 @@
 using ClientServer;
-using Integrator.Pages;
-using Integrator.Pages.ZahlKult.Helpers;
-using Integrator.States.ZahlKult.Handlers;
-using MSCommunicationWrapper;
+using Pages;
 using UI;
-using UI.ZahlKult;
-using Validators;
 using Pages.ZahlKult;
 
 namespace Integrator

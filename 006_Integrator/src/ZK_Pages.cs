@@ -1,6 +1,7 @@
 using Pages.ZahlKult;
 using Pages;
 using UI;
+using Integrator.States;
 
 namespace Integrator
 {

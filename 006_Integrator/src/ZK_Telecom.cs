@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Pages;
-using Utils;
 using UI;
 using pelranix;
 using Pages.Regional;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Controls;
-using Integrator.Pages;
+using Pages;
 using pelranix;
 using MenuItem = pelranix.MenuItem;
 

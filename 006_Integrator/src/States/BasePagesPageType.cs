@@ -32,7 +32,7 @@ namespace Integrator.States
             // handler is attached.
             PlaySound("Pages.wav");
             base.Inicialize();
-            var page = (Pages.IProviderPage)Page;
+            var page = (global::Pages.IProviderPage)Page;
 
             if (TemplateItems != null)//если в шаблоне страницы определены провайдеры,то загружаем их, а не данные из таблицы
             {

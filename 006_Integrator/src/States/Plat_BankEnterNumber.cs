@@ -1,6 +1,5 @@
-using Integrator.Pages.Plat;
-using Integrator.UI;
-using Integrator.windows;
+using Pages.Plat;
+using UI;
 using pelranix;
 
 

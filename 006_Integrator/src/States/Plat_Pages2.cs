@@ -1,4 +1,4 @@
-using Integrator.UI;
+using UI;
 
 namespace Integrator.States
 {

@@ -1,5 +1,4 @@
 using System;
-using Integrator.workers;
 using pelranix;
 
 namespace Integrator.States

@@ -1,4 +1,4 @@
-using Integrator.Pages.Regional;
+using Pages.Regional;
 using Integrator.States.Banner.Promotion;
 using UI;
 

@@ -1,12 +1,8 @@
 #region
 
 using System.Windows.Forms;
-using Integrator.Pages;
-using Integrator.Pages.Regional;
-using Integrator.Pages.Regional.PaymentChequeControls;
-using Integrator.UI;
-using Integrator.windows;
-using Integrator.workers;
+using Pages.Regional;
+using UI;
 using pelranix;
 
 #endregion

@@ -1,7 +1,7 @@
-using Integrator.Pages.VELRELIN;
+using Pages.VELRELIN;
 using Integrator.States.Banner.Promotion;
 using pelranix;
-using Integrator.UI;
+using UI;
 using System.Windows.Controls;
 
 namespace Integrator.States

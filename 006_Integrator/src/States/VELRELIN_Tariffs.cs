@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using pelranix;
-using Integrator.Pages.VelrelinTariffs;
+using Pages.VelrelinTariffs;
 
 namespace Integrator.States
 {
@@ -13,7 +13,7 @@ namespace Integrator.States
         public VELRELIN_Tariffs(App app)
             : base(app)
         {
-            Page = new Pages.VelrelinTariffs.Tariffs();
+            Page = new global::Pages.VelrelinTariffs.Tariffs();
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Integrator.States
 
 
             base.Inicialize();
-            var page = (Pages.VelrelinTariffs.Tariffs) Page;
+            var page = (global::Pages.VelrelinTariffs.Tariffs) Page;
 
             if (TemplateItems != null) //если в шаблоне страницы определены провайдеры,то загружаем их, а не данные из таблицы
             {

@@ -5,7 +5,7 @@ namespace Pages.SollaTro
     /// <summary>
     /// Interaction logic for FindProviderPage.xaml
     /// </summary>
-    public partial class FindProviderPage : NsiStatePage
+    public partial class FindProviderPage : NsiStatePage, IFindProviderPage
     {
         /// <summary>
         /// Initialized with an empty delegate so raising the event never needs a null check, even

@@ -1,7 +1,6 @@
 using System;
 
 using Pages.BankTheme;
-using Pages.VELRELIN.BankTheme;
 
 using pelranix;
 using UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
-using Integrator.UI;
-using Integrator.Pages.Banner.Church.Helpers;
+using Pages.Banner.Church.Helpers;
 
 namespace Integrator.States.Church
 {

@@ -2,7 +2,6 @@ using System;
 using Pages.Banner;
 using Pages.Banner.DalriBex;
 using Pages.Banner.DalriBex.Helpers;
-using UI;
 using pelranix;
 namespace Integrator.States.CreditDalriBex
 {

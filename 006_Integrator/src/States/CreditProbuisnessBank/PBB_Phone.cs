@@ -1,7 +1,7 @@
-using Integrator.Pages.VELRELIN;
+using Pages.VELRELIN;
 using pelranix;
-using Integrator.Pages.Banner.ProBuisnessBank;
-using Integrator.Pages.Banner.ProBuisnessBank.Helpers;
+using Pages.Banner.ProBuisnessBank;
+using Pages.Banner.ProBuisnessBank.Helpers;
 
 namespace Integrator.States.CreditProbuisnessBank
 {
@@ -12,7 +12,7 @@ namespace Integrator.States.CreditProbuisnessBank
     {
         public PBB_Phone(App app) : base(app)
         {
-            Page = new Integrator.Pages.Banner.ProBuisnessBank.PhonePage();
+            Page = new Pages.Banner.ProBuisnessBank.PhonePage();
             Page.onControlButtonClick += Page_onControlButtonClick;
         }
 
@@ -32,8 +32,8 @@ namespace Integrator.States.CreditProbuisnessBank
         public override void Inicialize()
         {
             // The previous page is stored only if no earlier banner step has stored one.
-            if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage == null)
-                Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage = Application.PreviewPageType;
+            if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage == null)
+                Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage = Application.PreviewPageType;
         }
 
         public int TimeOnPage
@@ -45,13 +45,13 @@ namespace Integrator.States.CreditProbuisnessBank
         {
             // Only VELRELIN and Regional index pages are recognised. With any other saved page, or
             // none, the current page stays.
-            if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage != null)
+            if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage != null)
             {
-                if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
+                if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
                     Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
 
 
-                if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is Regional_Index)
+                if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is Regional_Index)
                     Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
             }
         }

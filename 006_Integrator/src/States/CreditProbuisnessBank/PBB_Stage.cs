@@ -1,7 +1,7 @@
-using Integrator.Pages.VELRELIN;
+using Pages.VELRELIN;
 using pelranix;
-using Integrator.Pages.Banner.ProBuisnessBank;
-using Integrator.Pages.Banner.ProBuisnessBank.Helpers;
+using Pages.Banner.ProBuisnessBank;
+using Pages.Banner.ProBuisnessBank.Helpers;
 
 namespace Integrator.States.CreditProbuisnessBank
 {
@@ -33,8 +33,8 @@ namespace Integrator.States.CreditProbuisnessBank
         {
             // The first banner page records the previous page as the return target. Later steps
             // keep it while it is set.
-            if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage == null)
-                Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage = Application.PreviewPageType;
+            if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage == null)
+                Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage = Application.PreviewPageType;
         }
 
         public int TimeOnPage
@@ -46,13 +46,13 @@ namespace Integrator.States.CreditProbuisnessBank
         {
             // Only VELRELIN and Regional index pages are recognised. With any other saved page, or
             // none, the current page stays.
-            if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage != null)
+            if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage != null)
             {
-                if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
+                if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
                     Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
 
 
-                if (Integrator.Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is Regional_Index)
+                if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is Regional_Index)
                     Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
             }
         }

@@ -4,7 +4,6 @@ using Pages.Banner;
 using Pages.Banner.Dating;
 using Pages.Banner.Dating.Helpers;
 using pelranix;
-using UI;
 
 namespace Integrator.States.Dating
 {

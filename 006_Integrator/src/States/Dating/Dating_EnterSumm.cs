@@ -1,6 +1,5 @@
 using System;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using Pages;
 using System.Windows.Controls;
 using pelranix;

@@ -1,6 +1,6 @@
 using System;
-using Integrator.Pages.Banner.Dating;
-using Integrator.Pages.Banner.Dating.Helpers;
+using Pages.Banner.Dating;
+using Pages.Banner.Dating.Helpers;
 
 namespace Integrator.States.Dating
 {

@@ -1,7 +1,7 @@
-using Integrator.Pages.VELRELIN;
+using Pages.VELRELIN;
 using pelranix;
-using Integrator.Pages.Banner.Dating;
-using Integrator.Pages.Banner.Dating.Helpers;
+using Pages.Banner.Dating;
+using Pages.Banner.Dating.Helpers;
 
 namespace Integrator.States.Dating
 {
@@ -37,8 +37,8 @@ namespace Integrator.States.Dating
         {
             // The first banner page records the previous page as the return target. Later pages
             // keep it while it is set.
-            if (Integrator.Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage == null)
-                Integrator.Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage = Application.PreviewPageType;
+            if (Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage == null)
+                Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage = Application.PreviewPageType;
         }
 
         public int TimeOnPage
@@ -51,13 +51,13 @@ namespace Integrator.States.Dating
         {
             // Only VELRELIN and Regional index pages are recognised. With any other saved page, or
             // none, Handle leaves the current page unchanged.
-            if (Integrator.Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage != null)
+            if (Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage != null)
             {
-                if (Integrator.Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
+                if (Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
                     Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
                 
 
-                if (Integrator.Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage is Regional_Index)
+                if (Pages.Banner.Dating.Helpers.DatingGlobalValues.PaymentSystemIndexPage is Regional_Index)
                     Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
             }
         }

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Pages.Banner.Dating;
-using Integrator.Pages.Banner.Dating.Helpers;
+using Pages.Banner.Dating.Helpers;
 using UI;
 
 namespace Integrator.States.Dating

@@ -1,6 +1,5 @@
 using System;
-using Integrator.UI;
-using Multimethods;
+using UI;
 using System.Windows.Controls;
 using Pages.Banner.HomeCreditBank;
 

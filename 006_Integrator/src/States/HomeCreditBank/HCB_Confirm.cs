@@ -1,15 +1,10 @@
 using System;
 using pelranix;
-using UI;
-using Integrator.Pages.Banner.HomeCreditBank;
-using Integrator.Pages.Banner.HomeCreditBank.Helpers;
-using Integrator.States.Banner.HomeCreditBank;
+using Pages.Banner.HomeCreditBank.Helpers;
 using Integrator.States.HomeCreditBank;
 using ClientServer;
 using System.Windows;
 using System.Windows.Media.Animation;
-using Integrator.Pages.Banner;
-using Integrator.Pages;
 using devices;
 using System.ServiceModel;
 using Integrator.States.SollaTro;

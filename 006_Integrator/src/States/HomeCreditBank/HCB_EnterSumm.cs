@@ -1,12 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Utils;
 using UI;
 using pelranix;
 using Pages.Banner.HomeCreditBank;
-using Integrator.Pages.Banner.HomeCreditBank;
-using Integrator.Pages.Banner.HomeCreditBank.Helpers;
+using Pages.Banner.HomeCreditBank.Helpers;
 
 namespace Integrator.States.HomeCreditBank
 {

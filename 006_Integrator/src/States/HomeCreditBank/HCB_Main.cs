@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Pages.Banner.HomeCreditBank;
 using Pages.Banner.HomeCreditBank.Helpers;
-using IntegratorAcceptor;
 using ClientServer;
 using pelranix;
 

@@ -1,11 +1,7 @@
-using ClientServer.Enums;
 using Pages.Banner.HomeCreditBank;
 using Pages;
-using Pages.Common;
-using Integrator.Pages.Common.PaymentSystem;
 using Pages.Banner.HomeCreditBank.Helpers;
 using pelranix;
-using Pages.Common.PaymentSystem;
 
 namespace Integrator.States.HomeCreditBank
 {

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using Pages.Banner.KarTel;
 using Pages.Banner.KarTel.Helpers;
-using IntegratorAcceptor;
 using ClientServer;
 using pelranix;
 

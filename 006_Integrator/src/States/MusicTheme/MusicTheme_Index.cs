@@ -1,5 +1,5 @@
-using Integrator.Pages.MusicTheme;
-using Integrator.UI;
+using Pages.MusicTheme;
+using UI;
 
 namespace Integrator.States.MusicTheme
 {

@@ -1,7 +1,6 @@
 using UI;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using UI.MusicTheme;
 
 namespace Integrator.States.MusicTheme
 {

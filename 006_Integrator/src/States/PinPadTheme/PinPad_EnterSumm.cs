@@ -1,6 +1,6 @@
-using Integrator.Pages.PinPadTheme;
+using Pages.PinPadTheme;
 using UI;
-using Integrator.Pages;
+using Pages;
 
 namespace Integrator.States.PinPadTheme
 {

@@ -15,7 +15,7 @@ namespace Integrator.States.PinPadTheme
 			Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
 		}
 
-		protected override void nPage_onNavigationButtonClick(Integrator.UI.NavigationButton obj)
+		protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
 		{
 			if (obj is UI.PinPadNavigationButton && obj is UI.PinPadNavigationButton_Back) 
 			{

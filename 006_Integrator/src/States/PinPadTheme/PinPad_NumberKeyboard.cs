@@ -1,4 +1,4 @@
-using Integrator.Pages.PinPadTheme;
+using Pages.PinPadTheme;
 using UI;
 
 namespace Integrator.States.PinPadTheme

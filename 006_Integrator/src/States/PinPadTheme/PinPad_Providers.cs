@@ -1,5 +1,4 @@
 using Integrator.States.PinPadTheme.Factories;
-using Integrator.Utils;
 using pelranix;
 
 namespace Integrator.States.PinPadTheme

@@ -1,15 +1,7 @@
-using Integrator.Pages.Common;
-using Integrator.Pages.GateHub;
-using Integrator.SOLLATRO;
-using Integrator.SOLLATRO.resources;
-using Integrator.States.Common.GateHub;
-using Integrator.States.Common.LorraRel.Contracts;
+using Pages.Common;
 using Integrator.States.SollaTro.Factories;
-using Integrator.UI;
+using UI;
 using System.Windows.Controls;
-using Integrator.Pages.SollaTro;
-using Integrator.Pages.Theme1;
-using Integrator.SOLLATRO.wcf;
 
 namespace Integrator.States.SollaTro
 {

@@ -2,9 +2,8 @@ using System;
 using System.Linq;
 using pelranix;
 using UI;
-using Integrator.Pages.SollaTro;
+using Pages.SollaTro;
 using Integrator.States.SollaTro;
-using Integrator.Pages;
 using ClientServer;
 using Integrator.States.SollaTro.Factories;
 

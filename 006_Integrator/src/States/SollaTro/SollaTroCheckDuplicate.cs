@@ -1,6 +1,5 @@
-using log4net;
 using Integrator.States.SollaTro.Factories;
-using Integrator.Pages.SollaTro;
+using Pages.SollaTro;
 using UI;
 
 namespace Integrator.States.SollaTro

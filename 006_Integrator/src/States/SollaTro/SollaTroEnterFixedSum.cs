@@ -4,7 +4,7 @@ using Integrator.States.SollaTro.Factories;
 using pelranix;
 
 using UI;
-using Integrator.Pages.SollaTro;
+using Pages.SollaTro;
 
 namespace Integrator.States.SollaTro
 {
@@ -18,8 +18,8 @@ namespace Integrator.States.SollaTro
         {
             // The sums are stored in a static helper the page reads from, and every new instance
             // overwrites them.
-            Integrator.Pages.SollaTro.Helpers.FixedSumHelper.ServiceSumm = totalSum;
-            Integrator.Pages.SollaTro.Helpers.FixedSumHelper.SummWithComission = sumWithComission;
+            Pages.SollaTro.Helpers.FixedSumHelper.ServiceSumm = totalSum;
+            Pages.SollaTro.Helpers.FixedSumHelper.SummWithComission = sumWithComission;
         }
 
         protected override void esPage_onCommissionButtonClick()

@@ -1,6 +1,5 @@
-using log4net;
 using pelranix;
-using Integrator.Pages.SollaTro;
+using Pages.SollaTro;
 using Integrator.States.SollaTro.Factories;
 using UI;
 
@@ -17,7 +16,7 @@ namespace Integrator.States.SollaTro
         {
             base.Inicialize();
 
-            Integrator.Pages.IGroupHeaderVisualizePage vPage = Page as Integrator.Pages.IGroupHeaderVisualizePage;
+            global::Pages.IGroupHeaderVisualizePage vPage = Page as global::Pages.IGroupHeaderVisualizePage;
             if (vPage != null)
             {
                 // The header shows the group held in LastItem when the page supports it.

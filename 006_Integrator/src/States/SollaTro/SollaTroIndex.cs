@@ -2,8 +2,8 @@ using System.Windows.Threading;
 using pelranix;
 using UI;
 
-using Integrator.Pages;
-using Integrator.Pages.SollaTro;
+using Pages;
+using Pages.SollaTro;
 using Integrator.States.SollaTro.Factories;
 using Integrator.States.VELRELIN;
 

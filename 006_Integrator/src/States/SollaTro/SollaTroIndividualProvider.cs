@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 using ClientServer;
 using Integrator.States.SollaTro.Factories;
-using Integrator.Pages;
+using Pages;
 
 using pelranix;
 using UI;

@@ -1,5 +1,4 @@
-using log4net;
-using Integrator.Pages.SollaTro;
+using Pages.SollaTro;
 using Integrator.States.SollaTro.Factories;
 
 namespace Integrator.States.SollaTro

@@ -1,8 +1,8 @@
 using pelranix;
 using UI;
-using Integrator.Pages.SollaTro;
+using Pages.SollaTro;
 using Integrator.States.SollaTro;
-using Integrator.Pages;
+using Pages;
 using Integrator.States.SollaTro.Factories;
 
 namespace Integrator.States.SollaTro

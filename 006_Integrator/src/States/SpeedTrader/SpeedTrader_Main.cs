@@ -1,15 +1,12 @@
 using System;
 using pelranix;
-using UI;
-using Integrator.Pages.Banner.SpeedTrader;
-using Integrator.Pages.Banner.SpeedTrader.Helpers;
+using Pages.Banner.SpeedTrader;
+using Pages.Banner.SpeedTrader.Helpers;
 using Integrator.States.Banner.SpeedTrader;
 using Integrator.States.HomeCreditBank;
 using ClientServer;
 using System.Windows;
 using System.Windows.Media.Animation;
-using Integrator.Pages.Banner;
-using Integrator.Pages;
 using devices;
 using Integrator.States.SollaTro;
 using RouterService;

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using ClientServer.RenneBex;
 using Pages.Banner.SpeedTrader.Helpers;
 using Pages;
-using Pages.Common;
-using Pages.Common.PaymentSystem;
-using Integrator.Pages.Common.PaymentSystem;
 using Integrator.States.Banner.SpeedTrader.Helpers;
 using System.Threading;
 using System.Collections;
 using Pages.Banner.SpeedTrader;
-using MultimediaTimer;
 
 namespace Integrator.States.SpeedTrader
 {

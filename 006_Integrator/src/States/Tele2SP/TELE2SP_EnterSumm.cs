@@ -1,12 +1,8 @@
 using System;
 using ClientServer;
 using Integrator;
-using Integrator.Pages;
 using Pages.Tele2SP.Helpers;
 using Integrator.States.Tele2SP;
-using Integrator.States.Tele2SP.Handlers;
-using Integrator.States.Tele2SP.Pages;
-using UI.Tele2SP;
 
 namespace Integrator.States.Tele2SP
 {

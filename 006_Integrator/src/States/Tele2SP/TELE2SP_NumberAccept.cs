@@ -1,11 +1,10 @@
 using System;
 using System.Windows.Controls;
 
-using Integrator.Pages;
 using ClientServer;
 using pelranix;
 using UI;
-using Integrator.Pages.Tele2SP.Helpers;
+using Pages.Tele2SP.Helpers;
 
 namespace Integrator.States.Tele2SP
 {
@@ -13,17 +12,17 @@ namespace Integrator.States.Tele2SP
     /// Confirmation screen for a SIM number purchase. It stores the payment, plus a second payment
     /// for change if there is any, and prints the receipt.
     /// </summary>
-    public class TELE2SP_NumberAccept : BasePageType<Integrator.Pages.Tele2SP.NumberAccept>, IAutoRefresh
+    public class TELE2SP_NumberAccept : BasePageType<Pages.Tele2SP.NumberAccept>, IAutoRefresh
     {
         public TELE2SP_NumberAccept(App app) : base(app)//этот класс,это ессно окошко которе та с информацией о покупки номера. тут проверочка и добавление платежа в базу.
         {
-            Page = new Integrator.Pages.Tele2SP.NumberAccept();
+            Page = new Pages.Tele2SP.NumberAccept();
             Page.onControlButtonClick += Page_onControlButtonClick;
         }
 
-        private void Page_onControlButtonClick(Integrator.Pages.Tele2SP.Helpers.ControlButton obj)
+        private void Page_onControlButtonClick(Pages.Tele2SP.Helpers.ControlButton obj)
         {
-            if (obj == Integrator.Pages.Tele2SP.Helpers.ControlButton.Close)
+            if (obj == Pages.Tele2SP.Helpers.ControlButton.Close)
             {
                 Application.CurrentPageType = new Tele2SP_MainMenu(Application);
             }

@@ -1,6 +1,5 @@
 using System;
 
-using Integrator.Pages;
 using pelranix;
 
 using Pages.Tele2SP;

@@ -1,6 +1,6 @@
 #region
 
-using Integrator.Pages.Tele2SP.Helpers;
+using Pages.Tele2SP.Helpers;
 using pelranix;
 
 #endregion

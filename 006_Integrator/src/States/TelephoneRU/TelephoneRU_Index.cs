@@ -1,10 +1,8 @@
 using System;
-using log4net;
 
 using pelranix;
 using UI;
-using Integrator.Pages.TelephoneRU.Helpers;
-using Integrator.Pages.TelephoneRU;
+using Pages.TelephoneRU;
 
 namespace Integrator.States.TelephoneRU
 {
@@ -35,7 +33,7 @@ namespace Integrator.States.TelephoneRU
 		    {
 		        if (obj is UI.VELRELINControlButton)
 		            if (obj is UI.VELRELINControlButton_IndexOffer)
-		                Application.CurrentPageType = new States.Regional.Regional_OfferPage(Application);
+		                Application.CurrentPageType = new Regional_OfferPage(Application);
 		    }
 		    catch (Exception ex)
 		    {

@@ -1,6 +1,4 @@
 using System;
-using Pages.TempFiles;
-using Pages.VELRELIN;
 using Pages.Regional;
 using pelranix;
 using System.Threading;

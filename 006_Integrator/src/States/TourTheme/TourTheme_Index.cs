@@ -1,5 +1,4 @@
 using System;
-using Pages.TourTheme;
 using Pages.VELRELIN;
 namespace Integrator.States.TourTheme
 {

@@ -1,6 +1,5 @@
 using System.Threading;
 using pelranix;
-using Integrator.states.utinet;
 using Pages.Banner.Utinet;
 using Pages.Banner.Utinet.Helpers;
 

@@ -1,10 +1,8 @@
 using System;
 
-using Integrator.Pages;
-using Integrator.Pages.Banner.Utinet;
-using Integrator.Pages.Banner.Utinet.Helpers;
+using Pages.Banner.Utinet;
+using Pages.Banner.Utinet.Helpers;
 using Integrator.States.Utinet;
-using Integrator.States.Wait;
 using pelranix;
 
 namespace Integrator.States.Utinet

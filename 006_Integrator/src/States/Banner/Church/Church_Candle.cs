@@ -1,6 +1,5 @@
 using System;
 
-using Integrator.Pages;
 using Pages.Banner.Church;
 using Pages.Banner.Church.Helpers;
 

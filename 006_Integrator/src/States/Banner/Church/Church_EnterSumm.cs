@@ -3,9 +3,8 @@ using System.Threading;
 using System.Windows.Threading;
 
 using ClientServer;
-using Integrator.Pages;
-using Integrator.Pages.Banner.Church;
-using Integrator.Pages.Banner.Church.Helpers;
+using Pages.Banner.Church;
+using Pages.Banner.Church.Helpers;
 using Integrator.States.Church;
 using pelranix;
 

@@ -1,6 +1,6 @@
 using System;
-using Integrator.Pages.Banner.Church;
-using Integrator.Pages.Banner.Church.Helpers;
+using Pages.Banner.Church;
+using Pages.Banner.Church.Helpers;
 using pelranix;
 
 namespace Integrator.States.Banner.Church

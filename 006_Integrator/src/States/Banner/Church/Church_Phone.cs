@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using pelranix;
 using UI;
 using System.Windows.Threading;
-using Integrator.States.Banner.Church.Helpers;
 using Pages.Banner.Church.Helpers;
 using Pages.Banner.Church;
 

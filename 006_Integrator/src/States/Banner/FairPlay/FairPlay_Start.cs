@@ -1,10 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using Utils;
 using UI;
 using pelranix;
 using Pages.Banner.FairPlay;
-using Integrator.Pages.Banner.FairPlay.Helpers;
+using Pages.Banner.FairPlay.Helpers;
 
 namespace Integrator.States.Banner.FairPlay
 {

@@ -1,16 +1,10 @@
 using System;
 using pelranix;
 using UI;
-using Integrator.Pages.Banner.FairPlay;
-using Integrator.Pages.Banner.FairPlay.Helpers;
+using Pages.Banner.FairPlay;
+using Pages.Banner.FairPlay.Helpers;
 using Integrator.States.Banner.FairPlay;
-using Integrator.Pages.TengeTheme;
 using Integrator.States;
-using Integrator.States.TengeTheme;
-using UI.BindingObjects;
-using Integrator.Pages.TengeTheme.BindingTemplates;
-using Integrator.Pages.Banner;
-using Integrator.Pages;
 
 namespace Integrator.States.Banner.FairPlay
 {

@@ -2,15 +2,11 @@ using System;
 using System.Windows.Threading;
 
 using ClientServer;
-using Integrator.Pages.Options;
-using Integrator.Pages.Banner.FairPlay;
-using Integrator.Pages.Banner.FairPlay.Helpers;
+using Pages.Banner.FairPlay;
+using Pages.Banner.FairPlay.Helpers;
 
-using Integrator.States.Green;
-using Integrator.States.Options;
 using Integrator.States.Banner.FairPlay;
 using pelranix;
-using Integrator.Pages;
 namespace Integrator.States.Banner.FairPlay
 {
     /// <summary>

@@ -3,18 +3,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using ClientServer;
-using Integrator.Pages;
-using Integrator.UI;
-using Integrator.UI.Animation;
-using Integrator.Validation;
-using Integrator.Validation.Attributes;
-using Integrator.Validation.Validators;
-using Integrator.windows;
-using Integrator.workers;
-using MultiForm.Model;
+using Pages;
 using pelranix;
 using UI;
-using Validator = Integrator.Validation.Validator;
 
 #endregion
 

@@ -1,5 +1,4 @@
-using Integrator.Pages.Banner;
-using Integrator.Pages.Promotion;
+using Pages.Banner;
 using pelranix;
 
 

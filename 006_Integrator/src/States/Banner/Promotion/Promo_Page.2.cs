@@ -7,13 +7,17 @@ namespace Integrator.States.Banner.Promotion
     /// Promo banner page. After 25 seconds, or when Exit is pressed, it goes back to the payment
     /// system it was opened from.
     /// </summary>
-    public class Promo_Page : BasePageType<Promotion>, IAutoRefresh
+    public partial class Promo_Page : BasePageType<Pages.Banner.Promo.Promotion>, IAutoRefresh
     {
         public Promo_Page(App app, int bannerNumber)
             : base(app)
         {
-            Page = new Promotion(bannerNumber);
+            Page = new Pages.Banner.Promo.Promotion(bannerNumber);
             Page.onPromoExitButtonClick += new Action(Page_onPromoExitButtonClick);
+            _promoNumber = bannerNumber;
+
+            //Под время промо должна закрыться углубленная инкассация если в настройках таймаут не будет меньше времени показа промо
+            App.closeDeepIncassationTimer.CurrentTimeRemains = 120;
         }
 
         private void Page_onPromoExitButtonClick()

@@ -3,37 +3,15 @@ namespace Integrator.States.Banner.Promotion
     /// <summary>
     /// Промо-страница
     /// </summary>
-    public class Promo_Page : BasePageType<Pages.Banner.Promotion.Promo_Page>, IAutoRefresh
+    public partial class Promo_Page
     {
         #region private fields
 
         /// <summary>
-        /// Promo page shown from the entry screens. It stays for 15 seconds unless the refresh is
+        /// Promo page shown from the entry screens. It stays for 25 seconds unless the refresh is
         /// reset.
         /// </summary>
         private int _promoNumber;
-        #endregion
-
-        #region конструктор/деструктор
-
-        public Promo_Page(App app, int promoNumber)
-            : base(app)
-        {
-            _promoNumber = promoNumber;
-            Page = new Pages.Banner.Promotion.Promo_Page();
-
-            //Под время промо должна закрыться углубленная инкассация если в настройках таймаут не будет меньше времени показа промо
-            App.closeDeepIncassationTimer.CurrentTimeRemains = 120;
-        }
-
-        #endregion
-
-        #region Inicialize
-
-        public override void Inicialize()
-        {
-        }
-
         #endregion
 
         #region методы
@@ -52,18 +30,6 @@ namespace Integrator.States.Banner.Promotion
         public string UrlVideo { get; private set; }
 
         public string SizeVideo { get; private set; }
-        #endregion
-
-        #region реализация IAutoRefresh
-        public int TimeOnPage
-        {
-            get { return 15; }
-        }
-
-        public bool MayBeRefresh
-        {
-            get { return true; }
-        }
         #endregion
     }
 }

@@ -1,10 +1,8 @@
 #region
 
-using Integrator.Pages.Promotion;
-using Integrator.windows;
+using Pages.Promotion;
 using pelranix;
 using UI;
-using Validator = Integrator.Validation.Validator;
 
 #endregion
 

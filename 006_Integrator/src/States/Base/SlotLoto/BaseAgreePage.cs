@@ -2,10 +2,7 @@ using System;
 
 using Pages.CommonPages.SlotLoto;
 using UI;
-using Pages.CommonPages;
 using Pages;
-using Integrator.States.Common.SlotLoto;
-using Integrator.States.Common.NBSO;
 
 namespace Integrator.States.Base.SlotLoto
 {

@@ -1,5 +1,5 @@
 using System;
-using Integrator.Pages.CommonPages.SlotLoto;
+using Pages.CommonPages.SlotLoto;
 
 
 

@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using Integrator.Pages.CommonPages.SlotLoto;
+using Pages.CommonPages.SlotLoto;
 
 namespace Integrator.States.Base.SlotLoto
 {

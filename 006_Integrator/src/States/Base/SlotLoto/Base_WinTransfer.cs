@@ -4,19 +4,7 @@ using System.Drawing.Printing;
 using ClientServer;
 using System.Windows.Controls;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
-using UISlotControl.Views.BillEater;
-using UISlotControl.Views.Games.SlotMachines.Rotor;
-using UISlotControl.Views.Games.SlotMachines.Rotor.Bonus3Slot;
-using Integrator.Pages.Loto;
-using Integrator.Pages.Plat;
+using Pages.Plat;
 
 namespace Integrator.States.Base.SlotLoto
 {

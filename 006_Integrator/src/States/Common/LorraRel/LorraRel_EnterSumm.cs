@@ -2,7 +2,6 @@ using System;
 using Pages.CommonPages.LorraRel;
 using pelranix;
 using UI;
-using Pages.CommonPages;
 using System.Threading;
 
 namespace Integrator.States.Common.LorraRel

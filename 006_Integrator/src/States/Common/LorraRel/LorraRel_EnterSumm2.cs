@@ -2,9 +2,8 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using ClientServer;
-using Integrator.Pages.CommonPages.LorraRel;
+using Pages.CommonPages.LorraRel;
 using pelranix;
-using Integrator.States.Active;
 
 
 namespace Integrator.States.Common.LorraRel

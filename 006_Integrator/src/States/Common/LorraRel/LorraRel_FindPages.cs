@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Integrator.Pages.CommonPages.LorraRel;
-using Integrator.Pages;
+using Pages.CommonPages.LorraRel;
+using Pages;
 
 namespace Integrator.States.Common.LorraRel
 {

@@ -3,9 +3,7 @@ using Pages;
 using Pages.CommonPages.LorraRel;
 using UI;
 using ClientServer;
-using Pages.CommonPages;
 using pelranix.LorraRel;
-using UI.LorraRel;
 
 namespace Integrator.States.Common.LorraRel
 {

@@ -4,8 +4,7 @@ using pelranix;
 
 using UI;
 
-using Integrator.Pages;
-using Pages.CommonPages;
+using Pages;
 using Pages.CommonPages.LorraRel;
 using MultiForm.Model;
 using MultiForm;

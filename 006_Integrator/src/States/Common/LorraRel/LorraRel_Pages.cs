@@ -1,18 +1,18 @@
 using System;
 using pelranix.LorraRel;
-using Integrator.Pages.CommonPages.LorraRel;
+using Pages.CommonPages.LorraRel;
 
 namespace Integrator.States.Common.LorraRel
 {
     /// <summary>
     /// Provider list for the group stored in LastLorraRelGroup.
     /// </summary>
-    public class LorraRel_Pages : BasePageType<Integrator.Pages.CommonPages.LorraRel.Pages>, IAutoRefresh
+    public class LorraRel_Pages : BasePageType<Pages.CommonPages.LorraRel.Pages>, IAutoRefresh
     {
         public LorraRel_Pages(App app)
             : base(app)
         {
-            Page = new Integrator.Pages.CommonPages.LorraRel.Pages();
+            Page = new Pages.CommonPages.LorraRel.Pages();
             Page.onMenuButtonClick += new Action(Page_onMenuButtonClick);
             Page.onSelectProvider += new Action<Provider>(Page_onSelectProvider);
         }

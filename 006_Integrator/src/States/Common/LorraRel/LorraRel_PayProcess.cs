@@ -1,6 +1,5 @@
 using System;
 using UI;
-using UI.LorraRel;
 
 namespace Integrator.States.Common.LorraRel
 {

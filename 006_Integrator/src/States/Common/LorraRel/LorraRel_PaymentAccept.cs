@@ -1,5 +1,5 @@
 using System;
-using Integrator.Pages.CommonPages.LorraRel;
+using Pages.CommonPages.LorraRel;
 
 namespace Integrator.States.Common.LorraRel
 {

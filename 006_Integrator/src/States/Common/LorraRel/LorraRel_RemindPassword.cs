@@ -1,11 +1,6 @@
-using Integrator.Pages.CommonPages.LorraRel;
 using pelranix;
 using System.Windows.Controls;
-using Integrator.Pages.IntroPages;
 using System.Windows.Threading;
-using Integrator.Pages.CommonPages.Municipal;
-using Integrator.Pages.AgentPages;
-using Integrator.Pages.CommonPages.CommonCheck;
 
 
 

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Controls;
 
-using Integrator.Pages.CommonPages.LorraRel;
-using Integrator.Pages.CommonPages.VELRELIN;
-using Integrator.Pages.VELRELINTheme;
+using Pages.CommonPages.LorraRel;
 using Integrator.States.VELRELIN;
 using pelranix;
 using UI;

@@ -1,7 +1,5 @@
 using System;
-using Integrator.States.Factories;
 using pelranix;
-using Pages.CommonPages.Qiwi;
 
 namespace Integrator.States.Common.Qiwi
 {

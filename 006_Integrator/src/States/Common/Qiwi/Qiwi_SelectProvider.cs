@@ -1,21 +1,18 @@
 using pelranix;
 
-using Integrator.Pages.Common.Messages;
-using Integrator.Pages.CommonPages.Qiwi;
 
 using UI;
-using UI.KeyBoardButton;
 
 namespace Integrator.States.Common.Qiwi
 {
     /// <summary>
     /// Transit page shown for a TimeOnPage of 3 before payment acceptance. OK skips the wait.
     /// </summary>
-    public class Qiwi_SelectProvider : BasePageType<SelectProvider>, IAutoRefresh
+    public class Qiwi_SelectProvider : BasePageType<Pages.CommonPages.Qiwi.SelectProvider>, IAutoRefresh
     {
         public Qiwi_SelectProvider(App app) : base(app)
         {
-            Page = new SelectProvider();
+            Page = new Pages.CommonPages.Qiwi.SelectProvider();
             Page.onOkButtonClick += Page_onOkButtonClick;
         }
 

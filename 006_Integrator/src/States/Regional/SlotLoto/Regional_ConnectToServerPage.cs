@@ -1,4 +1,3 @@
-using ClientServer.SlotLoto;
 
 
 namespace Integrator.States.Regional.SlotLoto

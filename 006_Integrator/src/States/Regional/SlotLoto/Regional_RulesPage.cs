@@ -1,7 +1,4 @@
 using Integrator.States.Base.SlotLoto;
-using Integrator.UI;
-using Multimethods;
-using Pages.Regional.SlotLoto.Helpers;
 
 namespace Integrator.States.Regional.SlotLoto
 {

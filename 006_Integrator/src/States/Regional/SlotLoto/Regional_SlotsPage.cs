@@ -1,4 +1,3 @@
-using IntegratorAcceptor;
 using Integrator.States.Base.SlotLoto;
 using Pages.VELRELIN;
 using UISlotControl;

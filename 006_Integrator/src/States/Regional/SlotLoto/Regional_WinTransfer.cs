@@ -1,6 +1,5 @@
 using Integrator.States.Base.SlotLoto;
 using Pages.Regional;
-using Pages.SlotLoto;
 using UI;
 namespace Integrator.States.Regional.SlotLoto
 {

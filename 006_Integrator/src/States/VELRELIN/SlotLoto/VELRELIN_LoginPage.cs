@@ -1,16 +1,6 @@
 using pelranix;
 using UISlotControl;
-using UISlotControl.Views.Games.SlotMachines.Slot9In5;
-using UISlotControl.Views.GeneralElements.MoneyElements;
-using UISlotControl.Views.Games.SlotMachines.MegaMillion;
-using UISlotControl.Views.Control;
-using UISlotControl.Views.Games.SlotMachines;
-using UISlotControl.Views.Games;
-using UISlotControl.Views;
-using UISlotControl.Views.GeneralElements;
 using UI;
-using Integrator.Pages.Reports;
-using Integrator.Pages.Plat;
 using Integrator.States.Base.SlotLoto;
 
 namespace Integrator.States.VELRELIN.SlotLoto

@@ -1,5 +1,4 @@
 using UI;
-using UI.SlotControl;
 using System.Windows.Controls;
 using System.Windows;
 using Integrator.States.Base.SlotLoto;

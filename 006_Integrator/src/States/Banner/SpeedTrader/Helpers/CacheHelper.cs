@@ -1,5 +1,4 @@
 using ClientServer.RenneBex;
-using ExternalProcessingLib;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -3,7 +3,7 @@ using System.Threading;
 using System.Windows.Threading;
 using Pages.Banner.StoLoto;
 using Pages.Banner.StoLoto.Helpers;
-using Pages.Banner.StoLoto.Helpers.Games;
+using global::Pages.Banner.StoLoto.Helpers.Games;
 using pelranix;
 using RouterService;
 

@@ -1,5 +1,4 @@
 using Pages;
-using Pages.ATM;
 using Pages.Banner;
 using Pages.Banner.StoLoto;
 using Pages.Banner.StoLoto.Helpers;

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Integrator.UI;
-using Multimethods;
 using Pages.Banner.StoLoto;
 
 namespace Integrator.States.Banner.StoLoto.Pages

@@ -4,7 +4,7 @@ using System.Windows.Threading;
 using Integrator.States;
 using Pages.Banner.StoLoto;
 using Pages.Banner.StoLoto.Helpers;
-using Pages.Banner.StoLoto.Helpers.Games;
+using global::Pages.Banner.StoLoto.Helpers.Games;
 using RouterService;
 using Integrator.States.Banner.StoLoto.StoLoto;
 
