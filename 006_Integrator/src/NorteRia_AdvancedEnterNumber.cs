@@ -1,5 +1,6 @@
 using pelranix;
 using UI;
+using Pages.Theme1;
 
 namespace Integrator
 {

@@ -1,3 +1,4 @@
+using Pages.Plat;
 
 
 namespace Integrator

@@ -1,5 +1,6 @@
 using pelranix;
 using UI;
+using Pages.Plat;
 
 namespace Integrator
 {

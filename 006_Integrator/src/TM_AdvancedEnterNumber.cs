@@ -1,6 +1,7 @@
 
 using pelranix;
 using UI;
+using Pages.TM;
 
 namespace Integrator
 {

@@ -1,6 +1,7 @@
 using pelranix;
 using UI;
 using Integrator.States;
+using Pages.VELRELIN;
 
 namespace Integrator
 {

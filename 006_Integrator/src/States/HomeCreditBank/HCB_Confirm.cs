@@ -8,6 +8,7 @@ using System.Windows.Media.Animation;
 using devices;
 using System.ServiceModel;
 using Integrator.States.SollaTro;
+using Pages.Banner.HomeCreditBank;
 
 namespace Integrator.States.HomeCreditBank
 {

@@ -2,6 +2,7 @@ using System.Windows.Controls;
 using Pages.Banner.KarTel.Helpers;
 using ClientServer;
 using pelranix;
+using Pages.Banner.KarTel;
 
 namespace Integrator.States.KarTel
 {

@@ -1,5 +1,6 @@
 using System;
 using pelranix;
+using Pages.CommonPages.Qiwi;
 
 namespace Integrator.States.Common.Qiwi
 {
