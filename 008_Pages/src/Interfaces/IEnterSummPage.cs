@@ -8,8 +8,8 @@ namespace Pages
     /// <summary>Страница внесения денег</summary>
     public interface IEnterSummPage
     {
-        double MinPaymentSumm { get; set; }
-        double MaxPaymentSumm { get; set; }
+        decimal MinPaymentSumm { get; set; }
+        decimal MaxPaymentSumm { get; set; }
         int CurrenSumm { get; set; }
         int CurrentSummEPM { get; set; }
         decimal AmountToSumm { get; set; }
