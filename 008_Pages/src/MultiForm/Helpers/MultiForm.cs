@@ -14,6 +14,9 @@ namespace MultiForm.Model
 
         public string Value { get; set; }
 
+        /// <summary>Регулярное выражение проверки значения (пусто - любое)</summary>
+        public string Regex { get; set; }
+
         public bool IsRequired { get; set; }
     }
 
