@@ -4,6 +4,7 @@ using pelranix;
 using Pages;
 using UI;
 using System.Windows.Controls;
+using MenuItem = pelranix.MenuItem;
 using pelranix.Barcode;
 using Integrator.States;
 
