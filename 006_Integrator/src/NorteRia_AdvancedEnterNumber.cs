@@ -1,7 +1,6 @@
-using Integrator.Pages;
-using Integrator.Pages.Theme1;
 using pelranix;
 using UI;
+using Pages.Theme1;
 
 namespace Integrator
 {
