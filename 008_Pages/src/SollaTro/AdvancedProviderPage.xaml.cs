@@ -22,7 +22,7 @@ namespace Pages.SollaTro
             MenuButton.Tag = new SollaTroNavigationButton_Menu();
             NextButton.Tag = new SollaTroNavigationButton_Next();
             Keyboard.onKeyboardClick += Keyboard_onKeyboardClick;
-            NextButton.Visibility = false ? Visibility.Visible : Visibility.Hidden;
+            NextButton.Visibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;

@@ -21,7 +21,7 @@ namespace Pages.SollaTro
             BackButton.Tag = new SollaTroNavigationButton_Back();
             MenuButton.Tag = new SollaTroNavigationButton_Menu();
             NextButton.Tag = new SollaTroNavigationButton_Next();
-            NextButton.Visibility = false ? Visibility.Visible : Visibility.Hidden;
+            NextButton.Visibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;

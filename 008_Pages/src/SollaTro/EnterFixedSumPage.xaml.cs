@@ -19,8 +19,7 @@ namespace Pages.SollaTro
         {
             InitializeComponent();
             NextButton.Tag = new SollaTroNavigationButton_Next();
-            NextButton.Visibility = false ? Visibility.Visible : Visibility.Hidden;
-            FixedText.Text = "К оплате: " + PageInput.Money(Helpers.FixedSumHelper.SummWithComission) + ", к зачислению: " + PageInput.Money(Helpers.FixedSumHelper.ServiceSumm);
+            NextButton.Visibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;
@@ -85,6 +84,8 @@ namespace Pages.SollaTro
         public void SetProvider(ProviderItem provider)
         {
             ProviderText.Text = provider != null ? provider.Label : string.Empty;
+            // Суммы задаёт состояние после создания страницы, до вызова SetProvider
+            FixedText.Text = "К оплате: " + PageInput.Money(Helpers.FixedSumHelper.SummWithComission) + ", к зачислению: " + PageInput.Money(Helpers.FixedSumHelper.ServiceSumm);
         }
 
         public void SetCommissionInfo(string commission)

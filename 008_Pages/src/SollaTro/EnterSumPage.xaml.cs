@@ -19,7 +19,7 @@ namespace Pages.SollaTro
         {
             InitializeComponent();
             NextButton.Tag = new SollaTroNavigationButton_Next();
-            NextButton.Visibility = false ? Visibility.Visible : Visibility.Hidden;
+            NextButton.Visibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;

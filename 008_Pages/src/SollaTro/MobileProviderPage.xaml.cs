@@ -21,7 +21,7 @@ namespace Pages.SollaTro
             BackButton.Tag = new SollaTroNavigationButton_Back();
             NextButton.Tag = new SollaTroNavigationButton_Next();
             Keyboard.onKeyboardClick += Keyboard_onKeyboardClick;
-            NextButton.Visibility = false ? Visibility.Visible : Visibility.Hidden;
+            NextButton.Visibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;

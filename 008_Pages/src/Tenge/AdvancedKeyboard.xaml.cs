@@ -21,7 +21,7 @@ namespace Pages.Tenge
             NavigationPanel.PrepareView(EnumPageType.Enter_Number);
             NavigationPanel.onNavigationButtonClick += OnNavigation;
             Keyboard.onKeyboardClick += Keyboard_onKeyboardClick;
-            NavigationPanel.RightButtonVisibility = false ? Visibility.Visible : Visibility.Hidden;
+            NavigationPanel.RightButtonVisibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;

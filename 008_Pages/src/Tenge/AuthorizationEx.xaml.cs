@@ -20,7 +20,7 @@ namespace Pages.Tenge
             InitializeComponent();
             NavigationPanel.PrepareView(EnumPageType.OnLineAuth);
             NavigationPanel.onNavigationButtonClick += OnNavigation;
-            NavigationPanel.RightButtonVisibility = false ? Visibility.Visible : Visibility.Hidden;
+            NavigationPanel.RightButtonVisibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;

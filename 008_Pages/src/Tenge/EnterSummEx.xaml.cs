@@ -20,8 +20,7 @@ namespace Pages.Tenge
             InitializeComponent();
             NavigationPanel.PrepareView(EnumPageType.Enter_Summ);
             NavigationPanel.onNavigationButtonClick += OnNavigation;
-            NavigationPanel.RightButtonVisibility = false ? Visibility.Visible : Visibility.Hidden;
-            FixedText.Text = "К оплате: " + PageInput.Money(EnterSummExHelper.SummWithComission) + ", к зачислению: " + PageInput.Money(EnterSummExHelper.ServiceSumm);
+            NavigationPanel.RightButtonVisibility = Visibility.Hidden;
         }
 
         public event Action<NavigationButton> onNavigationButtonClick;
@@ -88,6 +87,8 @@ namespace Pages.Tenge
         public void SetProvider(ProviderItem provider)
         {
             ProviderText.Text = provider != null ? provider.Label : string.Empty;
+            // Суммы задаёт состояние после создания страницы, до вызова SetProvider
+            FixedText.Text = "К оплате: " + PageInput.Money(EnterSummExHelper.SummWithComission) + ", к зачислению: " + PageInput.Money(EnterSummExHelper.ServiceSumm);
         }
 
         public void SetCommissionInfo(string commission)
