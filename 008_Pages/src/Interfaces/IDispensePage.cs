@@ -5,5 +5,7 @@ namespace Pages
     {
         void SetInfo(string info);
         void SetWarning(string warning);
+        void SetBalance(decimal balance);
+        decimal Amount { get; }
     }
 }
