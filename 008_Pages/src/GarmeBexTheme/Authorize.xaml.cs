@@ -1,0 +1,56 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using UI;
+using pelranix;
+using MenuItem = pelranix.MenuItem;
+
+namespace Pages.GarmeBexTheme
+{
+    /// <summary>
+    /// Подтверждение номера GarmeBex (GarmeBex_Autorize)
+    /// </summary>
+    public partial class Authorize : Page, INavigationPage, IValidateNumberPage
+    {
+        public Authorize()
+        {
+            InitializeComponent();
+            NavigationPanel.PrepareView(EnumPageType.Validate_Confirm);
+            NavigationPanel.onNavigationButtonClick += NavigationPanel_onNavigationButtonClick;
+        }
+
+        public event Action<NavigationButton> onNavigationButtonClick;
+
+        private void NavigationPanel_onNavigationButtonClick(NavigationButton button)
+        {
+            OnNavigation(button);
+        }
+
+        private void OnNavigation(NavigationButton button)
+        {
+            RaiseNavigation(button);
+        }
+
+        private void RaiseNavigation(NavigationButton button)
+        {
+            var handler = onNavigationButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        public void SetProvider(MenuItem provider)
+        {
+            ProviderText.Text = provider != null ? provider.Label : string.Empty;
+        }
+
+        public void SetNumber(string number)
+        {
+            NumberText.Text = "Номер: " + number;
+        }
+
+        private void ShowNext(bool show)
+        {
+            NavigationPanel.RightButtonVisibility = show ? Visibility.Visible : Visibility.Hidden;
+        }
+    }
+}

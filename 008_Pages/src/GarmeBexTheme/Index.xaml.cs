@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using UI;
+using pelranix;
+using MenuItem = pelranix.MenuItem;
+
+namespace Pages.GarmeBexTheme
+{
+    /// <summary>
+    /// Стартовая страница GarmeBex (GarmeBex_Index): кнопки операторов и список получателей
+    /// </summary>
+    public partial class Index : Page, IIndexPage, IProviderPage
+    {
+        public Index()
+        {
+            InitializeComponent();
+        }
+
+        private bool weatherVisible;
+
+        public void SetCallCenterPhone(string phone)
+        {
+            PhoneText.Text = string.IsNullOrEmpty(phone) ? string.Empty : "Служба поддержки: " + phone;
+        }
+
+        public void SetDealerName(string name)
+        {
+            DealerText.Text = name ?? string.Empty;
+        }
+
+        /// <summary>Погода этой темой не показывается: признак хранится</summary>
+        public void VisualizeWeather(bool show)
+        {
+            weatherVisible = show;
+        }
+
+        private void TMCellButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new TMControlButton_TMCell());
+        }
+
+        private void OBMENOButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new TMControlButton_OBMENO());
+        }
+
+        public event Action<ControlButton> onControlButtonClick;
+
+        private void RaiseControlButton(ControlButton button)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        private List<MenuItem> groupItems = new List<MenuItem>();
+        private List<MenuItem> providerItems = new List<MenuItem>();
+
+        public event Action<MenuItem> onSelectItem;
+
+        public void SetProviders(List<MenuItem> providers)
+        {
+            providerItems = providers ?? new List<MenuItem>();
+            ShowItems();
+        }
+
+        public void SetGroups(List<MenuItem> groups)
+        {
+            // Группы этой темы открываются своими кнопками: список показывает получателей, группы хранятся
+            groupItems = groups ?? new List<MenuItem>();
+        }
+
+        private void ShowItems()
+        {
+            ItemsList.ItemsSource = new List<MenuItem>(providerItems);
+        }
+
+        private void Item_Click(object sender, RoutedEventArgs e)
+        {
+            SelectItem(((FrameworkElement)sender).DataContext as MenuItem);
+        }
+
+        private void SelectItem(MenuItem item)
+        {
+            var handler = onSelectItem;
+            if (item != null && handler != null)
+                handler(item);
+        }
+    }
+}

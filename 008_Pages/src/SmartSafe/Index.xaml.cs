@@ -1,0 +1,28 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using UI;
+
+namespace Pages.SmartSafe
+{
+    /// <summary>
+    /// Стартовая страница SmartSafe (SmartSafe_Index): через несколько секунд состояние открывает внесение денег
+    /// </summary>
+    public partial class Index : Page, IIndexPage
+    {
+        public Index()
+        {
+            InitializeComponent();
+        }
+
+        private void StartButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Кнопка без своего типа: состояние не различает кнопки этой страницы
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler(null);
+        }
+
+        public event Action<ControlButton> onControlButtonClick;
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using UI;
+
+namespace Pages.TMPostTheme
+{
+    /// <summary>
+    /// Стартовая страница TMPostTheme (TMPostTheme_Index)
+    /// </summary>
+    public partial class Index : Page, IIndexPage
+    {
+        public Index()
+        {
+            InitializeComponent();
+        }
+
+        private bool weatherVisible;
+
+        public void SetCallCenterPhone(string phone)
+        {
+            PhoneText.Text = string.IsNullOrEmpty(phone) ? string.Empty : "Служба поддержки: " + phone;
+        }
+
+        public void SetDealerName(string name)
+        {
+            DealerText.Text = name ?? string.Empty;
+        }
+
+        /// <summary>Погода этой темой не показывается: признак хранится</summary>
+        public void VisualizeWeather(bool show)
+        {
+            weatherVisible = show;
+        }
+
+        private void TMCellButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new TMControlButton_TMCell());
+        }
+
+        public event Action<ControlButton> onControlButtonClick;
+
+        private void RaiseControlButton(ControlButton button)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        private void PayButton_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onPayButtonClick;
+            if (handler != null)
+                handler();
+        }
+
+        public event Action onPayButtonClick;
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using UI;
+using pelranix;
+using MenuItem = pelranix.MenuItem;
+
+namespace Pages.ZahlKult
+{
+    /// <summary>
+    /// Получатели связи ZK (ZK_Telecom): кнопки групп и список
+    /// </summary>
+    public partial class ZKTelecom : Page, INavigationPage, IIndexPage, IProviderPage
+    {
+        public ZKTelecom()
+        {
+            InitializeComponent();
+            NavigationPanel.PrepareView(EnumPageType.Pages);
+            NavigationPanel.onNavigationButtonClick += NavigationPanel_onNavigationButtonClick;
+        }
+
+        public event Action<NavigationButton> onNavigationButtonClick;
+
+        private void NavigationPanel_onNavigationButtonClick(NavigationButton button)
+        {
+            OnNavigation(button);
+        }
+
+        private void OnNavigation(NavigationButton button)
+        {
+            RaiseNavigation(button);
+        }
+
+        private void RaiseNavigation(NavigationButton button)
+        {
+            var handler = onNavigationButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        private bool weatherVisible;
+
+        public void SetCallCenterPhone(string phone)
+        {
+            PhoneText.Text = string.IsNullOrEmpty(phone) ? string.Empty : "Служба поддержки: " + phone;
+        }
+
+        public void SetDealerName(string name)
+        {
+            DealerText.Text = name ?? string.Empty;
+        }
+
+        /// <summary>Погода этой темой не показывается: признак хранится</summary>
+        public void VisualizeWeather(bool show)
+        {
+            weatherVisible = show;
+        }
+
+        private void LeftGroupButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new DEControlButton_LeftGroup());
+        }
+
+        private void RightGroupButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new DEControlButton_RightGroup());
+        }
+
+        public event Action<ControlButton> onControlButtonClick;
+
+        private void RaiseControlButton(ControlButton button)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        private List<MenuItem> groupItems = new List<MenuItem>();
+        private List<MenuItem> providerItems = new List<MenuItem>();
+
+        public event Action<MenuItem> onSelectItem;
+
+        public void SetProviders(List<MenuItem> providers)
+        {
+            providerItems = providers ?? new List<MenuItem>();
+            ShowItems();
+        }
+
+        public void SetGroups(List<MenuItem> groups)
+        {
+            groupItems = groups ?? new List<MenuItem>();
+            ShowItems();
+        }
+
+        private void ShowItems()
+        {
+            var items = new List<MenuItem>(groupItems);
+            items.AddRange(providerItems);
+            ItemsList.ItemsSource = items;
+        }
+
+        private void Item_Click(object sender, RoutedEventArgs e)
+        {
+            SelectItem(((FrameworkElement)sender).DataContext as MenuItem);
+        }
+
+        private void SelectItem(MenuItem item)
+        {
+            var handler = onSelectItem;
+            if (item != null && handler != null)
+                handler(item);
+        }
+
+        private void ShowNext(bool show)
+        {
+            NavigationPanel.RightButtonVisibility = show ? Visibility.Visible : Visibility.Hidden;
+        }
+    }
+}
