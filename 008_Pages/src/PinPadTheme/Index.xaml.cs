@@ -20,7 +20,8 @@ namespace Pages.PinPadTheme
             InitializeComponent();
         }
 
-        private bool weatherVisible;
+        /// <summary>Показывать ли погоду: эта тема её не рисует, признак хранится</summary>
+        public bool WeatherVisible { get; private set; }
 
         public void SetCallCenterPhone(string phone)
         {
@@ -32,10 +33,9 @@ namespace Pages.PinPadTheme
             DealerText.Text = name ?? string.Empty;
         }
 
-        /// <summary>Погода этой темой не показывается: признак хранится</summary>
         public void VisualizeWeather(bool show)
         {
-            weatherVisible = show;
+            WeatherVisible = show;
         }
 
         private void OfferButton_Click(object sender, RoutedEventArgs e)

@@ -15,7 +15,8 @@ namespace Pages.RenneBex
             InitializeComponent();
         }
 
-        private bool weatherVisible;
+        /// <summary>Показывать ли погоду: эта тема её не рисует, признак хранится</summary>
+        public bool WeatherVisible { get; private set; }
 
         public void SetCallCenterPhone(string phone)
         {
@@ -27,10 +28,9 @@ namespace Pages.RenneBex
             DealerText.Text = name ?? string.Empty;
         }
 
-        /// <summary>Погода этой темой не показывается: признак хранится</summary>
         public void VisualizeWeather(bool show)
         {
-            weatherVisible = show;
+            WeatherVisible = show;
         }
 
         private void GetMoneyButton_Click(object sender, RoutedEventArgs e)

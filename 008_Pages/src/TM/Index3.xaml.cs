@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using ClientServer;
 using UI;
 using pelranix;
 using MenuItem = pelranix.MenuItem;
@@ -18,7 +20,23 @@ namespace Pages.TM
             InitializeComponent();
         }
 
-        private bool weatherVisible;
+        private void Language0Button_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalApp.Language = Country.RU;
+        }
+
+        private void Language1Button_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalApp.Language = Country.Turkmen;
+        }
+
+        private void Language2Button_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalApp.Language = Country.English;
+        }
+
+        /// <summary>Показывать ли погоду: эта тема её не рисует, признак хранится</summary>
+        public bool WeatherVisible { get; private set; }
 
         public void SetCallCenterPhone(string phone)
         {
@@ -30,10 +48,9 @@ namespace Pages.TM
             DealerText.Text = name ?? string.Empty;
         }
 
-        /// <summary>Погода этой темой не показывается: признак хранится</summary>
         public void VisualizeWeather(bool show)
         {
-            weatherVisible = show;
+            WeatherVisible = show;
         }
 
         private void TMCellButton_Click(object sender, RoutedEventArgs e)
@@ -97,9 +114,16 @@ namespace Pages.TM
             groupItems = groups ?? new List<MenuItem>();
         }
 
+        /// <summary>
+        /// Страниц групп и сообщений о недоступности у этой темы нет: в списке только доступные получатели
+        /// </summary>
         private void ShowItems()
         {
-            ItemsList.ItemsSource = new List<MenuItem>(providerItems);
+            ItemsList.ItemsSource = providerItems
+                .OfType<ProviderItem>()
+                .Where(item => !item.IsBlocked && !ProviderTroublesManager.Instance.IsDisableService(item.Service_Id))
+                .Cast<MenuItem>()
+                .ToList();
         }
 
         private void Item_Click(object sender, RoutedEventArgs e)

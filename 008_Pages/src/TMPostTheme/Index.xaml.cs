@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using ClientServer;
 using UI;
 
 namespace Pages.TMPostTheme
@@ -15,7 +16,23 @@ namespace Pages.TMPostTheme
             InitializeComponent();
         }
 
-        private bool weatherVisible;
+        private void Language0Button_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalApp.Language = Country.RU;
+        }
+
+        private void Language1Button_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalApp.Language = Country.Turkmen;
+        }
+
+        private void Language2Button_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalApp.Language = Country.English;
+        }
+
+        /// <summary>Показывать ли погоду: эта тема её не рисует, признак хранится</summary>
+        public bool WeatherVisible { get; private set; }
 
         public void SetCallCenterPhone(string phone)
         {
@@ -27,10 +44,9 @@ namespace Pages.TMPostTheme
             DealerText.Text = name ?? string.Empty;
         }
 
-        /// <summary>Погода этой темой не показывается: признак хранится</summary>
         public void VisualizeWeather(bool show)
         {
-            weatherVisible = show;
+            WeatherVisible = show;
         }
 
         private void TMCellButton_Click(object sender, RoutedEventArgs e)

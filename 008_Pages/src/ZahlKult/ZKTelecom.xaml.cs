@@ -39,7 +39,8 @@ namespace Pages.ZahlKult
                 handler(button);
         }
 
-        private bool weatherVisible;
+        /// <summary>Показывать ли погоду: эта тема её не рисует, признак хранится</summary>
+        public bool WeatherVisible { get; private set; }
 
         public void SetCallCenterPhone(string phone)
         {
@@ -51,10 +52,9 @@ namespace Pages.ZahlKult
             DealerText.Text = name ?? string.Empty;
         }
 
-        /// <summary>Погода этой темой не показывается: признак хранится</summary>
         public void VisualizeWeather(bool show)
         {
-            weatherVisible = show;
+            WeatherVisible = show;
         }
 
         private void LeftGroupButton_Click(object sender, RoutedEventArgs e)

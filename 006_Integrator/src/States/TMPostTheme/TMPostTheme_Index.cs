@@ -8,7 +8,10 @@ namespace Integrator.States.TMPostTheme
     /// </summary>
     public class TMPostTheme_Index : BaseIndexPageType<Pages.TMPostTheme.Index>
     {
-        public TMPostTheme_Index(App app) : base(app) { }
+        public TMPostTheme_Index(App app) : base(app)
+        {
+            Page.onPayButtonClick += Page_onPayButtonClick;
+        }
 
         protected virtual void Page_onPayButtonClick()
         {
