@@ -1,6 +1,6 @@
-using Integrator.Pages.Plat;
 using pelranix;
 using UI;
+using Pages.Plat;
 
 namespace Integrator
 {

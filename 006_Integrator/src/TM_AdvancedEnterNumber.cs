@@ -1,7 +1,7 @@
-using Pages.TM;
 
 using pelranix;
 using UI;
+using Pages.TM;
 
 namespace Integrator
 {
