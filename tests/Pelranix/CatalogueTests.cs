@@ -26,8 +26,10 @@ namespace Tests.Pelranix
         {
             string dir = WorkDir.Fresh();
             File.WriteAllText(Path.Combine(dir, "config", "MyProfile.xml"), profile);
-            var custom = new[] { new CustomProviderMF2("Газ", null, "400", 2, 4001, "", new[] { new CustomProviderMFField(), new CustomProviderMFField() }) };
-            return new UIDataLayerManagerBuilder("MyProfile", Theme.Orange).Get_UIDataLayerManager(custom, Country.RU, false);
+            // кастомные провайдеры от сервера сохраняются и читаются при запуске, как у киоска
+            CustomProviderClientManager.SaveCustomProviders(new[] { new CustomProviderMF2("Газ", new byte[] { 1 }, "400", 2, 4001, "",
+                new[] { new CustomProviderMFField("Счет", "account", 0, "", true, ""), new CustomProviderMFField() }) });
+            return new UIDataLayerManagerBuilder("MyProfile", Theme.Orange).Get_UIDataLayerManager(CustomProviderClientManager.LoadCustomProviders(), Country.RU, false);
         }
 
         [Fact]

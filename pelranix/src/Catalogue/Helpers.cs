@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Text;
 using ClientServer;
 
@@ -72,14 +74,19 @@ namespace pelranix
     {
         const string FileName = "config\\customProviders.xml";
 
+        // список полей - IList, поэтому DataContractSerializer, а не XmlSerializer
+        static readonly DataContractSerializer serializer = new DataContractSerializer(typeof(List<CustomProviderMF2>));
+
         public static IList<CustomProviderMF2> LoadCustomProviders()
         {
-            return XmlFile.Load<List<CustomProviderMF2>>(FileName);
+            using (FileStream fs = File.OpenRead(XmlFile.PathOf(FileName)))
+                return (List<CustomProviderMF2>)serializer.ReadObject(fs);
         }
 
         public static void SaveCustomProviders(IList<CustomProviderMF2> providers)
         {
-            XmlFile.Save(FileName, providers.ToList());
+            using (FileStream fs = File.Create(XmlFile.PathOf(FileName)))
+                serializer.WriteObject(fs, providers.ToList());
         }
 
         /// <summary>Кассовая программа получает провайдеров без номера визуализации</summary>
