@@ -1,32 +1,33 @@
-using System.Globalization;
 using pelranix.LorraRel;
 
-namespace MultiForm.Model
+namespace MultiForm
 {
-    /// <summary>Форма реквизитов для оплаты провайдера кошелька</summary>
+    /// <summary>Строит форму реквизитов из описания получателя</summary>
     public static class MultiFormConverter
     {
         /// <summary>
-        /// Поле на каждое поле провайдера (все обязательны); поле телефона ("phone") заполняется
-        /// номером пользователя кошелька.
+        /// Форма платежа из кошелька LorraRel: поля получателя, поле "phone" (если оно есть)
+        /// заполнено номером кошелька, последним идет обязательное поле суммы "sum", которое
+        /// состояние читает из номера платежа.
         /// </summary>
-        public static MultiForm ConvertFromLorraRelProvider(Provider provider, string phone)
+        public static Model.MultiForm ConvertFromLorraRelProvider(Provider provider, string phone)
         {
-            long id;
-            MultiForm form = new MultiForm
-            {
-                Title = provider.ProviderName,
-                VisualizationID = long.TryParse(provider.ProviderId, NumberStyles.None, CultureInfo.InvariantCulture, out id) ? id : 0
-            };
+            var form = new Model.MultiForm { Title = provider.ProviderName };
             if (provider.Fields != null)
-                foreach (ProviderField field in provider.Fields)
-                    form.Fields.Add(new MultiFormField
+            {
+                foreach (var field in provider.Fields)
+                {
+                    form.Fields.Add(new Model.MultiFormField
                     {
                         Name = field.Name,
                         Caption = field.Title,
+                        Regex = field.Regex,
                         IsRequired = true,
-                        Value = string.Equals(field.Name, "phone", System.StringComparison.OrdinalIgnoreCase) ? phone : null
+                        Value = field.Name == "phone" ? phone : null
                     });
+                }
+            }
+            form.Fields.Add(new Model.MultiFormField { Name = "sum", Caption = "Сумма", IsRequired = true });
             return form;
         }
     }
