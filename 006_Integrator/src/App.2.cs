@@ -25,7 +25,6 @@ using MusicTerminal;
 
 
 
-using pelranix.CasSys;
 
 
 

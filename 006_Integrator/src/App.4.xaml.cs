@@ -16,7 +16,6 @@ using devices;
 using DotRas;
 using pelranix;
 using pelranix.LorraRel;
-using pelranix.Properties;
 using UpdateSystem;
 using windows.Encashments;
 using DispenseAction = pelranix.DispenseAction;

@@ -5,7 +5,6 @@ using System.IO;
 using windows;
 
 using pelranix;
-using pelranix.PostCall;
 
 using System.Threading;
 
@@ -13,20 +12,15 @@ using System.Threading;
 
 using pelranix.ValidatorEfficiency;
 using System.Net.NetworkInformation;
-using pelranix.PTS;
 using System.Linq.Expressions;
 using devices;
 using System.Windows.Controls;
 using windows.Encashments;
-using pelranix.Videoleap;
 using pelranix.LorraRel;
-using pelranix.TVR;
-using pelranix.Templating;
 using UpdateSystem;
 using pelranix.Incomplete;
 using static pelranix.PromotionBuilder;
 using System.Security;
-using pelranix.SentPaymentsManager;
 
 namespace Integrator
 {

@@ -3,7 +3,6 @@ using UI;
 
 using Pages;
 
-using pelranix.VELRELIN;
 using Integrator.States.GarmeBexTheme.Factories;
 using Pages.GarmeBexTheme;
 

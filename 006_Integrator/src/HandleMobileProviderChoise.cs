@@ -6,7 +6,6 @@ using ClientServer;
 using Pages.Regional;
 using Pages;
 using pelranix;
-using pelranix.TransactionInfo;
 using Pages.Plat;
 using System.ServiceModel;
 using DataTransferObjects;

@@ -5,10 +5,8 @@ using UISlotControl;
 using System.Windows.Controls;
 using System.Drawing.Printing;
 using Pages.Plat;
-using pelranix.TestStends;
 using devices;
 using System.Windows.Threading;
-using pelranix.Regim;
 
 namespace Integrator
 {

@@ -1,7 +1,6 @@
 using ClientServer;
 using devices;
 using pelranix;
-using pelranix.TestStends;
 using UI;
 using UISlotControl;
 

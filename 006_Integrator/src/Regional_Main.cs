@@ -9,10 +9,8 @@ using Pages.Plat;
 using Integrator.States.Common.Qiwi;
 using Integrator.States.VELRELIN.SlotLoto;
 using System.ServiceModel;
-using pelranix.TestStends;
 using devices;
 using System.Windows.Threading;
-using pelranix.Regim;
 
 namespace Integrator
 {

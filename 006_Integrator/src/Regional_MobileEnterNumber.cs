@@ -10,7 +10,6 @@ using Integrator.States.VELRELIN.SlotLoto;
 using System.ServiceModel;
 using devices;
 using System.Windows.Threading;
-using pelranix.Regim;
 
 namespace Integrator
 {

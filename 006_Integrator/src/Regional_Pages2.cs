@@ -1,6 +1,5 @@
 using UI;
 using pelranix;
-using pelranix.HelperClasses;
 using pelranix.ThirdButtonTemplate;
 
 using Pages.Regional;

@@ -5,7 +5,6 @@ using Pages;
 using UI;
 using System.Windows.Controls;
 using MenuItem = pelranix.MenuItem;
-using pelranix.Barcode;
 using Integrator.States;
 
 namespace Integrator

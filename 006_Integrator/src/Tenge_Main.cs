@@ -2,7 +2,6 @@ using System;
 
 using UI;
 using pelranix;
-using pelranix.HelperClasses;
 
 using Pages;
 using Pages.Tenge;

@@ -6,7 +6,6 @@ using UISlotControl;
 using System.Windows.Controls;
 using System.Drawing.Printing;
 using Pages.Plat;
-using pelranix.TestStends;
 using devices;
 using Integrator.States;
 
