@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UI;
 using pelranix;
+using ClientServer;
 
 namespace Integrator
 {
