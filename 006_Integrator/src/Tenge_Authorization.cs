@@ -161,7 +161,7 @@ namespace Integrator
                                     Application.CurrentServiceId = Page.ServiceID;
                                 }
                             }
-                            if (NoCommissionKZProvider.GetProviders().Contains(allProvider.Service_Id))
+                            if (pelranix.NoCommissionKZProvider.GetProviders().Contains(allProvider.Service_Id))
                             {
                                 Application.CurrentPageType = new Tenge_EnterSummNoCommission(Application);
                             }

@@ -32,9 +32,8 @@ namespace Integrator
 		}
 		public override void Handle()
 		{
-			// Timeout or auto-handling returns to the main menu and closes the internet
-			// connection.
-			Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, closeinternetconnection: true);
+			// Timeout or auto-handling returns to a new main menu.
+			Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
 		}
 
 		protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -46,7 +45,7 @@ namespace Integrator
 
 			if (obj is UI.VELRELINNavigationButton_Menu)
 			{
-				Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, closeinternetconnection: true);
+				Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
 				return;
 			}
 			if (obj is UI.VELRELINNavigationButton_Back)
@@ -76,7 +75,7 @@ namespace Integrator
 			{
                 if (pelranix.TerminalStatus.IsFatal())
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, closeinternetconnection: true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
                     return;
                 }
 

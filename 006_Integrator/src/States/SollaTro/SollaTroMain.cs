@@ -14,7 +14,10 @@ namespace Integrator.States.SollaTro
 	/// </summary>
 	public class SollaTroMain : BaseMainPageType<MainPage>
 	{
-		public SollaTroMain(App app) : base(app) { }
+		public SollaTroMain(App app) : base(app)
+		{
+			Page.onControlButtonClick += iPage_onControlButtonClick;
+		}
 
 		#region Overrides of BasePageType
 

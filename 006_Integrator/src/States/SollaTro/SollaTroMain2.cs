@@ -14,7 +14,10 @@ namespace Integrator.States.SollaTro
     /// </summary>
     public class SollaTroMain2 : BaseMainPageType<Main2Page>
     {
-        public SollaTroMain2(App app) : base(app) { }
+        public SollaTroMain2(App app) : base(app)
+        {
+            Page.onControlButtonClick += iPage_onControlButtonClick;
+        }
 
         #region IBasePageType
 
