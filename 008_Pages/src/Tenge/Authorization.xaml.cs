@@ -56,8 +56,8 @@ namespace Pages.Tenge
             {
                 this.result = result;
                 ShowResult(result, message);
-            NavigationPanel.LeftButtonVisibility = Visibility.Visible;
-            NavigationPanel.CenterButtonVisibility = Visibility.Visible;
+                NavigationPanel.LeftButtonVisibility = Visibility.Visible;
+                NavigationPanel.CenterButtonVisibility = Visibility.Visible;
                 UpdateNext();
             });
         }

@@ -56,15 +56,15 @@ namespace Pages.Tenge
             {
                 this.result = result;
                 ShowResult(result, message);
-            NavigationPanel.LeftButtonVisibility = Visibility.Visible;
-            NavigationPanel.CenterButtonVisibility = Visibility.Visible;
+                NavigationPanel.LeftButtonVisibility = Visibility.Visible;
+                NavigationPanel.CenterButtonVisibility = Visibility.Visible;
                 UpdateNext();
             });
         }
 
         private void UpdateNext()
         {
-            NavigationPanel.RightButtonVisibility = result && chosen != null ? Visibility.Visible : Visibility.Hidden;
+            NavigationPanel.RightButtonVisibility = result && (chosen != null || LinesPanel.Children.Count == 0) ? Visibility.Visible : Visibility.Hidden;
         }
 
         private readonly List<InvoiceLine> chosenLines = new List<InvoiceLine>();
@@ -78,7 +78,7 @@ namespace Pages.Tenge
         }
 
         /// <summary>Сумма выбранных строк счёта</summary>
-        public decimal TotalUserSum
+        private decimal TotalUserSum
         {
             get { return chosenLines.Sum(l => l.Sum); }
         }
