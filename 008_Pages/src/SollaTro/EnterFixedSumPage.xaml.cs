@@ -97,7 +97,7 @@ namespace Pages.SollaTro
         {
             if (descriptions == null || descriptions.Count == 0)
                 return;
-            CommissionText.Text = string.Join(Environment.NewLine, descriptions.Select(d => d.ToString()));
+            CommissionText.Text = string.Join(Environment.NewLine, descriptions.Select(d => (d.PaymentSummExists ? d.Ps + ": " : string.Empty) + d.Description));
         }
 
         public void SetPrinterText(string text)
