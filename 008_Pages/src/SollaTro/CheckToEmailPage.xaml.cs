@@ -62,16 +62,10 @@ namespace Pages.SollaTro
 
         public event Action onNumberEntered;
 
+        /// <summary>Получатель только показывается: длины его номера к адресу не относятся</summary>
         public void SetProvider(MenuItem provider)
         {
             ProviderText.Text = provider != null ? provider.Label : string.Empty;
-            var item = provider as ProviderItem;
-            if (item != null)
-            {
-                minLength = item.MinLength;
-                if (item.MaxLength > 0)
-                    maxLength = item.MaxLength;
-            }
         }
 
         private void Keyboard_onKeyboardClick(string key)
