@@ -3,6 +3,6 @@ namespace Pages.Banner.HomeCreditBank.Helpers
     /// <summary>Кнопки страниц баннера HomeCreditBank</summary>
     public enum ControlButton
     {
-        Back, Debt, Home, Left, Menu, NameButton, Next, OK, Personal, Right, SubmitButton
+        Back, CancelButton, Debt, Home, Left, Menu, NameButton, Next, OK, Personal, Right, SubmitButton
     }
 }

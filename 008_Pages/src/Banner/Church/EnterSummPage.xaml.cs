@@ -1,0 +1,89 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Collections.Generic;
+using System.Linq;
+using Comissions;
+using pelranix;
+using Pages.Banner.Church.Helpers;
+
+namespace Pages.Banner.Church
+{
+    /// <summary>Внесение пожертвования</summary>
+    public partial class EnterSummPage : Page, IEnterSummPage
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        public EnterSummPage()
+        {
+            InitializeComponent();
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+
+        int currenSumm;
+
+        public decimal MinPaymentSumm { get; set; }
+
+        public decimal MaxPaymentSumm { get; set; }
+
+        public int CurrenSumm
+        {
+            get { return currenSumm; }
+            set { currenSumm = value; summText.Text = "Внесено: " + value; }
+        }
+
+        public int CurrentSummEPM { get; set; }
+
+        public decimal AmountToSumm { get; set; }
+
+        public event Action onCommissionButtonClick;
+
+        public void SetNumber(string number)
+        {
+            numberText.Text = number;
+        }
+
+        public void SetProvider(ProviderItem provider)
+        {
+            providerText.Text = provider != null ? provider.Label : string.Empty;
+        }
+
+        public void SetCommissionInfo(string commission)
+        {
+            commissionText.Text = commission;
+        }
+
+        public void SetCommissionInfo(IList<CommissionTextDescription> descriptions)
+        {
+            commissionText.Text = descriptions == null ? string.Empty : string.Join(Environment.NewLine, descriptions.Select(d => d.Description));
+        }
+
+        public void SetPrinterText(string text)
+        {
+            printerText.Text = text;
+        }
+
+        void Commission_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onCommissionButtonClick;
+            if (handler != null)
+                handler();
+        }
+
+        public void SetRemainSumm(decimal value)
+        {
+            remainText.Text = "Осталось внести: " + value;
+        }
+
+        public void SetEnteredSumm(decimal value)
+        {
+            enteredText.Text = "Внесено: " + value;
+        }
+    }
+}

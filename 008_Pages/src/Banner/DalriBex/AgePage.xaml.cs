@@ -1,0 +1,57 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Globalization;
+using Pages.Banner.DalriBex.Helpers;
+
+namespace Pages.Banner.DalriBex
+{
+    /// <summary>Дата рождения заемщика</summary>
+    public partial class AgePage : Page
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        readonly string[] fieldValues = { "" };
+        readonly int[] fieldLength = { 8 };
+        int activeField;
+
+        public AgePage()
+        {
+            InitializeComponent();
+            numberKeyboard.onKeyboardClick += Keyboard_Click;
+            ShowFields();
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+
+        void Field_Click(object sender, RoutedEventArgs e)
+        {
+            activeField = int.Parse((string)((Button)sender).Tag);
+            ShowFields();
+        }
+
+        void Keyboard_Click(string key)
+        {
+            fieldValues[activeField] = InputText.Apply(fieldValues[activeField], key, fieldLength[activeField]);
+            ShowFields();
+            StoreFields();
+        }
+
+        void ShowFields()
+        {
+            field0.Content = fieldValues[0] + (activeField == 0 ? "_" : "");
+        }
+
+        void StoreFields()
+        {
+            DateTime date;
+            if (DateTime.TryParseExact(fieldValues[0], "ddMMyyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                GlobalValues.Date = date;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Globalization;
+using Pages.Banner.DalriBex.Helpers;
+
+namespace Pages.Banner.DalriBex
+{
+    /// <summary>Фамилия, имя и отчество заемщика</summary>
+    public partial class NamePage : Page
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        readonly string[] fieldValues = { "", "", "" };
+        readonly int[] fieldLength = { 30, 30, 30 };
+        int activeField;
+
+        public NamePage()
+        {
+            InitializeComponent();
+            textKeyboard.IsRus = true;
+            textKeyboard.KeyboardClick += Keyboard_Click;
+            ShowFields();
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+
+        void Field_Click(object sender, RoutedEventArgs e)
+        {
+            activeField = int.Parse((string)((Button)sender).Tag);
+            ShowFields();
+        }
+
+        void Keyboard_Click(string key)
+        {
+            fieldValues[activeField] = InputText.Apply(fieldValues[activeField], key, fieldLength[activeField]);
+            ShowFields();
+            StoreFields();
+        }
+
+        void ShowFields()
+        {
+            field0.Content = fieldValues[0] + (activeField == 0 ? "_" : "");
+            field1.Content = fieldValues[1] + (activeField == 1 ? "_" : "");
+            field2.Content = fieldValues[2] + (activeField == 2 ? "_" : "");
+        }
+
+        void StoreFields()
+        {
+            GlobalValues.Surname = fieldValues[0];
+            GlobalValues.Name = fieldValues[1];
+            GlobalValues.Lastname = fieldValues[2];
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Pages.Banner.ProBuisnessBank.Helpers;
+
+namespace Pages.Banner.ProBuisnessBank
+{
+    /// <summary>Итог заявки на кредит</summary>
+    public partial class ConfirmPage : Page
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        public ConfirmPage()
+        {
+            InitializeComponent();
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Linq;
+using Pages.Banner.StoLoto.Helpers;
+using Pages.Banner.StoLoto.Helpers.Games;
+using System.Collections.Generic;
+using System.Linq;
+using Comissions;
+using pelranix;
+
+namespace Pages.Banner.StoLoto
+{
+    /// <summary>Оплата лотерейного билета</summary>
+    public partial class StoLoto_EnterSumPage : Page, IEnterSummPage
+    {
+        public event Action<SLControlButton> onControlButtonClick;
+
+        public StoLoto_EnterSumPage()
+        {
+            InitializeComponent();
+            toPayText.Text = "Цена билета: " + SLGlobalValues.SumToPay;
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((SLControlButton)Enum.Parse(typeof(SLControlButton), (string)((Button)sender).Tag));
+        }
+
+        int currenSumm;
+
+        public decimal MinPaymentSumm { get; set; }
+
+        public decimal MaxPaymentSumm { get; set; }
+
+        public int CurrenSumm
+        {
+            get { return currenSumm; }
+            set { currenSumm = value; summText.Text = "Внесено: " + value; }
+        }
+
+        public int CurrentSummEPM { get; set; }
+
+        public decimal AmountToSumm { get; set; }
+
+        public event Action onCommissionButtonClick;
+
+        public void SetNumber(string number)
+        {
+            numberText.Text = number;
+        }
+
+        public void SetProvider(ProviderItem provider)
+        {
+            providerText.Text = provider != null ? provider.Label : string.Empty;
+        }
+
+        public void SetCommissionInfo(string commission)
+        {
+            commissionText.Text = commission;
+        }
+
+        public void SetCommissionInfo(IList<CommissionTextDescription> descriptions)
+        {
+            commissionText.Text = descriptions == null ? string.Empty : string.Join(Environment.NewLine, descriptions.Select(d => d.Description));
+        }
+
+        public void SetPrinterText(string text)
+        {
+            printerText.Text = text;
+        }
+
+        void Commission_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onCommissionButtonClick;
+            if (handler != null)
+                handler();
+        }
+
+        public void SetRemainSumm(int summ)
+        {
+            remainText.Text = "Осталось внести: " + summ;
+        }
+
+        public void SetEnteredSumm(int summ)
+        {
+            enteredText.Text = "Внесено: " + summ;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Pages.Banner.Utinet.Helpers;
+
+namespace Pages.Banner.Utinet
+{
+    /// <summary>Ввод номера договора</summary>
+    public partial class PhonePage : Page
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        readonly string[] fieldValues = { "" };
+        readonly int[] fieldLength = { 12 };
+        int activeField;
+
+        public PhonePage()
+        {
+            InitializeComponent();
+            numberKeyboard.onKeyboardClick += Keyboard_Click;
+            ShowFields();
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+
+        void Field_Click(object sender, RoutedEventArgs e)
+        {
+            activeField = int.Parse((string)((Button)sender).Tag);
+            ShowFields();
+        }
+
+        void Keyboard_Click(string key)
+        {
+            fieldValues[activeField] = InputText.Apply(fieldValues[activeField], key, fieldLength[activeField]);
+            ShowFields();
+            StoreFields();
+        }
+
+        void ShowFields()
+        {
+            field0.Content = fieldValues[0] + (activeField == 0 ? "_" : "");
+        }
+
+        void StoreFields()
+        {
+        }
+
+        /// <summary>Введенный номер договора</summary>
+        public string AccountNumber
+        {
+            get { return fieldValues[0]; }
+        }
+    }
+}
