@@ -20,7 +20,7 @@ namespace Integrator.States.HomeCreditBank
 
         void Page_onControlButtonClick(Pages.Banner.HomeCreditBank.Helpers.ControlButton obj)
         {
-            if (obj == Pages.Banner.HomeCreditBank.Helpers.ControlButton.СancelButton)
+            if (obj == Pages.Banner.HomeCreditBank.Helpers.ControlButton.CancelButton)
             {
                 Application.CurrentPageType = new HCB_Name(Application);
             }

@@ -33,6 +33,9 @@ namespace Pages.Banner.StoLoto.Helpers
         /// <summary>Множитель ставки</summary>
         public static int Multiplier { get; set; }
 
+        /// <summary>История покупки билета; сбрасывается после расчета</summary>
+        public static object History { get; set; }
+
         /// <summary>
         /// Начинает покупку билета в выбранной игре и тираже: ставка, цена и телефон прежней
         /// покупки сбрасываются, билет играет в одном тираже с множителем 1.
