@@ -1,7 +1,6 @@
 using Pages.Banner;
 using Pages.Banner.Dating;
 using Pages.Banner.Dating.Helpers;
-using UI;
 using pelranix;
 namespace Integrator.States.Dating
 {

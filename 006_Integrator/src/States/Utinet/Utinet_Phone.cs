@@ -20,7 +20,10 @@ namespace Integrator.States.Utinet
             if (obj == ControlButton.Menu)
                 Application.CurrentPageType = new Utinet_Main(Application);
             if (obj == ControlButton.EnterNumberButton) 
+            {
+                Application.CurrentAccountNumber = Page.AccountNumber;
                 Application.CurrentPageType = new Utinet_EnterSumm(Application);
+            }
          
         }       
         public override void Inicialize()

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using pelranix;
-using UI;
 using System.Windows.Threading;
 using Pages.Banner.Church.Helpers;
 using Pages.Banner.Church;

@@ -76,5 +76,29 @@ namespace Integrator.States.Banner.Promotion
 
         #endregion
 
+        #region IAutoRefresh Members
+
+        /// <summary>
+        /// Seconds on the validation page before Handle runs, as on the other validation pages.
+        /// </summary>
+        public int TimeOnPage
+        {
+            get { return 60; }
+        }
+
+        /// <summary>
+        /// A timeout sends the collection event to the state machine, as on the promo number page.
+        /// </summary>
+        public virtual void Handle()
+        {
+            App.SM.SendExternalEvent(this, new ExternalEventArgs((int)SMExternalEventType.ExtInkass));
+        }
+
+        public bool MayBeRefresh
+        {
+            get { return true; }
+        }
+
+        #endregion
     }
 }

@@ -75,7 +75,7 @@ namespace Integrator.States.Banner.Promotion
 
         public bool MayBeRefresh
         {
-            get { return true; }
+            get { return RefreshIsNeed; }
         }
 
         #endregion

@@ -12,13 +12,18 @@ namespace Integrator.States.Banner.Promotion
         /// reset.
         /// </summary>
         private int _promoNumber;
+
+        /// <summary>
+        /// While set, the page may be refreshed after its time on screen.
+        /// </summary>
+        private bool RefreshIsNeed = true;
         #endregion
 
         #region методы
         /// <summary>
         /// This turns off the pending refresh on the page.
         /// </summary>
-        public override void ResetAutoRefresh()
+        public void ResetAutoRefresh()
         {
             RefreshIsNeed = false;
         }

@@ -27,7 +27,7 @@ namespace Integrator.States.Banner.Promotion
             AccessValidator.Validate(Application.CurrentServiceId);
         }
 
-        protected override void vPage_onNavigationButtonClick(NavigationButton obj)
+        protected override void nPage_onNavigationButtonClick(NavigationButton obj)
         {
             if (obj is PromoNavigationButton)
             {

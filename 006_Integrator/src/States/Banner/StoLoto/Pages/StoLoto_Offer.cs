@@ -3,7 +3,6 @@ using Pages.Banner;
 using Pages.Banner.StoLoto;
 using Pages.Banner.StoLoto.Helpers;
 using pelranix;
-using pelranix.Banner;
 using System.Windows.Controls;
 
 namespace Integrator.States.Banner.StoLoto.Pages

@@ -1,0 +1,80 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Collections.Generic;
+using pelranix.LorraRel;
+
+namespace Pages.CommonPages.LorraRel
+{
+    /// <summary>Группы и провайдеры кошелька</summary>
+    public partial class Service : Page, IValnoRenServicePage, IValnoRenHomePage
+    {
+        public event Action onBackButtonClick;
+        public event Action onNextButtonClick;
+
+        public Service()
+        {
+            InitializeComponent();
+        }
+
+        void Action_Click(object sender, RoutedEventArgs e)
+        {
+            Action handler = null;
+            switch ((string)((Button)sender).Tag)
+            {
+                case "onBackButtonClick": handler = onBackButtonClick; break;
+                case "onNextButtonClick": handler = onNextButtonClick; break;
+            }
+            if (handler != null)
+                handler();
+        }
+
+        public void SetWalletInfo(decimal balance, string phoneNumber)
+        {
+            walletText.Text = "Кошелек " + phoneNumber + ", баланс: " + balance;
+        }
+
+        public event Action<LorraRelGroup> onSelectGroup;
+
+        /// <summary>Список групп кнопками; нажатие выбирает группу</summary>
+        public void SetGroups(List<LorraRelGroup> groups)
+        {
+            groupsPanel.Children.Clear();
+            if (groups == null)
+                return;
+            foreach (var group in groups)
+            {
+                var button = new Button { Content = group.GroupName, Tag = group, FontSize = 24, Margin = new Thickness(5), Padding = new Thickness(20, 10, 20, 10) };
+                button.Click += (s, e) =>
+                {
+                    var handler = onSelectGroup;
+                    if (handler != null)
+                        handler((LorraRelGroup)((Button)s).Tag);
+                };
+                groupsPanel.Children.Add(button);
+            }
+        }
+
+        public event Action<Provider> onSelectProvider;
+
+        List<Provider> providers = new List<Provider>();
+
+        /// <summary>Список провайдеров кнопками; нажатие выбирает провайдера</summary>
+        public void SetProviders(List<Provider> items)
+        {
+            providers = items ?? new List<Provider>();
+            providersPanel.Children.Clear();
+            foreach (var provider in providers)
+            {
+                var button = new Button { Content = provider.ProviderName, Tag = provider, FontSize = 24, Margin = new Thickness(5), Padding = new Thickness(20, 10, 20, 10) };
+                button.Click += (s, e) =>
+                {
+                    var handler = onSelectProvider;
+                    if (handler != null)
+                        handler((Provider)((Button)s).Tag);
+                };
+                providersPanel.Children.Add(button);
+            }
+        }
+    }
+}

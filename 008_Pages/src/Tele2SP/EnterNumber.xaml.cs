@@ -1,0 +1,64 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Pages.Tele2SP.Helpers;
+using Pages.Banner;
+
+namespace Pages.Tele2SP
+{
+    /// <summary>Контактный телефон покупателя</summary>
+    public partial class EnterNumber : Page
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        readonly string[] fieldValues = { "" };
+        readonly int[] fieldLength = { 10 };
+        int activeField;
+
+        public EnterNumber()
+        {
+            InitializeComponent();
+            numberKeyboard.onKeyboardClick += Keyboard_Click;
+            ShowFields();
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+
+        void Field_Click(object sender, RoutedEventArgs e)
+        {
+            activeField = int.Parse((string)((Button)sender).Tag);
+            ShowFields();
+        }
+
+        void Keyboard_Click(string key)
+        {
+            fieldValues[activeField] = InputText.Apply(fieldValues[activeField], key, fieldLength[activeField]);
+            ShowFields();
+            StoreFields();
+        }
+
+        void ShowFields()
+        {
+            field0.Content = fieldValues[0] + (activeField == 0 ? "_" : "");
+        }
+
+        void StoreFields()
+        {
+        }
+
+        public string AccountNumber
+        {
+            get { return fieldValues[0]; }
+        }
+
+        public bool IsNextButtonActive
+        {
+            get { return fieldValues[0].Length == fieldLength[0]; }
+        }
+    }
+}

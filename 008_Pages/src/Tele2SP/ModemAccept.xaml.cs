@@ -1,0 +1,26 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Pages.Tele2SP.Helpers;
+
+namespace Pages.Tele2SP
+{
+    /// <summary>Итог покупки модема</summary>
+    public partial class ModemAccept : Page
+    {
+        public event Action<ControlButton> onControlButtonClick;
+
+        public ModemAccept()
+        {
+            InitializeComponent();
+            infoText.Text = "Получите модем в салоне связи по чеку.";
+        }
+
+        void Control_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
+        }
+    }
+}
