@@ -2,9 +2,9 @@ using System;
 
 namespace Integrator.States.Banner.SpeedTrader.Helpers
 {
-    public class DateTimeHelper
+    public static class DateTimeHelper
     {
-        public static DateTime Truncate(DateTime dateTime)
+        public static DateTime Truncate(this DateTime dateTime)
         {
             // Drops the sub-second part and then adds 50 ms, e.g. 12:00:07.830 becomes
             // 12:00:07.050.
