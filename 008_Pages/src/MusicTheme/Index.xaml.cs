@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pages.MusicTheme
+{
+    /// <summary>
+    /// Главная страница музыкальной темы
+    /// </summary>
+    public partial class Index : Page, IIndexPage, ISupportVisualizePage, ITimerVisualizePage
+    {
+        public Index()
+        {
+            InitializeComponent();
+        }
+
+        public event Action<UI.ControlButton> onControlButtonClick;
+
+        public void SetCallCenterPhone(string phone)
+        {
+            phoneText.Text = string.IsNullOrEmpty(phone) ? string.Empty : "Служба поддержки: " + phone;
+        }
+
+        public void SetDealerName(string name)
+        {
+            providerText.Text = name;
+        }
+
+        public void VisualizeWeather(bool show)
+        {
+            if (show)
+            {
+                weatherPanel.Visibility = Visibility.Visible;
+                WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.VELRELIN, weatherPanel);
+            }
+            else
+            {
+                WeatherHelper.HideWeather(weatherPanel);
+                weatherPanel.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        private void RaiseControlButton(UI.ControlButton button)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        public event Action onPayButtonClick;
+
+        public event Action onMusicButtonClick;
+
+        private void button0_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onPayButtonClick;
+            if (handler != null)
+                handler();
+        }
+
+        private void button1_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = onMusicButtonClick;
+            if (handler != null)
+                handler();
+        }
+
+        private void button2_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new UI.VELRELINControlButton_IndexOffer());
+        }
+    }
+}

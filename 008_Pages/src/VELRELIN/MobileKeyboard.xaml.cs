@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pages.VELRELIN
+{
+    /// <summary>
+    /// Ввод номера мобильного телефона
+    /// </summary>
+    public partial class MobileKeyboard : Page, INavigationPage, IEnterNumberMobilePage, IDisposable
+    {
+        public MobileKeyboard()
+        {
+            InitializeComponent();
+            navigationPanel.PrepareView(UI.EnumPageType.Enter_Number);
+            navigationPanel.onNavigationButtonClick += RaiseNavigation;
+            keyboard.onKeyboardClick += keyboard_onKeyboardClick;
+        }
+
+        public event Action<UI.NavigationButton> onNavigationButtonClick;
+
+        private void RaiseNavigation(UI.NavigationButton button)
+        {
+            var handler = onNavigationButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        private pelranix.MenuItem provider;
+        private string accountNumber = string.Empty;
+
+        /// <summary>Номер набран до длины, заданной провайдером</summary>
+        public event Action onNumberEntered;
+
+        /// <summary>Набранный номер</summary>
+        public string AccountNumber
+        {
+            get { return accountNumber; }
+        }
+
+        public void SetProvider(pelranix.MenuItem provider)
+        {
+            this.provider = provider;
+            providerText.Text = provider != null ? provider.Label : string.Empty;
+        }
+
+        /// <summary>Длина номера: MaxLength провайдера, для группы мобильных - 10 цифр</summary>
+        private int MaxLength
+        {
+            get
+            {
+                var item = provider as pelranix.ProviderItem;
+                return item != null && item.MaxLength > 0 ? item.MaxLength : 10;
+            }
+        }
+
+        private void keyboard_onKeyboardClick(string key)
+        {
+            if (key == "clr")
+                accountNumber = string.Empty;
+            else if (key == "arr")
+            {
+                if (accountNumber.Length > 0)
+                    accountNumber = accountNumber.Substring(0, accountNumber.Length - 1);
+            }
+            else if (accountNumber.Length < MaxLength)
+            {
+                accountNumber += key;
+                if (accountNumber.Length == MaxLength)
+                {
+                    numberText.Text = accountNumber;
+                    var handler = onNumberEntered;
+                    if (handler != null)
+                        handler();
+                    return;
+                }
+            }
+            numberText.Text = accountNumber;
+        }
+
+        public void Dispose()
+        {
+            keyboard.Dispose();
+        }
+
+        public void SetNumberInformation(pelranix.ProviderItem provider)
+        {
+            infoText.Text = provider != null ? "Оператор: " + provider.Label : "Оператор не определен";
+        }
+
+        public void SetResultRecognize(bool result)
+        {
+            if (!result)
+                infoText.Text = "Номер не распознан, выберите оператора";
+        }
+
+        public void SetChangeNumberInfo(bool changed)
+        {
+            if (changed)
+                infoText.Text += " (номер перенесен к другому оператору)";
+        }
+
+        private Action<int> _onPromoButtonPresses;
+
+        /// <summary>Кнопки события видны, когда на него подписались</summary>
+        public event Action<int> onPromoButtonPresses
+        {
+            add
+            {
+                _onPromoButtonPresses += value;
+                button1.Visibility = Visibility.Visible;
+            }
+            remove { _onPromoButtonPresses -= value; }
+        }
+
+        private void button0_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseNavigation(new UI.VELRELINNavigationButton_HandleMobileProviderChoise());
+        }
+
+        private void button1_Click(object sender, RoutedEventArgs e)
+        {
+            var handler = _onPromoButtonPresses;
+            if (handler != null)
+                handler(1);
+        }
+    }
+}
