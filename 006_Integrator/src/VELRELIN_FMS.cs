@@ -1,6 +1,5 @@
 using UI;
 using pelranix;
-using pelranix.FMS;
 
 using Pages.VELRELIN;
 using Integrator.States.Banner.Church;

@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using System.Windows;
 using System.ServiceModel;
 using devices;
-using Pages.Plat;
 using Integrator.States;
 
 namespace Integrator

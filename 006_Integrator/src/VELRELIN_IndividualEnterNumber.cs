@@ -12,7 +12,6 @@ using devices;
 using System.Windows.Threading;
 using System.Windows;
 using Integrator.States.Common.Qiwi;
-using Pages.Plat;
 using Integrator.States.Banner.Church;
 using Pages;
 using Integrator.States;

@@ -5,8 +5,6 @@ using UI;
 using UISlotControl;
 using System.Windows.Controls;
 using System.Drawing.Printing;
-using Pages.Plat;
-using pelranix.TestStends;
 using devices;
 using Integrator.States;
 

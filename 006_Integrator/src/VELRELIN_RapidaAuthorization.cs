@@ -52,7 +52,7 @@ namespace Integrator
                     // The number-entry page is rebuilt from LastItem, so LastItem must still be
                     // the provider chosen before this page.
                     Application.CurrentPageType = VELRELIN_EnterNumberFactory.getPage(Application.LastItem, Application);
-                    BaseEnterNumberPageType<MultiForm> p = Application.CurrentPageType as BaseEnterNumberPageType<MultiForm>;
+                    BaseEnterNumberPageType<Pages.VELRELIN.MultiForm> p = Application.CurrentPageType as BaseEnterNumberPageType<Pages.VELRELIN.MultiForm>;
                     if (p != null)
                     {
                         // The fixed number from this page is copied back so the rebuilt

@@ -32,7 +32,7 @@ namespace Pages.BankTheme
             if (show)
             {
                 weatherPanel.Visibility = Visibility.Visible;
-                WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.VELRELIN, weatherPanel);
+                WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.BankTheme, weatherPanel);
             }
             else
             {

@@ -32,7 +32,7 @@ namespace Pages.MusicTheme
             if (show)
             {
                 weatherPanel.Visibility = Visibility.Visible;
-                WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.VELRELIN, weatherPanel);
+                WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.MusicTheme, weatherPanel);
             }
             else
             {

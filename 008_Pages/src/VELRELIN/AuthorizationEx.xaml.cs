@@ -39,6 +39,15 @@ namespace Pages.VELRELIN
         public void SetResultAuthorization(bool result, string message)
         {
             infoText.Text = result ? (string.IsNullOrEmpty(message) ? "Проверка пройдена" : message) : "Ошибка проверки: " + message;
+            ShowButtons(result);
+        }
+
+        /// <summary>«Назад» и «Меню» видны после ответа, «Вперед» - при успешной проверке</summary>
+        private void ShowButtons(bool next)
+        {
+            navigationPanel.LeftButtonVisibility = Visibility.Visible;
+            navigationPanel.CenterButtonVisibility = Visibility.Visible;
+            navigationPanel.RightButtonVisibility = next ? Visibility.Visible : Visibility.Hidden;
         }
 
         /// <summary>Номер, уточненный проверкой (пусто, если не уточнялся)</summary>

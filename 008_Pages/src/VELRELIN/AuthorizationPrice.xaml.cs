@@ -40,6 +40,15 @@ namespace Pages.VELRELIN
         {
             infoText.Text = result ? message : "Ошибка проверки: " + message;
             sumText.Text = result ? "К оплате: " + maxValue.ToString("0.00") + " руб." + (isCorrectAmount ? string.Empty : " (сумма неверна)") : string.Empty;
+            ShowButtons(result);
+        }
+
+        /// <summary>«Назад» и «Меню» видны после ответа, «Вперед» - при успешной проверке</summary>
+        private void ShowButtons(bool next)
+        {
+            navigationPanel.LeftButtonVisibility = Visibility.Visible;
+            navigationPanel.CenterButtonVisibility = Visibility.Visible;
+            navigationPanel.RightButtonVisibility = next ? Visibility.Visible : Visibility.Hidden;
         }
     }
 }

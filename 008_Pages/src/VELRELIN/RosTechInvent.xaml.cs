@@ -43,6 +43,17 @@ namespace Pages.VELRELIN
         {
             this.provider = provider;
             providerText.Text = provider != null ? provider.Label : string.Empty;
+            ShowNextButton();
+        }
+
+        /// <summary>Кнопка «Вперед» видна, когда номер не короче MinLength провайдера</summary>
+        private void ShowNextButton()
+        {
+            var item = provider as pelranix.ProviderItem;
+            int minLength = item != null && item.MinLength > 0 ? item.MinLength : MaxLength;
+            bool complete = accountNumber.Length >= minLength;
+            navigationPanel.RightButtonVisibility = complete ? Visibility.Visible : Visibility.Hidden;
+            navigationPanel.RightEmptyButtonVisibility = complete ? Visibility.Hidden : Visibility.Visible;
         }
 
         /// <summary>Длина номера: MaxLength провайдера, для группы мобильных - 10 цифр</summary>
@@ -70,6 +81,7 @@ namespace Pages.VELRELIN
                 if (accountNumber.Length == MaxLength)
                 {
                     numberText.Text = accountNumber;
+                    ShowNextButton();
                     var handler = onNumberEntered;
                     if (handler != null)
                         handler();
@@ -77,6 +89,7 @@ namespace Pages.VELRELIN
                 }
             }
             numberText.Text = accountNumber;
+            ShowNextButton();
         }
 
         public void Dispose()
@@ -89,6 +102,7 @@ namespace Pages.VELRELIN
         {
             accountNumber = number ?? string.Empty;
             numberText.Text = accountNumber;
+            ShowNextButton();
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Pages.VELRELIN
             {
                 infoText.Text = string.IsNullOrEmpty(message) ? "Номер не найден" : message;
                 sumText.Text = string.Empty;
+                ShowButtons(false);
                 return;
             }
             var text = new System.Text.StringBuilder(message);
@@ -40,6 +41,15 @@ namespace Pages.VELRELIN
                     text.AppendLine().Append(field.Key).Append(": ").Append(field.Value);
             infoText.Text = text.ToString();
             sumText.Text = "К оплате: " + (debt != 0 ? debt : amount).ToString("0.00") + " руб.";
+            ShowButtons(true);
+        }
+
+        /// <summary>«Назад» и «Меню» видны после ответа, «Вперед» - при успешной проверке</summary>
+        private void ShowButtons(bool next)
+        {
+            navigationPanel.LeftButtonVisibility = Visibility.Visible;
+            navigationPanel.CenterButtonVisibility = Visibility.Visible;
+            navigationPanel.RightButtonVisibility = next ? Visibility.Visible : Visibility.Hidden;
         }
 
         public void SetNumber(string number)

@@ -8,22 +8,11 @@ namespace Pages.VelrelinTariffs
     /// <summary>
     /// Список тарифов
     /// </summary>
-    public partial class Tariffs : Page, INavigationPage, IProviderPage
+    public partial class Tariffs : Page, IProviderPage
     {
         public Tariffs()
         {
             InitializeComponent();
-            navigationPanel.PrepareView(UI.EnumPageType.Pages);
-            navigationPanel.onNavigationButtonClick += RaiseNavigation;
-        }
-
-        public event Action<UI.NavigationButton> onNavigationButtonClick;
-
-        private void RaiseNavigation(UI.NavigationButton button)
-        {
-            var handler = onNavigationButtonClick;
-            if (handler != null)
-                handler(button);
         }
 
         public event Action<pelranix.MenuItem> onSelectItem;

@@ -1,5 +1,6 @@
 using System;
 using Pages.VELRELIN;
+using UI;
 namespace Integrator.States.TourTheme
 {
     /// <summary>

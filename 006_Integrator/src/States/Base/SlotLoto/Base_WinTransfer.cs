@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using ClientServer;
 using System.Windows.Controls;
 using UISlotControl;
-using Pages.Plat;
 
 namespace Integrator.States.Base.SlotLoto
 {

@@ -1,4 +1,3 @@
-using pelranix.SlotLoto;
 using Integrator.States.Base.SlotLoto;
 
 namespace Integrator.States.VELRELIN.SlotLoto
