@@ -81,7 +81,7 @@ namespace Pages.VELRELIN
                 return;
             var text = new System.Text.StringBuilder();
             foreach (var description in descriptions)
-                text.AppendLine(description.ToString());
+                text.AppendLine(description.PaymentSummExists ? description.Ps + ": " + description.Description : description.Description);
             commissionText.Text = text.ToString();
         }
 

@@ -70,6 +70,7 @@ namespace Pages.VELRELIN
             {
                 _onTourButtonClick += value;
                 button16.Visibility = Visibility.Visible;
+                HideSections();
             }
             remove { _onTourButtonClick -= value; }
         }
@@ -314,6 +315,13 @@ namespace Pages.VELRELIN
                 isLorraRel = value;
                 button13.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
             }
+        }
+
+        /// <summary>Туристическая тема ведет в оплату и туры своими кнопками: разделы главной страницы скрыты</summary>
+        private void HideSections()
+        {
+            for (int i = 0; i <= 13; i++)
+                buttonsPanel.Children[i].Visibility = Visibility.Collapsed;
         }
 
         /// <summary>Акция: каждый N-й платеж</summary>
