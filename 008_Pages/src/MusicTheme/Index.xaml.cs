@@ -27,18 +27,14 @@ namespace Pages.MusicTheme
             providerText.Text = name;
         }
 
+        /// <summary>Погода; вызывается и из потока обновления погоды</summary>
         public void VisualizeWeather(bool show)
         {
+            Dispatcher.Invoke(new Action(() => weatherPanel.Visibility = show ? Visibility.Visible : Visibility.Collapsed));
             if (show)
-            {
-                weatherPanel.Visibility = Visibility.Visible;
                 WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.MusicTheme, weatherPanel);
-            }
             else
-            {
                 WeatherHelper.HideWeather(weatherPanel);
-                weatherPanel.Visibility = Visibility.Collapsed;
-            }
         }
 
         private void RaiseControlButton(UI.ControlButton button)

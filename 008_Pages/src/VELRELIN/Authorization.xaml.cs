@@ -38,8 +38,12 @@ namespace Pages.VELRELIN
 
         public void SetResultAuthorization(bool result, string message)
         {
-            infoText.Text = result ? (string.IsNullOrEmpty(message) ? "Проверка пройдена" : message) : "Ошибка проверки: " + message;
-            ShowButtons(result);
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                infoText.Text = result ? (string.IsNullOrEmpty(message) ? "Проверка пройдена" : message) : "Ошибка проверки: " + message;
+                ShowButtons(result);
+            }));
         }
 
         /// <summary>«Назад» и «Меню» видны после ответа, «Вперед» - при успешной проверке</summary>

@@ -38,9 +38,13 @@ namespace Pages.VELRELIN
 
         public void SetResultAuthorization(bool result, string message, decimal maxValue, bool isCorrectAmount)
         {
-            infoText.Text = result ? message : "Ошибка проверки: " + message;
-            sumText.Text = result ? "К оплате: " + maxValue.ToString("0.00") + " руб." + (isCorrectAmount ? string.Empty : " (сумма неверна)") : string.Empty;
-            ShowButtons(result);
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                infoText.Text = result ? message : "Ошибка проверки: " + message;
+                sumText.Text = result ? "К оплате: " + maxValue.ToString("0.00") + " руб." + (isCorrectAmount ? string.Empty : " (сумма неверна)") : string.Empty;
+                ShowButtons(result);
+            }));
         }
 
         /// <summary>«Назад» и «Меню» видны после ответа, «Вперед» - при успешной проверке</summary>

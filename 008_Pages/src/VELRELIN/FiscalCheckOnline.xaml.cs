@@ -41,7 +41,11 @@ namespace Pages.VELRELIN
 
         public void SetFiscalCheckRequestResult(bool result)
         {
-            titleText.Text = result ? "Чек получен" : "Чек не получен";
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                titleText.Text = result ? "Чек получен" : "Чек не получен";
+            }));
         }
 
         private int currentSumm;

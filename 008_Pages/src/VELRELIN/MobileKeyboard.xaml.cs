@@ -99,19 +99,31 @@ namespace Pages.VELRELIN
 
         public void SetNumberInformation(pelranix.ProviderItem provider)
         {
-            infoText.Text = provider != null ? "Оператор: " + provider.Label : "Оператор не определен";
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                infoText.Text = provider != null ? "Оператор: " + provider.Label : "Оператор не определен";
+            }));
         }
 
         public void SetResultRecognize(bool result)
         {
-            if (!result)
-                infoText.Text = "Номер не распознан, выберите оператора";
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                if (!result)
+                    infoText.Text = "Номер не распознан, выберите оператора";
+            }));
         }
 
         public void SetChangeNumberInfo(bool changed)
         {
-            if (changed)
-                infoText.Text += " (номер перенесен к другому оператору)";
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                if (changed)
+                    infoText.Text += " (номер перенесен к другому оператору)";
+            }));
         }
 
         private Action<int> _onPromoButtonPresses;

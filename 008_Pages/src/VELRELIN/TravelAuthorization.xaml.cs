@@ -28,20 +28,24 @@ namespace Pages.VELRELIN
 
         public void SetResultAuthorization(bool isChecked, bool result, int amount, decimal debt, Dictionary<string, string> otherDebtFields, string message)
         {
-            if (!isChecked || !result)
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
             {
-                infoText.Text = string.IsNullOrEmpty(message) ? "Номер не найден" : message;
-                sumText.Text = string.Empty;
-                ShowButtons(false);
-                return;
-            }
-            var text = new System.Text.StringBuilder(message);
-            if (otherDebtFields != null)
-                foreach (var field in otherDebtFields)
-                    text.AppendLine().Append(field.Key).Append(": ").Append(field.Value);
-            infoText.Text = text.ToString();
-            sumText.Text = "К оплате: " + (debt != 0 ? debt : amount).ToString("0.00") + " руб.";
-            ShowButtons(true);
+                if (!isChecked || !result)
+                {
+                    infoText.Text = string.IsNullOrEmpty(message) ? "Номер не найден" : message;
+                    sumText.Text = string.Empty;
+                    ShowButtons(false);
+                    return;
+                }
+                var text = new System.Text.StringBuilder(message);
+                if (otherDebtFields != null)
+                    foreach (var field in otherDebtFields)
+                        text.AppendLine().Append(field.Key).Append(": ").Append(field.Value);
+                infoText.Text = text.ToString();
+                sumText.Text = "К оплате: " + (debt != 0 ? debt : amount).ToString("0.00") + " руб.";
+                ShowButtons(true);
+            }));
         }
 
         /// <summary>«Назад» и «Меню» видны после ответа, «Вперед» - при успешной проверке</summary>
