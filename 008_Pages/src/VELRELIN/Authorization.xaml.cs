@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace Pages.VELRELIN
 {
     /// <summary>
-    /// Онлайн-проверка номера у провайдера
+    /// Онлайн-проверка номера у провайдера с дополнительными данными платежа
     /// </summary>
     public partial class Authorization : Page, INavigationPage, ICheckNumberPage
     {
@@ -15,6 +15,7 @@ namespace Pages.VELRELIN
             InitializeComponent();
             navigationPanel.PrepareView(UI.EnumPageType.OnLineAuth);
             navigationPanel.onNavigationButtonClick += RaiseNavigation;
+            letters.KeyboardClick += letters_KeyboardClick;
         }
 
         public event Action<UI.NavigationButton> onNavigationButtonClick;
@@ -25,6 +26,9 @@ namespace Pages.VELRELIN
             if (handler != null)
                 handler(button);
         }
+
+        private bool checkResult;
+        private string resultMessage;
 
         public void SetNumber(string number)
         {
@@ -39,6 +43,8 @@ namespace Pages.VELRELIN
         public void SetResultAuthorization(bool result, string message)
         {
             // вызывается и из рабочего потока состояния
+            checkResult = result;
+            resultMessage = message;
             Dispatcher.Invoke(new Action(() =>
             {
                 infoText.Text = result ? (string.IsNullOrEmpty(message) ? "Проверка пройдена" : message) : "Ошибка проверки: " + message;
@@ -54,7 +60,23 @@ namespace Pages.VELRELIN
             navigationPanel.RightButtonVisibility = next ? Visibility.Visible : Visibility.Hidden;
         }
 
-        /// <summary>Номер, уточненный проверкой (пусто, если не уточнялся)</summary>
-        public string ExtAccountNumber { get; set; }
+        /// <summary>Дополнительные данные к номеру (ФИО, сумма, договор), их набирают на клавиатуре</summary>
+        public string ExtAccountNumber
+        {
+            get { return extText.Text; }
+            set { extText.Text = value; }
+        }
+
+        private void letters_KeyboardClick(string key)
+        {
+            if (key != "enter")
+                extText.Text += key;
+        }
+
+        private void eraseButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (extText.Text.Length > 0)
+                extText.Text = extText.Text.Substring(0, extText.Text.Length - 1);
+        }
     }
 }

@@ -6,15 +6,16 @@ using System.Windows.Controls;
 namespace Pages.VELRELIN
 {
     /// <summary>
-    /// Онлайн-проверка номера с суммой задолженности
+    /// Онлайн-проверка счета: данные счета от провайдера и сумма, которую вводит пользователь
     /// </summary>
-    public partial class AuthorizationEx : Page, INavigationPage, ICheckNumberPage
+    public partial class AuthorizationEx : Page, INavigationPage, ICheckNumberPage, IDisposable
     {
         public AuthorizationEx()
         {
             InitializeComponent();
             navigationPanel.PrepareView(UI.EnumPageType.OnLineAuth);
             navigationPanel.onNavigationButtonClick += RaiseNavigation;
+            keyboard.onKeyboardClick += keyboard_onKeyboardClick;
         }
 
         public event Action<UI.NavigationButton> onNavigationButtonClick;
@@ -25,6 +26,9 @@ namespace Pages.VELRELIN
             if (handler != null)
                 handler(button);
         }
+
+        private bool checkResult;
+        private string resultMessage;
 
         public void SetNumber(string number)
         {
@@ -39,6 +43,8 @@ namespace Pages.VELRELIN
         public void SetResultAuthorization(bool result, string message)
         {
             // вызывается и из рабочего потока состояния
+            checkResult = result;
+            resultMessage = message;
             Dispatcher.Invoke(new Action(() =>
             {
                 infoText.Text = result ? (string.IsNullOrEmpty(message) ? "Проверка пройдена" : message) : "Ошибка проверки: " + message;
@@ -54,10 +60,37 @@ namespace Pages.VELRELIN
             navigationPanel.RightButtonVisibility = next ? Visibility.Visible : Visibility.Hidden;
         }
 
-        /// <summary>Номер, уточненный проверкой (пусто, если не уточнялся)</summary>
-        public string ExtAccountNumber { get; set; }
+        private string userSum = string.Empty;
 
-        /// <summary>Сумма, которую назвал пользователь</summary>
-        public decimal TotalUserSum { get; set; }
+        /// <summary>Данные счета, которые вернула успешная проверка</summary>
+        public string ExtAccountNumber
+        {
+            get { return checkResult ? resultMessage : null; }
+        }
+
+        /// <summary>Сумма, которую набрал пользователь</summary>
+        public decimal TotalUserSum
+        {
+            get { return userSum.Length > 0 ? decimal.Parse(userSum) : 0; }
+        }
+
+        private void keyboard_onKeyboardClick(string key)
+        {
+            if (key == "clr")
+                userSum = string.Empty;
+            else if (key == "arr")
+            {
+                if (userSum.Length > 0)
+                    userSum = userSum.Substring(0, userSum.Length - 1);
+            }
+            else if (userSum.Length < 6)
+                userSum += key;
+            userSumText.Text = userSum;
+        }
+
+        public void Dispose()
+        {
+            keyboard.Dispose();
+        }
     }
 }
