@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pages.Regional.RegionalSber
+{
+    /// <summary>
+    /// Каталог темы ZK с двумя группами (ZK_Main)
+    /// </summary>
+    public partial class ZKMain : Page, IProviderPage, IIndexPage, ITimerVisualizePage
+    {
+        public ZKMain()
+        {
+            InitializeComponent();
+        }
+
+        public event Action<UI.ControlButton> onControlButtonClick;
+
+        private void RaiseControlButton(UI.ControlButton button)
+        {
+            var handler = onControlButtonClick;
+            if (handler != null)
+                handler(button);
+        }
+
+        public void SetCallCenterPhone(string phone)
+        {
+            phoneText.Text = string.IsNullOrEmpty(phone) ? string.Empty : "Служба поддержки: " + phone;
+        }
+
+        public void SetDealerName(string name)
+        {
+            dealerText.Text = name;
+        }
+
+        public void VisualizeWeather(bool show)
+        {
+            if (show)
+            {
+                weatherPanel.Visibility = Visibility.Visible;
+                WeatherHelper.VisualizeWeather(default(pelranix.AdvertisingPlace), pelranix.Theme.ZK, weatherPanel);
+            }
+            else
+            {
+                WeatherHelper.HideWeather(weatherPanel);
+                weatherPanel.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        private void leftGroupButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new UI.DEControlButton_LeftGroup());
+        }
+
+        private void rightGroupButton_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseControlButton(new UI.DEControlButton_RightGroup());
+        }
+
+        private List<pelranix.MenuItem> groupItems = new List<pelranix.MenuItem>();
+        private List<pelranix.MenuItem> providerItems = new List<pelranix.MenuItem>();
+
+        public event Action<pelranix.MenuItem> onSelectItem;
+
+        public void SetProviders(List<pelranix.MenuItem> providers)
+        {
+            providerItems = providers ?? new List<pelranix.MenuItem>();
+            ShowItems();
+        }
+
+        public void SetGroups(List<pelranix.MenuItem> groups)
+        {
+            groupItems = groups ?? new List<pelranix.MenuItem>();
+            ShowItems();
+        }
+
+        /// <summary>Сначала группы, за ними получатели</summary>
+        private void ShowItems()
+        {
+            var items = new List<pelranix.MenuItem>(groupItems);
+            items.AddRange(providerItems);
+            itemsList.ItemsSource = items;
+        }
+
+        private void item_Click(object sender, RoutedEventArgs e)
+        {
+            var item = ((FrameworkElement)sender).DataContext as pelranix.MenuItem;
+            var handler = onSelectItem;
+            if (item != null && handler != null)
+                handler(item);
+        }
+    }
+}
