@@ -2,7 +2,6 @@ using Pages.Regional;
 using UI;
 using devices;
 using pelranix;
-using Pages.Plat;
 
 namespace Integrator
 {

@@ -4,7 +4,6 @@ using UI;
 using UISlotControl;
 using System.Windows.Controls;
 using System.Drawing.Printing;
-using Pages.Plat;
 using devices;
 using System.Windows.Threading;
 

@@ -5,7 +5,6 @@ using UI;
 using UISlotControl;
 using System.Windows.Controls;
 using System.Drawing.Printing;
-using Pages.Plat;
 using Integrator.States.Common.Qiwi;
 using Integrator.States.VELRELIN.SlotLoto;
 using System.ServiceModel;

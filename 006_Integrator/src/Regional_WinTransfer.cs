@@ -1,4 +1,5 @@
 using Pages.Regional;
+using UI;
 using pelranix;
 using ClientServer;
 using Integrator.States.Base.SlotLoto;
