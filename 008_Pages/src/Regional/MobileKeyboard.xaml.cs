@@ -48,6 +48,7 @@ namespace Pages.Regional
         private pelranix.MenuItem provider;
         private string accountNumber = string.Empty;
         private bool numberEnteredRaised;
+        private bool complete;
         private bool recognized;
         private bool canChangeProvider;
 
@@ -93,17 +94,17 @@ namespace Pages.Regional
             numberEnteredRaised = false;
             recognized = false;
             canChangeProvider = false;
+            complete = accountNumber.Length == MaxLength;
             infoText.Text = string.Empty;
             ShowNumber();
-            if (accountNumber.Length == MaxLength)
+            if (complete)
                 RaiseNumberEntered();
         }
 
-        /// <summary>"Далее" видна после определения оператора, выбор оператора - когда его можно сменить</summary>
+        /// <summary>"Далее" видна после определения оператора по набранному номеру, выбор оператора - когда его можно сменить</summary>
         private void ShowNumber()
         {
             numberText.Text = accountNumber;
-            var complete = accountNumber.Length == MaxLength;
             nextButton.Visibility = complete && recognized ? Visibility.Visible : Visibility.Hidden;
             choiseButton.Visibility = complete && canChangeProvider ? Visibility.Visible : Visibility.Collapsed;
         }
