@@ -75,6 +75,15 @@ namespace Integrator
             }
         }
 
+        /// <summary>
+        /// Выбранный получатель ведет сразу к проверке (см. pPage_onSelectItem базы), так что
+        /// общей страницы ввода номера здесь нет.
+        /// </summary>
+        protected override IBasePageType EnterNumber
+        {
+            get { return null; }
+        }
+
         protected override IBasePageType MobileEnterNumber
         {
             get
