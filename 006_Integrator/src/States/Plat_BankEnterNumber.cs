@@ -37,7 +37,7 @@ namespace Integrator.States
                         // fatal.
                         if (((pelranix.ProviderItem)Application.LastItem).NeedAuthorization)
                         {
-                            Application.CurrentPageType = new States.Plat_Authorization(Application);
+                            Application.CurrentPageType = new Plat_Authorization(Application);
                             return;
                         }
                         if (TerminalStatus.IsFatal())
@@ -46,7 +46,7 @@ namespace Integrator.States
                         }
                         else
                         {
-                            Application.CurrentPageType = new States.Plat_EnterSumm(Application);
+                            Application.CurrentPageType = new Plat_EnterSumm(Application);
                         }
                     }
             }
