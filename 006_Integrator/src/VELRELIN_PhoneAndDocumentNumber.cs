@@ -5,7 +5,6 @@ using UI;
 using UISlotControl;
 using System.Windows.Controls;
 using System.Drawing.Printing;
-using Pages.Plat;
 using devices;
 using Integrator.States;
 

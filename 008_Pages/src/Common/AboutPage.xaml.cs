@@ -1,75 +1,76 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Pages.Tenge.Helpers;
-using UI;
-using pelranix;
-using MenuItem = pelranix.MenuItem;
 
 namespace Pages.Common
 {
     /// <summary>
-    /// Сведения об агенте и отказ от SMS (SollaTroAbout)
+    /// Сведения об агенте и отказ от SMS-рассылки
     /// </summary>
-    public partial class AboutPage : Page, INavigationPage, IOfferPage, ISupportVisualizePage
+    public partial class AboutPage : Page, IOfferPage, INavigationPage, IDisposable
     {
         public AboutPage()
         {
             InitializeComponent();
-            BackButton.Tag = new SollaTroNavigationButton_Back();
-            MenuButton.Tag = new SollaTroNavigationButton_Menu();
-            Keyboard.onKeyboardClick += Keyboard_onKeyboardClick;
+            keyboard.onKeyboardClick += keyboard_onKeyboardClick;
         }
 
-        public event Action<NavigationButton> onNavigationButtonClick;
+        public event Action<UI.NavigationButton> onNavigationButtonClick;
 
-        private void NavigationButton_Click(object sender, RoutedEventArgs e)
-        {
-            OnNavigation((NavigationButton)((Button)sender).Tag);
-        }
-
-        private void OnNavigation(NavigationButton button)
-        {
-            RaiseNavigation(button);
-        }
-
-        private void RaiseNavigation(NavigationButton button)
+        private void RaiseNavigation(UI.NavigationButton button)
         {
             var handler = onNavigationButtonClick;
             if (handler != null)
                 handler(button);
         }
 
-        private string phoneNumber = string.Empty;
+        private void button0_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseNavigation(new UI.SollaTroNavigationButton_Back());
+        }
+
+        private void button1_Click(object sender, RoutedEventArgs e)
+        {
+            RaiseNavigation(new UI.SollaTroNavigationButton_Menu());
+        }
+
+        private string phone = string.Empty;
 
         public event Action<string> onSmsDenyClick;
 
-        /// <summary>Сведения об агенте и терминале</summary>
-        public void setTerminalInfo(SerializableDictionary<string, string> terminalInfo)
+        public void setTerminalInfo(pelranix.SerializableDictionary<string, string> terminalInfo)
         {
-            TerminalInfoText.Text = terminalInfo == null
-                ? string.Empty
-                : string.Join(Environment.NewLine, terminalInfo.Select(pair => pair.Key + ": " + pair.Value));
+            var text = new System.Text.StringBuilder();
+            foreach (var pair in terminalInfo)
+                text.Append(pair.Key).Append(": ").AppendLine(pair.Value);
+            infoText.Text = text.ToString();
         }
 
-        private void Keyboard_onKeyboardClick(string key)
+        private void keyboard_onKeyboardClick(string key)
         {
-            phoneNumber = PageInput.Apply(phoneNumber, key, 15);
-            PhoneNumberText.Text = phoneNumber.Length > 0 ? phoneNumber : " ";
+            if (key == "clr")
+                phone = string.Empty;
+            else if (key == "arr")
+            {
+                if (phone.Length > 0)
+                    phone = phone.Substring(0, phone.Length - 1);
+            }
+            else if (phone.Length < 10)
+                phone += key;
+            numberText.Text = "Телефон: " + phone;
         }
 
-        private void SmsDeny_Click(object sender, RoutedEventArgs e)
+        private void smsDenyButton_Click(object sender, RoutedEventArgs e)
         {
             var handler = onSmsDenyClick;
-            if (phoneNumber.Length > 0 && handler != null)
-                handler(phoneNumber);
+            if (handler != null && phone.Length == 10)
+                handler(phone);
         }
 
-        public void SetCallCenterPhone(string phone)
+        public void Dispose()
         {
-            PhoneText.Text = string.IsNullOrEmpty(phone) ? string.Empty : "Служба поддержки: " + phone;
+            keyboard.Dispose();
         }
     }
 }
