@@ -33,19 +33,25 @@ namespace Pages.SollaTro
             onNavigationButtonClick((NavigationButton)MenuButton.Tag);
         }
 
-        /// <summary>Найденные получатели кнопками; нажатие выбирает получателя</summary>
+        /// <summary>
+        /// Найденные получатели кнопками; нажатие выбирает получателя. Поиск состояния идёт в
+        /// своём потоке, поэтому список строится в потоке страницы.
+        /// </summary>
         public override void SetProviders(List<MenuItem> providers)
         {
             base.SetProviders(providers);
-            ItemsPanel.Children.Clear();
-            if (providers == null)
-                return;
-            foreach (var item in providers)
+            Pages.Tenge.Helpers.PageInput.OnPage(this, () =>
             {
-                var button = new Button { Content = item.Label, Tag = item, MinWidth = 260, Height = 80, Margin = new Thickness(5), FontSize = 22 };
-                button.Click += (o, e) => SelectItem((MenuItem)((Button)o).Tag);
-                ItemsPanel.Children.Add(button);
-            }
+                ItemsPanel.Children.Clear();
+                if (providers == null)
+                    return;
+                foreach (var item in providers)
+                {
+                    var button = new Button { Content = item.Label, Tag = item, MinWidth = 260, Height = 80, Margin = new Thickness(5), FontSize = 22 };
+                    button.Click += (o, e) => SelectItem((MenuItem)((Button)o).Tag);
+                    ItemsPanel.Children.Add(button);
+                }
+            });
         }
     }
 }
