@@ -9,11 +9,11 @@ using System.Diagnostics;
 using CA;
 using WinClient.Helpers;
 using WinClient.UI.Controls;
-using WinClient.UI.Controls.TopUpCredit;
 using WinClient.Core.Workers;
 using WinClient.Core.Update;
 using ClientServer;
 using Microsoft.Win32;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 
 namespace WinClient
 {

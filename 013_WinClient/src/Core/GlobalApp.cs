@@ -89,7 +89,7 @@ namespace WinClient.Core
                             Helpers.ClientSettings settings = new Helpers.ClientSettings();
                             if (settings.IsFiscal)
                             {
-                                fr = PrinterFactory.GetPrinter((Printers)settings.DefaultThermoPrinter, settings.DefaultThermoPrinterPort) as IFiscalPrinter;
+                                fr = PrinterFactory.GetPrinter((devices.Printers)settings.DefaultThermoPrinter, settings.DefaultThermoPrinterPort) as IFiscalPrinter;
                                 if (fr != null)
                                     fr.Init(true);
                             }

@@ -12,6 +12,11 @@ namespace WinClient.Helpers
         //Коллекция смен заголовков для провайдеров данного типа
         private static IDictionary<long, MultiFormModel> Dictionary { get; set; }
 
+        static MultiFormFactory()
+        {
+            Dictionary = new Dictionary<long, MultiFormModel>();
+        }
+
         /// <summary>
         /// Проверяет, есть ли для данного провайдера такой тип формы
         /// </summary>

@@ -1,7 +1,6 @@
 namespace WinClient.WebServices
 {
     using ClientServer;
-    using Data;
     using Helpers;
     using pelranix;
     using System;
@@ -61,7 +60,7 @@ namespace WinClient.WebServices
             return ExecuteSafe(proxy => proxy.SendPayments(payments, GetAuthData()));
         }
 
-        public IList<PaymentState> GetStates(long[] transactions)
+        public IList<WinService.PaymentState> GetStates(long[] transactions)
         {
             return ExecuteSafe(proxy => proxy.GetStates(transactions, GetAuthData()));
         }

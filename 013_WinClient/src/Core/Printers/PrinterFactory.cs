@@ -8,49 +8,49 @@ namespace WinClient.Core.Printers
     /// </summary>
     public static class PrinterFactory
     {
-        public static IPrinter GetPrinter(Printers printerType, string port)
+        public static IPrinter GetPrinter(devices.Printers printerType, string port)
         {
             switch (printerType)
             {
-                case Printers.AV268:
+                case devices.Printers.AV268:
                     return new AV268(port);
-                case Printers.CBM1000t2:
+                case devices.Printers.CBM1000t2:
                     return new CBM1000t2(port);
-                case Printers.CitizenCST2000:
+                case devices.Printers.CitizenCST2000:
                     return new CitizenCST2000(port);
-                case Printers.CitizenPPU231:
+                case devices.Printers.CitizenPPU231:
                     return new CitizenPPU231(port);
-                case Printers.CitizenPPU700:
+                case devices.Printers.CitizenPPU700:
                     return new CitizenPPU700(port, new pelranix.ClientSettings());
-                case Printers.CustomTG2480:
+                case devices.Printers.CustomTG2480:
                     return new CustomTG2480(port);
-                case Printers.CustomVKP80:
+                case devices.Printers.CustomVKP80:
                     return new CustomVKP80_TM(port);
-                case Printers.KP312:
+                case devices.Printers.KP312:
                     return new KP312(port);
-                case Printers.StarTSP700:
+                case devices.Printers.StarTSP700:
                     return new StarTSP700(port, new pelranix.ClientSettings());
-                case Printers.StarTSP700II:
+                case devices.Printers.StarTSP700II:
                     return new StarTSP700II(port, new pelranix.ClientSettings());
-                case Printers.Swecoin2010:
+                case devices.Printers.Swecoin2010:
                     return new Swecoin2010(port);
-                case Printers.PayVKP80K:
+                case devices.Printers.PayVKP80K:
                     return new PayVKP80K(port);
-                case Printers.PayPPU700K:
+                case devices.Printers.PayPPU700K:
                     return new PayPPU700K(port);
-                case Printers.PayCTS2000K:
+                case devices.Printers.PayCTS2000K:
                     return new PayCTS2000K(port);
-                case Printers.FPrint55K:
+                case devices.Printers.FPrint55K:
                     return new FPrint55K(port);
-                case Printers.ShtrichMiniFRK:
+                case devices.Printers.ShtrichMiniFRK:
                     return new StrichMiniFRK(port);
-                case Printers.ShtrichComboFRK:
+                case devices.Printers.ShtrichComboFRK:
                     return new StrichComboFRK(port);
-                case Printers.ShtrichKioskFRK:
+                case devices.Printers.ShtrichKioskFRK:
                     return new StrichKioskFRK(port);
-                case Printers.Yarus01K:
+                case devices.Printers.Yarus01K:
                     return new Yarus01K(port);
-                case Printers.Yarus02K:
+                case devices.Printers.Yarus02K:
                     return new Yarus02K(port);
                 default:
                     pelranix.Logs.AddToProgrammerLog("Нет драйвера для принтера " + printerType);

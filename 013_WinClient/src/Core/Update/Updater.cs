@@ -19,13 +19,21 @@ namespace WinClient.Core.Update
         private const string SatelliteFileName = "WinClientSatellite.exe";
         public static bool IsUpdateRunning { get; private set; }
         private readonly string UpdateDirectory = Environment.CurrentDirectory + @"\Update\";
-        private readonly SignatureConfiguration _uConfig;
+        private readonly WinClient.Helpers.SignatureConfiguration _uConfig;
         private ManualResetEvent waitHandle;
         private bool isCancel;
 
         public Updater(Country currentCountry)
         {
-            _uConfig = new SignatureConfiguration(currentCountry);
+            _uConfig = new WinClient.Helpers.SignatureConfiguration(currentCountry);
+            // адрес и учётная запись FTP из config\UpdateConfiguration.xml, если он есть (как у терминала)
+            ClientServer.SignatureConfiguration cfg = new UpdateSystem.Configuration().GetConfiguration();
+            if (cfg != null && !string.IsNullOrEmpty(cfg.FTP_ADRESS))
+            {
+                _uConfig.FtpAdress = cfg.FTP_ADRESS;
+                _uConfig.FtpLogin = cfg.FTP_LOGIN;
+                _uConfig.FtpPassword = cfg.FTP_PASSWORD;
+            }
             IsUpdateRunning = false;
             isCancel = false;
         }

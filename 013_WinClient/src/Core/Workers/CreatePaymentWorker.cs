@@ -6,6 +6,7 @@ using WinClient.Helpers;
 using System.Windows;
 using WinClient.DataLayer;
 using System.ServiceModel.Configuration;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 
 namespace WinClient.Core.Workers
 {

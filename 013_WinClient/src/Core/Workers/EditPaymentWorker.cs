@@ -1,5 +1,4 @@
 using System;
-using WinClient.DAL;
 using WinClient.Properties;
 using WinClient.DataLayer;
 

@@ -6,6 +6,7 @@ using WinClient.DataLayer;
 using WinClient.Helpers;
 using ClientServer;
 using devices;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 
 namespace WinClient.Core.Workers
 {

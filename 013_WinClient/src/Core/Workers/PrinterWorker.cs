@@ -6,6 +6,7 @@ using WinClient.Core.Exceptions;
 using WinClient.Core.Printers;
 using devices;
 using ClientServer;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 namespace WinClient.Core.Workers
 {
     /// <summary>

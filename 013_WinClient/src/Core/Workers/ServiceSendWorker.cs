@@ -6,11 +6,11 @@ using System.Threading;
 using Periphery;
 using pelranix;
 using WinClient.DataLayer;
-using WinClient.Enums;
 using WinClient.Helpers;
 using WinClient.WebServices;
 using CA;
 using ClientServer;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 
 namespace WinClient.Core.Workers
 {
