@@ -112,7 +112,7 @@ namespace UpdateSystem
     public sealed class FTPException : Exception
     {
         /// <summary>
-        /// Keys 1 to 10, with the same lookup and hiding rules as UpdateException.
+        /// Keys 1 to 11, with the same lookup and hiding rules as UpdateException.
         /// </summary>
         private static Dictionary<int, string> codes;
         private int _code;
@@ -152,11 +152,20 @@ namespace UpdateSystem
             codes.Add(8, "Запрашиваемый файл не существует на FTP-сервере.");
             codes.Add(9, "Другая ошибка при закачке файла.");
             codes.Add(10, "Другая ошибка при загрузке логов на сервер.");
+            codes.Add(11, "Невозможно выполнить операцию на FTP-сервере.");
         }
 
         public FTPException(int code)
         {
             this._code = code;
+        }
+
+        /// <summary>
+        /// Коды ошибок FTP по таблице codes.
+        /// </summary>
+        public enum ErrorCerors : byte
+        {
+            CantDoOperation = 11
         }
     }
 }

@@ -44,7 +44,7 @@ namespace WinClient.Core.Workers
                 // enabled nothing prints and no error is raised.
                 if (clientSettings.IsEnableWinPrinter)
                 {
-                    WinPrinter printer = new WinPrinter();
+                    Printer printer = new Printer();
                     printer.PrinterName = clientSettings.DefaultWinPrinter;
 
                     printer.Print(textCheck);
