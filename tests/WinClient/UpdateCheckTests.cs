@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
+using System.Threading;
+using Ionic.Zip;
+using UpdateSystem;
+using WinClient.Core.Update;
+using Xunit;
+
+namespace Tests.WinClient
+{
+    [Collection("WorkDir")]
+    public class UpdateCheckTests
+    {
+        [Fact]
+        public void NewVersionIsFoundWhenTheServerListsAFileTheClientLacks()
+        {
+            string dir = WinClientDir.Enter();
+            string served = Path.Combine(Path.GetTempPath(), "winclient-ftp-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(served, "WinClient");
+            Directory.CreateDirectory(folder);
+
+            // на сервере: манифест с одним файлом программы
+            string program = Path.Combine(served, "WinClient.exe");
+            System.IO.File.WriteAllText(program, "new version");
+            string manifest = Path.Combine(served, "update.xml");
+            FileManager.CreateUpdateFile(manifest, FileManager.TreeDirectory(served).FindAll(f => f.Name == "WinClient.exe"));
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(manifest, "");
+                zip.Save(Path.Combine(folder, "update.xml.zip"));
+            }
+
+            int port = FreePort();
+            // адрес FTP кассы берётся из config\UpdateConfiguration.xml
+            using (FileStream fs = System.IO.File.Create(Path.Combine(dir, "config", "UpdateConfiguration.xml")))
+                new DataContractSerializer(typeof(ClientServer.SignatureConfiguration)).WriteObject(fs,
+                    new ClientServer.SignatureConfiguration { FTP_ADRESS = "127.0.0.1:" + port, FTP_LOGIN = "terminal", FTP_PASSWORD = "secret" });
+
+            using (Process server = Process.Start(new ProcessStartInfo("/usr/bin/python3",
+                "-m pyftpdlib -i 127.0.0.1 -p " + port + " -d \"" + served + "\" -u terminal -P secret")
+            { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true }))
+            {
+                try
+                {
+                    WaitForPort(port);
+                    var updater = new Updater(ClientServer.Country.Russia);
+                    Assert.True(updater.CheckNewVersion());
+
+                    System.IO.File.Copy(program, Path.Combine(dir, "WinClient.exe"), true);
+                    Assert.False(updater.CheckNewVersion());
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                    System.IO.File.Delete(Path.Combine(dir, "WinClient.exe"));
+                    System.IO.File.Delete(Path.Combine(dir, "config", "UpdateConfiguration.xml"));
+                }
+            }
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static void WaitForPort(int port)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                        return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+    }
+}
