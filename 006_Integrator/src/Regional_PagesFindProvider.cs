@@ -4,7 +4,9 @@ using pelranix;
 using Pages;
 using UI;
 using System.Windows.Controls;
+using MenuItem = pelranix.MenuItem;
 using pelranix.Barcode;
+using Integrator.States;
 
 namespace Integrator
 {
