@@ -66,7 +66,7 @@ namespace WinClient.UI
                         return;
                     }
                     // A null page means the provider has no payment page of the Pay type.
-                    PaymentPage paymentPage = PaymentWindowFactory.GetPage(data, pelranix.PageType.Pay);
+                    PaymentPage paymentPage = PaymentWindowFactory.GetPage(data, PageType.Pay);
                     if (paymentPage != null)
                     {
                         // Reuses the open payment window by swapping its page; a closed one cannot

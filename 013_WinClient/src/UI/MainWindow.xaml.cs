@@ -17,7 +17,7 @@ using WinClient.Core;
 using WinClient.UI.PaymentWindows;
 using System.Threading;
 using System.IO;
-using WinClient.Service;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 using WinClient.ViewModel;
 using WinClient.Helpers;
 

@@ -7,6 +7,7 @@ using System.Threading;
 using WinClient.DataLayer;
 using WinClient.Core;
 using WinClient.Helpers;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 using WinClient.UI.Helpers;
 using System.Collections.ObjectModel;
 using System.Windows;

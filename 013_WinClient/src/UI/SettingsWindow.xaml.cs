@@ -10,6 +10,7 @@ using devices;
 using pelranix;
 using WinClient.Core;
 using WinClient.Helpers;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 
 #endregion
 

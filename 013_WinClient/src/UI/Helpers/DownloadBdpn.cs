@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using WinClient.UpdateSystem;
+using UpdateSystem;
 
 namespace WinClient.UI.Helpers
 {

@@ -6,7 +6,6 @@ using ClientServer;
 using WinClient.Helpers;
 
 using pelranix;
-using ulogic;
 
 
 namespace WinClient.UI.Helpers

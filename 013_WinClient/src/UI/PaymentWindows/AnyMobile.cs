@@ -10,6 +10,7 @@ using WinClient.Core;
 using WinClient.DataLayer;
 using WinClient.Helpers;
 using WinClient.UI;
+using pelranix;
 
 using ClientServer;
 

@@ -4,11 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using ClientServer;
 using pelranix;
-using pelranix.Payment;
-using WinClient.Cashregisters;
 using WinClient.Core;
 using WinClient.DataLayer;
-using WinClient.Exceptions;
 using WinClient.Helpers;
 
 

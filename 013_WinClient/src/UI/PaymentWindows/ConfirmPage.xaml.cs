@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using WinClient.Helpers;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 using WinClient.DataLayer;
 using WinClient.Core;
 using WinClient.Core.Workers;

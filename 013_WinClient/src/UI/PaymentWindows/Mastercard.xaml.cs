@@ -3,10 +3,8 @@ using System.Windows.Markup;
 using ClientServer;
 using WinClient.Core;
 using WinClient.DataLayer;
-using WinClient.Model;
 using pelranix;
 using System;
-using WinClient.UI.PaymentWindows.ExtendedElements;
 
 namespace WinClient.UI.PaymentWindows
 {

@@ -1,8 +1,8 @@
 namespace WinClient.UI.PaymentWindows
 {
-    using Data;
     using DataLayer;
     using Helpers;
+    using WinClient.Helpers;
     using pelranix;
     using System;
     using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace WinClient.UI.PaymentWindows
     using WebServices;
     using WinClient.Core;
     using ClientServer;
-    using UI.Pages;
 
     public partial class Mobile : PaymentPage
     {

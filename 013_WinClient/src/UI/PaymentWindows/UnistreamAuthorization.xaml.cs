@@ -6,7 +6,8 @@ namespace WinClient.UI.PaymentWindows
     using Core.Workers;
     using DataLayer;
     using devices;
-    using Helpers;
+    using WinClient.Helpers;
+    using ClientSettings = WinClient.Helpers.ClientSettings;
     using pelranix;
     using pelranix.Fiscal;
     using System;

@@ -398,7 +398,7 @@ namespace WinClient.UI.PaymentWindows
         /// </summary>
         private void FillData_Click(object sender, RoutedEventArgs e)
         {
-            Unistream.UnistreamFindPaymentWindow window = new Unistream.UnistreamFindPaymentWindow(true);
+            WinClient.UI.Unistream.UnistreamFindPaymentWindow window = new WinClient.UI.Unistream.UnistreamFindPaymentWindow(true);
             window.ShowDialog();
             if (!string.IsNullOrEmpty(window.Account))
             {

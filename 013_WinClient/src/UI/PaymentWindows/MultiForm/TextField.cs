@@ -182,7 +182,7 @@ namespace WinClient.UI.PaymentWindows.MultiForm
                 textBox = new TextBox();
                 textBox.PreviewKeyDown += new KeyEventHandler(field_PreviewKeyDown);
                 TextBoxMaskBehavior.SetMask(textBox, MaskType.Any);
-                TextBoxMaskBehavior.SetMaximumValue(textBox, (Int32)MaxLength);
+                TextBoxMaskBehavior.SetMaximumValue(textBox, (uint)MaxLength);
                 textBox.FontSize = 14;
                 textBox.VerticalAlignment = VerticalAlignment.Center;
                 return textBox;
