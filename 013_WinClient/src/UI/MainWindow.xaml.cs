@@ -19,6 +19,7 @@ using System.Threading;
 using System.IO;
 using ClientSettings = WinClient.Helpers.ClientSettings;
 using WinClient.ViewModel;
+using ServerDAL;
 using WinClient.Helpers;
 
 namespace WinClient.UI

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 
 namespace WinClient.UI
 {

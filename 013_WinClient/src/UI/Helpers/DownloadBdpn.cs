@@ -84,7 +84,7 @@ namespace WinClient.UI.Helpers
                                 // не занимать лишний диск
                                 try
                                 {
-                                    File.Delete(ArchiveDirectory + file);
+                                    System.IO.File.Delete(ArchiveDirectory + file);
                                 }
                                 catch
                                 {

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using WinClient.Core;
 using WinClient.DataLayer;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 using WinClient.UI;
 using pelranix;
 

@@ -7,6 +7,7 @@ using ClientServer;
 using WinClient.Core;
 using WinClient.DataLayer;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 using pelranix;
 
 namespace WinClient.UI.PaymentWindows

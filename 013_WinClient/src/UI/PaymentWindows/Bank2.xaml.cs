@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 using pelranix;
 using System.Xml.Serialization;
 using WinClient.Core;

@@ -7,6 +7,7 @@ using pelranix;
 using WinClient.Core;
 using WinClient.DataLayer;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 
 
 namespace WinClient.UI.PaymentWindows

@@ -5,6 +5,7 @@ using ClientServer;
 using WinClient.Core;
 using WinClient.DataLayer;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 using pelranix;
 using System;
 

@@ -7,6 +7,7 @@ using pelranix;
 using WinClient.DataLayer;
 using WinClient.Core;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 using ClientServer;
 
 namespace WinClient.UI.PaymentWindows

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WinClient.UI.Unistream;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 
 using pelranix;
 

@@ -7,6 +7,7 @@ using pelranix;
 using Cashregisters;
 using WinClient.Core;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 
 namespace WinClient.UI.PaymentWindows 
 {

@@ -6,6 +6,7 @@ using pelranix;
 using WinClient.Core;
 using WinClient.DataLayer;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 using ClientServer;
 
 namespace WinClient.UI.PaymentWindows

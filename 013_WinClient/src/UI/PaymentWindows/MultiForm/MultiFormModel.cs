@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using WinClient.Helpers;
 using System.Windows.Controls;
-using WinClient.Common.Fields;
-using WinClient.Common;
 
 namespace WinClient.UI.PaymentWindows.MultiForm
 {

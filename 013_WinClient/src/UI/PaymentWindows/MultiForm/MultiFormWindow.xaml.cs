@@ -228,7 +228,7 @@ namespace WinClient.UI.PaymentWindows.MultiForm
             // Validation types with no case here are always accepted.
             switch (validationType)
             {
-                case ValidationType.Account:
+                case ValidationType.BankAccount:
                     return BankPaymentDetailsChecker.CheckAccount(value);
                 case ValidationType.Inn:
                     return BankPaymentDetailsChecker.CheckInn(value);
