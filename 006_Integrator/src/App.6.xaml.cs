@@ -8,12 +8,10 @@ using System.Windows.Threading;
 using devices;
 using pelranix;
 using pelranix.Enums;
-using unlogic;
 using System.IO;
 using System.Threading;
 using ClientServer;
 using Comissions;
-using Attempts;
 using windows;
 using System.IO.Compression;
 using Microsoft.Win32;
@@ -288,10 +286,10 @@ namespace Integrator
                         }
                         try
                         {
-                            if (ValidatorEfficiency.ValidatorEfficiencyFacade.ExistsStatistic &&
+                            if (pelranix.ValidatorEfficiency.ValidatorEfficiencyFacade.ExistsStatistic &&
                                 !validator_name.Contains("%"))
                             {
-                                double efficiency = ValidatorEfficiency.ValidatorEfficiencyFacade.Efficiency;
+                                double efficiency = pelranix.ValidatorEfficiency.ValidatorEfficiencyFacade.Efficiency;
                                 validator_name = validator_name+"("+efficiency.ToString("f2")+"%)";
                             }
                         }
@@ -2336,10 +2334,10 @@ namespace Integrator
                             {
                                 try
                                 {
-                                    ThirdButtonTemplate.ThirdButtonTemplate template = WebService.GetThirdButtonTemplate();
+                                    pelranix.ThirdButtonTemplate.ThirdButtonTemplate template = WebService.GetThirdButtonTemplate();
                                     if (!string.IsNullOrEmpty(template.Name) && template.Providers != null)
                                     {
-                                        ThirdButtonTemplate.ThirdButtonTemplateManager.Instance.SaveTemplate(template);
+                                        pelranix.ThirdButtonTemplate.ThirdButtonTemplateManager.Instance.SaveTemplate(template);
                                         IntegratorGlobalSettings.ButtonType = ThirdButtonType;
                                         IntegratorGlobalSettings.ThirdButtonIsChanged = true;
                                         clientsettings.ThirdButtonCurrent = answer;

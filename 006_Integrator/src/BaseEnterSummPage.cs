@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Utils;
 using pelranix;
 using UI;
 using ClientServer;
@@ -127,7 +126,7 @@ namespace Integrator
             // unsubscribed in Dispose or old pages keep updating.
             Application.onEscrow += HandleCall;
             
-            if (page2 != null && Application.clientsettings.LegalSupport && Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer)
+            if (page2 != null && Application.clientsettings.LegalSupport && Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer)
             {
                 page2.SetLegalSupport();
             }
@@ -210,7 +209,7 @@ namespace Integrator
         protected bool IsFiscalOnlineRequired()
         {
             bool fiscalOnline = false;
-            if (Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer
+            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer
                 && FiscalizationSettingsManager.Instance.IsFiscalServerExists)
             {
                 var fsp = pelranix.FiscalizationSettingsManager.Instance.Fiscalization.FiscalServer;
@@ -235,7 +234,7 @@ namespace Integrator
         protected bool IsFiscalPreviewRequired()
         {
             bool isFiscalPreview = false;
-            if (Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer
+            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer
                     && FiscalizationSettingsManager.Instance.IsFiscalServerExists)
             {
                 var fsp = pelranix.FiscalizationSettingsManager.Instance.Fiscalization.FiscalServer;
@@ -249,7 +248,7 @@ namespace Integrator
         protected bool IsLegalSupportFiscalServer()
         {
             bool retVal = false;
-            if (Application.clientsettings.IntegratorWorkMode == Enums.IntegratorWorkMode.IntegratorPlusFiscalServer &&
+            if (Application.clientsettings.IntegratorWorkMode == pelranix.Enums.IntegratorWorkMode103.FiscalServer &&
                 Application.clientsettings.LegalSupport)
             {
                 retVal = true;

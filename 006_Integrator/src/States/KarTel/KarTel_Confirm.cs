@@ -1,9 +1,8 @@
 using System.Windows.Controls;
-using Pages.Banner.KarTel;
 using Pages.Banner.KarTel.Helpers;
-using IntegratorAcceptor;
 using ClientServer;
 using pelranix;
+using Pages.Banner.KarTel;
 
 namespace Integrator.States.KarTel
 {

@@ -1,5 +1,4 @@
 using System;
-using Integrator.States.Factories;
 using pelranix;
 using Pages.CommonPages.Qiwi;
 
