@@ -317,7 +317,7 @@ namespace WinClient.UI.PaymentWindows
                 // and the amount from the customer is recomputed with commission on the invoice
                 // total.
                 worker.AccountNumber += "xml=" + xamlBuilder.TotalAccount;
-                worker.AmountFrom = new Commission().Get_Amount_From(xamlBuilder.TotalSum, worker.ServiceID, DateTime.Now); 
+                worker.AmountFrom = CommissionFactory.GetInstance().Get_Amount_From(xamlBuilder.TotalSum, worker.ServiceID, DateTime.Now); 
                 worker.AmountTo = xamlBuilder.TotalSum;
             }
             IPaymentBase pb = PaymentBaseFactory.GetInstance();
