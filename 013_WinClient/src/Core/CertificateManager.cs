@@ -37,11 +37,8 @@ namespace CA
                 try
                 {
                     store.Open(OpenFlags.ReadOnly);
-                    X509Certificate2Collection found = store.Certificates
-                        .Find(X509FindType.FindBySubjectDistinguishedName, "CN=" + terminalId, false)
-                        .Find(X509FindType.FindByTimeValid, DateTime.Now, false);
-                    foreach (X509Certificate2 cert in found)
-                        if (cert.HasPrivateKey)
+                    foreach (X509Certificate2 cert in store.Certificates.Find(X509FindType.FindByTimeValid, DateTime.Now, false))
+                        if (cert.HasPrivateKey && cert.GetNameInfo(X509NameType.SimpleName, false) == terminalId.ToString())
                             return cert;
                     return null;
                 }
