@@ -4,7 +4,7 @@ using pelranix;
 using Pages;
 using UI;
 using System.Windows.Controls;
-using pelranix.Barcode;
+using MenuItem = pelranix.MenuItem;
 using Integrator.States;
 
 namespace Integrator
