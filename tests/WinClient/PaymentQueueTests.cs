@@ -53,6 +53,11 @@ namespace Tests.WinClient
             db.Update(p);
             Assert.Equal(PaymentStatus.Canceled, new global::WinClient.DataLayer.PaymentBase().Payments.Single(x => x.TransactionNumber == p.TransactionNumber).Status);
             Assert.DoesNotContain(p, new PaymentCategorySelector(db.Payments).PaymentsForSend);
+
+            int count = db.Payments.Count;
+            var noAccount = new CreatePaymentWorker { AmountFrom = 100, AmountTo = 90, ServiceID = "100" };
+            noAccount.Execute();
+            Assert.Equal(new object[] { false, "Не задан номер счета", count }, new object[] { noAccount.ActionResult.IsSucceed, noAccount.ActionResult.Message, db.Payments.Count });
         }
 
         [Fact]
