@@ -6,6 +6,7 @@ using WinClient.Core.Exceptions;
 using WinClient.Core.Printers;
 using devices;
 using ClientServer;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 namespace WinClient.Core.Workers
 {
     /// <summary>
@@ -43,7 +44,7 @@ namespace WinClient.Core.Workers
                 // enabled nothing prints and no error is raised.
                 if (clientSettings.IsEnableWinPrinter)
                 {
-                    WinPrinter printer = new WinPrinter();
+                    Printer printer = new Printer();
                     printer.PrinterName = clientSettings.DefaultWinPrinter;
 
                     printer.Print(textCheck);

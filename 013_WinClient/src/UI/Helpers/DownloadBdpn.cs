@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using WinClient.UpdateSystem;
+using UpdateSystem;
 
 namespace WinClient.UI.Helpers
 {
@@ -84,7 +84,7 @@ namespace WinClient.UI.Helpers
                                 // не занимать лишний диск
                                 try
                                 {
-                                    File.Delete(ArchiveDirectory + file);
+                                    System.IO.File.Delete(ArchiveDirectory + file);
                                 }
                                 catch
                                 {
