@@ -17,8 +17,9 @@ using WinClient.Core;
 using WinClient.UI.PaymentWindows;
 using System.Threading;
 using System.IO;
-using WinClient.Service;
+using ClientSettings = WinClient.Helpers.ClientSettings;
 using WinClient.ViewModel;
+using ServerDAL;
 using WinClient.Helpers;
 
 namespace WinClient.UI

@@ -4,12 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using ClientServer;
 using pelranix;
-using pelranix.Payment;
-using WinClient.Cashregisters;
 using WinClient.Core;
 using WinClient.DataLayer;
-using WinClient.Exceptions;
 using WinClient.Helpers;
+using WinClient.UI.Helpers;
 
 
 namespace WinClient.UI.PaymentWindows
