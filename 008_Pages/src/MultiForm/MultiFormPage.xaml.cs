@@ -66,15 +66,16 @@ namespace Pages
                 return;
             if (!string.IsNullOrEmpty(model.Title))
                 TitleText.Text = model.Title;
-            foreach (var field in model.Fields)
+            foreach (var field in model.Fields.Where(f => !f.IsHidden))
             {
                 var button = new Button { Tag = field, FontSize = 24, MinWidth = 500, Margin = new Thickness(4) };
                 button.Click += Field_Click;
                 FieldsPanel.Children.Add(button);
             }
             ShowFields();
-            if (model.Fields.Count > 0)
-                SelectField(model.Fields[0]);
+            var first = model.Fields.FirstOrDefault(f => !f.IsHidden);
+            if (first != null)
+                SelectField(first);
         }
 
         private void Field_Click(object sender, RoutedEventArgs e)
@@ -160,7 +161,7 @@ namespace Pages
         {
             if (model == null)
                 return text.Length > 0;
-            foreach (var field in model.Fields)
+            foreach (var field in model.Fields.Where(f => !f.IsHidden))
             {
                 if (string.IsNullOrEmpty(field.Value))
                 {

@@ -31,6 +31,11 @@ namespace Integrator.States.SollaTro
         public override void Inicialize()
         {
             base.Inicialize();
+
+            // Казахстанские получатели берут мультиформу из своей таблицы
+            var multiform_page = Page as IEnterNumberMultiFormPage;
+            if (multiform_page != null && MultiFormFactoryKZ.IsMultiform(Application.LastItem.VisualizationID))
+                multiform_page.SetModel(MultiFormFactoryKZ.GetModel(Application.LastItem.VisualizationID));
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)

@@ -18,6 +18,9 @@ namespace MultiForm.Model
         public string Regex { get; set; }
 
         public bool IsRequired { get; set; }
+
+        /// <summary>Скрытое поле: на странице не показывается, в номер платежа идет заданное Value</summary>
+        public bool IsHidden { get; set; }
     }
 
     /// <summary>Форма реквизитов получателя (мультиформа), по которой страница собирает номер платежа</summary>
