@@ -15,6 +15,7 @@ using windows.EncashmentsCoin;
 using pelranix;
 using pelranix.Enums;
 using UpdateSystem;
+using File = System.IO.File;
 using ClientServer;
 using UISlotControl;
 using RouterService;
@@ -367,6 +368,7 @@ namespace Integrator
             try
             {
                 proxyBuilder = new ProxyBuilder();
+                proxyDestroyer = new ProxyDestroyer();
             }
             catch (Exception e)
             {
@@ -1115,6 +1117,16 @@ namespace Integrator
 
         internal void AsyncFiscalOnline54Print(List<Common.Cashregisters.CalculationSubject> subjects, String text)
         {
+            try
+            {
+                Action<List<Common.Cashregisters.CalculationSubject>, string> del = MakeCashReceipt54FZ;
+                del.BeginInvoke(subjects, text, null, null);
+                CheckCounterBase.Increment();
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
         }
 
         #endregion

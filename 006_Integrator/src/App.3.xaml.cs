@@ -9,6 +9,7 @@ using Microsoft.Win32;
 using System.Net.NetworkInformation;
 
 using pelranix;
+using Sattelite;
 using pelranix.Fiscal;
 using devices;
 using System.Management;

@@ -2552,7 +2552,7 @@ namespace Integrator
                         Dictionary<int, bool> answer = WebService.GetBanknotesSetting(PersonData.Data.Terminal_id);
                         if (answer != null)
                         {
-                            Settings.ValidatorSettings newSettings = new Settings.ValidatorSettings
+                            pelranix.Settings.ValidatorSettings newSettings = new pelranix.Settings.ValidatorSettings
                             {
                                 Nominal1 = answer[10],
                                 Nominal2 = answer[50],
@@ -2563,7 +2563,7 @@ namespace Integrator
                                 Nominal8 = answer[200],
                                 Nominal9 = answer[2000]
                             };
-                            new Settings.ValidatorSettingsManager().Serialize(newSettings);
+                            new pelranix.Settings.ValidatorSettingsManager().Serialize(newSettings);
                             clientsettings.ValidatorSettingsIsSet = true;
                         }
                         Logs.AddMessageToLog("Доступные для приема купюры успешно выставлены");

@@ -18,6 +18,7 @@ using System.Windows.Controls;
 using windows.Encashments;
 using pelranix.LorraRel;
 using UpdateSystem;
+using File = System.IO.File;
 using pelranix.Incomplete;
 using static pelranix.PromotionBuilder;
 using System.Security;
@@ -1019,7 +1020,7 @@ namespace Integrator
         {
             try
             {
-                if (!MainWindow.ItsTestWallet)
+                if (!windows.MainWindow.ItsTestWallet)
                 {
                     if (CurrentPageType is IEnterMoney && CheckCorrectCallBack(isCoin))
                     {
@@ -1056,8 +1057,8 @@ namespace Integrator
                 }
                 else
                 {
-                    MainWindow.TestWalletString = value.ToString() + " единиц";
-                    MainWindow.ItsTestWallet = false;
+                    windows.MainWindow.TestWalletString = value.ToString() + " единиц";
+                    windows.MainWindow.ItsTestWallet = false;
                 }
             }
             catch (Exception) { }
@@ -1092,7 +1093,7 @@ namespace Integrator
         {
             try
             {
-                if (!MainWindow.ItsTestWallet)
+                if (!windows.MainWindow.ItsTestWallet)
                 {
                     if (!CheckNominal(value))
                         return false;
@@ -1128,5 +1129,449 @@ namespace Integrator
         }
         #endregion
 
+
+        #region Прием платежа
+
+        /// <summary>
+        /// Комиссии терминала (config\commission.xml)
+        /// </summary>
+        internal Comissions.Commission Commission
+        {
+            get { return commission; }
+        }
+
+        /// <summary>
+        /// Проверка номинала купюры по разрешенным для приема (настройки валидатора с сервера).
+        /// Пока настройки не получены, принимаются все купюры.
+        /// </summary>
+        /// <param name="value">Номинал купюры</param>
+        private bool CheckNominal(uint value)
+        {
+            if (!clientsettings.ValidatorSettingsIsSet)
+                return true;
+
+            pelranix.Settings.ValidatorSettings vs = new pelranix.Settings.ValidatorSettingsManager().Instance;
+            switch (value)
+            {
+                case 10: return vs.Nominal1;
+                case 50: return vs.Nominal2;
+                case 100: return vs.Nominal3;
+                case 200: return vs.Nominal8;
+                case 500: return vs.Nominal4;
+                case 1000: return vs.Nominal5;
+                case 2000: return vs.Nominal9;
+                case 5000: return vs.Nominal6;
+                default: return true;
+            }
+        }
+
+        /// <summary>
+        /// Включает купюроприемник и его поток опроса
+        /// </summary>
+        internal void ActivateValidator()
+        {
+            try
+            {
+                if (Wallet != null)
+                {
+                    // The empty-stacker poll of the offer pages uses the same port, so it is
+                    // stopped first.
+                    KillCCNETCycle(true);
+                    Wallet.MustStop = false;
+                    if (Wallet.Activate())
+                    {
+                        if (WalletThread == null || !WalletThread.IsAlive)
+                        {
+                            WalletThread = new Thread(new ThreadStart(Wallet.WorkCycle));
+                            WalletThread.IsBackground = true;
+                            WalletThread.Start();
+                        }
+                    }
+                    else
+                    {
+                        Logs.AddMessageToLog("Купюроприемник: ошибка активации");
+                        Wallet.Reset();
+                    }
+                }
+                ActivateCoinAcceptor();
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToProgrammerLog("internal void ActivateValidator()");
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Нажатие кнопки "Оплатить": засчитывается, только если купюроприемник не занят купюрой.
+        /// После этого прием денег останавливается.
+        /// </summary>
+        internal bool PayButtonClick()
+        {
+            try
+            {
+                if (Wallet != null && Wallet.IsBusy)
+                {
+                    Logs.AddMessageToLog("Нажатие кнопки оплаты во время приема купюры не засчитано");
+                    return false;
+                }
+                DesactivateValidator();
+                DesactivateCoinAcceptor();
+                LastPaymentSumm = CurrentPaymentSum;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Записывает платеж с текущими номерами транзакции и чека в платежную базу
+        /// </summary>
+        internal bool AddPaymentToDB(string service_id, string account_number, decimal amount_from, decimal amount_to, string comment)
+        {
+            ClientServer.SafePayment payment = new ClientServer.SafePayment(TerminalData.Data.Last_transaction, service_id, account_number, amount_from, amount_to,
+                TerminalData.Data.Last_receipt, DateTime.Now, PersonData.Data.Terminal_id, "sign", PersonData.Data.Login, "1", comment);
+            payment.Sign = ClientServer.Security.GetSignForPayment(PersonData.Data.Login, PersonData.Data.PasswordMD5, PersonData.Data.Terminal_id.ToString(), payment);
+
+            if (PaymentBase.Add_Payment(payment))
+            {
+                Logs.AddMessageToLog(string.Format("Принят платеж. Транзакция {0}, чек {1}, сумма(без к.) {2}, сумма(c к.) {3}, id провайдера {4}, номер {5}",
+                    payment.TransactionNumber, payment.ReceiptNumber, payment.AmountFrom, payment.AmountTo, payment.ServiceID, payment.AccountNumber));
+                return true;
+            }
+
+            Logs.AddToProgrammerLog(string.Format("Платеж не добавлен в базу!!!. Транзакция {0}, чек {1}, сумма {2}, сервис {3}, номер {4}",
+                payment.TransactionNumber, payment.ReceiptNumber, payment.AmountFrom, payment.ServiceID, payment.AccountNumber));
+            return false;
+        }
+
+        /// <summary>
+        /// Принятие текущего платежа: сумма к зачислению по комиссии, новые номера транзакции и
+        /// чека (TerminalData), запись в платежную базу.
+        /// </summary>
+        /// <param name="amount_from">Внесенная сумма</param>
+        /// <param name="amount_to">Сумма к зачислению</param>
+        /// <param name="account_number">Номер (реквизиты) платежа</param>
+        /// <param name="service_name">Название провайдера</param>
+        /// <returns>true - платеж выиграл в акции "каждый N-й платеж без комиссии"</returns>
+        internal bool Payment_Accept(out decimal amount_from, out decimal amount_to, out string account_number, out string service_name)
+        {
+            bool promotion = false;
+            string service_id = CurrentServiceId;
+            amount_from = CurrentPaymentSum;
+            amount_to = amount_from;
+            account_number = CurrentAccountNumber ?? string.Empty;
+            service_name = string.Empty;
+
+            try
+            {
+                ProviderItem provider = UIDataLayerManager.GetProviderByServiceId(service_id);
+                if (provider != null)
+                    service_name = provider.Label;
+            }
+            catch { }
+
+            if (!CurrentPaymentIsReady)
+            {
+                Logs.AddToProgrammerLog(string.Format("Payment_Accept: платеж не готов (провайдер {0}, номер {1}, сумма {2})", service_id, account_number, amount_from));
+                return false;
+            }
+
+            amount_to = Commission.Get_Amount_To(amount_from, service_id, DateTime.Now, CurrentPaymentSumCoin);
+
+            TerminalData.Data.Increment();
+
+            if (clientsettings.NPaymentAction > 0 && amount_to < amount_from
+                && TerminalData.Data.Last_transaction % clientsettings.NPaymentAction == 0)
+            {
+                amount_to = amount_from;
+                promotion = true;
+            }
+
+            AddPaymentToDB(service_id, account_number, amount_from, amount_to, promotion ? "Акция: без комиссии" : string.Empty);
+
+            // The payment is stored, so it is no longer an incomplete one to restore at start.
+            IncompletePaymentWrapper.ClearActivePayment();
+            return promotion;
+        }
+
+        /// <summary>
+        /// Платеж без внесения денег (заявка): только запись в платежную базу.
+        /// </summary>
+        internal void Zero_Payment_Accept(string service_id, string payment_info)
+        {
+            TerminalData.Data.Increment();
+            if (!AddPaymentToDB(service_id, payment_info, 0, 0, string.Empty))
+                throw new Exception("Заявка не добавлена в платежную базу");
+        }
+
+        #endregion
+
+        #region Печать
+
+        /// <summary>
+        /// Печать чека на принтере в отдельном потоке. Счетчик чеков растет при запуске печати.
+        /// </summary>
+        internal void AsyncPrint(string text)
+        {
+            try
+            {
+                if (Printer != null)
+                {
+                    Action<string> del = Printer.Print;
+                    del.BeginInvoke(text, null, null);
+                    CheckCounterBase.Increment();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Печать фискального чека на фискальном регистраторе (чек уже открыт вызывающим)
+        /// </summary>
+        internal void AsyncFiscalPrint(devices.PrintFiscalCheckParams prm)
+        {
+            try
+            {
+                if (FiscalPrinterForMainForm != null)
+                {
+                    Action<devices.PrintFiscalCheckParams> del = FiscalPrinterForMainForm.Payment;
+                    del.BeginInvoke(prm, null, null);
+                    CheckCounterBase.Increment();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Печать чека с фискальными реквизитами сервера на принтере по шаблону его протокола
+        /// </summary>
+        internal void AsyncFakeFiscalPrint(string text, ClientServer.FiscalContext context)
+        {
+            try
+            {
+                if (CanPrintFakeFiscalChecks)
+                {
+                    IFakeFiscalPrinter printer = FakeFiscalPrinterForMainForm;
+                    byte[] data = printer.Protocol.CommandBuilder.GetTotalPrintCommand(text, context);
+                    Action<byte[]> del = printer.PrintFakeFiscal;
+                    del.BeginInvoke(data, null, null);
+                    CheckCounterBase.Increment();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        #endregion
+
+        #region Запросы к серверу для страниц
+
+        /// <summary>
+        /// Определение оператора по номерной емкости
+        /// </summary>
+        internal bool RecognizeNumber(string number, out string service_id)
+        {
+            service_id = string.Empty;
+            try
+            {
+                if (Phonenumbers != null)
+                    service_id = Phonenumbers.GetId(number);
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+            RecognizeTotalCountCall++;
+            if (string.IsNullOrEmpty(service_id))
+                return false;
+            RecognizeSuccessCountCall++;
+            return true;
+        }
+
+        /// <summary>
+        /// Определение оператора по базе перенесенных номеров (БДПН)
+        /// </summary>
+        internal bool RecognizeByBDPN(string number, out string service_id)
+        {
+            service_id = string.Empty;
+            try
+            {
+                string id;
+                if (BDPN.Instanse.TryToGetId(number, out id) && !string.IsNullOrEmpty(id))
+                {
+                    service_id = id;
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Текст комиссии провайдера на текущее время
+        /// </summary>
+        internal string GetCommissionString(string service_id)
+        {
+            IList<Comissions.SubProfileItem> rows = Commission.GetSubprofiles(service_id, DateTime.Now);
+            if (rows.Count == 0)
+                return "Комиссия не взымается";
+            return "Комиссия " + rows[0].Commission();
+        }
+
+        /// <summary>
+        /// Комиссии провайдера на текущее время по диапазонам сумм
+        /// </summary>
+        internal IList<Comissions.CommissionTextDescription> GetCommissionDescriptions(string service_id)
+        {
+            List<Comissions.CommissionTextDescription> result = new List<Comissions.CommissionTextDescription>();
+            foreach (Comissions.SubProfileItem row in Commission.GetSubprofiles(service_id, DateTime.Now))
+                result.Add(new Comissions.CommissionTextDescription(row.FromAmount, row.ToAmount, row.Commission()));
+            if (result.Count == 0)
+                result.Add(new Comissions.CommissionTextDescription("Комиссия не взымается"));
+            return result;
+        }
+
+        /// <summary>
+        /// Фискальные реквизиты платежа с фискального сервера (в FiscalPaymentRequisites)
+        /// </summary>
+        internal bool GetFiscalPaymentDataOnline(decimal summ, bool needResult)
+        {
+            try
+            {
+                FiscalPaymentRequisites = WebService.GetRemoteFiscalPayment(summ, needResult);
+                return FiscalPaymentRequisites != null;
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToProgrammerLog("GetFiscalPaymentDataOnline");
+                Logs.AddToExceptionLog(ex);
+                FiscalPaymentRequisites = null;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Данные для дубликата чека (запрос 16.0)
+        /// </summary>
+        internal Dictionary<int, string> GetCheckDuplicateData(DateTime paymentDate, long? receiptNumber, string phoneNumber)
+        {
+            try
+            {
+                return WebService.GetCheckDuplicateResult(PersonData.Data.Terminal_id, paymentDate, receiptNumber, phoneNumber, RouterService.EndPointsType.Local);
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Номер счета по телефону: онлайн-проверка номера у провайдера возвращает счет в доп. информации
+        /// </summary>
+        internal string GetBankAccountNumberByPhone(string phone, string service_id)
+        {
+            try
+            {
+                string addInfo;
+                if (WebService.OnlineCheckNumber(service_id, phone, out addInfo))
+                    return addInfo;
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Проверка связи с фискальным сервером: статус 400, пока сервер недоступен
+        /// </summary>
+        internal void CheckFiscalServerIsWork()
+        {
+            bool isWork = false;
+            try
+            {
+                isWork = WebService.GetIsWorkFiscalServer();
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToProgrammerLog("CheckFiscalServerIsWork: " + ex.Message);
+            }
+            if (isWork)
+                TerminalStatus.ClearStatus(400);
+            else if (!TerminalStatus.InStatus(400))
+                TerminalStatus.AddStatus(400);
+        }
+
+        internal void CheckFiscalServerIsWorkAsync()
+        {
+            Action act = CheckFiscalServerIsWork;
+            act.BeginInvoke(null, null);
+        }
+
+        /// <summary>
+        /// Отказ абонента от SMS-рассылки
+        /// </summary>
+        internal void UserSmsDeny(string phoneNumber)
+        {
+            Action send = () =>
+            {
+                try
+                {
+                    WebService.UserSmsDeny(PersonData.Data.Terminal_id, phoneNumber);
+                }
+                catch (Exception ex)
+                {
+                    Logs.AddToExceptionLog(ex);
+                }
+            };
+            send.BeginInvoke(null, null);
+        }
+
+        /// <summary>
+        /// Проверка значения поля мультиформы по модели провайдера
+        /// </summary>
+        internal bool ValidateMultiformField(MultiForm.Model.ValidationEventArgs args)
+        {
+            try
+            {
+                ProviderItem provider = UIDataLayerManager.GetProviderByServiceId(args.ServiceId);
+                if (provider == null)
+                    return true;
+                return MultiFormFactory.IsValid(MultiFormFactory.GetModel(provider.VisualizationID), args.FieldName, args.Value);
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Ответ сервера на любой запрос: код ошибки попадает в журнал
+        /// </summary>
+        private void WebService_onServerAnswerReturned(int code)
+        {
+            if (code != ErrorCodes.Success)
+                Logs.AddMessageToLog("Сервер вернул код ошибки " + code);
+        }
+
+        #endregion
     }
 }

@@ -6,6 +6,7 @@ using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.ServiceModel;
 using pelranix;
+using Sattelite;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -39,6 +40,22 @@ namespace Integrator
         internal const ClientServer.Country CurrentCountry = ClientServer.Country.Russia;
         internal const bool IsOBMENOSoftVersion = false;
 
+        /// <summary>
+        /// Настройки клиента (config\\ClientSettings)
+        /// </summary>
+        internal pelranix.ClientSettings clientsettings;
+        /// <summary>
+        /// Настройки SMS-оповещения через модем
+        /// </summary>
+        private SMSConfig smsSettings;
+        /// <summary>
+        /// Окно "Терминал не работает"
+        /// </summary>
+        private windows.NotWorkWindow notWorkWindow;
+        /// <summary>
+        /// Время последнего действия пользователя
+        /// </summary>
+        internal DateTime LastAction;
         private IWatchDog WatchDog;
         private Thread WatchDogThread;
         internal IWallet Wallet;
@@ -101,7 +118,7 @@ namespace Integrator
         private bool BdpnUpdateIsRunning;
         private DateTime AddPaymentToSummLastTime;
         private DateTime startTime;
-        private Times times;
+        private Times times = new Times();
         private bool FirstInsertMoneys;
         private Comissions.Commission commission;
         private IList<CustomProviderMF2> customProvidersList;
@@ -550,11 +567,11 @@ namespace Integrator
             try
             {
                 // Key value 0 means no mapping, so unknown codes are dropped here. Keys are sent
-                // on only with the KioskSatellite theme: to the service window while it is open,
+                // on only with the PinPad theme: to the service window while it is open,
                 // otherwise to the current page if that page takes PinPad input.
                 if (((int)key) != 0)
                 {
-                    if (UIDataLayerManager.CurrentTheme == pelranix.Theme.KioskSatellite)
+                    if (UIDataLayerManager.CurrentTheme == pelranix.Theme.PinPad)
                     {
                         if (windows.MainWindow.isMainFormShow)
                         {

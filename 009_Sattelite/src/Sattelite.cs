@@ -646,30 +646,6 @@ namespace Sattelite
     public delegate bool MayBeReebotQuery();
     public delegate void RestartQuery(bool afterUpdate);
     public enum SatteliteMode{Watch, Update}
-    [ServiceContract]
-    public interface INetNamedPipeServiceClient
-    {
-        [OperationContract]
-        long[] GetStates();
-        [OperationContract]
-        bool MayBeReebot();
-        [OperationContract]
-        bool YouLive();
-        [OperationContract(IsOneWay = true)]
-        void DisposeResource();
-    }
-    [ServiceContract]
-    public interface INetNamedPipeServiceSattelite
-    {
-        [OperationContract]
-        bool YouRun();
-        [OperationContract(IsOneWay = true)]
-        void SendArgs(String args);
-        [OperationContract(IsOneWay = true)]
-        void RestartMe(bool afterUpdate);
-        [OperationContract(IsOneWay=true)]
-        void FromReserv();
-    }
     
 
 }

@@ -158,5 +158,18 @@ namespace UpdateSystem
         {
             this._code = code;
         }
+
+        /// <summary>
+        /// Причины исключения по кодам словаря.
+        /// </summary>
+        public enum Reason
+        {
+            UnreachableFTPServer = 4
+        }
+
+        public FTPException(Reason reason)
+            : this((int)reason)
+        {
+        }
     }
 }

@@ -11,6 +11,12 @@ namespace pelranix
         {
             public int Current;
             public int Maximum;
+
+            /// <summary>Доля оставшихся чеков рулона (0..1)</summary>
+            public double Percentage
+            {
+                get { return Maximum > 0 ? (double)(Maximum - Current) / Maximum : 0; }
+            }
         }
 
         static CheckCounterInfo info;

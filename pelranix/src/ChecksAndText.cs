@@ -226,7 +226,7 @@ namespace pelranix
 
         /// <summary>Чек купюрной инкассации (восемь позиций номиналов)</summary>
         public static string GetIncassCheckText(uint n1, uint n2, uint n3, uint n4, uint n5, uint n6, uint n7, uint n8,
-            string performer, string address, Country country, int printEmptyLine, string addCheckText, int bankIncassation)
+            string performer, string address, Country country, int printEmptyLine, string addCheckText, long bankIncassation)
         {
             StringBuilder sb = Head("ИНКАССАЦИЯ" + (bankIncassation > 0 ? " № " + bankIncassation : ""), DateTime.Now, performer, address);
             Counts(sb, n1, n2, n3, n4, n5, n6, n7, n8);

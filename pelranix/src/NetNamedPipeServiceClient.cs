@@ -1,40 +1,14 @@
 using System;
 using System.ServiceModel;
+using Sattelite;
 
 namespace pelranix
 {
-    /// <summary>Контракт программы киоска для спутника (Sattelite) по именованному каналу net.pipe://localhost/ClientService</summary>
-    [ServiceContract]
-    public interface INetNamedPipeServiceClient
-    {
-        [OperationContract]
-        long[] GetStates();
-        [OperationContract]
-        bool MayBeReebot();
-        [OperationContract]
-        bool YouLive();
-        [OperationContract(IsOneWay = true)]
-        void DisposeResource();
-    }
-
-    /// <summary>Контракт спутника (Sattelite) для программы киоска</summary>
-    [ServiceContract]
-    public interface INetNamedPipeServiceSattelite
-    {
-        [OperationContract]
-        bool YouRun();
-        [OperationContract(IsOneWay = true)]
-        void SendArgs(String args);
-        [OperationContract(IsOneWay = true)]
-        void RestartMe(bool afterUpdate);
-        [OperationContract(IsOneWay = true)]
-        void FromReserv();
-    }
-
     /// <summary>
     /// Ответы спутнику: каждый вызов спутника передаётся подписчику программы (статусы, можно ли
     /// перезагружать, жива ли программа, освободить ресурсы). Без подписчика - безопасный ответ.
     /// </summary>
+    /// <remarks>Контракты канала (INetNamedPipeServiceClient, INetNamedPipeServiceSattelite) - общий файл спутника 009_Sattelite\src\NetNamedPipeContracts.cs.</remarks>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class NetNamedPipeServiceClient : INetNamedPipeServiceClient
     {

@@ -10,6 +10,8 @@ namespace pelranix
         public class ZReportInfoData
         {
             public int ReportsInBuffer;
+            /// <summary>Дата последнего снятого Z-отчёта</summary>
+            public System.DateTime LastReportDate;
         }
 
         public static ZReportInfoData ZReportInfo = File.Exists(XmlFile.PathOf(FileName)) ? XmlFile.Load<ZReportInfoData>(FileName) : new ZReportInfoData();

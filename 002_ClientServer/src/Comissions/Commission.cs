@@ -106,6 +106,17 @@ namespace Comissions
             return Math.Max(amountFrom - commission, 0);
         }
 
+        /// <summary>Строки комиссии провайдера, действующие в момент at (по порядку)</summary>
+        public IList<SubProfileItem> GetSubprofiles(string serviceId, DateTime at)
+        {
+            List<SubProfileItem> rows = new List<SubProfileItem>();
+            ProfileItem profile = ProfileOf(serviceId);
+            if (profile != null && profile.Subprofiles != null)
+                foreach (SubProfileItem row in profile.Subprofiles)
+                    if (row.IsExecute(at)) rows.Add(row);
+            return rows;
+        }
+
         static long Long(XmlElement e, string name)
         {
             return e.HasAttribute(name) ? long.Parse(e.GetAttribute(name), CultureInfo.InvariantCulture) : 0;
