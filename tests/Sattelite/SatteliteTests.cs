@@ -161,6 +161,8 @@ public class Kiosk : Sattelite.INetNamedPipeServiceClient
             string work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sat-" + Guid.NewGuid().ToString("N"))).FullName;
             Directory.CreateDirectory(Path.Combine(work, "Logs"));
             File.Copy(typeof(NetNamedPipeServiceSattelite).Assembly.Location, Path.Combine(work, "Sattelite.exe"));
+            // Контракты канала спутник берет из pelranix.dll (как в папке киоска).
+            File.Copy(typeof(INetNamedPipeServiceSattelite).Assembly.Location, Path.Combine(work, "pelranix.dll"));
             string log = Path.Combine(work, "Logs", "Sattelite.txt");
             var psi = new ProcessStartInfo("xvfb-run", "-a mono Sattelite.exe Hello") { WorkingDirectory = work, UseShellExecute = false };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
