@@ -201,6 +201,7 @@ namespace Integrator
             
 
             ClearCurrentPayment();    //Очистка параметров текущего платежа
+            InitPromotion();
 
 
 

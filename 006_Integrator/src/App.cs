@@ -22,6 +22,7 @@ using File = System.IO.File;
 using pelranix.Incomplete;
 using static pelranix.PromotionBuilder;
 using System.Security;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -1284,8 +1285,7 @@ namespace Integrator
 
             TerminalData.Data.Increment();
 
-            if (clientsettings.NPaymentAction > 0 && amount_to < amount_from
-                && TerminalData.Data.Last_transaction % clientsettings.NPaymentAction == 0)
+            if (amount_to < amount_from && PromotionWaivesCommission(TerminalData.Data.Last_transaction))
             {
                 amount_to = amount_from;
                 promotion = true;
@@ -1573,5 +1573,272 @@ namespace Integrator
         }
 
         #endregion
+
+        #region Промо-акция
+
+        /// <summary>
+        /// Автомат страниц промо-акции: внешние события страниц переводят киоск на следующий шаг
+        /// </summary>
+        internal static PageStateMachine SM { get; private set; }
+
+        /// <summary>
+        /// Таймер закрытия углубленной инкассации (сервисного окна оператора), в секундах
+        /// </summary>
+        internal static CountdownTimer closeDeepIncassationTimer { get; private set; }
+
+        /// <summary>
+        /// Результат проверки реквизитов промо-платежа
+        /// </summary>
+        internal PromoValidator Validator { get; private set; }
+
+        /// <summary>
+        /// Подсказка клиенту после успешной проверки реквизитов
+        /// </summary>
+        internal PromoTicket Ticket { get; private set; }
+
+        private void InitPromotion()
+        {
+            SM = new PageStateMachine();
+            SM.onExternalEvent += SM_onExternalEvent;
+            closeDeepIncassationTimer = new CountdownTimer();
+            closeDeepIncassationTimer.onElapsed += CloseDeepIncassation;
+            Validator = new PromoValidator();
+            Ticket = new PromoTicket();
+        }
+
+        /// <summary>
+        /// Пора закрыть сервисное окно оператора
+        /// </summary>
+        private void CloseDeepIncassation()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (windows.MainWindow.isMainFormShow && windows.MainWindowHelper.mainWindow != null)
+                    windows.MainWindowHelper.mainWindow.Close();
+            }));
+        }
+
+        /// <summary>
+        /// События страниц акции. Страницы акции открываются из платежной системы VELRELIN или
+        /// Regional (GlobalValues.PaymentSystemIndexPage): "далее" - ввод суммы этой системы,
+        /// "инкассация" (назад, таймаут) - внесенные деньги принимаются платежом, без денег -
+        /// возврат в систему; "закрыть" - главная страница системы.
+        /// </summary>
+        private void SM_onExternalEvent(object sender, ExternalEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                bool regional = Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Index
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Main
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_EnterNumber
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_MobileEnterNumber
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Validate
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_PaymentAccept;
+                switch ((SMExternalEventType)e.EventType)
+                {
+                    case SMExternalEventType.ExtPayNext:
+                        CurrentPageType = regional ? (IBaseState)new Regional_EnterSumm(this) : new VELRELIN_EnterSumm(this);
+                        return;
+                    case SMExternalEventType.ExtInkass:
+                        if (CurrentPaymentSum > 0)
+                        {
+                            CurrentPageType = regional ? (IBaseState)new Regional_PaymentAccept(this) : new VELRELIN_PaymentAccept(this);
+                            return;
+                        }
+                        break;
+                }
+                Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage = null;
+                CurrentPageType = regional ? (IBaseState)Regional_IndexFactory.GetIntstance(this) : VELRELIN_IndexFactory.GetIntstance(this);
+            }));
+        }
+
+        /// <summary>
+        /// Проверка реквизитов текущего платежа онлайн-запросом; результат - в Validator и на
+        /// странице проверки, если она еще открыта
+        /// </summary>
+        internal void ValidationAsyn()
+        {
+            string service_id = CurrentServiceId;
+            string account_number = CurrentAccountNumber;
+            IBaseState state = CurrentPageType;
+            Validator.Reset();
+
+            Action check = () =>
+            {
+                ValidationResult result;
+                try
+                {
+                    string addInfo;
+                    if (!WebService.OnlineCheckNumber(service_id, account_number, out addInfo))
+                        result = ValidationResult.No;
+                    else if (PromotionWaivesCommission(TerminalData.Data.Last_transaction + 1))
+                        result = ValidationResult.YesWithoutCommission;
+                    else
+                        result = ValidationResult.Yes;
+                }
+                catch (Exception ex)
+                {
+                    Logs.AddToExceptionLog(ex);
+                    result = ValidationResult.Error;
+                }
+                Validator.SetResult(result);
+
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    IBasePageType pageType = state as IBasePageType;
+                    Pages.IValidatePage page = pageType != null && CurrentPageType == state ? pageType.Dependency as Pages.IValidatePage : null;
+                    if (page == null)
+                        return;
+                    bool success = result == ValidationResult.Yes || result == ValidationResult.YesWithoutCommission;
+                    page.SetResultValidation(success ? result.GetMessage() + Environment.NewLine + Ticket.View.Message : result.GetMessage(), false);
+                }));
+            };
+            check.BeginInvoke(null, null);
+        }
+
+        /// <summary>
+        /// Сумма к зачислению по текущему платежу с учетом акции
+        /// </summary>
+        internal decimal GetPaymentAmountPromotion()
+        {
+            if (Validator.GetNextValidationResult() == ValidationResult.YesWithoutCommission)
+                return CurrentPaymentSum;
+            return Commission.Get_Amount_To(CurrentPaymentSum, CurrentServiceId, DateTime.Now, CurrentPaymentSumCoin);
+        }
+
+        /// <summary>
+        /// Акция "каждый N-й платеж без комиссии" (настройка NPaymentAction с сервера)
+        /// </summary>
+        private bool PromotionWaivesCommission(long transaction_number)
+        {
+            return clientsettings.NPaymentAction > 0 && transaction_number % clientsettings.NPaymentAction == 0;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Результат проверки реквизитов промо-платежа
+    /// </summary>
+    public enum ValidationResult
+    {
+        Wait,
+        Yes,
+        YesWithoutCommission,
+        No,
+        Error
+    }
+
+    public static class ValidationResultExtensions
+    {
+        /// <summary>
+        /// Текст результата для страницы проверки
+        /// </summary>
+        public static string GetMessage(this ValidationResult result)
+        {
+            switch (result)
+            {
+                case ValidationResult.Yes: return "Реквизиты проверены.";
+                case ValidationResult.YesWithoutCommission: return "Реквизиты проверены. Поздравляем, Ваш платеж пройдет без комиссии!";
+                case ValidationResult.No: return "Получатель не подтвердил реквизиты. Проверьте номер.";
+                case ValidationResult.Error: return "Проверить реквизиты сейчас невозможно. Попробуйте позже.";
+                default: return "Идет проверка реквизитов...";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Последний результат проверки реквизитов (до окончания проверки - ожидание)
+    /// </summary>
+    internal class PromoValidator
+    {
+        private ValidationResult result = ValidationResult.Wait;
+
+        public ValidationResult GetNextValidationResult()
+        {
+            lock (this) return result;
+        }
+
+        public void SetResult(ValidationResult value)
+        {
+            lock (this) result = value;
+        }
+
+        public void Reset()
+        {
+            SetResult(ValidationResult.Wait);
+        }
+    }
+
+    /// <summary>
+    /// Подсказка клиенту (текст представления)
+    /// </summary>
+    internal class PromoTicket
+    {
+        public PromoTicket()
+        {
+            View = new TicketView();
+        }
+
+        public TicketView View { get; private set; }
+
+        internal class TicketView
+        {
+            public string Message { get; set; }
+        }
+    }
+
+    /// <summary>
+    /// Автомат страниц: внешние события страниц передаются его подписчику
+    /// </summary>
+    internal class PageStateMachine
+    {
+        public event Action<object, ExternalEventArgs> onExternalEvent;
+
+        public void SendExternalEvent(object sender, ExternalEventArgs e)
+        {
+            Action<object, ExternalEventArgs> handler = onExternalEvent;
+            if (handler != null)
+                handler(sender, e);
+        }
+    }
+
+    /// <summary>
+    /// Обратный отсчет в секундах: по достижении нуля - событие onElapsed (один раз на отсчет)
+    /// </summary>
+    internal class CountdownTimer
+    {
+        private int remains;
+        private readonly Timer timer;
+
+        public event Action onElapsed;
+
+        public CountdownTimer()
+        {
+            timer = new Timer(Tick, null, 1000, 1000);
+        }
+
+        /// <summary>Осталось секунд; 0 - отсчет не идет</summary>
+        public int CurrentTimeRemains
+        {
+            get { return Interlocked.CompareExchange(ref remains, 0, 0); }
+            set { Interlocked.Exchange(ref remains, Math.Max(value, 0)); }
+        }
+
+        private void Tick(object state)
+        {
+            int left = remains;
+            while (left > 0)
+            {
+                int seen = Interlocked.CompareExchange(ref remains, left - 1, left);
+                if (seen == left)
+                {
+                    if (left == 1 && onElapsed != null)
+                        onElapsed();
+                    return;
+                }
+                left = seen;
+            }
+        }
     }
 }
