@@ -1194,7 +1194,6 @@ namespace Integrator
                         Wallet.Reset();
                     }
                 }
-                ActivateCoinAcceptor();
             }
             catch (Exception ex)
             {
@@ -1204,8 +1203,9 @@ namespace Integrator
         }
 
         /// <summary>
-        /// Нажатие кнопки "Оплатить": засчитывается, только если купюроприемник не занят купюрой.
-        /// После этого прием денег останавливается.
+        /// Нажатие кнопки на странице приема денег засчитывается, только если купюроприемник не
+        /// занят купюрой (иначе она не попала бы в сумму платежа). Прием денег останавливают
+        /// страницы при уходе с них.
         /// </summary>
         internal bool PayButtonClick()
         {
@@ -1216,9 +1216,6 @@ namespace Integrator
                     Logs.AddMessageToLog("Нажатие кнопки оплаты во время приема купюры не засчитано");
                     return false;
                 }
-                DesactivateValidator();
-                DesactivateCoinAcceptor();
-                LastPaymentSumm = CurrentPaymentSum;
                 return true;
             }
             catch (Exception ex)
