@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
@@ -174,6 +175,23 @@ namespace Integrator
                 return;
             }
 
+            // Принтер Windows (ключи запуска prtwin / winepson) заменяет принтер на COM-порту.
+            if (IsPrtWinExists(args))
+            {
+                try
+                {
+                    if (args.Contains("winepson"))
+                        SetPrinter(new devices.WinPriterEpson(), "WinEpson");
+                    else
+                        SetPrinter(new devices.WinPrinterBixolon(CurrentCountry), "WinPrinter");
+                }
+                catch (Exception ex)
+                {
+                    pelranix.Logs.AddToProgrammerLog("Принтер Windows не создан");
+                    pelranix.Logs.AddToExceptionLog(ex);
+                }
+            }
+
             try
             {
                 if (clientsettings.HardSetDevices && devices.HardBinding.HardBindingManager.IsReady)
@@ -260,7 +278,7 @@ namespace Integrator
         {
             if (model.Validator != null && model.Validator.Model != devices.HardBinding.ValidatorModel.None)
                 TryCreate("Validator", model.Validator.PortName, () => SetWallet(CreateWallet(model.Validator.Model, model.Validator.PortName, model.Validator.Settings), model.Validator.Model.ToString()));
-            if (model.Printer != null && model.Printer.Model != devices.HardBinding.PrinterModel.None)
+            if (Printer == null && model.Printer != null && model.Printer.Model != devices.HardBinding.PrinterModel.None)
                 TryCreate("Printer", model.Printer.PortName, () => SetPrinter(CreatePrinter(model.Printer.Model, model.Printer.PortName, model.Printer.Settings), model.Printer.Model.ToString()));
             if (model.CoinSolve != null && model.CoinSolve.Model != devices.HardBinding.CoinSolveModel.None)
                 TryCreate("CoinSolve", model.CoinSolve.PortName, () => SetCoinSolve(CreateCoinSolve(model.CoinSolve.Model, model.CoinSolve.PortName, model.CoinSolve.Settings), model.CoinSolve.Model.ToString()));
