@@ -410,14 +410,17 @@ namespace Integrator
             }
         }
 
-        /// <summary>Создание устройства с записью его порта; ошибка драйвера только в журнал</summary>
+        /// <summary>
+        /// Создание устройства; найденное устройство записывается в PortsDict (порт - имя драйвера,
+        /// как их показывает окно настроек оператора). Ошибка драйвера - только в журнал.
+        /// </summary>
         private bool TryCreate(string device, string port, Func<bool> create)
         {
             try
             {
                 if (create())
                 {
-                    PortsDict[device] = port;
+                    PortsDict[port] = DeviceNameForSettings(device);
                     return true;
                 }
             }
@@ -427,6 +430,24 @@ namespace Integrator
                 pelranix.Logs.AddToExceptionLog(ex);
             }
             return false;
+        }
+
+        private string DeviceNameForSettings(string device)
+        {
+            switch (device)
+            {
+                case "Validator": return Wallet.GetType().Name;
+                case "Printer": return printer_name;
+                case "Dispenser": return dispenser_name;
+                case "Hopper": return Hopper.GetType().Name;
+                case "WatchDog": return WatchDog.GetType().Name;
+                case "CoinSolve":
+                    if (CoinSolve is devices.CoinSolveNRI13) return "NRI";
+                    if (CoinSolve is devices.CoinSolveMicrocoinSP) return "MSC";
+                    if (CoinSolve is devices.CoinSolveICT) return "ICT";
+                    return coinsolve_name;
+                default: return device;
+            }
         }
 
         private bool SetWallet(devices.IWallet wallet, string name)
