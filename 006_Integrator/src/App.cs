@@ -18,9 +18,11 @@ using System.Windows.Controls;
 using windows.Encashments;
 using pelranix.LorraRel;
 using UpdateSystem;
+using File = System.IO.File;
 using pelranix.Incomplete;
 using static pelranix.PromotionBuilder;
 using System.Security;
+using Integrator.States;
 
 namespace Integrator
 {
@@ -1019,7 +1021,7 @@ namespace Integrator
         {
             try
             {
-                if (!MainWindow.ItsTestWallet)
+                if (!windows.MainWindow.ItsTestWallet)
                 {
                     if (CurrentPageType is IEnterMoney && CheckCorrectCallBack(isCoin))
                     {
@@ -1056,8 +1058,8 @@ namespace Integrator
                 }
                 else
                 {
-                    MainWindow.TestWalletString = value.ToString() + " единиц";
-                    MainWindow.ItsTestWallet = false;
+                    windows.MainWindow.TestWalletString = value.ToString() + " единиц";
+                    windows.MainWindow.ItsTestWallet = false;
                 }
             }
             catch (Exception) { }
@@ -1092,7 +1094,7 @@ namespace Integrator
         {
             try
             {
-                if (!MainWindow.ItsTestWallet)
+                if (!windows.MainWindow.ItsTestWallet)
                 {
                     if (!CheckNominal(value))
                         return false;
@@ -1128,5 +1130,712 @@ namespace Integrator
         }
         #endregion
 
+
+        #region Прием платежа
+
+        /// <summary>
+        /// Комиссии терминала (config\commission.xml)
+        /// </summary>
+        internal Comissions.Commission Commission
+        {
+            get { return commission; }
+        }
+
+        /// <summary>
+        /// Проверка номинала купюры по разрешенным для приема (настройки валидатора с сервера).
+        /// Пока настройки не получены, принимаются все купюры.
+        /// </summary>
+        /// <param name="value">Номинал купюры</param>
+        private bool CheckNominal(uint value)
+        {
+            if (!clientsettings.ValidatorSettingsIsSet)
+                return true;
+
+            pelranix.Settings.ValidatorSettings vs = new pelranix.Settings.ValidatorSettingsManager().Instance;
+            switch (value)
+            {
+                case 10: return vs.Nominal1;
+                case 50: return vs.Nominal2;
+                case 100: return vs.Nominal3;
+                case 200: return vs.Nominal8;
+                case 500: return vs.Nominal4;
+                case 1000: return vs.Nominal5;
+                case 2000: return vs.Nominal9;
+                case 5000: return vs.Nominal6;
+                default: return true;
+            }
+        }
+
+        /// <summary>
+        /// Включает купюроприемник и его поток опроса
+        /// </summary>
+        internal void ActivateValidator()
+        {
+            try
+            {
+                if (Wallet != null)
+                {
+                    // The empty-stacker poll of the offer pages uses the same port, so it is
+                    // stopped first.
+                    KillCCNETCycle(true);
+                    Wallet.MustStop = false;
+                    if (Wallet.Activate())
+                    {
+                        if (WalletThread == null || !WalletThread.IsAlive)
+                        {
+                            WalletThread = new Thread(new ThreadStart(Wallet.WorkCycle));
+                            WalletThread.IsBackground = true;
+                            WalletThread.Start();
+                        }
+                    }
+                    else
+                    {
+                        Logs.AddMessageToLog("Купюроприемник: ошибка активации");
+                        Wallet.Reset();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToProgrammerLog("internal void ActivateValidator()");
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Нажатие кнопки на странице приема денег засчитывается, только если купюроприемник не
+        /// занят купюрой (иначе она не попала бы в сумму платежа). Прием денег останавливают
+        /// страницы при уходе с них.
+        /// </summary>
+        internal bool PayButtonClick()
+        {
+            try
+            {
+                if (Wallet != null && Wallet.IsBusy)
+                {
+                    Logs.AddMessageToLog("Нажатие кнопки оплаты во время приема купюры не засчитано");
+                    return false;
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Записывает платеж с текущими номерами транзакции и чека в платежную базу
+        /// </summary>
+        internal bool AddPaymentToDB(string service_id, string account_number, decimal amount_from, decimal amount_to, string comment)
+        {
+            ClientServer.SafePayment payment = new ClientServer.SafePayment(TerminalData.Data.Last_transaction, service_id, account_number, amount_from, amount_to,
+                TerminalData.Data.Last_receipt, DateTime.Now, PersonData.Data.Terminal_id, "sign", PersonData.Data.Login, "1", comment);
+            payment.Sign = ClientServer.Security.GetSignForPayment(PersonData.Data.Login, PersonData.Data.PasswordMD5, PersonData.Data.Terminal_id.ToString(), payment);
+
+            if (PaymentBase.Add_Payment(payment))
+            {
+                Logs.AddMessageToLog(string.Format("Принят платеж. Транзакция {0}, чек {1}, сумма(без к.) {2}, сумма(c к.) {3}, id провайдера {4}, номер {5}",
+                    payment.TransactionNumber, payment.ReceiptNumber, payment.AmountFrom, payment.AmountTo, payment.ServiceID, payment.AccountNumber));
+                return true;
+            }
+
+            Logs.AddToProgrammerLog(string.Format("Платеж не добавлен в базу!!!. Транзакция {0}, чек {1}, сумма {2}, сервис {3}, номер {4}",
+                payment.TransactionNumber, payment.ReceiptNumber, payment.AmountFrom, payment.ServiceID, payment.AccountNumber));
+            return false;
+        }
+
+        /// <summary>
+        /// Принятие текущего платежа: сумма к зачислению по комиссии, новые номера транзакции и
+        /// чека (TerminalData), запись в платежную базу.
+        /// </summary>
+        /// <param name="amount_from">Внесенная сумма</param>
+        /// <param name="amount_to">Сумма к зачислению</param>
+        /// <param name="account_number">Номер (реквизиты) платежа</param>
+        /// <param name="service_name">Название провайдера</param>
+        /// <returns>true - платеж выиграл в акции "каждый N-й платеж без комиссии"</returns>
+        internal bool Payment_Accept(out decimal amount_from, out decimal amount_to, out string account_number, out string service_name)
+        {
+            bool promotion = false;
+            string service_id = CurrentServiceId;
+            amount_from = CurrentPaymentSum;
+            amount_to = amount_from;
+            account_number = CurrentAccountNumber ?? string.Empty;
+            service_name = string.Empty;
+
+            try
+            {
+                ProviderItem provider = UIDataLayerManager.GetProviderByServiceId(service_id);
+                if (provider != null)
+                    service_name = provider.Label;
+            }
+            catch { }
+
+            if (!CurrentPaymentIsReady)
+            {
+                Logs.AddToProgrammerLog(string.Format("Payment_Accept: платеж не готов (провайдер {0}, номер {1}, сумма {2})", service_id, account_number, amount_from));
+                return false;
+            }
+
+            amount_to = Commission.Get_Amount_To(amount_from, service_id, DateTime.Now, CurrentPaymentSumCoin);
+
+            TerminalData.Data.Increment();
+
+            if (amount_to < amount_from && PromotionWaivesCommission(TerminalData.Data.Last_transaction))
+            {
+                amount_to = amount_from;
+                promotion = true;
+            }
+
+            AddPaymentToDB(service_id, account_number, amount_from, amount_to, promotion ? "Акция: без комиссии" : string.Empty);
+
+            // The payment is stored, so it is no longer an incomplete one to restore at start.
+            IncompletePaymentWrapper.ClearActivePayment();
+            return promotion;
+        }
+
+        /// <summary>
+        /// Платеж без внесения денег (заявка): только запись в платежную базу.
+        /// </summary>
+        internal void Zero_Payment_Accept(string service_id, string payment_info)
+        {
+            TerminalData.Data.Increment();
+            if (!AddPaymentToDB(service_id, payment_info, 0, 0, string.Empty))
+                throw new Exception("Заявка не добавлена в платежную базу");
+        }
+
+        #endregion
+
+        #region Печать
+
+        /// <summary>
+        /// Печать чека на принтере в отдельном потоке. Счетчик чеков растет при запуске печати.
+        /// </summary>
+        internal void AsyncPrint(string text)
+        {
+            try
+            {
+                if (Printer != null)
+                {
+                    Action<string> del = Printer.Print;
+                    del.BeginInvoke(text, null, null);
+                    CheckCounterBase.Increment();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Печать фискального чека на фискальном регистраторе (чек уже открыт вызывающим)
+        /// </summary>
+        internal void AsyncFiscalPrint(devices.PrintFiscalCheckParams prm)
+        {
+            try
+            {
+                if (FiscalPrinterForMainForm != null)
+                {
+                    Action<devices.PrintFiscalCheckParams> del = FiscalPrinterForMainForm.Payment;
+                    del.BeginInvoke(prm, null, null);
+                    CheckCounterBase.Increment();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Печать чека с фискальными реквизитами сервера на принтере по шаблону его протокола
+        /// </summary>
+        internal void AsyncFakeFiscalPrint(string text, ClientServer.FiscalContext context)
+        {
+            try
+            {
+                if (CanPrintFakeFiscalChecks)
+                {
+                    IFakeFiscalPrinter printer = FakeFiscalPrinterForMainForm;
+                    byte[] data = printer.Protocol.CommandBuilder.GetTotalPrintCommand(text, context);
+                    Action<byte[]> del = printer.PrintFakeFiscal;
+                    del.BeginInvoke(data, null, null);
+                    CheckCounterBase.Increment();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+        }
+
+        #endregion
+
+        #region Запросы к серверу для страниц
+
+        /// <summary>
+        /// Определение оператора по номерной емкости
+        /// </summary>
+        internal bool RecognizeNumber(string number, out string service_id)
+        {
+            service_id = string.Empty;
+            try
+            {
+                if (Phonenumbers != null)
+                    service_id = Phonenumbers.GetId(number);
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+            RecognizeTotalCountCall++;
+            if (string.IsNullOrEmpty(service_id))
+                return false;
+            RecognizeSuccessCountCall++;
+            return true;
+        }
+
+        /// <summary>
+        /// Определение оператора по базе перенесенных номеров (БДПН)
+        /// </summary>
+        internal bool RecognizeByBDPN(string number, out string service_id)
+        {
+            service_id = string.Empty;
+            try
+            {
+                string id;
+                if (BDPN.Instanse.TryToGetId(number, out id) && !string.IsNullOrEmpty(id))
+                {
+                    service_id = id;
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Текст комиссии провайдера на текущее время
+        /// </summary>
+        internal string GetCommissionString(string service_id)
+        {
+            IList<Comissions.SubProfileItem> rows = Commission.GetSubprofiles(service_id, DateTime.Now);
+            if (rows.Count == 0)
+                return "Комиссия не взымается";
+            return "Комиссия " + rows[0].Commission();
+        }
+
+        /// <summary>
+        /// Комиссии провайдера на текущее время по диапазонам сумм
+        /// </summary>
+        internal IList<Comissions.CommissionTextDescription> GetCommissionDescriptions(string service_id)
+        {
+            List<Comissions.CommissionTextDescription> result = new List<Comissions.CommissionTextDescription>();
+            foreach (Comissions.SubProfileItem row in Commission.GetSubprofiles(service_id, DateTime.Now))
+                result.Add(new Comissions.CommissionTextDescription(row.FromAmount, row.ToAmount, row.Commission()));
+            if (result.Count == 0)
+                result.Add(new Comissions.CommissionTextDescription("Комиссия не взымается"));
+            return result;
+        }
+
+        /// <summary>
+        /// Фискальные реквизиты платежа с фискального сервера (в FiscalPaymentRequisites)
+        /// </summary>
+        internal bool GetFiscalPaymentDataOnline(decimal summ, bool needResult)
+        {
+            try
+            {
+                FiscalPaymentRequisites = WebService.GetRemoteFiscalPayment(summ, needResult);
+                return FiscalPaymentRequisites != null;
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToProgrammerLog("GetFiscalPaymentDataOnline");
+                Logs.AddToExceptionLog(ex);
+                FiscalPaymentRequisites = null;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Данные для дубликата чека (запрос 16.0)
+        /// </summary>
+        internal Dictionary<int, string> GetCheckDuplicateData(DateTime paymentDate, long? receiptNumber, string phoneNumber)
+        {
+            try
+            {
+                return WebService.GetCheckDuplicateResult(PersonData.Data.Terminal_id, paymentDate, receiptNumber, phoneNumber, RouterService.EndPointsType.Local);
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Номер счета по телефону: онлайн-проверка номера у провайдера возвращает счет в доп. информации
+        /// </summary>
+        internal string GetBankAccountNumberByPhone(string phone, string service_id)
+        {
+            try
+            {
+                string addInfo;
+                if (WebService.OnlineCheckNumber(service_id, phone, out addInfo))
+                    return addInfo;
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Проверка связи с фискальным сервером: статус 400, пока сервер недоступен
+        /// </summary>
+        internal void CheckFiscalServerIsWork()
+        {
+            bool isWork = false;
+            try
+            {
+                isWork = WebService.GetIsWorkFiscalServer();
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToProgrammerLog("CheckFiscalServerIsWork: " + ex.Message);
+            }
+            if (isWork)
+                TerminalStatus.ClearStatus(400);
+            else if (!TerminalStatus.InStatus(400))
+                TerminalStatus.AddStatus(400);
+        }
+
+        internal void CheckFiscalServerIsWorkAsync()
+        {
+            Action act = CheckFiscalServerIsWork;
+            act.BeginInvoke(null, null);
+        }
+
+        /// <summary>
+        /// Отказ абонента от SMS-рассылки
+        /// </summary>
+        internal void UserSmsDeny(string phoneNumber)
+        {
+            Action send = () =>
+            {
+                try
+                {
+                    WebService.UserSmsDeny(PersonData.Data.Terminal_id, phoneNumber);
+                }
+                catch (Exception ex)
+                {
+                    Logs.AddToExceptionLog(ex);
+                }
+            };
+            send.BeginInvoke(null, null);
+        }
+
+        /// <summary>
+        /// Проверка значения поля мультиформы по модели провайдера
+        /// </summary>
+        internal bool ValidateMultiformField(MultiForm.Model.ValidationEventArgs args)
+        {
+            try
+            {
+                ProviderItem provider = UIDataLayerManager.GetProviderByServiceId(args.ServiceId);
+                if (provider == null)
+                    return true;
+                return MultiFormFactory.IsValid(MultiFormFactory.GetModel(provider.VisualizationID), args.FieldName, args.Value);
+            }
+            catch (Exception ex)
+            {
+                Logs.AddToExceptionLog(ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Ответ сервера на любой запрос: код ошибки попадает в журнал
+        /// </summary>
+        private void WebService_onServerAnswerReturned(int code)
+        {
+            if (code != ErrorCodes.Success)
+                Logs.AddMessageToLog("Сервер вернул код ошибки " + code);
+        }
+
+        #endregion
+
+        #region Промо-акция
+
+        /// <summary>
+        /// Автомат страниц промо-акции: внешние события страниц переводят киоск на следующий шаг
+        /// </summary>
+        internal static PageStateMachine SM { get; private set; }
+
+        /// <summary>
+        /// Таймер закрытия углубленной инкассации (сервисного окна оператора), в секундах
+        /// </summary>
+        internal static CountdownTimer closeDeepIncassationTimer { get; private set; }
+
+        /// <summary>
+        /// Результат проверки реквизитов промо-платежа
+        /// </summary>
+        internal PromoValidator Validator { get; private set; }
+
+        /// <summary>
+        /// Подсказка клиенту после успешной проверки реквизитов
+        /// </summary>
+        internal PromoTicket Ticket { get; private set; }
+
+        private void InitPromotion()
+        {
+            SM = new PageStateMachine();
+            SM.onExternalEvent += SM_onExternalEvent;
+            closeDeepIncassationTimer = new CountdownTimer();
+            closeDeepIncassationTimer.onElapsed += CloseDeepIncassation;
+            Validator = new PromoValidator();
+            Ticket = new PromoTicket();
+        }
+
+        /// <summary>
+        /// Пора закрыть сервисное окно оператора
+        /// </summary>
+        private void CloseDeepIncassation()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (windows.MainWindow.isMainFormShow && windows.MainWindowHelper.mainWindow != null)
+                    windows.MainWindowHelper.mainWindow.Close();
+            }));
+        }
+
+        /// <summary>
+        /// События страниц акции. Страницы акции открываются из платежной системы VELRELIN или
+        /// Regional (GlobalValues.PaymentSystemIndexPage): "далее" - ввод суммы этой системы,
+        /// "инкассация" (назад, таймаут) - внесенные деньги принимаются платежом, без денег -
+        /// возврат в систему; "закрыть" - главная страница системы.
+        /// </summary>
+        private void SM_onExternalEvent(object sender, ExternalEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                bool regional = Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Index
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Main
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_EnterNumber
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_MobileEnterNumber
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Validate
+                    || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_PaymentAccept;
+                switch ((SMExternalEventType)e.EventType)
+                {
+                    case SMExternalEventType.ExtPayNext:
+                        CurrentPageType = regional ? (IBaseState)new Regional_EnterSumm(this) : new VELRELIN_EnterSumm(this);
+                        return;
+                    case SMExternalEventType.ExtInkass:
+                        if (CurrentPaymentSum > 0)
+                        {
+                            CurrentPageType = regional ? (IBaseState)new Regional_PaymentAccept(this) : new VELRELIN_PaymentAccept(this);
+                            return;
+                        }
+                        break;
+                }
+                Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage = null;
+                CurrentPageType = regional ? (IBaseState)Regional_IndexFactory.GetIntstance(this) : VELRELIN_IndexFactory.GetIntstance(this);
+            }));
+        }
+
+        /// <summary>
+        /// Проверка реквизитов текущего платежа онлайн-запросом; результат - в Validator и на
+        /// странице проверки, если она еще открыта
+        /// </summary>
+        internal void ValidationAsyn()
+        {
+            string service_id = CurrentServiceId;
+            string account_number = CurrentAccountNumber;
+            IBaseState state = CurrentPageType;
+            Validator.Reset();
+
+            Action check = () =>
+            {
+                ValidationResult result;
+                try
+                {
+                    string addInfo;
+                    if (!WebService.OnlineCheckNumber(service_id, account_number, out addInfo))
+                        result = ValidationResult.No;
+                    else if (PromotionWaivesCommission(TerminalData.Data.Last_transaction + 1))
+                        result = ValidationResult.YesWithoutCommission;
+                    else
+                        result = ValidationResult.Yes;
+                }
+                catch (Exception ex)
+                {
+                    Logs.AddToExceptionLog(ex);
+                    result = ValidationResult.Error;
+                }
+                Validator.SetResult(result);
+
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    IBasePageType pageType = state as IBasePageType;
+                    Pages.IValidatePage page = pageType != null && CurrentPageType == state ? pageType.Dependency as Pages.IValidatePage : null;
+                    if (page == null)
+                        return;
+                    bool success = result == ValidationResult.Yes || result == ValidationResult.YesWithoutCommission;
+                    page.SetResultValidation(success ? result.GetMessage() + Environment.NewLine + Ticket.View.Message : result.GetMessage(), false);
+                }));
+            };
+            check.BeginInvoke(null, null);
+        }
+
+        /// <summary>
+        /// Сумма к зачислению по текущему платежу с учетом акции
+        /// </summary>
+        internal decimal GetPaymentAmountPromotion()
+        {
+            if (Validator.GetNextValidationResult() == ValidationResult.YesWithoutCommission)
+                return CurrentPaymentSum;
+            return Commission.Get_Amount_To(CurrentPaymentSum, CurrentServiceId, DateTime.Now, CurrentPaymentSumCoin);
+        }
+
+        /// <summary>
+        /// Акция "каждый N-й платеж без комиссии" (настройка NPaymentAction с сервера)
+        /// </summary>
+        private bool PromotionWaivesCommission(long transaction_number)
+        {
+            return clientsettings.NPaymentAction > 0 && transaction_number % clientsettings.NPaymentAction == 0;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Результат проверки реквизитов промо-платежа
+    /// </summary>
+    public enum ValidationResult
+    {
+        Wait,
+        Yes,
+        YesWithoutCommission,
+        No,
+        Error
+    }
+
+    public static class ValidationResultExtensions
+    {
+        /// <summary>
+        /// Текст результата для страницы проверки
+        /// </summary>
+        public static string GetMessage(this ValidationResult result)
+        {
+            switch (result)
+            {
+                case ValidationResult.Yes: return "Реквизиты проверены.";
+                case ValidationResult.YesWithoutCommission: return "Реквизиты проверены. Поздравляем, Ваш платеж пройдет без комиссии!";
+                case ValidationResult.No: return "Получатель не подтвердил реквизиты. Проверьте номер.";
+                case ValidationResult.Error: return "Проверить реквизиты сейчас невозможно. Попробуйте позже.";
+                default: return "Идет проверка реквизитов...";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Последний результат проверки реквизитов (до окончания проверки - ожидание)
+    /// </summary>
+    internal class PromoValidator
+    {
+        private ValidationResult result = ValidationResult.Wait;
+
+        public ValidationResult GetNextValidationResult()
+        {
+            lock (this) return result;
+        }
+
+        public void SetResult(ValidationResult value)
+        {
+            lock (this) result = value;
+        }
+
+        public void Reset()
+        {
+            SetResult(ValidationResult.Wait);
+        }
+    }
+
+    /// <summary>
+    /// Подсказка клиенту (текст представления)
+    /// </summary>
+    internal class PromoTicket
+    {
+        public PromoTicket()
+        {
+            View = new TicketView();
+        }
+
+        public TicketView View { get; private set; }
+
+        internal class TicketView
+        {
+            public string Message { get; set; }
+        }
+    }
+
+    /// <summary>
+    /// Автомат страниц: внешние события страниц передаются его подписчику
+    /// </summary>
+    internal class PageStateMachine
+    {
+        public event Action<object, ExternalEventArgs> onExternalEvent;
+
+        public void SendExternalEvent(object sender, ExternalEventArgs e)
+        {
+            Action<object, ExternalEventArgs> handler = onExternalEvent;
+            if (handler != null)
+                handler(sender, e);
+        }
+    }
+
+    /// <summary>
+    /// Обратный отсчет в секундах: по достижении нуля - событие onElapsed (один раз на отсчет)
+    /// </summary>
+    internal class CountdownTimer
+    {
+        private int remains;
+        private readonly Timer timer;
+
+        public event Action onElapsed;
+
+        public CountdownTimer()
+        {
+            timer = new Timer(Tick, null, 1000, 1000);
+        }
+
+        /// <summary>Осталось секунд; 0 - отсчет не идет</summary>
+        public int CurrentTimeRemains
+        {
+            get { return Interlocked.CompareExchange(ref remains, 0, 0); }
+            set { Interlocked.Exchange(ref remains, Math.Max(value, 0)); }
+        }
+
+        private void Tick(object state)
+        {
+            int left = remains;
+            while (left > 0)
+            {
+                int seen = Interlocked.CompareExchange(ref remains, left - 1, left);
+                if (seen == left)
+                {
+                    if (left == 1 && onElapsed != null)
+                        onElapsed();
+                    return;
+                }
+                left = seen;
+            }
+        }
     }
 }
