@@ -1,3 +1,4 @@
+extern alias sattelite;
 using System;
 using System.Diagnostics;
 using System.CodeDom.Compiler;
@@ -12,6 +13,8 @@ using Sattelite;
 using UpdateSystem;
 using Xunit;
 using File = System.IO.File;
+using NetNamedPipeServiceSattelite = sattelite::Sattelite.NetNamedPipeServiceSattelite;
+using RestartQuery = sattelite::Sattelite.RestartQuery;
 
 namespace Tests.Sattelite
 {

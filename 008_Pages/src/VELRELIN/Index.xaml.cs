@@ -321,7 +321,7 @@ namespace Pages.VELRELIN
         }
 
         /// <summary>Акция: каждый N-й платеж</summary>
-        public void OnActionLabel(int paymentNumber)
+        public void OnActionLabel(long paymentNumber)
         {
             infoText.Text = "Акция! Каждый " + paymentNumber + "-й платеж без комиссии";
         }
