@@ -6,7 +6,8 @@ namespace WinClient.OpenServices {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class OpenServiceClient : System.ServiceModel.ClientBase<IOpenService>, IOpenService {
         
-        public OpenServiceClient() {
+        public OpenServiceClient() : 
+                base("OpenServices.IOpenService", WinClient.WebServices.ServerEndpoint.Of("OpenServices.IOpenService")) {
         }
         
         public OpenServiceClient(string endpointConfigurationName) : 

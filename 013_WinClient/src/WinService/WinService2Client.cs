@@ -3,7 +3,8 @@ namespace WinClient.WinService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class WinService2Client : System.ServiceModel.ClientBase<IWinService2>, IWinService2 {
         
-        public WinService2Client() {
+        public WinService2Client() : 
+                base("WinService.IWinService2", WinClient.WebServices.ServerEndpoint.Of("WinService.IWinService2")) {
         }
         
         public WinService2Client(string endpointConfigurationName) : 

@@ -41,11 +41,12 @@ namespace WinClient.UI.Helpers
                         string userName = "<FTP_USER>";
                         string userPassord = "<FTP_PASSWORD>";
                         string ftpfileDir = "BDPN";
-                        string ftpServerDomain = "203.0.113.10";
+                        string ftpServerDomain = System.Configuration.ConfigurationManager.AppSettings["BdpnFtpAddress"] ?? "203.0.113.10";
+                        int ftpServerPort = int.Parse(System.Configuration.ConfigurationManager.AppSettings["BdpnFtpPort"] ?? "21");
 
                         bool result = false;
 
-                        using (FTPClientWrapper clientWrapper = new FTPClientWrapper(ftpServerDomain, userName, userPassord))
+                        using (FTPClientWrapper clientWrapper = new FTPClientWrapper(ftpServerDomain, ftpServerPort, userName, userPassord))
                         {
                             clientWrapper.Open();
 
