@@ -1,6 +1,6 @@
 // Заменитель сервера кассы WinClient (сервис IWinService2 и открытый сервис IOpenService) на 127.0.0.1,
 // net.tcp без защиты канала и без сертификатов. Запуск: WinServer.exe [порт] [папка данных];
-// по умолчанию порт 8731 и папка data рядом с программой. Адреса: net.tcp://127.0.0.1:порт/WinService2 и /OpenService.
+// по умолчанию порт 8731 и папка WinServerData рядом с программой. Адреса: net.tcp://127.0.0.1:порт/WinService2 и /OpenService.
 using System;
 using System.IO;
 using System.ServiceModel;
@@ -15,7 +15,7 @@ namespace WinServer
         public static int Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8731;
-            string folder = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            string folder = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WinServerData");
             string adress = "net.tcp://127.0.0.1:" + port + "/";
 
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);

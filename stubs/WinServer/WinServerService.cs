@@ -267,6 +267,7 @@ namespace WinServer
 
         public DateTime GetServerDateTime()
         {
+            Console.WriteLine("GetServerDateTime");
             return DateTime.Now;
         }
 

@@ -7,7 +7,7 @@ namespace WinClient.OpenServices {
     public class OpenServiceClient : System.ServiceModel.ClientBase<IOpenService>, IOpenService {
         
         public OpenServiceClient() : 
-                base("OpenServices.IOpenService", WinClient.WebServices.ServerEndpoint.Of("OpenServices.IOpenService")) {
+                base(WinClient.WebServices.ServerEndpoint.BindingOf("OpenServices.IOpenService"), WinClient.WebServices.ServerEndpoint.AddressOf("OpenServices.IOpenService")) {
         }
         
         public OpenServiceClient(string endpointConfigurationName) : 

@@ -4,7 +4,7 @@ namespace WinClient.WinService {
     public class WinService2Client : System.ServiceModel.ClientBase<IWinService2>, IWinService2 {
         
         public WinService2Client() : 
-                base("WinService.IWinService2", WinClient.WebServices.ServerEndpoint.Of("WinService.IWinService2")) {
+                base(WinClient.WebServices.ServerEndpoint.BindingOf("WinService.IWinService2"), WinClient.WebServices.ServerEndpoint.AddressOf("WinService.IWinService2")) {
         }
         
         public WinService2Client(string endpointConfigurationName) : 

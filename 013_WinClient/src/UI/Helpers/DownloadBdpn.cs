@@ -41,8 +41,8 @@ namespace WinClient.UI.Helpers
                         string userName = "<FTP_USER>";
                         string userPassord = "<FTP_PASSWORD>";
                         string ftpfileDir = "BDPN";
-                        string ftpServerDomain = System.Configuration.ConfigurationManager.AppSettings["BdpnFtpAddress"] ?? "203.0.113.10";
-                        int ftpServerPort = int.Parse(System.Configuration.ConfigurationManager.AppSettings["BdpnFtpPort"] ?? "21");
+                        string ftpServerDomain = WinClient.WebServices.ServerEndpoint.Setting("BdpnFtpAddress") ?? "203.0.113.10";
+                        int ftpServerPort = int.Parse(WinClient.WebServices.ServerEndpoint.Setting("BdpnFtpPort") ?? "21");
 
                         bool result = false;
 
