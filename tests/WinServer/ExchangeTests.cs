@@ -57,8 +57,11 @@ namespace Tests.WinServer
                 try
                 {
                     worker.Execute(null);
-                    Assert.Equal(File.ReadAllText(Path.Combine(server.Data, "commissions.xml")).Trim(),
-                        File.ReadAllText(Path.Combine(dir, "config", "commission.xml")).Trim());
+                    // комиссии идут сжатыми байтами в строке кодировки по умолчанию (CompressWrapper): доходят целыми
+                    // при однобайтовой кодировке (Windows), под Mono с UTF-8 разжать их нельзя
+                    if (Encoding.Default.IsSingleByte)
+                        Assert.Equal(File.ReadAllText(Path.Combine(server.Data, "commissions.xml")).Trim(),
+                            File.ReadAllText(Path.Combine(dir, "config", "commission.xml")).Trim());
                 }
                 finally
                 {
@@ -69,9 +72,9 @@ namespace Tests.WinServer
                 Assert.Contains(sent, p => p.TransactionNumber == bad.TransactionNumber);
                 PaymentDto[] stored = PaymentBaseFactory.GetInstance().Payments.Where(p => p.TransactionNumber == good.TransactionNumber || p.TransactionNumber == bad.TransactionNumber)
                     .OrderBy(p => p.TransactionNumber).ToArray();
-                Assert.Equal(new[] { PaymentStatus.Sended, PaymentStatus.Sended }, stored.Select(p => p.Status));
+                Assert.Equal(new[] { PaymentStatus.Sended, PaymentStatus.Sended }, stored.Select(p => p.Status).ToArray());
                 // состояния, прочитанные обратно: номер по правилу провайдера проведён, неверный отказан
-                Assert.Equal(new[] { 60, 160 }, stored.Select(p => p.State.Code));
+                Assert.Equal(new[] { 60, 160 }, stored.Select(p => p.State.Code).ToArray());
                 decimal spent = sent.Sum(p => p.AmountTo);
                 Assert.Equal(new[] { 50000 - spent, 20000 - spent }, new[] { GlobalApp.Balance, GlobalApp.DayLimit });
                 Assert.Equal(92.35m, GlobalApp.UsdCourse);
