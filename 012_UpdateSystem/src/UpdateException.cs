@@ -167,5 +167,18 @@ namespace UpdateSystem
         {
             CantDoOperation = 11
         }
+
+        /// <summary>
+        /// Причины исключения по кодам словаря.
+        /// </summary>
+        public enum Reason
+        {
+            UnreachableFTPServer = 4
+        }
+
+        public FTPException(Reason reason)
+            : this((int)reason)
+        {
+        }
     }
 }
