@@ -6,7 +6,8 @@ namespace WinClient.OpenServices {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class OpenServiceClient : System.ServiceModel.ClientBase<IOpenService>, IOpenService {
         
-        public OpenServiceClient() {
+        public OpenServiceClient() : 
+                base(WinClient.WebServices.ServerEndpoint.BindingOf("OpenServices.IOpenService"), WinClient.WebServices.ServerEndpoint.AddressOf("OpenServices.IOpenService")) {
         }
         
         public OpenServiceClient(string endpointConfigurationName) : 
