@@ -28,6 +28,7 @@ namespace Integrator
         #region Пользовательский интерфейс
         public App()
         {
+            software_version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
             windows.WaitForm wait_window = null;
 
             LastAction = DateTime.Now;

@@ -241,6 +241,8 @@ namespace windows
                     Logs.AddToProgrammerLog("MainWindow.SetNoteCounts(country);");
                     Logs.AddToExceptionLog(exc);
                 }
+
+                ShowDialog();
             }
             catch (Exception exc)
             {

@@ -13,8 +13,13 @@ namespace Pages.GarmeBexTheme
     /// <summary>
     /// Стартовая страница GarmeBex (GarmeBex_Index): кнопки операторов и список получателей
     /// </summary>
-    public partial class Index : Page, IIndexPage, IProviderPage
+    public partial class Index : Page, IIndexPage, IProviderPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Index()
         {
             InitializeComponent();

@@ -13,8 +13,13 @@ namespace Pages.PinPadTheme
     /// <summary>
     /// Стартовая страница PinPad (PinPad_Index): группы и получатели, выбор кнопками экрана или боковыми кнопками PinPad
     /// </summary>
-    public partial class Index : Page, IIndexPage, IProviderPage, IPinPadPage
+    public partial class Index : Page, IIndexPage, IProviderPage, IPinPadPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Index()
         {
             InitializeComponent();

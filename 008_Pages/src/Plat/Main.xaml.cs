@@ -9,8 +9,13 @@ namespace Pages.Plat
     /// <summary>
     /// Главное меню: группы и популярные получатели, оферта, поиск и дубликат чека (Plat_Main)
     /// </summary>
-    public partial class Main : Page, IProviderPage, IIndexPage
+    public partial class Main : Page, IProviderPage, IIndexPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Main()
         {
             InitializeComponent();

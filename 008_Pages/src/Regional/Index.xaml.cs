@@ -8,8 +8,13 @@ namespace Pages.Regional
     /// <summary>
     /// Главная страница темы: разделы, баннеры и акции (Regional_Index)
     /// </summary>
-    public partial class Index : Page, IIndexPage
+    public partial class Index : Page, IIndexPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Index()
         {
             InitializeComponent();

@@ -8,8 +8,13 @@ namespace Pages.SmartSafe
     /// <summary>
     /// Стартовая страница SmartSafe (SmartSafe_Index): через несколько секунд состояние открывает внесение денег
     /// </summary>
-    public partial class Index : Page, IIndexPage
+    public partial class Index : Page, IIndexPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Index()
         {
             InitializeComponent();

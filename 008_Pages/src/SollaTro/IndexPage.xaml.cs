@@ -12,8 +12,13 @@ namespace Pages.SollaTro
     /// <summary>
     /// Стартовая страница SollaTro (SollaTroIndex)
     /// </summary>
-    public partial class IndexPage : Page, IIndexPage
+    public partial class IndexPage : Page, IIndexPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public IndexPage()
         {
             InitializeComponent();

@@ -13,8 +13,13 @@ namespace Pages.TM
     /// <summary>
     /// Стартовая страница темы TM (TM_Index, номер темы 4): кнопки услуг и список получателей
     /// </summary>
-    public partial class Index4 : Page, IIndexPage, IProviderPage
+    public partial class Index4 : Page, IIndexPage, IProviderPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Index4()
         {
             InitializeComponent();

@@ -8,8 +8,13 @@ namespace Pages.VELRELIN
     /// <summary>
     /// Главная страница темы: разделы, баннеры и акции
     /// </summary>
-    public partial class Index : Page, IIndexPage, ISupportVisualizePage, ITimerVisualizePage
+    public partial class Index : Page, IIndexPage, ISupportVisualizePage, ITimerVisualizePage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Index()
         {
             InitializeComponent();

@@ -8,8 +8,13 @@ namespace Pages.VELRELIN
     /// <summary>
     /// Главное меню: группы и провайдеры
     /// </summary>
-    public partial class Main : Page, INavigationPage, IProviderPage
+    public partial class Main : Page, INavigationPage, IProviderPage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public Main()
         {
             InitializeComponent();

@@ -8,8 +8,13 @@ namespace Pages.Regional.RegionalSber
     /// <summary>
     /// Каталог темы ZK с двумя группами (ZK_Main)
     /// </summary>
-    public partial class ZKMain : Page, IProviderPage, IIndexPage, ITimerVisualizePage
+    public partial class ZKMain : Page, IProviderPage, IIndexPage, ITimerVisualizePage, ICachePage
     {
+        // состояние этой страницы живет между посещениями (фабрика): подписки ставятся один раз
+        public bool ItsCache { get; set; }
+        public bool ItsCache2 { get; set; }
+        public bool ItsCache3 { get; set; }
+
         public ZKMain()
         {
             InitializeComponent();
