@@ -22,14 +22,15 @@ namespace Pages.Banner.SpeedTrader
                 handler((ControlButton)Enum.Parse(typeof(ControlButton), (string)((Button)sender).Tag));
         }
 
+        // оба вызываются из рабочего потока состояния
         public void SetAdditionalText(string text)
         {
-            additionalText.Text = text;
+            Dispatcher.Invoke(new Action(() => additionalText.Text = text));
         }
 
         public void SetLoadText(string text)
         {
-            loadText.Text = text;
+            Dispatcher.Invoke(new Action(() => loadText.Text = text));
         }
     }
 }

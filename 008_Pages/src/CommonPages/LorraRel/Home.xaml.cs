@@ -36,12 +36,14 @@ namespace Pages.CommonPages.LorraRel
 
         public void SetWalletInfo(decimal balance, string phoneNumber)
         {
-            walletText.Text = "Кошелек " + phoneNumber + ", баланс: " + balance;
+            // вызывается и из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() => walletText.Text = "Кошелек " + phoneNumber + ", баланс: " + balance));
         }
 
         public void ShowResult(bool result, string message)
         {
-            resultText.Text = (result ? "" : "Ошибка: ") + message;
+            // вызывается из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() => resultText.Text = (result ? "" : "Ошибка: ") + message));
         }
     }
 }

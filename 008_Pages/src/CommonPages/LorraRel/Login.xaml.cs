@@ -58,7 +58,8 @@ namespace Pages.CommonPages.LorraRel
 
         public void ShowResult(bool result, string message)
         {
-            resultText.Text = (result ? "" : "Ошибка: ") + message;
+            // вызывается из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() => resultText.Text = (result ? "" : "Ошибка: ") + message));
         }
 
         public string Password

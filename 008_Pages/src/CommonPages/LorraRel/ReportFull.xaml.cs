@@ -37,18 +37,23 @@ namespace Pages.CommonPages.LorraRel
 
         public void ShowResult(bool result, string message)
         {
-            resultText.Text = (result ? "" : "Ошибка: ") + message;
+            // вызывается из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() => resultText.Text = (result ? "" : "Ошибка: ") + message));
         }
 
         public event Action<int> onReportButtonClick;
 
         public void SetReport(ReportRow[] rows)
         {
-            reportList.Items.Clear();
-            if (rows == null)
-                return;
-            foreach (var row in rows)
-                reportList.Items.Add(row.Date.ToString("dd.MM.yyyy HH:mm") + "  " + row.ProviderName + "  " + row.PaymentSumm + " / " + row.WriteOffSumm);
+            // вызывается из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() =>
+            {
+                reportList.Items.Clear();
+                if (rows == null)
+                    return;
+                foreach (var row in rows)
+                    reportList.Items.Add(row.Date.ToString("dd.MM.yyyy HH:mm") + "  " + row.ProviderName + "  " + row.PaymentSumm + " / " + row.WriteOffSumm);
+            }));
         }
 
         void Report_Click(object sender, RoutedEventArgs e)

@@ -34,7 +34,8 @@ namespace Pages.CommonPages.LorraRel
 
         public void SetProccessOperationResult(bool result, string message)
         {
-            resultText.Text = (result ? "" : "Ошибка: ") + message;
+            // вызывается из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() => resultText.Text = (result ? "" : "Ошибка: ") + message));
         }
     }
 }

@@ -75,7 +75,8 @@ namespace Pages.CommonPages.Qiwi
 
         public void SetResultAuthorization(bool result, string message)
         {
-            resultText.Text = (result ? "" : "Ошибка: ") + message;
+            // вызывается из рабочего потока состояния
+            Dispatcher.Invoke(new Action(() => resultText.Text = (result ? "" : "Ошибка: ") + message));
         }
 
         public void Dispose()
