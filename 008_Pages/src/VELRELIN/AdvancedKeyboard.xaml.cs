@@ -8,7 +8,7 @@ namespace Pages.VELRELIN
     /// <summary>
     /// Ввод номера с выбором провайдера по инструкции
     /// </summary>
-    public partial class AdvancedKeyboard : Page, INavigationPage, IEnterNumberPage, IInstructionProviderPage, IDisposable
+    public partial class AdvancedKeyboard : Page, INavigationPage, IEnterNumberPage, IDisposable
     {
         public AdvancedKeyboard()
         {
@@ -95,15 +95,6 @@ namespace Pages.VELRELIN
         public void Dispose()
         {
             keyboard.Dispose();
-        }
-
-        public event Action<UI.ControlButton> onInstructionButtonClick;
-
-        private void instructionButton_Click(object sender, RoutedEventArgs e)
-        {
-            var handler = onInstructionButtonClick;
-            if (handler != null)
-                handler(new UI.VELRELINControlButton_Instruction());
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Pages.VELRELIN
     /// <summary>
     /// Номер заказа туроператора
     /// </summary>
-    public partial class TravelOperation : Page, INavigationPage, IEnterNumberIndividualPage, IInstructionProviderPage, IDisposable
+    public partial class TravelOperation : Page, INavigationPage, IEnterNumberIndividualPage, IDisposable
     {
         public TravelOperation()
         {
@@ -103,15 +103,6 @@ namespace Pages.VELRELIN
             accountNumber = number ?? string.Empty;
             numberText.Text = accountNumber;
             ShowNextButton();
-        }
-
-        public event Action<UI.ControlButton> onInstructionButtonClick;
-
-        private void instructionButton_Click(object sender, RoutedEventArgs e)
-        {
-            var handler = onInstructionButtonClick;
-            if (handler != null)
-                handler(new UI.VELRELINControlButton_Instruction());
         }
     }
 }
