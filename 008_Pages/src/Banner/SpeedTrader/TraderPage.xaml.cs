@@ -55,17 +55,30 @@ namespace Pages.Banner.SpeedTrader
 
         public void SetProfitPoints(ObservableCollection<KeyValuePair<decimal, decimal>> points)
         {
-            profitPoints = points;
+            profitPoints = Follow(profitPoints, points);
+            DrawChart();
         }
 
         public void SetHallTopPoints(ObservableCollection<KeyValuePair<decimal, decimal>> points)
         {
-            hallTopPoints = points;
+            hallTopPoints = Follow(hallTopPoints, points);
+            DrawChart();
         }
 
         public void SetHallBottomPoints(ObservableCollection<KeyValuePair<decimal, decimal>> points)
         {
-            hallBottomPoints = points;
+            hallBottomPoints = Follow(hallBottomPoints, points);
+            DrawChart();
+        }
+
+        /// <summary>Подписка на изменения ряда: график перерисовывается при каждом его изменении</summary>
+        ObservableCollection<KeyValuePair<decimal, decimal>> Follow(ObservableCollection<KeyValuePair<decimal, decimal>> old, ObservableCollection<KeyValuePair<decimal, decimal>> points)
+        {
+            if (old != null)
+                old.CollectionChanged -= DataPoints_CollectionChanged;
+            if (points != null)
+                points.CollectionChanged += DataPoints_CollectionChanged;
+            return points;
         }
 
         public void VisualizeCreditBanner(bool visible)
@@ -79,9 +92,9 @@ namespace Pages.Banner.SpeedTrader
             if (dataPoints != null)
                 dataPoints.CollectionChanged -= DataPoints_CollectionChanged;
             dataPoints = null;
-            profitPoints = null;
-            hallTopPoints = null;
-            hallBottomPoints = null;
+            profitPoints = Follow(profitPoints, null);
+            hallTopPoints = Follow(hallTopPoints, null);
+            hallBottomPoints = Follow(hallBottomPoints, null);
         }
 
         void DataPoints_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -96,14 +109,29 @@ namespace Pages.Banner.SpeedTrader
         {
             var line = new PointCollection();
             var points = dataPoints == null ? new List<Value>() : dataPoints.ToList();
+            double min = 0, height = 1;
             if (points.Count > 1)
             {
-                double min = points.Min(p => p.YValue), max = points.Max(p => p.YValue);
-                double height = max > min ? max - min : 1;
+                min = points.Min(p => p.YValue);
+                double max = points.Max(p => p.YValue);
+                height = max > min ? max - min : 1;
                 for (int i = 0; i < points.Count; i++)
                     line.Add(new Point(i * chart.Width / (points.Count - 1), chart.Height - (points[i].YValue - min) / height * chart.Height));
             }
             rateLine.Points = line;
+            profitLine.Points = SeriesLine(profitPoints, points.Count > 1, min, height);
+            hallTopLine.Points = SeriesLine(hallTopPoints, points.Count > 1, min, height);
+            hallBottomLine.Points = SeriesLine(hallBottomPoints, points.Count > 1, min, height);
+        }
+
+        /// <summary>Ряд в масштабе линии курса: ключ - доля ширины графика, значение - курс</summary>
+        PointCollection SeriesLine(ObservableCollection<KeyValuePair<decimal, decimal>> series, bool scaled, double min, double height)
+        {
+            var line = new PointCollection();
+            if (series != null && scaled)
+                foreach (var p in series.ToList())
+                    line.Add(new Point((double)p.Key * chart.Width, chart.Height - ((double)p.Value - min) / height * chart.Height));
+            return line;
         }
     }
 }
