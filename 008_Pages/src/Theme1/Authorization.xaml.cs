@@ -15,6 +15,7 @@ namespace Pages.Theme1
             InitializeComponent();
             infoText.Text = "Идет проверка номера...";
             ShowNext();
+            letters.KeyboardClick += letters_KeyboardClick;
         }
 
         public event Action<UI.NavigationButton> onNavigationButtonClick;
@@ -62,25 +63,37 @@ namespace Pages.Theme1
 
         private bool checkPassed;
 
-        /// <summary>Ответ онлайн-проверки; при успехе данные ответа уходят в номер платежа</summary>
+        /// <summary>Ответ онлайн-проверки</summary>
         public void SetResultAuthorization(bool result, string message)
         {
             OnUi(() =>
             {
                 checkPassed = result;
                 if (result)
-                {
-                    ExtAccountNumber = message;
                     infoText.Text = string.IsNullOrEmpty(message) ? "Проверка пройдена" : message;
-                }
                 else
                     infoText.Text = string.IsNullOrEmpty(message) ? "Номер не прошел проверку" : message;
                 ShowNext();
             });
         }
 
-        /// <summary>Данные, полученные при проверке номера (пусто - нет)</summary>
-        public string ExtAccountNumber { get; private set; }
+        /// <summary>Дополнительные данные к номеру (ФИО, сумма), их набирают на клавиатуре</summary>
+        public string ExtAccountNumber
+        {
+            get { return extText.Text; }
+        }
+
+        private void letters_KeyboardClick(string key)
+        {
+            if (key != "enter")
+                extText.Text += key;
+        }
+
+        private void eraseButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (extText.Text.Length > 0)
+                extText.Text = extText.Text.Substring(0, extText.Text.Length - 1);
+        }
 
         private void ShowNext()
         {
