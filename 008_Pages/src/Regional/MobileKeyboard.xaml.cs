@@ -8,7 +8,7 @@ namespace Pages.Regional
     /// <summary>
     /// Ввод номера мобильного телефона с определением оператора (Regional_MobileEnterNumber, Regional_WinTransfer)
     /// </summary>
-    public partial class MobileKeyboard : Page, INavigationPage, IEnterNumberMobilePage, IDisposable
+    public partial class MobileKeyboard : Page, INavigationPage, IEnterNumberMobilePage, IBdpnOnlinePage, IDisposable
     {
         public MobileKeyboard()
         {
@@ -136,6 +136,21 @@ namespace Pages.Regional
             {
                 infoText.Text = provider != null ? "Оператор: " + provider.Label : "Оператор не определен";
             });
+        }
+
+        /// <summary>Оператор, найденный онлайн-проверкой перенесенного номера (вызывается из рабочего потока состояния)</summary>
+        public void SetBdpnResult(bool result, pelranix.ProviderItem provider)
+        {
+            if (result)
+                SetNumberInformation(provider);
+        }
+
+        /// <summary>Оператор определяется онлайн-проверкой перенесенного номера</summary>
+        public bool IsBdpnOnline { get; private set; }
+
+        public void SetIsBdpnOnline(bool isOnline)
+        {
+            IsBdpnOnline = isOnline;
         }
 
         public void SetResultRecognize(bool result)

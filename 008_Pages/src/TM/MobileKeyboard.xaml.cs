@@ -11,7 +11,7 @@ namespace Pages.TM
     /// <summary>
     /// Ввод мобильного номера с определением оператора (Tenge_MobileEnterNumber)
     /// </summary>
-    public partial class MobileKeyboard : Page, INavigationPage, IEnterNumberPage, IDisposable, IEnterNumberMobilePage, ISupportVisualizePage
+    public partial class MobileKeyboard : Page, INavigationPage, IEnterNumberPage, IDisposable, IEnterNumberMobilePage, IBeelineInternetPageKZ, ISupportVisualizePage
     {
         public MobileKeyboard()
         {
@@ -62,7 +62,7 @@ namespace Pages.TM
 
         public void SetProvider(MenuItem provider)
         {
-            ProviderText.Text = provider != null ? provider.Label : string.Empty;
+            ProviderText.Text = (provider != null ? provider.Label : string.Empty) + (BeelineInternet ? " (интернет)" : string.Empty);
             var item = provider as ProviderItem;
             minLength = item != null ? item.MinLength : 0;
             maxLength = item != null ? item.MaxLength : 0;
@@ -132,6 +132,15 @@ namespace Pages.TM
         private void ChoiceButton_Click(object sender, RoutedEventArgs e)
         {
             OnNavigation(new VELRELINNavigationButton_HandleMobileProviderChoise());
+        }
+
+        /// <summary>true - оплата интернета, false - оплата телефона</summary>
+        public bool BeelineInternet { get; private set; }
+
+        public void SetBeelineInetOrPhoneFlag(bool flag)
+        {
+            BeelineInternet = flag;
+            ProviderText.Text = ProviderText.Text.Replace(" (интернет)", string.Empty) + (flag ? " (интернет)" : string.Empty);
         }
 
         public void SetCallCenterPhone(string phone)
