@@ -40,8 +40,8 @@ namespace WinServer
         private static PaymentState StateOf(SafePayment payment, bool valid)
         {
             return valid
-                ? new PaymentState { TransactionNumber = payment.TransactionNumber, StateCode = 60, StateName = "Проведен", ResultCode = "0", ResultCodeName = "OK" }
-                : new PaymentState { TransactionNumber = payment.TransactionNumber, StateCode = 160, StateName = "Отказан", ResultCode = "4", ResultCodeName = "Неверный номер абонента" };
+                ? new PaymentState { TransactionNumber = payment.TransactionNumber, StateCode = 1000, StateName = "Проведен", ResultCode = "0", ResultCodeName = "OK" }
+                : new PaymentState { TransactionNumber = payment.TransactionNumber, StateCode = 1010, StateName = "Не проведен", ResultCode = "4", ResultCodeName = "Неверный номер абонента" };
         }
 
         /// <summary>

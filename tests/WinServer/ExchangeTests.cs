@@ -73,8 +73,9 @@ namespace Tests.WinServer
                 PaymentDto[] stored = PaymentBaseFactory.GetInstance().Payments.Where(p => p.TransactionNumber == good.TransactionNumber || p.TransactionNumber == bad.TransactionNumber)
                     .OrderBy(p => p.TransactionNumber).ToArray();
                 Assert.Equal(new[] { PaymentStatus.Sended, PaymentStatus.Sended }, stored.Select(p => p.Status).ToArray());
-                // состояния, прочитанные обратно: номер по правилу провайдера проведён, неверный отказан
-                Assert.Equal(new[] { 60, 160 }, stored.Select(p => p.State.Code).ToArray());
+                // состояния, прочитанные обратно: номер по правилу провайдера проведён, неверный не проведён - оба окончательные
+                Assert.Equal(new[] { 1000, 1010 }, stored.Select(p => p.State.Code).ToArray());
+                Assert.All(stored, p => Assert.True(PaymentHelper.IsFinalState(p.State.Code)));
                 decimal spent = sent.Sum(p => p.AmountTo);
                 Assert.Equal(new[] { 50000 - spent, 20000 - spent }, new[] { GlobalApp.Balance, GlobalApp.DayLimit });
                 Assert.Equal(92.35m, GlobalApp.UsdCourse);
