@@ -1,7 +1,7 @@
 // Заменитель сервера кассы (stubs/WinServer): сервис контрактов WinService.IWinService2 и OpenServices.IOpenService,
 // которые WinClient вызывает через WebServiceWrapper и AuthorizationWindow. Каждый вызов проверяет подпись
 // AuthData кассира терминала (Security.GetAuthDataSign) и отвечает из данных сервера (ServerData); принятые
-// платежи уменьшают баланс агента и дневной лимит. Неверная подпись - отказ (FaultException).
+// платежи уменьшают баланс агента. Неверная подпись - отказ (FaultException).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,7 +45,8 @@ namespace WinServer
         }
 
         /// <summary>
-        /// Принимает платежи своего терминала, пока их хватает баланс агента (с овердрафтом) и дневной лимит;
+        /// Принимает платежи своего терминала, пока их хватает баланс агента (с овердрафтом) и остаток дневного
+        /// лимита (лимит за вычетом сегодняшних проведённых платежей, как его считает касса);
         /// повторно присланный платёж принимается без нового списания. Возвращает номера принятых транзакций.
         /// </summary>
         public long[] SendPayments(SafePayment[] payments, AuthData auth)
@@ -60,10 +61,10 @@ namespace WinServer
                         continue;
                     if (!terminal.Payments.ContainsKey(payment.TransactionNumber))
                     {
-                        if (payment.AmountTo > terminal.Balance + terminal.Overdraft || payment.AmountTo > terminal.DayLimit)
+                        decimal today = terminal.Payments.Values.Where(p => p.ReceiptDateTime > DateTime.Today && data.IsValidNumber(p.ServiceID, p.AccountNumber)).Sum(p => p.AmountFrom);
+                        if (payment.AmountTo > terminal.Balance + terminal.Overdraft || payment.AmountFrom > terminal.DayLimit - today)
                             continue;
                         terminal.Balance -= payment.AmountTo;
-                        terminal.DayLimit -= payment.AmountTo;
                         terminal.Payments[payment.TransactionNumber] = payment;
                         terminal.LastTransaction = Math.Max(terminal.LastTransaction, payment.TransactionNumber);
                         terminal.LastReceipt = Math.Max(terminal.LastReceipt, payment.ReceiptNumber);

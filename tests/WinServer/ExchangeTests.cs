@@ -77,7 +77,7 @@ namespace Tests.WinServer
                 Assert.Equal(new[] { 1000, 1010 }, stored.Select(p => p.State.Code).ToArray());
                 Assert.All(stored, p => Assert.True(PaymentHelper.IsFinalState(p.State.Code)));
                 decimal spent = sent.Sum(p => p.AmountTo);
-                Assert.Equal(new[] { 50000 - spent, 20000 - spent }, new[] { GlobalApp.Balance, GlobalApp.DayLimit });
+                Assert.Equal(new[] { 50000 - spent, 20000 }, new[] { GlobalApp.Balance, GlobalApp.DayLimit });
                 Assert.Equal(92.35m, GlobalApp.UsdCourse);
                 Assert.Equal("7701234567", AgentDetailsHelper.PerformerTynName);
                 Assert.Equal(new[] { "777" }, BanProvidersManager.Load());
