@@ -17,5 +17,17 @@ namespace UpdateSystem
         public long Length { get; private set; }
 
         public string CRC32 { get; private set; }
+
+        /// <summary>Та же запись: имя без учёта регистра и CRC32 (так их сравнивает обновление кассы)</summary>
+        public override bool Equals(object obj)
+        {
+            File other = obj as File;
+            return other != null && other.Name.ToLower() == Name.ToLower() && other.CRC32 == CRC32;
+        }
+
+        public override int GetHashCode()
+        {
+            return Name.ToLower().GetHashCode();
+        }
     }
 }

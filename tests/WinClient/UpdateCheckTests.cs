@@ -51,6 +51,12 @@ namespace Tests.WinClient
                     var updater = new Updater(ClientServer.Country.Russia);
                     Assert.True(updater.CheckNewVersion());
 
+                    // прерванное обновление: файл уже в Update\ - его не качают снова (архива файла на сервере нет)
+                    Directory.CreateDirectory(Path.Combine(dir, "Update"));
+                    System.IO.File.Copy(program, Path.Combine(dir, "Update", "WinClient.exe"));
+                    bool restart;
+                    Assert.True(updater.Update(out restart));
+
                     System.IO.File.Copy(program, Path.Combine(dir, "WinClient.exe"), true);
                     Assert.False(updater.CheckNewVersion());
                 }
@@ -60,6 +66,8 @@ namespace Tests.WinClient
                     server.WaitForExit();
                     System.IO.File.Delete(Path.Combine(dir, "WinClient.exe"));
                     System.IO.File.Delete(Path.Combine(dir, "config", "UpdateConfiguration.xml"));
+                    if (Directory.Exists(Path.Combine(dir, "Update")))
+                        Directory.Delete(Path.Combine(dir, "Update"), true);
                 }
             }
         }
