@@ -80,15 +80,15 @@ namespace Cashregisters.TerminalFA
 
             byte rate = 0;
 
-            var buf = (uint) Math.Truncate(value);
+            var buf = (uint) Math.Round(value);
 
             // Scales by ten until the fraction is below 1e-6, so 2.5 gives rate 1 and value 25,
             // encoded as 01 19.
-            while (value - buf > 1e-6)
+            while (Math.Abs(value - buf) > 1e-6)
             {
                 ++rate;
                 value *= 10;
-                buf = (uint) Math.Truncate(value);
+                buf = (uint) Math.Round(value);
             }
 
             result.Value.Add(rate);
