@@ -75,8 +75,9 @@ namespace Cashregisters.TerminalFA
                                 data = CommandGenerator.GetCommand(KitCommand.CheckPosition, tlv.ToArray());
                                 port.Write(data, 0, data.Length);
                                 command = ReadResponse(port);
-                                // Only the first reply is null-checked. A null reply after this
-                                // point throws NullReferenceException instead of a NoAnswer state.
+                                // A null reply at any step is reported as a NoAnswer state.
+                                if (command == null)
+                                    throw new CashregisterException(CashregisterStateEnum.NoAnswer, String.Empty);
                                 if (command[0] != 0)
                                     throw new CashregisterException(((ErrorCode)command[1]).ConvertState(), ((ErrorCode)command[1]).GetTypeDescription());
                             }
@@ -88,6 +89,8 @@ namespace Cashregisters.TerminalFA
                             data = CommandGenerator.GetCommand(KitCommand.AgentData, agentTLV.ToArray());
                             port.Write(data, 0, data.Length);
                             command = ReadResponse(port);
+                            if (command == null)
+                                throw new CashregisterException(CashregisterStateEnum.NoAnswer, String.Empty);
                             if (command[0] == 0)
                             {
                                 //Формирование признака расчета
@@ -95,6 +98,8 @@ namespace Cashregisters.TerminalFA
                                 data = CommandGenerator.GetCommand(KitCommand.PaymentData, paymentTLV.ToArray());
                                 port.Write(data, 0, data.Length);
                                 command = ReadResponse(port);
+                                if (command == null)
+                                    throw new CashregisterException(CashregisterStateEnum.NoAnswer, String.Empty);
                                 if (command[0] == 0)
                                 {
                                     //Формирование текстов
@@ -113,6 +118,8 @@ namespace Cashregisters.TerminalFA
                                     data = CommandGenerator.GetCommand(KitCommand.Check, payload.ToArray());
                                     port.Write(data, 0, data.Length);
                                     command = ReadResponse(port);
+                                    if (command == null)
+                                        throw new CashregisterException(CashregisterStateEnum.NoAnswer, String.Empty);
                                     if (command[0] != 0)
                                         throw new CashregisterException(((ErrorCode)command[1]).ConvertState(), ((ErrorCode)command[1]).GetTypeDescription());
                                 }
@@ -297,8 +304,9 @@ namespace Cashregisters.TerminalFA
                         port.Write(data, 0, data.Length);
                         command = ReadResponse(port);
                     }
-                    // A null reply here, for example after a timeout, throws
-                    // NullReferenceException rather than returning NoAnswer.
+                    // A null reply here, for example after a timeout, returns NoAnswer.
+                    if (command == null)
+                        return CashregisterStateEnum.NoAnswer;
                     if (command[0] == 0)
                     {
                         result = CancelDocument();
