@@ -113,6 +113,8 @@ namespace Cashregisters.TerminalFA
                         command = CommandGenerator.GetCommand(KitCommand.CheckPosition, data.ToArray());
                         port.Write(command, 0, command.Length);
                         response = this.ReadResponse(port);
+                        if (response == null)
+                            throw new CashregisterException(CashregisterStateEnum.NoAnswer, string.Empty);
                         if (response[0] != 0)
                             throw new CashregisterException(TerminalFAHelper.ConvertState((ErrorCode)response[1]), ((ErrorCode)response[1]).GetTypeDescription());
                     }
@@ -128,6 +130,8 @@ namespace Cashregisters.TerminalFA
                         command = CommandGenerator.GetCommand(KitCommand.AgentData, data.ToArray());
                         port.Write(command, 0, command.Length);
                         response = this.ReadResponse(port);
+                        if (response == null)
+                            throw new CashregisterException(CashregisterStateEnum.NoAnswer, string.Empty);
                         if (response[0] != 0)
                             throw new CashregisterException(TerminalFAHelper.ConvertState((ErrorCode)response[1]), ((ErrorCode)response[1]).GetTypeDescription());
                     }
@@ -139,6 +143,8 @@ namespace Cashregisters.TerminalFA
                         command = CommandGenerator.GetCommand(KitCommand.PaymentData, data.ToArray());
                         port.Write(command, 0, command.Length);
                         response = this.ReadResponse(port);
+                        if (response == null)
+                            throw new CashregisterException(CashregisterStateEnum.NoAnswer, string.Empty);
                         if (response[0] != 0)
                             throw new CashregisterException(TerminalFAHelper.ConvertState((ErrorCode)response[1]), ((ErrorCode)response[1]).GetTypeDescription());
                     }
@@ -156,6 +162,8 @@ namespace Cashregisters.TerminalFA
                         command = CommandGenerator.GetCommand(KitCommand.Check, data.ToArray());
                         port.Write(command, 0, command.Length);
                         response = this.ReadResponse(port);
+                        if (response == null)
+                            throw new CashregisterException(CashregisterStateEnum.NoAnswer, string.Empty);
                         if (response[0] != 0)
                             throw new CashregisterException(TerminalFAHelper.ConvertState((ErrorCode)response[1]), ((ErrorCode)response[1]).GetTypeDescription());
                     }
@@ -321,6 +329,9 @@ namespace Cashregisters.TerminalFA
                         port.Write(command, 0, command.Length);
                         response = this.ReadResponse(port);
                     }
+
+                    if (response == null)
+                        return CashregisterStateEnum.NoAnswer;
 
                     // BeginCheck serves as a probe. If it succeeds, the shift is usable but a
                     // receipt is now open, so it is cancelled straight away.
