@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 namespace ClientServer
 {
     public static class DecimalParser
@@ -8,13 +9,13 @@ namespace ClientServer
             decimal sum = -1;
             try
             {
-                sum = Decimal.Parse(value.Replace(".", ","));
+                sum = Decimal.Parse(value.Replace(",", "."), CultureInfo.InvariantCulture);
             }
             catch
             {
                 try
                 {
-                    sum = Decimal.Parse(value.Replace(",", "."));
+                    sum = Decimal.Parse(value.Replace(".", ","));
                 }
                 catch { }
             }
@@ -30,13 +31,13 @@ namespace ClientServer
             sum = -1;
             try
             {
-                sum = Decimal.Parse(value.Replace(".", ","));
+                sum = Decimal.Parse(value.Replace(",", "."), CultureInfo.InvariantCulture);
             }
             catch
             {
                 try
                 {
-                    sum = Decimal.Parse(value.Replace(",", "."));
+                    sum = Decimal.Parse(value.Replace(".", ","));
                 }
                 catch
                 {
