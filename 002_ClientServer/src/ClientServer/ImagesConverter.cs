@@ -10,15 +10,16 @@ namespace ClientServer
     public static class ImagesConverter 
     { 
         /// <summary>
-        /// Re-encodes the file as GIF whatever its original format. The file stays locked while the
-        /// Image remains open.
+        /// Re-encodes the file as GIF whatever its original format.
         /// </summary>
         public static byte[] imageToByteArray(string path) 
         { 
-            Image image =Image.FromFile(path);
-            MemoryStream ms = new MemoryStream(); 
-            image.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
-            return ms.ToArray(); 
+            using (Image image =Image.FromFile(path))
+            {
+                MemoryStream ms = new MemoryStream(); 
+                image.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
+                return ms.ToArray(); 
+            }
         } 
         /// <summary>
         /// GDI+ needs the stream kept open for the image's lifetime, so the stream is not disposed
