@@ -17,23 +17,25 @@ namespace ClientServer
             try
             {
                 NetworkCredential myNetworkCredential = new NetworkCredential(MAIL, PASSWORD);
-                MailMessage mm = new MailMessage();
-                mm.From = new MailAddress(MAIL);
-                mm.To.Add(new MailAddress(to));
-                mm.Subject = subject;
-                mm.Body = body;
-                mm.IsBodyHtml = true;
-                SmtpClient smtp = new SmtpClient(HOST);
-                smtp.EnableSsl = true;
-                Attachment attach = new Attachment(fileName, MediaTypeNames.Application.Octet);
-                ContentDisposition content = attach.ContentDisposition;
-                content.CreationDate = File.GetCreationTime(fileName);
-                content.ModificationDate = File.GetLastWriteTime(fileName);
-                content.ReadDate = File.GetLastAccessTime(fileName);
-                mm.Attachments.Add(attach);
-                smtp.UseDefaultCredentials = false;
-                smtp.Credentials = myNetworkCredential;
-                smtp.Send(mm);
+                using (MailMessage mm = new MailMessage())
+                using (SmtpClient smtp = new SmtpClient(HOST))
+                using (Attachment attach = new Attachment(fileName, MediaTypeNames.Application.Octet))
+                {
+                    mm.From = new MailAddress(MAIL);
+                    mm.To.Add(new MailAddress(to));
+                    mm.Subject = subject;
+                    mm.Body = body;
+                    mm.IsBodyHtml = true;
+                    smtp.EnableSsl = true;
+                    ContentDisposition content = attach.ContentDisposition;
+                    content.CreationDate = File.GetCreationTime(fileName);
+                    content.ModificationDate = File.GetLastWriteTime(fileName);
+                    content.ReadDate = File.GetLastAccessTime(fileName);
+                    mm.Attachments.Add(attach);
+                    smtp.UseDefaultCredentials = false;
+                    smtp.Credentials = myNetworkCredential;
+                    smtp.Send(mm);
+                }
             }
             catch 
             {
