@@ -114,6 +114,12 @@ namespace ClientServer
             try
             {
                 int startIndex = Source.IndexOf(param);
+                if (startIndex > 0)
+                {
+                    startIndex = Source.IndexOf(";" + param);
+                    if (startIndex != -1)
+                        startIndex++;
+                }
                 if (startIndex == -1)
                     return null;
                 startIndex += param.Length;
@@ -135,6 +141,12 @@ namespace ClientServer
         public string Remove(string paramName)
         {
             int nameIndex = Source.IndexOf(paramName + "=");
+            if (nameIndex > 0)
+            {
+                nameIndex = Source.IndexOf(";" + paramName + "=");
+                if (nameIndex != -1)
+                    nameIndex++;
+            }
             if (nameIndex != -1)
             {
                 for (int i = nameIndex + paramName.Length + 1; i < Source.Length; i++)
@@ -178,6 +190,12 @@ namespace ClientServer
         public string Replace(string paramName, string newValue)
         {
             int nameIndex = Source.IndexOf(paramName + "=");
+            if (nameIndex > 0)
+            {
+                nameIndex = Source.IndexOf(";" + paramName + "=");
+                if (nameIndex != -1)
+                    nameIndex++;
+            }
             if (nameIndex != -1)
             {
                 for (int i = nameIndex + paramName.Length + 1; i < Source.Length; i++)
