@@ -2,6 +2,7 @@ namespace ClientServer
 {
     using Microsoft.Win32;
     using System;
+    using System.Globalization;
 
     /// <summary>
     /// Local clock checks built from DateTime.Now, the time zone display name and the registry.
@@ -12,15 +13,15 @@ namespace ClientServer
         {
             get
             {
-                // The date string is parsed with the current culture, so the resulting day and
-                // month depend on the system's date format.
+                // The date string is parsed as day/month/year, independent of the system's date
+                // format.
                 string lastRuleOfSummer = "01/04/";
-                DateTime temp = DateTime.Parse(lastRuleOfSummer + DateTime.Now.Year);
+                DateTime temp = DateTime.ParseExact(lastRuleOfSummer + DateTime.Now.Year, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                 // Steps back to the Sunday on or before the day before each parsed date. That
                 // Sunday marks the start, and the one found the same way from the second date
                 // marks the end.
                 DateTime beginOfSummer = temp.AddDays(-1.0);
-                temp = DateTime.Parse("01/11/" + DateTime.Now.Year);
+                temp = DateTime.ParseExact("01/11/" + DateTime.Now.Year, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                 DateTime endOfSummer = temp.AddDays(-1.0);
                 while (beginOfSummer.DayOfWeek != DayOfWeek.Sunday)
                 {
