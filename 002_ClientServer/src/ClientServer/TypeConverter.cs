@@ -14,13 +14,13 @@ namespace ClientServer
             if (String.IsNullOrEmpty(value)) throw new TypeConverterException("Пустое значение параметра");
             try
             {                
-                return System.Convert.ToDecimal(value.Replace(".", ","));
+                return System.Convert.ToDecimal(value.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch 
             {
                 try
                 {
-                    return System.Convert.ToDecimal(value.Replace(",", "."));
+                    return System.Convert.ToDecimal(value.Replace(".", ","));
                 }
                 catch
                 {
