@@ -214,7 +214,7 @@ namespace DataTransferObjects
                                         string item_val = string.Empty;
                                         if (item.GetType() == typeof(decimal))
                                         {
-                                            item_val = item_val.Replace(".", ",");
+                                            item_val = item.ToString().Replace(".", ",");
                                         }
                                         else item_val = item.ToString();
                                         sgn += Security.Get_MD5(item_val);
