@@ -104,9 +104,9 @@ namespace devices
                         // Opened writable so SetValue can work. Without write rights to HKLM this
                         // throws, and the method returns false.
                         dev_key = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Class\\" + "{4D36E96D-E325-11CE-BFC1-08002BE10318}\\" + s, true);
-                        // A subkey with no FriendlyName makes ToString throw. That ends the loop,
-                        // later subkeys go unchecked, and the method returns false.
-                        string fname = dev_key.GetValue("FriendlyName").ToString();
+                        // A subkey with no FriendlyName gives a null name and is skipped.
+                        object fvalue = dev_key.GetValue("FriendlyName");
+                        string fname = fvalue == null ? null : fvalue.ToString();
                         // The match is exact and case-sensitive. Every matching subkey is written,
                         // not only the first.
                         if (fname == deviceName)
