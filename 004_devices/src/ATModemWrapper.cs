@@ -345,7 +345,7 @@ namespace devices
                     {
                         // Parsing depends on the current culture's decimal separator, so both
                         // separators are tried.
-                        rez = Math.Round(double.Parse(corn.Replace(".", ",")));
+                        rez = Math.Round(double.Parse(corn.Split(',')[0].Trim()));
                     }
                     catch
                     {
@@ -658,6 +658,14 @@ namespace devices
 
                 holder = ReadAnswer(spo);
 
+                // The list query is slow, so reading goes on until the final result code arrives.
+                int tempCounter = 20;
+                while (!holder.Contains("OK") && !holder.Contains("ERROR") && tempCounter > 0)
+                {
+                    holder += ReadAnswer(spo);
+                    tempCounter--;
+                }
+
                 return holder;
             }
             catch
@@ -718,10 +726,11 @@ namespace devices
             string holder = string.Empty;
             bool sended = false;
             byte[] AT = {0x1A};
+            SerialPort spo = null;
 
             try
             {
-                SerialPort spo = GetSerialPort();
+                spo = GetSerialPort();
                 foreach (string number in NumbersToSend) 
                 {
  
@@ -830,12 +839,17 @@ namespace devices
                             }
                         }
                     }
+                    CloseSerialPort(spo);
                 }
             }
             catch (Exception Exc)
             {
                 Logs.AddToProgrammerLog("Ошибка в блоке отправки СМС!");
                 Logs.AddToExceptionLog(Exc);
+            }
+            finally
+            {
+                CloseSerialPort(spo);
             }
 
             return sended;
