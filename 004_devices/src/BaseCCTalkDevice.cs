@@ -97,8 +97,8 @@ namespace devices
 
         /// <summary>
         /// data[0] is the device event counter. The method returns true when it moved, and then
-        /// reports the coin from channel data[1], or the error code from data[2] when the channel
-        /// is 0.
+        /// reports the summed nominal of the new events, each a channel byte followed by an error
+        /// code that is used when the channel is 0.
         /// </summary>
         private bool CheckForEvents(byte[] data, out int nominal, out int ErrCode, out bool needReset)
         {
@@ -120,17 +120,17 @@ namespace devices
             if (newCounter == ECounter)
                 return false; // нет новых событий
 
-            // A jump from 255 to 1 is treated as wraparound, because the counter skips 0. A
-            // counter that moved backward is ignored but still returns true, and ECounter is not
-            // updated.
-            if (newCounter > ECounter || (ECounter == 0xff && newCounter == 1))
+            // The counter runs 1..255 and skips 0, so the number of new events is counted
+            // modulo 255, which also covers the wraparound.
+            int count = (newCounter - ECounter + 255) % 255;
+            ECounter = newCounter;
+            for (int k = 0; k < count && 2 + 2 * k < data.Length; k++)
             {
-                ECounter = newCounter;
-                int channel = data[1];
+                int channel = data[1 + 2 * k];
                 if (channel != 0)
-                    nominal = GetNominalByChannel(channel);
-                else
-                    ErrCode = data[2];
+                    nominal += GetNominalByChannel(channel);
+                else if (ErrCode == 0)
+                    ErrCode = data[2 + 2 * k];
             }
             return true;
         }
@@ -458,8 +458,9 @@ namespace devices
             set { _OnGetCoin = value; }
         }
         /// <summary>
-        /// Polls the event counter every 200 ms until MustStop. Each coin raises OnGetCoin once
-        /// with its nominal. Any exception ends the loop, and it is only logged.
+        /// Polls the event counter every 200 ms until MustStop. Each poll that finds coins raises
+        /// OnGetCoin once with their summed nominal. Any exception ends the loop, and it is only
+        /// logged.
         /// </summary>
         public void WorkCycle()
         {
