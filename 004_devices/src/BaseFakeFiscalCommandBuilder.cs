@@ -81,9 +81,8 @@ namespace devices
 
         protected byte[] GetSpaces(int n)
         {
-            // A negative n throws ArgumentOutOfRangeException. This happens when a line's text is
-            // wider than the template width.
-            return protocol.PrinterEncoding.GetBytes(new string(' ', n));
+            // A negative n, from a line's text wider than the template width, gives no spaces.
+            return protocol.PrinterEncoding.GetBytes(new string(' ', Math.Max(n, 0)));
         }
 
         #region IFakeFiscalCommandBuilder Members
