@@ -183,9 +183,9 @@ namespace devices
 			
 			// Test that this is a reply
 			byte testReply = aAnswer[3];
-			// Header 0 marks a reply. Any other value in this position is treated as a malformed
-			// answer.
-			if (testReply != 0)
+			// Header 0 marks a reply, 5 a NAK and 6 a BUSY. Any other value in this position is
+			// treated as a malformed answer.
+			if (testReply != 0 && testReply != 5 && testReply != 6)
 			{
 				errMsg = string.Format("Wrong header = {0}, need = 0", testReply);
 				return false;
