@@ -338,7 +338,7 @@ namespace devices
 
             lock (Locker)
             {
-                if (System.Threading.Monitor.Wait(Locker, 3000))
+                if (isConnected || System.Threading.Monitor.Wait(Locker, 3000))
                 {
                     if (isConnected)
                     {
@@ -396,7 +396,7 @@ namespace devices
 
                 lock (Locker)
                 {
-                    if (System.Threading.Monitor.Wait(Locker, 3000))
+                    if (isConnected || System.Threading.Monitor.Wait(Locker, 3000))
                     {
                         if (isConnected)
                         {
