@@ -76,7 +76,8 @@ namespace devices
             }
             catch
             {
-
+                if (changePrinterStatusHandler != null)
+                    OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
             }
 		}
 
@@ -144,7 +145,10 @@ namespace devices
                 if (b == 0x00 && changePrinterStatusHandler != null)
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
                 if (b == 0xFF && changePrinterStatusHandler != null)
+                {
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
+                    return;
+                }
                 int mask = b & 0x04;
 
                 if (mask > 0 && changePrinterStatusHandler != null)
