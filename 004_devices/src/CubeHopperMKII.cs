@@ -48,7 +48,7 @@ namespace devices
             WriteBuffer[3] = 2;
             WriteBuffer[4] = 0;
             WriteBuffer[5] = k;
-            WriteBuffer[6] = 242;
+            WriteBuffer[6] = (byte)((256 - (WriteBuffer[0] + WriteBuffer[1] + WriteBuffer[2] + WriteBuffer[3] + WriteBuffer[4] + WriteBuffer[5]) % 256) % 256);
             // 2 s pause before each payout command is sent.
             Thread.Sleep(2000);
             CPort.Write(WriteBuffer, 0, WriteBuffer.Length);
@@ -62,9 +62,10 @@ namespace devices
             }
             catch
             {
+                throw;
             }
 
-            // On a read timeout the loop stops early and byte 5 may still hold the previous reply.
+            // A read timeout is passed on to the caller rather than returning a partial reply.
             return ReadBuffer[5];
         }
 
