@@ -153,8 +153,16 @@ namespace devices
         static extern void sub_452680(int arg_4, IntPtr arg_0);
         public static void PrepareSecureBytes(int arg_4, byte[] data)
         {
-            var pData = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
-            sub_452680(arg_4, pData);
+            var handle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            try
+            {
+                var pData = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
+                sub_452680(arg_4, pData);
+            }
+            finally
+            {
+                handle.Free();
+            }
         }
     }
 }
