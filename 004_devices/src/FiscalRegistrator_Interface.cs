@@ -162,8 +162,7 @@ namespace devices
     }
 
     /// <summary>
-    /// Only codes 0, 0x88 and 0x9b map to a status; any other code leaves Status at the default
-    /// value of FiscalStatus.
+    /// Only codes 0, 0x88 and 0x9b map to a status; any other code gives Other.
     /// </summary>
     public class EventArgsFiscalPayKoisk : EventArgsFiscal
     {
@@ -174,8 +173,9 @@ namespace devices
             err = error_code;
             msg = error_msg;
             if (err == 0) _status = FiscalStatus.OK;
-            if (err == 0x88) _status = FiscalStatus.NotClosedSession;
-            if (err == 0x9b) _status = FiscalStatus.NotClosedCheck;
+            else if (err == 0x88) _status = FiscalStatus.NotClosedSession;
+            else if (err == 0x9b) _status = FiscalStatus.NotClosedCheck;
+            else _status = FiscalStatus.Other;
         
         }
     
