@@ -35,23 +35,22 @@ namespace devices.HardBinding
 
         public static void Serialize(HardBindingModel model)
         {
-            // Model changes even if the write below fails. IsReady turns true only after a
-            // successful write.
-            Model = model;
+            // Model and IsReady change only after a successful write.
             BinaryFormatter bf = null;
             FileStream fs = null;
             try
             {
                 bf = new BinaryFormatter();
                 // FileMode.Create overwrites an existing file. A missing config folder throws, and
-                // the error is swallowed.
+                // the error is passed to the caller.
                 fs = new FileStream(PATH, FileMode.Create, FileAccess.Write);
                 bf.Serialize(fs, model);
+                Model = model;
                 IsReady = true;
             }
-            catch(Exception)
+            catch(Exception e)
             {
-
+                throw new DeviceBindExeption(e.Message);
             }
             finally
             {
