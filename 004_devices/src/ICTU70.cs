@@ -530,8 +530,8 @@ namespace devices
                                 { }//может возникнуть перед этим во время циклической работы  
 
         	                    // Retries until a read succeeds, raising Stacking every attempt;
-        	                    // it does not end if the device never answers.
-        	                    while(true)
+        	                    // it ends early when a stop is requested.
+        	                    while(!ThreadMustBeStopped)
                                 {
                                     try
                                     {
