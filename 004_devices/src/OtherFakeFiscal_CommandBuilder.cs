@@ -72,8 +72,8 @@ namespace devices
                         int countSpaces = 0;
 
                         // Font attributes are never applied here, so no double-width halving is
-                        // done. If the parts are longer than 40 bytes, GetSpaces throws.
-                        countSpaces = constWidth - str1.Length - str2.Length;
+                        // done. If the parts are longer than 40 bytes, no padding is added.
+                        countSpaces = Math.Max(0, constWidth - str1.Length - str2.Length);
 
                         ins_cmd = GetSpaces(countSpaces);
                         res_cmd = res_cmd.Concat(str1).Concat(ins_cmd).Concat(str2).ToArray();
