@@ -11,10 +11,11 @@ namespace devices.PinPad
         #region fields and properties
 
         /// <summary>
-        /// Static: once any instance activates, others skip setup and never subscribe to
-        /// DataReceived.
+        /// Static: while an activated instance is not disposed, others skip setup and never
+        /// subscribe to DataReceived.
         /// </summary>
         private static bool alreadyActivate = false;
+        private bool activated = false;
         private SerialPort SPort { get; set; }
 
         #endregion
@@ -102,6 +103,7 @@ namespace devices.PinPad
                 this.SPort.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler);
 
                 alreadyActivate = true;
+                activated = true;
             }
         }
 
@@ -114,6 +116,11 @@ namespace devices.PinPad
             {
                 SPort.Close();
                 SPort.Dispose();
+            }
+            if (activated)
+            {
+                activated = false;
+                alreadyActivate = false;
             }
         }
         #endregion
