@@ -83,7 +83,6 @@ namespace devices
             }
             catch (Exception e)
             {
-                opened = false;
                 res = -1;
                 Logs.AddToExceptionLog("PrimIskra.ItsYour()", e);
             }
