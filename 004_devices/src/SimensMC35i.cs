@@ -31,9 +31,8 @@ namespace devices
 
                 string s5 = s0.Substring(s0.IndexOf("\",") + 2, s0.Length - s0.IndexOf("\",") - 2);
 
-                // Keeps the quoted content but drops both the closing quote and the character just
-                // before it.
-                s0 = s0.Substring(0, s0.IndexOf("\"") - 1);
+                // Keeps the quoted content and drops the closing quote.
+                s0 = s0.Substring(0, s0.IndexOf("\""));
 
                 byte[] b = new byte[1];
                 byte[] b2 = new byte[1024];
@@ -640,15 +639,15 @@ namespace devices
                 temp = temp.Replace("+CSQ: ", "");
                 temp = temp.Replace("+CSQ", "");
                 // Any parse failure counts as 0.
-                value = Math.Round(double.Parse(temp));
+                value = Math.Round(double.Parse(temp.Split(',')[0]));
             }
             catch (Exception)
             {
                 value = 0;
             }
 			
-            // Buckets the reading into levels 0 to 5. Example: 12 gives 2. A reading of 0, or
-            // anything above 100, also gives 0.
+            // Buckets the reading into levels 0 to 5. Example: 12 gives 2. A reading of 0, 99
+            // (not known), or anything above 100, also gives 0.
             int signalLevel = 0;
             if (value > 0 && value <= 5)
             {
@@ -670,7 +669,7 @@ namespace devices
             {
                 signalLevel = 4;
             }
-            if (value > 50 && value <= 100)
+            if (value > 50 && value <= 100 && value != 99)
             {
                 signalLevel = 5;
             }
