@@ -155,28 +155,28 @@ namespace devices
 			{
 				case 0x12:
 					state = "OK";
-                    // The event is raised through the property, which throws if no handler is
+                    // The event is raised through the property, and skipped if no handler is
                     // attached.
-                    OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
+                    OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.OK));
 					break;
 				case 0x7e:
 					state = "The paper has ended";
-                    OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotPaper));
+                    OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotPaper));
 					break;
 				// Paper running low is still reported to listeners as OK; only the returned text
 				// differs.
 				case 0x1e:
 					state = "The paper will be ending soon";
-                    OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
+                    OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.OK));
 					break;
 				case 0xff:
 					state = "Printer is not evaluable";
-                    OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
+                    OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotMount));
 					break;
                 // Any unlisted byte is reported as NotMount, the same as 0xFF.
                 default:
                     state = "Status unknow";
-                    OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
+                    OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotMount));
                     break;
 			}
             
