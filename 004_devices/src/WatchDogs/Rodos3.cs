@@ -43,7 +43,7 @@ namespace devices.WatchDogs
 
         public bool DeviceConnected
         {
-            get { return RodosDevice.ConnectionState; }
+            get { return RodosDevice != null && RodosDevice.ConnectionState; }
         }
 
         bool? CurState
@@ -67,6 +67,7 @@ namespace devices.WatchDogs
         }
         bool PowerOff()
         {
+            if (RodosDevice == null) return false;
             var fBuf = new byte[RodosDevice.FeatureReportByteLength];
             fBuf[1] = 0xE7;
             fBuf[2] = 25;
@@ -79,6 +80,7 @@ namespace devices.WatchDogs
         bool PowerOn()
         {
             Console.WriteLine("Включаем!");
+            if (RodosDevice == null) return false;
             var fBuf = new byte[RodosDevice.FeatureReportByteLength];
             fBuf[1] = 0xE7;
             fBuf[2] = 0;
