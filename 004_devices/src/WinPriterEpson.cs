@@ -27,6 +27,7 @@ namespace devices
             pd.PrintController = new StandardPrintController();
             PrinterName=Convert.ToString(pd.PrinterSettings.PrinterName);
 
+            pd.PrintPage -= new PrintPageEventHandler(pd_PrintPage);
             pd.PrintPage += new PrintPageEventHandler(pd_PrintPage);
             pd.Print();
         }
