@@ -18,6 +18,7 @@ namespace UI.Controls
             // IsEnter stays false if the window is closed with X, so callers can tell enter from
             // cancel.
             IsEnter = false;
+            IsVisibleChanged += (s, e) => { if (IsVisible) IsEnter = false; };
             Topmost = true;
         }
 
