@@ -65,6 +65,7 @@ namespace UI.Controls
 
         private void Close_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
+            IsEnter = false;
             Hide();
         }
     }
