@@ -100,8 +100,7 @@ namespace UI
                     CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     RightButtonBorder.Tag = new VELRELINNavigationButton_Next();
                     break;
-                // No right tag is assigned, so a click on a revealed right button sends the tag
-                // left by the previous page.
+                // The right button is wired to pay but stays hidden until a caller reveals it.
                 case EnumPageType.Offer://Предложение
                     LeftButtonText.Text = BUTTON_BACK;
                     RightButtonText.Text = BUTTON_PAY;
@@ -109,9 +108,9 @@ namespace UI
                     RightButtonBorder.Visibility = Visibility.Hidden;
                     CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     LeftButtonBorder.Tag = new VELRELINNavigationButton_Back();
+                    RightButtonBorder.Tag = new VELRELINNavigationButton_Pay();
                     break;
-                // Configured identically to the offer page, including the right tag left
-                // unassigned.
+                // Configured like the offer page, except the right tag is left unassigned.
                 case EnumPageType.NotEnable:
                     LeftButtonText.Text = BUTTON_BACK;
                     RightButtonText.Text = BUTTON_PAY;
