@@ -100,10 +100,11 @@ namespace UI
                     RightButtonVisibility = CenterButtonVisibility = LeftButtonVisibility = Visibility.Hidden;
                     break;
                 case EnumPageType.LegalSupportPay:
-                    // Left and right real buttons are not set here, so they keep their state from
-                    // the previous page. SetText2 below sets both of their captions.
-                    RightEmptyButtonVisibility = Visibility.Visible;
-                    LeftEmptyButtonVisibility = Visibility.Visible;
+                    // Left and right real buttons are shown with their placeholders hidden.
+                    // SetText2 below sets both of their captions.
+                    RightEmptyButtonVisibility = Visibility.Hidden;
+                    LeftEmptyButtonVisibility = Visibility.Hidden;
+                    RightButtonVisibility = LeftButtonVisibility = Visibility.Visible;
                     CenterEmptyButtonVisibility = Visibility.Hidden;
                     CenterButtonVisibility = Visibility.Visible;  
                     SetText2(EnumNavigationButtonNorteRia.LegalSupportPay);
