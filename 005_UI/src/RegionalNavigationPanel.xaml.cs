@@ -91,9 +91,8 @@ namespace UI
                     rightButtonImage.Tag = new VELRELINNavigationButton_Pay();
 
                     centerButtonImage.Source = new BitmapImage(new Uri(BUTTON_MENU));
-                    // The center button shows the menu picture, but its Tag is a pay action, so
-                    // pressing it raises VELRELINNavigationButton_Pay.
-                    centerButtonImage.Tag = new VELRELINNavigationButton_Pay();
+                    // The center button shows the menu picture and carries the menu action.
+                    centerButtonImage.Tag = new VELRELINNavigationButton_Menu();
 
                     // As on Enter_Number, pay is prepared but hidden until a caller shows it.
                     rightButtonImage.Visibility = System.Windows.Visibility.Hidden;
