@@ -117,7 +117,7 @@ namespace UI
                     // Setup command objects
                     LeftButtonBorder.Tag = new VELRELINNavigationButton_Commission();
                     RightButtonBorder.Tag = new VELRELINNavigationButton_Pay();
-                    CenterButtonBorder.Tag = new VELRELINNavigationButton_Pay();
+                    CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     // Pay starts hidden, so the host shows it through RightButtonVisibility when
                     // the amount allows payment.
                     RightButtonBorder.Visibility = System.Windows.Visibility.Hidden;
