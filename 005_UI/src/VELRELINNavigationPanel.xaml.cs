@@ -122,8 +122,9 @@ namespace UI
                     SetText("ФИСКАЛЬНЫЙ ЧЕК", EnumNavigationButtonNorteRia.FiscalCheckPreview);
                     break;
                 case EnumPageType.LegalSupportPay:
-                    RightEmptyButtonVisibility =  Visibility.Visible;
-                    LeftEmptyButtonVisibility= Visibility.Visible;
+                    RightEmptyButtonVisibility =  Visibility.Hidden;
+                    LeftEmptyButtonVisibility= Visibility.Hidden;
+                    RightButtonVisibility = LeftButtonVisibility = Visibility.Visible;
                     CenterEmptyButtonVisibility = Visibility.Hidden;
                     CenterButtonVisibility = Visibility.Visible;
                     // SetText2 also replaces the left button's background; nothing in this control
