@@ -90,14 +90,14 @@ namespace UI
                     break;
                 case EnumPageType.Enter_Summ:
                     LeftButtonText.Text = BUTTON_COMMISSION;
-                    // On sum entry the centre text reads as the menu label, yet its tag is Pay. A
-                    // centre click therefore reports Pay, not Menu.
+                    // On sum entry the centre text reads as the menu label, and its tag is Menu. A
+                    // centre click therefore reports Menu.
                     RightButtonText.Text = BUTTON_PAY;
                     CenterButtonText.Text = BUTTON_MENU;
 
                     LeftButtonBorder.Tag = new VELRELINNavigationButton_Commission();
                     RightButtonBorder.Tag = new VELRELINNavigationButton_Pay();
-                    CenterButtonBorder.Tag = new VELRELINNavigationButton_Pay();
+                    CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     RightButtonBorder.Visibility = Visibility.Hidden;
                     break;
                 case EnumPageType.Payment_Accept:
