@@ -150,6 +150,9 @@ namespace Integrator
             a.BeginInvoke(null, null, null);
         }
 
+        // Alert text waiting to be delivered by SMS; kept until a send succeeds.
+        private string pendingSmsText = string.Empty;
+
         private void ModemListenerMethod2(object state)
         {
             // Guard against overlapping runs: the closed-connection handler and other callers can
@@ -247,18 +250,20 @@ namespace Integrator
                 // Fault text is built at most once every 30 minutes. The time is stamped even when
                 // the text comes out empty, so a fault that appears just after a check waits up to
                 // 30 minutes to be reported.
-                if ((DateTime.Now.Subtract(this.lastSmsSendingTime)) > new TimeSpan(0, 30, 0) && (smsSettings != null))
+                if (!SmsIsRequired && (DateTime.Now.Subtract(this.lastSmsSendingTime)) > new TimeSpan(0, 30, 0) && (smsSettings != null))
                 {
                     smstext = GetSMSText(smsSettings);
                     if (!string.IsNullOrEmpty(smstext))
+                    {
+                        pendingSmsText = smstext;
                         this.SmsIsRequired = true;
+                    }
                     lastSmsSendingTime = DateTime.Now;
                 }
 
                 #region Отправка СМС
                 // SmsIsRequired stays set until SendSMS returns true, so a failed send is retried
-                // on every later run. On a retry smstext may be empty, because it is rebuilt only
-                // inside the 30-minute window above.
+                // on every later run. On a retry the text kept in pendingSmsText is sent again.
                 if (SmsIsRequired)
                 {
                     // Active dial-up connections are closed before sending. This follows the same
@@ -284,7 +289,7 @@ namespace Integrator
 
                     bool check = false;
                     if (smsSettings != null)
-                        check = mWrapper.SendSMS(smstext, smsSettings.NumbersToDial);
+                        check = mWrapper.SendSMS(pendingSmsText, smsSettings.NumbersToDial);
                     if (check) // Если СМС отправлена
                         SmsIsRequired = false; // Снимаем заявку
                 }
