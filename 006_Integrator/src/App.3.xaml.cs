@@ -88,6 +88,7 @@ namespace Integrator
 				catch (Exception ex)
 				{
 					Logs.AddToExceptionLog("MakeCashReceipt54FZ()", ex);
+					res = Common.Cashregisters.CashregisterStateEnum.Error;
 				}
 				OnChange_FiscalOnline54Status(res);
 			}
@@ -148,6 +149,7 @@ namespace Integrator
 				catch (Exception e)
 				{
 					Logs.AddToExceptionLog("CanOpenCheckOnline54FZ() #2", e);
+					res = Common.Cashregisters.CashregisterStateEnum.Error;
 				}
 			#endregion
 
@@ -213,9 +215,12 @@ namespace Integrator
 			{
 				try
 				{
-					ThreadStart work = new ThreadStart(coinDevice.WorkCycle);
-					CoinThread = new Thread(work);
-					CoinThread.IsBackground = true;
+					if (CoinThread == null || !CoinThread.IsAlive)
+					{
+						ThreadStart work = new ThreadStart(coinDevice.WorkCycle);
+						CoinThread = new Thread(work);
+						CoinThread.IsBackground = true;
+					}
 					coinDevice.MustStop = false;
 				}
 				catch (Exception ex)
