@@ -299,6 +299,8 @@ namespace Integrator
                         try
                         {
                             Thread.Sleep(TimeSpan.FromSeconds(20));
+                            CloseNetNamedProxy(proxy2);
+                            proxy2 = GetProxy();
                             if (proxy2 != null)
                             {
                                 string arg = string.Empty;
