@@ -186,8 +186,8 @@ namespace Integrator
                 item = UIDataLayerManager.GetItemById(4125);
                 // GetItemById(4125) runs even when the UI data layer or top provider manager is
                 // null, so it can throw; the empty catch then returns whatever list was built. A
-                // null item is not in the list, so a missing 4125 can still be added as null.
-                if (!result.Contains(item))
+                // missing 4125 is not added.
+                if (item != null && !result.Contains(item))
                 {
                     if (result.Count < 10)
                         result.Add(item);
@@ -881,9 +881,8 @@ namespace Integrator
 
         public void CreateNewIncassation()
         {
-            // The old record is copied to an OLD file and then deleted. If an OLD file already
-            // exists, Copy throws, the current file is kept, and a new DAL is still created over
-            // it.
+            // The old record is copied to an OLD file and then deleted. An OLD file that already
+            // exists is overwritten.
             if (System.IO.File.Exists(Environment.CurrentDirectory + "\\db\\Encashments.dat"))
             {
                 string incassa = Environment.CurrentDirectory + @"\db\Encashments.dat";
@@ -891,7 +890,7 @@ namespace Integrator
                 
                 try
                 {
-                    File.Copy(incassa, oldincass);
+                    File.Copy(incassa, oldincass, true);
                     File.Delete(incassa);
                     Logs.AddMessageToLog("Имя файла старой купюрной инкассации было изменено.");
                 }
@@ -926,8 +925,8 @@ namespace Integrator
                 try
                 {
                     // This follows the same copy-then-delete rotation as the bill record: an
-                    // existing OLD file makes Copy fail and leaves the coin record in place.
-                    File.Copy(incassaCoin, oldincassCoin);
+                    // existing OLD file is overwritten.
+                    File.Copy(incassaCoin, oldincassCoin, true);
                     File.Delete(incassaCoin);
                     Logs.AddMessageToLog("Имя файла старой монетной инкассации было изменено.");
                 }
