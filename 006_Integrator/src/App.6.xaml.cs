@@ -916,10 +916,10 @@ namespace Integrator
                 }
                 if (TerminalTask.InTask(1240))
                 {
-                    TerminalTask.ClearTask(1240);
-                    string[] promos = WebService.GetPromotionBanner(PersonData.Data.Terminal_id);
                     try
                     {
+                        string[] promos = WebService.GetPromotionBanner(PersonData.Data.Terminal_id);
+                        TerminalTask.ClearTask(1240);
                         Logs.AddMessageToLog("Промо баннеры нуждаются в обновлении");
                         Action<string[]> Method = UpdatePromoMethod;
                         Method.BeginInvoke(promos, null, null);
@@ -1003,9 +1003,9 @@ namespace Integrator
                             List<BankPaymentData> allUnChecked = BankPaymentsRepository.Instance.GetUnChecked();
                             if (allUnChecked.Count > 0)
                             {
-                                int answer = 0;
                                 foreach (BankPaymentData bank_pay in allUnChecked)
                                 {
+                                    int answer = 0;
                                     try
                                     {
                                         answer = WebService.GetBankPaymentResult(PersonData.Data.Terminal_id, bank_pay.TransactionNumber);
@@ -1201,6 +1201,7 @@ namespace Integrator
                     {
                         Logs.AddToProgrammerLog("Применяется режим работы Фискальный сервер (из мониторинга)");
                         clientsettings.IntegratorWorkMode = IntegratorWorkMode103.FiscalServer;
+                        TerminalTask.ClearTask(1171);
                         TerminalTask.AddTask(70);
                         Thread.Sleep(TimeSpan.FromSeconds(5));
                     }
@@ -1216,6 +1217,7 @@ namespace Integrator
                     {
                         Logs.AddToProgrammerLog("Применяется режим работы Вирт.ЭКЛЗ (из мониторинга)");
                         clientsettings.IntegratorWorkMode = IntegratorWorkMode103.VirtualEklz;
+                        TerminalTask.ClearTask(1172);
                         TerminalTask.AddTask(70);
                         Thread.Sleep(TimeSpan.FromSeconds(5));
                     }
