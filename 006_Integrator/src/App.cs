@@ -40,6 +40,7 @@ namespace Integrator
             {
                 return;
             };
+            AdvUpdateIsRuning = true;
             try
             {
                 pelranix.Logs.AddMessageToLog("Обновление рекламных баннеров запущено");
@@ -266,6 +267,7 @@ namespace Integrator
                                 {
                                     client.OpenActive();
                                     client.ChangeDirectory(serverDir);
+                                    client.ChangeDirectory(directory);
                                     client.GetFile(fileName, ArchiveDirectory + fileName);
 
                                     Action<string, string> act = client.GetFile;
