@@ -964,7 +964,7 @@ namespace Integrator
                         }
                     }
 
-                    // The new collection files and task 1020 are made only on the UI-thread path.
+                    // The new collection files and task 1020 are made when the collection is confirmed.
                     // The flag is reset after that so the next stacker removal does not repeat it.
                     if (windows.MainWindow.isPersonDataCheched)
                     {
@@ -1035,6 +1035,23 @@ namespace Integrator
                             catch
                             { }
                         }
+                    }
+
+                    if (windows.MainWindow.isPersonDataCheched)
+                    {
+                        try
+                        {
+                            CreateNewIncassation();
+                            CreateNewIncassationCoin();
+                            TerminalTask.AddTask(1020);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logs.AddToExceptionLog(ex);
+                            Logs.AddToProgrammerLog("Ошибка во время создания нового файла инкасации");
+                        }
+
+                        windows.MainWindow.isPersonDataCheched = false;
                     }
                 }
             }
