@@ -72,7 +72,9 @@ namespace Integrator
                             // limit, using a comma separator. For example, sum 150,5 with a limit
                             // of 100 becomes 100, and isCorrectAmount tells the page that the sum
                             // was lowered.
-                            Application.CurrentAccountNumber = Application.CurrentAccountNumber.Replace(sum, maxValue.ToString().Replace(".", ","));
+                            string accString = Application.CurrentAccountNumber;
+                            int sumPos = accString.IndexOf(sum, Math.Max(accString.IndexOf("sum"), 0));
+                            Application.CurrentAccountNumber = accString.Remove(sumPos, sum.Length).Insert(sumPos, maxValue.ToString().Replace(".", ","));
                             isCorrectAmount = true;
                         }
                     }
