@@ -116,8 +116,6 @@ namespace Integrator
                 // Strips formatting so only digits reach the service.
                 account = account.Replace("(", "").Replace(")", "").Replace("-","");
                 bdpnResult = Application.WebService.BdpnRequestOnline(account, out bdpnServiceId);
-                RecognizeResult = bdpnResult;
-                RecognizeByBDPN = bdpnResult;
                 string temp = string.Format("Запрос выполнен успешно, номер {0} {1}был портирован", account, (bdpnResult) ? string.Empty : "не ");
 
                 if (bdpnResult == true && string.IsNullOrEmpty(bdpnServiceId) == false)
@@ -129,6 +127,8 @@ namespace Integrator
             }
             catch 
             {
+                bdpnResult = false;
+                bdpnServiceId = string.Empty;
                 Logs.AddMessageToLog("Ошибка выполнения запроса БДПН - онлайн");
             }
         }
@@ -147,6 +147,7 @@ namespace Integrator
                 if (bdpnResult)
                 {
                     RecognizeResult = bdpnResult;
+                    RecognizeByBDPN = bdpnResult;
                     p = Application.UIDataLayerManager.GetProviderByServiceId(bdpnServiceId);
                     // Service "1" backed by a wired provider is switched to service "42".
                     if (bdpnServiceId == "1" && p != null && p.ProviderType == PaymentClientTypeProvider.Wired)
@@ -155,9 +156,8 @@ namespace Integrator
                         p = Application.UIDataLayerManager.GetProviderByServiceId(bdpnServiceId);
                     }
                     Application.CurrentServiceId = bdpnServiceId;
-                    // Called from the worker thread with no dispatcher switch, unlike the local
-                    // fallback.
-                    enmPage.SetResultRecognize(RecognizeResult);
+                    // Passed to the page's Dispatcher, like the local fallback.
+                    Page.Dispatcher.Invoke(new Action(() => enmPage.SetResultRecognize(RecognizeResult)));
                     if (p != null)
                     {
                         Application.LastItem = p;
