@@ -118,9 +118,10 @@ namespace Integrator
 
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                Logs.AddToProgrammerLog("BaseFiscalCheckPreviewPageType; Payment_Accept error");
+                Logs.AddToExceptionLog(ex);
             }
         }
 
