@@ -178,7 +178,7 @@ namespace Integrator
                     {
                         if (providers.IndexOf(mi) == -1)
                         {
-                            if ((mi.CurrentTheme != Theme.OBMENO || mi.CurrentTheme != Theme.OBMENO_DC)
+                            if ((mi.CurrentTheme != Theme.OBMENO && mi.CurrentTheme != Theme.OBMENO_DC)
                                  && mi.VisualizationID != 1001)
                                 return mi;
                         }
