@@ -40,6 +40,8 @@ namespace Integrator
         }
 
 
+        private readonly object paymentLock = new object();
+
         protected int PaymentSumm { get; set; }
 
         /// <summary>
@@ -130,13 +132,18 @@ namespace Integrator
         /// <param name="value"></param>
         public void HandleCall(int value)
         {
-            this.PaymentSumm += value;
+            int summ;
+            lock (this.paymentLock)
+            {
+                this.PaymentSumm += value;
+                summ = this.PaymentSumm;
+            }
 
             this.Page.Dispatcher.BeginInvoke((ThreadStart)delegate
             {
                 //отобразить сумму
                 Pages.IEnterSummMusicTerminalPage p = (Pages.IEnterSummMusicTerminalPage)this.Page;
-                p.CurrentSumm = value;
+                p.CurrentSumm = summ;
             });
         }
 
@@ -195,7 +202,10 @@ namespace Integrator
                             ", номер " + payment.AccountNumber);
 
                         //обнуляем
-                        this.PaymentSumm = 0;
+                        lock (this.paymentLock)
+                        {
+                            this.PaymentSumm -= (int)customerSum;
+                        }
 
                     }
                     else
