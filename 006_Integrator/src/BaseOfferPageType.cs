@@ -19,8 +19,8 @@ using pelranix;
            var page = (Pages.IOfferPage)Page;
            SerializableDictionary<string, string> terminalDictionary = Application.AgentDetailsDictionary;
            // Theme 6 blanks the performer fields; this writes into the shared agent dictionary
-           // itself, before the null check below.
-           if (this.Application.clientsettings.CurrentInterfaceTheme == 6)
+           // itself, when one is loaded.
+           if (terminalDictionary != null && this.Application.clientsettings.CurrentInterfaceTheme == 6)
            {
                terminalDictionary["Performer"] = "-";
                terminalDictionary["Performer_TYN"] = "-";
