@@ -23,9 +23,9 @@ namespace Integrator
             : base(app)
         {
             Page = new T();     
-            // Runs before Inicialize sets the smart-safe service id and account, so it uses
-            // whatever values the previous screen left in Application.
-            pelranix.Incomplete.IncompletePaymentWrapper.CreateActivePayment(Application.CurrentServiceId, Application.CurrentAccountNumber);
+            // Runs before Inicialize sets the smart-safe service id and account, so it passes
+            // the same fixed smart-safe values directly.
+            pelranix.Incomplete.IncompletePaymentWrapper.CreateActivePayment("5999c", "SmartSafe");
 
         }
         public override void Inicialize()
