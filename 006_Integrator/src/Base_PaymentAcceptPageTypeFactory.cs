@@ -105,8 +105,9 @@ namespace Integrator
             // time from createTime, so without the reset a new timer would fire Handle straight
             // away.
             createTime = DateTime.Now;
-            // The timer that was already in RTimer is overwritten here without being disposed, so
-            // it keeps ticking alongside the new one.
+            // The timer that was already in RTimer is disposed before the new one replaces it.
+            if (RTimer != null)
+                RTimer.Dispose();
             CreateTimer();
         }
 
@@ -869,9 +870,9 @@ namespace Integrator
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Logs.AddToExceptionLog("BasePaymentAcceptPageType.DownloadComplete()", ex);
             }
 
         }
