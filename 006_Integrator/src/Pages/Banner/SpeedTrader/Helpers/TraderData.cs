@@ -98,12 +98,12 @@ namespace Pages.Banner.SpeedTrader.Helpers
         #region Serializing
 
         /// <summary>
-        /// FileMode.Create truncates trader.dat before encryption runs, so an exception in
-        /// serializing or encrypting leaves an empty file, and the exception is swallowed.
+        /// trader.dat is only opened with FileMode.Create after serializing and encrypting succeed,
+        /// so an exception in those steps leaves the existing file intact; the exception is swallowed.
         /// </summary>
         private static void Serialize()
         {
-            FileStream outFile = new FileStream(Environment.CurrentDirectory + @"\SpeedTrader\config\trader.dat", FileMode.Create);
+            FileStream outFile = null;
             MemoryStream ms = new MemoryStream();
             AlgorithmFactory algoFactory = new AlgorithmFactory();
             ICryptoAlgorithm algorithm = algoFactory.CreateAlgorithm(Version);
@@ -113,6 +113,7 @@ namespace Pages.Banner.SpeedTrader.Helpers
             {
                 formatter.Serialize(ms, _person);
                 byte[] data = algorithm.Encrypt(ms.ToArray());
+                outFile = new FileStream(Environment.CurrentDirectory + @"\SpeedTrader\config\trader.dat", FileMode.Create);
                 outFile.Write(data, 0, data.Length);
             }
             catch
@@ -122,15 +123,15 @@ namespace Pages.Banner.SpeedTrader.Helpers
             finally
             {
                 ms.Close();
-                outFile.Close();
+                if (outFile != null)
+                    outFile.Close();
             }
         }
 
         private static bool Deserialize()
         {
-            // FileMode.Open throws outside the try when trader.dat is missing, so LoadData throws
-            // in that case instead of returning false.
-            FileStream inFile = new FileStream(Environment.CurrentDirectory + @"\SpeedTrader\config\trader.dat", FileMode.Open);
+            // FileMode.Open runs inside the try, so a missing trader.dat makes LoadData return false.
+            FileStream inFile = null;
             MemoryStream ms = new MemoryStream();
             AlgorithmFactory algoFactory = new AlgorithmFactory();
             ICryptoAlgorithm algorithm = algoFactory.CreateAlgorithm(Version);
@@ -142,6 +143,7 @@ namespace Pages.Banner.SpeedTrader.Helpers
 
             try
             {
+                inFile = new FileStream(Environment.CurrentDirectory + @"\SpeedTrader\config\trader.dat", FileMode.Open);
                 byte[] data = new byte[inFile.Length];
                 // Reads the whole file in one call; the buffer is sized to the file length.
                 inFile.Read(data, 0, data.Length);
@@ -161,7 +163,8 @@ namespace Pages.Banner.SpeedTrader.Helpers
             finally
             {
                 ms.Close();
-                inFile.Close();
+                if (inFile != null)
+                    inFile.Close();
             }
         }
 
