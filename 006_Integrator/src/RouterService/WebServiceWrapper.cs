@@ -2142,8 +2142,6 @@ namespace RouterService
                 Message outgoingMessage = GetOutgoingMessage(req);
                 IRouterService proxy = proxyBuilder.getService(Ept);
 
-                proxy = proxyBuilder.getService(EndPointsType.Local);
-
                 if (proxy != null)
                 {
                     Message incomingMessage = null;
@@ -2349,7 +2347,8 @@ namespace RouterService
                 // SendMessage.
                 try
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached)
+                        System.Diagnostics.Debugger.Break();
                     Logs.AddMessageToLog(ex1.Message);
                 }
                 catch { }
@@ -2360,7 +2359,8 @@ namespace RouterService
                 // construction, end here. They are logged with the method name and produce false.
                 try
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached)
+                        System.Diagnostics.Debugger.Break();
                     Logs.AddToExceptionLog(ex);
                     Logs.AddToProgrammerLog("private void SendMessage(ITypeDTOMapper mapper)");
                 }
