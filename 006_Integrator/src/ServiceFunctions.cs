@@ -91,10 +91,9 @@ namespace Integrator
         #region Выключение, перезагрузка компьютера.
 
         /// <summary>
-        /// Binds InitiateSystemShutdownEx under a shorter name; with no reason argument in the
-        /// signature, whatever follows the last parameter on the native stack is undefined.
+        /// Binds InitiateSystemShutdown, whose five parameters match this signature.
         /// </summary>
-        [DllImport("advapi32.dll", EntryPoint = "InitiateSystemShutdownEx")]
+        [DllImport("advapi32.dll", EntryPoint = "InitiateSystemShutdown")]
         private static extern int InitiateSystemShutdown(string lpMachineName, string lpMessage, int dwTimeout, bool bForceAppsClosed, bool bRebootAfterShutdown);
 
         [DllImport("advapi32.dll", ExactSpelling = true, SetLastError = true)]
