@@ -240,8 +240,10 @@ namespace Integrator.States.Base.SlotLoto
 
 
             }
-            if (obj == Pages.CommonPages.SlotLoto.ButtonType.IsSafe)
+            if (obj == Pages.CommonPages.SlotLoto.ButtonType.IsSafe && !WebRequestIsRunning && !GLobalSlotsSettings.FromSlotoLotoAlreadyExecuted)
             {
+                WebRequestIsRunning = true;
+                GLobalSlotsSettings.FromSlotoLotoAlreadyExecuted = true;
                 // Runs on a thread pool thread, so every page update in GetMoneyFromSlotLoto goes
                 // through the Dispatcher.
                 new Action(GetMoneyFromSlotLoto).BeginInvoke(null, null);
