@@ -1670,6 +1670,7 @@ namespace Integrator.States.Banner.SpeedTrader
 
 								MoneyInTrade += lastProfit;
 								MoneyInDeal += lastProfit;
+								balance += lastProfit;
 								lastProfit *= 2;
 
 								// The label is taken before the counter changes, so it names the
@@ -1682,6 +1683,7 @@ namespace Integrator.States.Banner.SpeedTrader
 							{
 								MoneyInTrade -= lastProfit;
 								MoneyInDeal -= lastProfit;
+								balance -= lastProfit;
 								lastProfit = 0;
 								BXName = GetBXName(specialDealCounter);
 								specialDealCounter = 0;
@@ -2327,9 +2329,11 @@ namespace Integrator.States.Banner.SpeedTrader
 
         private bool CanCloseInputMoneyWindow(string amount)
         {
-            decimal result = decimal.Parse(amount);
+            decimal result;
+            if (!decimal.TryParse(amount, out result))
+                return false;
 
-            // The entered amount must parse as a decimal, and decimal.Parse throws otherwise. Both
+            // The entered amount must parse as a decimal, or the command is disabled. Both
             // the amount and the money already in trade must be no more than half the bank. For
             // example, with a bank of 200, 80 is accepted but 120 is refused.
             return !((result > MoneyInBank / 2) ||
