@@ -55,9 +55,10 @@ namespace Integrator.States.Base.SlotLoto
                 else
                     Logs.AddToProgrammerLog(String.Format("Платеж не добавлен в базу!!!. Транзакция {0}, чек {1}, сумма {2}, сервис {3}, номер {4}", safe.TransactionNumber, safe.ReceiptNumber, safe.AmountFrom, safe.ServiceID, safe.AccountNumber));
             }
-            catch
+            catch (Exception ex)
             {
-                Logs.AddToProgrammerLog("Перечичление выигрыша");
+                Logs.AddToProgrammerLog(String.Format("Перечичление выигрыша. Сумма {0}, номер {1}. {2}",
+                                                      Application.CurrentPaymentSum, Page.AccountNumber, ex));
             }
             finally
             {
