@@ -55,9 +55,10 @@ namespace Integrator.States.Base.SlotLoto
                                                               payment.TransactionNumber, payment.ReceiptNumber, payment.AmountFrom, payment.ServiceID, payment.AccountNumber));
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-                    Logs.AddToProgrammerLog("Перечичление выигрыша");
+                    Logs.AddToProgrammerLog(string.Format("Перечичление выигрыша. Сумма {0}, номер {1}. {2}",
+                                                          Application.CurrentPaymentSum, Page.AccountNumber, ex));
                 }
             }
             finally
