@@ -142,8 +142,8 @@ namespace Integrator.States.Common.LorraRel
                 ClientServer.StringParser parser = new ClientServer.StringParser(Page.AccountNumber);
 
                 sSumm = parser.GetParamValue("sum");
-                // If "sum" is missing, sSumm is null and Replace throws; the catch only logs it,
-                // and the stored account and sum keep their previous values.
+                // If "sum" is missing, sSumm is null and Replace throws; the catch logs it
+                // and clears the stored account and sum.
                 if (!decimal.TryParse(sSumm.Replace(",", "."), out Summ) && !decimal.TryParse(sSumm.Replace(".", ","), out Summ))
                 {
                     throw new Exception("Ошибка определения суммы платежа");
@@ -165,6 +165,8 @@ namespace Integrator.States.Common.LorraRel
             catch (Exception ex)
             {
                 Logs.AddToExceptionLog("LorraRel_MultiForm.BeforeNavigateOnNextPage()", ex);
+                Application.LorraRelAccountNumber = null;
+                Application.LorraRelPaymentSum = 0;
             }
             // The page is disposed even if parsing failed, since the screen is being left either
             // way.
