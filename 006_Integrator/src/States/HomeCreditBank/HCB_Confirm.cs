@@ -171,12 +171,13 @@ namespace Integrator.States.HomeCreditBank
                 if (Application.PrinterForMainForm != null)
                 {
                     long in_lastTransaction = TerminalData.Data.Last_transaction;
-                    // The receipt always shows the whole inserted amount against the application
-                    // number, even when part of it went to the phone. Missing
-                    // AgentDetailsDictionary keys throw here.
+                    // The receipt shows the whole inserted amount against the application number,
+                    // even when part of it went to the phone. An underpayment is shown against the
+                    // phone instead. Missing AgentDetailsDictionary keys throw here.
+                    bool onlyToPhone = HCBGlobalValues.AmountFrom < (decimal)HCBGlobalValues.HCBProvider.MinPaymentSumm;
                     strCheck = ChecksAndText.GetCheckText(in_lastTransaction.ToString(), TerminalData.Data.Last_receipt.ToString(),
-                        DateTime.Now, HCBGlobalValues.AmountFrom, HCBGlobalValues.AmountFrom, HCBGlobalValues.FullNumber,
-                                            PersonData.Data.Terminal_id.ToString(), "Оплата заявки на кредит ХоумКредит банка",
+                        DateTime.Now, HCBGlobalValues.AmountFrom, HCBGlobalValues.AmountFrom, onlyToPhone ? HCBGlobalValues.Phone : HCBGlobalValues.FullNumber,
+                                            PersonData.Data.Terminal_id.ToString(), onlyToPhone ? "Сдача." : "Оплата заявки на кредит ХоумКредит банка",
                                             Application.AgentDetailsDictionary["Performer"], Application.AgentDetailsDictionary["Performer_TYN"],
                                             Application.AgentDetailsDictionary["Owner_Phone"], Application.AgentDetailsDictionary["Address"],
                                             Application.AgentDetailsDictionary["AddCheckText"], Application.clientsettings.ShortCheck, Application.clientsettings.LongCheck,
