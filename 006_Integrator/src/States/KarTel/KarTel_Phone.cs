@@ -34,7 +34,7 @@ namespace Integrator.States.KarTel
                 {
                     // The operator call runs on a background thread so the confirmation screen
                     // appears without waiting for it; this catch only covers starting the thread,
-                    // so failures inside ChangeKarTelTariff are not logged here.
+                    // failures inside ChangeKarTelTariff are logged within the thread.
                     new Thread(() =>
                     {
                         // Read inside the thread, so the value is whatever CurrentTariff holds
@@ -51,8 +51,15 @@ namespace Integrator.States.KarTel
                                 newTariff = "4ALL_KLP"; break;
                         }
 
-                        Application.WebService.ChangeKarTelTariff(Pages.Banner.KarTel.Helpers.KarTelGlobalValues.Phone,
-                            newTariff);
+                        try
+                        {
+                            Application.WebService.ChangeKarTelTariff(Pages.Banner.KarTel.Helpers.KarTelGlobalValues.Phone,
+                                newTariff);
+                        }
+                        catch (Exception ThreadExc)
+                        {
+                            pelranix.Logs.AddToProgrammerLog("KarTel_Tariff_Exc: " + ThreadExc.Message);
+                        }
                     }).Start();
                 }
                 catch (Exception Exc)
