@@ -39,24 +39,39 @@ namespace Integrator.States.SollaTro
 
                     if (obj is UI.SollaTroNavigationButton_Next)
                     {
+                        bool sent = false;
                         try
                         {
-                            // Sending runs on a separate thread so the UI does not wait on the web
-                            // service; exceptions inside the thread are not caught here.
+                            // Sending runs on a separate thread that is awaited; exceptions inside
+                            // the thread are caught and logged there.
                             System.Threading.ThreadStart sendToEmailInThread = new System.Threading.ThreadStart(() =>
                             {
-                                    Application.WebService.SendCheckToEmail(Page.AccountNumber, CheckText);
+                                try
+                                {
+                                    sent = Application.WebService.SendCheckToEmail(Page.AccountNumber, CheckText);
+                                }
+                                catch (Exception ex)
+                                {
+                                    pelranix.Logs.AddToProgrammerLog("sendChecktoemail exc: " + ex.Message);
+                                }
                             });
 
-                            new System.Threading.Thread(sendToEmailInThread).Start();
+                            System.Threading.Thread sendThread = new System.Threading.Thread(sendToEmailInThread);
+                            sendThread.Start();
+                            sendThread.Join();
                         }
                         catch (Exception e)
                         {
                             pelranix.Logs.AddToProgrammerLog("sendChecktoemail exc: " + e.Message);
                         }
 
-                        // Shown right after the thread starts, so success is reported before the
-                        // send has completed.
+                        if (!sent)
+                        {
+                            Application.CurrentPageType = new SollaTroInformation(Application, "Не удалось отправить чек на вашу почту");
+                            return;
+                        }
+
+                        // Shown only after the send has completed successfully.
                         Application.CurrentPageType = new SollaTroInformation(Application, "Чек был успешно отправлен на вашу почту");                            
                         return;
                     }
