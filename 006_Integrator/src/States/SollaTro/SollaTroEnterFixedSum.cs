@@ -77,7 +77,7 @@ namespace Integrator.States.SollaTro
                                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                                 Application.ZeroCountPayments += 1;
 
-                                Handle();
+                                Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
                             }
                             else
                             {
