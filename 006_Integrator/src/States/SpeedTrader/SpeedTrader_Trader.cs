@@ -90,6 +90,7 @@ namespace Integrator.States.SpeedTrader
                         }
                         catch
                         {
+                            isExecute = false;
                         }
                     }
                 }
