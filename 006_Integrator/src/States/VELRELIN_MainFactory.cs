@@ -48,7 +48,7 @@ namespace Integrator.States
                     {
                         // The fixed provider is compared inside the loop, so its change is noticed
                         // only when the new top list has at least one item.
-                        if (newTop6[i].VisualizationID != Top6[i].VisualizationID || newFixedProviderID != FixProviderID)
+                        if (i >= Top6.Count || newTop6[i].VisualizationID != Top6[i].VisualizationID || newFixedProviderID != FixProviderID)
                         {
                             Page = new VELRELIN_Main(app);
                             Top6 = newTop6;
