@@ -49,10 +49,10 @@ namespace Integrator
             // therefore changes even when the provider turns out to be blocked.
             if (obj is UI.TMControlButton_TMCell)
             {
-                // If GetProviderByServiceId returns null, the next line throws on
-                // LastItem.VisualizationID before the blocked check can run.
+                // If GetProviderByServiceId returns null, provider stays null and the
+                // information page is shown.
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("1");
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     // Services "1" and "2a" use the mobile number layout. The other services use
@@ -67,7 +67,7 @@ namespace Integrator
             if (obj is UI.TMControlButton_OBMENO)
             {
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("2a");
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     Application.CurrentPageType = MobileEnterNumber;
@@ -80,7 +80,7 @@ namespace Integrator
             if (obj is UI.TMControlButton_TV)
             {
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("3");
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     Application.CurrentPageType = EnterNumber;
@@ -93,7 +93,7 @@ namespace Integrator
             if (obj is UI.TMControlButton_Internet)
             {
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("4");
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     Application.CurrentPageType = EnterNumber;
@@ -106,7 +106,7 @@ namespace Integrator
             if (obj is UI.TMControlButton_Phone)
             {
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("5");
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     Application.CurrentPageType = EnterNumber;
@@ -119,7 +119,7 @@ namespace Integrator
             if (obj is UI.TMControlButton_CDMA)
             {
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("6");
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     Application.CurrentPageType = EnterNumber;
@@ -135,7 +135,7 @@ namespace Integrator
             {
                 Application.LastItem = Application.UIDataLayerManager.GetProviderByServiceId("8");
 
-                var provider = Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
+                var provider = Application.LastItem == null ? null : Application.UIDataLayerManager.GetItemById(Application.LastItem.VisualizationID) as ProviderItem;
                 if (provider != null && !provider.IsBlocked)
                 {
                     Application.CurrentPageType = new TM_AdvancedEnterNumber(Application);
