@@ -8,6 +8,7 @@ using pelranix;
 using System.Threading;
 using System.Windows.Threading;
 using System.Xml;
+using System.Globalization;
 
 namespace Integrator
 {
@@ -59,7 +60,7 @@ namespace Integrator
             {
                 var sp = new ClientServer.StringParser(Application.CurrentAccountNumber);
 
-                var current_sum = Convert.ToDecimal(sp.GetParamValue("sum"));
+                var current_sum = Convert.ToDecimal(sp.GetParamValue("sum").Replace(",", "."), CultureInfo.InvariantCulture);
 
                 // Nothing is rewritten when the requested sum fits within the amount to credit.
                 if (current_sum > EnterSummExHelper.AmountTo)
@@ -94,7 +95,7 @@ namespace Integrator
                                 // are dropped from the new list.
                                 if (id != null && name != null && user_sum != null && currentSumm > 0)
                                 {
-                                    var tmpsum = Convert.ToDecimal(user_sum.Value);
+                                    var tmpsum = Convert.ToDecimal(user_sum.Value, CultureInfo.InvariantCulture);
 
                                     // Zero-sum services are skipped, not copied.
                                     if (tmpsum != 0)
