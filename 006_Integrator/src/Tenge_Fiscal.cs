@@ -46,11 +46,12 @@ namespace Integrator
 			try
 			{
 				// The payment is recorded before the fiscal request, and any exception here is
-				// swallowed so the acceptors are still shut off and fiscalization still starts.
+				// logged so the acceptors are still shut off and fiscalization still starts.
 				Application.Payment_Accept(out decimal _, out decimal _, out string _, out string _);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				pelranix.Logs.AddToExceptionLog("tenge_fiscal", ex);
 			}
 
 			// Both the bill validator and the coin acceptor are turned off so no more money can be
