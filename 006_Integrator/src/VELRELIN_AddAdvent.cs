@@ -83,17 +83,19 @@ namespace Integrator
                 Page.SetErrorMsg("Внесите не менее 50 рублей!");
                 return;
             }
-            // A failure while storing the advert or the payment is swallowed. The user returns to
-            // the index either way.
+            // A failure while storing the advert or the payment is logged and shown, and the page
+            // stays open so the paid sum is not lost.
             try
             {
                 AdvertWrapper.ChangeAdvert(ad);
                 AddToBase();
                 Logs.AddMessageToLog("Добавлено объявление: " + ad.Header + "->" + ad.Text);
             }
-            catch
+            catch (Exception exc)
             {
-                
+                Logs.AddToProgrammerLog("Ошибка добавления объявления: " + exc);
+                Page.SetErrorMsg(exc.Message);
+                return;
             }
             Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
         }
