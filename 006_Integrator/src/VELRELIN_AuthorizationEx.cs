@@ -54,7 +54,7 @@ namespace Integrator
                     {
                         Application.CurrentPageType = new VELRELIN_PhoneAndDocumentNumber(Application, Application.CurrentAccountNumber);
                     }
-                    else if (Application.LastItem.Keyboard == pelranix.KeyBoardType.AT)
+                    else if (Application.LastItem.Keyboard == pelranix.KeyBoardType.BankOnline)
                     {
                         Application.CurrentPageType = VELRELIN_EnterNumberFactory.getPage(Application.LastItem, Application);
                     }
