@@ -41,8 +41,14 @@ namespace Integrator
         {
             try
             {
-                base.DownloadComplete();
-                Application.DesactivateValidator();
+                try
+                {
+                    base.DownloadComplete();
+                }
+                finally
+                {
+                    Application.DesactivateValidator();
+                }
             }
             catch (Exception) { }
         }
