@@ -142,6 +142,7 @@ namespace Controls
             }
 
             intervals.Clear();
+            SelectedTimeInterval = null;
             if (ItemsSource != null)
             {
                 var items = new List<IntervalVisual>();
@@ -285,8 +286,8 @@ namespace Controls
         }
 
         /// <summary>
-        /// Changing the playlist greys out the old one and selects the first interval of the new
-        /// one, or nothing if it has none.
+        /// Changing the playlist greys out the old one and, unless the selected interval already
+        /// belongs to the new one, selects its first interval, or nothing if it has none.
         /// </summary>
         private void OnSelectedItemChanged(Playlist oldValue, Playlist newValue)
         {
@@ -298,6 +299,11 @@ namespace Controls
             if (oldValue != null)
             {
                 DisablePlaylist(oldValue);
+            }
+
+            if (SelectedInterval != null && SelectedInterval.Playlist == newValue)
+            {
+                return;
             }
 
             var interval = intervals.FirstOrDefault(i => (i.Playlist == newValue));
