@@ -119,8 +119,8 @@ namespace Controls
         }
 
         /// <summary>
-        /// Order matters here. Range clamping comes first, so a value above Maximum returns Maximum
-        /// without raising ValueExceeded, even when it also exceeds LockValue.
+        /// Order matters here. Range clamping comes first, so a value above Maximum is brought down
+        /// to Maximum before the lock check, which may then cap it at LockValue and raise ValueExceeded.
         /// </summary>
         private static object CoerceValue(DependencyObject d, object value)
         {
@@ -129,7 +129,7 @@ namespace Controls
             {
                 if ((double)value > slider.Maximum)
                 {
-                    return slider.Maximum;
+                    value = slider.Maximum;
                 }
 
                 if ((double)value < slider.Minimum)
