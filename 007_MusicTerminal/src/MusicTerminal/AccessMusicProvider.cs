@@ -49,10 +49,11 @@ namespace MusicTerminal
 
             if (File.Exists(path))
             {
-                // TestConnection failing for any reason also triggers the rebuild, including a
-                // locked file or a missing ODBC driver, not only a damaged file.
+                // A file that opens but fails the probe is rebuilt. A locked file or a missing
+                // ODBC driver makes the open below throw before anything is deleted.
                 if (!TestConnection())
                 {
+                    using (OdbcConnection cn = new OdbcConnection(ConnectionString)) { cn.Open(); }
                     // Deleted before CreateBase because ADOX Catalog.Create fails when the target
                     // file already exists.
                     File.Delete(path);
@@ -248,13 +249,12 @@ namespace MusicTerminal
                         return rdr.OfType<DbDataRecord>().Select(r => new Song(rdr.GetInt32(0), rdr.GetString(1), string.Empty, string.Empty, r.IsDBNull(2) ? string.Empty : r.GetString(2),
                             rdr.GetString(3), rdr.GetString(4), TimeSpan.FromMilliseconds(r.GetInt32(5)))
                         {
-                            // A song with no Rating row gets 0. The same default is used for
-                            // OrderID when it is null in the database.
+                            // A song with no Rating row gets 0. A null OrderID stays null.
                             Rating = r.IsDBNull(6) ? 0 : r.GetInt32(6),
                             PlayListID = r.GetInt32(7),
                             IsBuyInPeriod = r.GetBoolean(8),
                             IsLockVolume = r.GetBoolean(9),
-                            OrderID = r.IsDBNull(10) ? 0 : r.GetInt32(10)
+                            OrderID = r.IsDBNull(10) ? (int?)null : r.GetInt32(10)
                         }).ToList();
                     }
                 }
@@ -277,9 +277,8 @@ namespace MusicTerminal
                     {
                         cmd.Parameters.AddWithValue("IsBuyInPeriod", song.IsBuyInPeriod);
                         cmd.Parameters.AddWithValue("IsLockVolume", song.IsLockVolume);
-                        // A null OrderID here is passed as a null value, not DBNull, unlike
-                        // InsertToPlaylist. It is not mapped explicitly to a SQL NULL.
-                        cmd.Parameters.AddWithValue("OrderID", song.OrderID);
+                        // A null OrderID is sent as DBNull.Value, as in InsertToPlaylist.
+                        cmd.Parameters.AddWithValue("OrderID", song.OrderID.HasValue ? (object)song.OrderID.Value : DBNull.Value);
                         cmd.Parameters.AddWithValue("ID", song.PlayListID);
                         cmd.ExecuteNonQuery();
                     }
@@ -475,12 +474,9 @@ namespace MusicTerminal
                                 });
                             }
 
-                            // When a week interval is present, the custom interval on the same row
-                            // is skipped. The cross-join still repeats every custom interval
-                            // alongside each week interval, and those rows are then picked up
-                            // through the rows whose week part is null only when there are no week
-                            // intervals. So a list with both kinds may lose its custom intervals.
-                            // Week intervals are keyed on start and end minutes.
+                            // The week and custom parts of a row are read independently, because
+                            // the cross-join repeats every custom interval alongside each week
+                            // interval. Week intervals are keyed on start and end minutes.
                             if (!rdr.IsDBNull(8))
                             {
                                 if (!list.Intervals.Any(wi => wi.StartTime == rdr.GetInt32(8) && wi.EndTime == rdr.GetInt32(9)))
@@ -494,7 +490,7 @@ namespace MusicTerminal
                                     });
                                 }
                             }
-                            else if (!rdr.IsDBNull(12))
+                            if (!rdr.IsDBNull(12))
                             {
                                 // Custom intervals are de-duplicated by their start and end
                                 // date-time pair.
