@@ -327,6 +327,7 @@ namespace MusicTerminal
         /// </summary>
         public TimeSpan GetDuration(string filePath)
         {
+            IntPtr stream = IntPtr.Zero;
             try
             {
                 stream = BassWrapper.CreateStreamFromFile(false, filePath, 0, 0, BassOptions.BASS_SPEAKER_FRONT);
