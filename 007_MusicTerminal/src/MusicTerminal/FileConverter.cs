@@ -26,6 +26,7 @@ namespace MusicTerminal {
         /// </summary>
         public List<Song> GetFiles(string path, Action<int> notification) {
             counter = 0;
+            songs = new List<Song>();
             this.notification = notification;
 
             if (Directory.Exists(path)) {
