@@ -484,9 +484,12 @@ namespace MusicTerminal
 
             if (PlaylistManager.Playlist.Count != 0)
             {
-                // The head of the queue is the finished song; it is removed before the next one is
-                // played.
-                PlaylistManager.Remove(PlaylistManager.Playlist[0]);
+                // The finished paid song, if still at the head of the queue, is removed before the
+                // next one is played.
+                if (Song != null && !Song.IsBackground && PlaylistManager.Playlist[0] == Song)
+                {
+                    PlaylistManager.Remove(PlaylistManager.Playlist[0]);
+                }
                 if (PlaylistManager.Playlist.Count != 0)
                 {
                     PlayFromPlayList();
