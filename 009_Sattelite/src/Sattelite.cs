@@ -637,7 +637,8 @@ namespace Sattelite
             }
             catch
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
             }
         }
     }
