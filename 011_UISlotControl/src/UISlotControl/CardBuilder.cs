@@ -8,7 +8,7 @@ namespace UISlotControl
         {
             Card card = new Card()
                             {
-                                CardType = (byte)DynamicRunner.RunCode2(0, 5),
+                                CardType = (byte)DynamicRunner.RunCode2(1, 5),
                                 Weight = (byte)DynamicRunner.RunCode2(0, 13)
                             };
 
