@@ -230,8 +230,8 @@ namespace UISlotControl
             // Waits until the queued ScrollToBottom has taken effect on every reel. Without this
             // wait the stop checks below would see offset 0 at once and end the spin before it
             // starts.
-            while (sw1.VerticalOffset == 0 || sw2.VerticalOffset == 0 || sw3.VerticalOffset == 0 
-                || sw4.VerticalOffset == 0 || sw5.VerticalOffset == 0)
+            while (GetOffset(sw1) == 0 || GetOffset(sw2) == 0 || GetOffset(sw3) == 0 
+                || GetOffset(sw4) == 0 || GetOffset(sw5) == 0)
             { }
             // The swi fields are only read and written inside this dispatcher callback, so they
             // always hold the combination that ended the previous spin.
@@ -338,11 +338,11 @@ namespace UISlotControl
             // 143 each, with a 430 viewport, that is 1000, 1286, 1572, 1858 and 2144. At 100 per
             // 50 ms tick, reel 1 stops after about 10 ticks (0.5 s) and reel 5 after about 22
             // ticks (1.1 s), so the reels stop one after another from left to right.
-            vOffset1 = sw1.VerticalOffset;
-            vOffset2 = sw2.VerticalOffset;
-            vOffset3 = sw3.VerticalOffset;
-            vOffset4 = sw4.VerticalOffset;
-            vOffset5 = sw5.VerticalOffset;
+            vOffset1 = GetOffset(sw1);
+            vOffset2 = GetOffset(sw2);
+            vOffset3 = GetOffset(sw3);
+            vOffset4 = GetOffset(sw4);
+            vOffset5 = GetOffset(sw5);
 
             // Loops until every reel reads offset 0. Each reel's stop sound plays once, guarded by
             // its flag.
@@ -355,31 +355,31 @@ namespace UISlotControl
                     PlaySound("rotate.wav");
                 }
 
-                if (sw1.VerticalOffset == 0 && !sw1Stop)
+                if (GetOffset(sw1) == 0 && !sw1Stop)
                 {
                     sw1Stop = true;                   
                     PlaySound("stop.wav");                    
                 }
 
-                if (sw2.VerticalOffset == 0 && !sw2Stop)
+                if (GetOffset(sw2) == 0 && !sw2Stop)
                 {
                     sw2Stop = true;                 
                     PlaySound("stop.wav");
                 }
 
-                if (sw3.VerticalOffset == 0 && !sw3Stop)
+                if (GetOffset(sw3) == 0 && !sw3Stop)
                 {
                     sw3Stop = true;                   
                     PlaySound("stop.wav");                    
                 }
 
-                if (sw4.VerticalOffset == 0 && !sw4Stop)
+                if (GetOffset(sw4) == 0 && !sw4Stop)
                 {
                     sw4Stop = true;                  
                     PlaySound("stop.wav");                  
                 }
 
-                if (sw5.VerticalOffset == 0 && !sw5Stop)
+                if (GetOffset(sw5) == 0 && !sw5Stop)
                 {
                     sw5Stop = true;                 
                     PlaySound("stop.wav");                    
@@ -387,7 +387,7 @@ namespace UISlotControl
 
                 // Only returns when all five are at the top. This is what makes Revolve block for
                 // the full spin.
-                if (sw1.VerticalOffset == 0 && sw2.VerticalOffset == 0 && sw3.VerticalOffset == 0 && sw4.VerticalOffset == 0 && sw5.VerticalOffset == 0)
+                if (GetOffset(sw1) == 0 && GetOffset(sw2) == 0 && GetOffset(sw3) == 0 && GetOffset(sw4) == 0 && GetOffset(sw5) == 0)
                 {
                     return;
                 }
@@ -478,6 +478,11 @@ namespace UISlotControl
             // The upper bound of Next is exclusive, so this returns 0 to 8. These are the same
             // nine files that GetImageName can produce.
             return GlobalRandom.Next(0, 9).ToString() + ".bmp";
+        }
+
+        private double GetOffset(ScrollViewer sw)
+        {
+            return (double)Dispatcher.Invoke(new Func<double>(() => sw.VerticalOffset));
         }
 
         /// <summary>
