@@ -31,8 +31,8 @@ namespace UpdateSystem
             // no prefix: "a.txt", then "sub/a.txt", "sub/deep/b.dll".
             string temp = (path != string.Empty ? path + "/" : string.Empty);
 
-            // Any error while reading files is swallowed, and the entries gathered up to that
-            // point are returned, so a result can be partial.
+            // Any error while reading files is passed on to the caller, so a partial result is
+            // never returned.
             try
             {
                 try
@@ -81,6 +81,7 @@ namespace UpdateSystem
             }
             catch
             {
+                throw;
             }
 
             return list;
