@@ -116,7 +116,7 @@ namespace WinClient
                 return;
             }
 
-            if (clientSettings.LoginWindowShow)
+            if (clientSettings == null || clientSettings.LoginWindowShow)
             {
                 LoginWindow loginWindow = new LoginWindow();
                 loginWindow.Show();
