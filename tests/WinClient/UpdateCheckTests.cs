@@ -57,6 +57,25 @@ namespace Tests.WinClient
                     bool restart;
                     Assert.True(updater.Update(out restart));
 
+                    // архив файла на сервере не сходится с манифестом по CRC: после трёх попыток обновление сдаётся
+                    Directory.Delete(Path.Combine(dir, "Update"), true);
+                    using (var zip = new ZipFile())
+                    {
+                        zip.AddEntry("WinClient.exe", "broken copy");
+                        zip.Save(Path.Combine(folder, "WinClient.exe.zip"));
+                    }
+                    bool updated = true;
+                    var run = new Thread(() => updated = updater.Update(out restart));
+                    run.Start();
+                    bool finished = run.Join(TimeSpan.FromSeconds(60));
+                    if (!finished)
+                    {
+                        updater.Cancel(null);
+                        run.Join();
+                    }
+                    Assert.True(finished, "обновление качает файл с неверной CRC без конца");
+                    Assert.False(updated);
+
                     System.IO.File.Copy(program, Path.Combine(dir, "WinClient.exe"), true);
                     Assert.False(updater.CheckNewVersion());
                 }

@@ -334,6 +334,10 @@ namespace WinClient.Core.Update
                                     isSuccess = true;
                                     curentDownloadedLenght += file.Length;
                                 }
+                                else
+                                {
+                                    count++;
+                                }
                             }
                             catch
                             {
