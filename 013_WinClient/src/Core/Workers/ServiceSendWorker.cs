@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
@@ -281,12 +282,12 @@ namespace WinClient.Core.Workers
                             var balance = new decimal(-1, -1, -1, true, 0); //-1 is invalid
 
 
-                            // The balance string is parsed first with a comma separator, then with
-                            // a dot, so it reads whichever form the current culture accepts. If
+                            // The balance string is parsed first with a dot separator in the
+                            // invariant culture, then with a dot in the current culture. If
                             // both fail, the marker stays and the balance is left unchanged.
                             try
                             {
-                                balance = decimal.Parse(agentBalance.Replace(".", ","));
+                                balance = decimal.Parse(agentBalance.Replace(",", "."), CultureInfo.InvariantCulture);
                             }
                             catch (Exception)
                             {
