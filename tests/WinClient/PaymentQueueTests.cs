@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using WinClient.Core;
 using WinClient.Core.Workers;
@@ -58,6 +60,23 @@ namespace Tests.WinClient
             var noAccount = new CreatePaymentWorker { AmountFrom = 100, AmountTo = 90, ServiceID = "100" };
             noAccount.Execute();
             Assert.Equal(new object[] { false, "Не задан номер счета", count }, new object[] { noAccount.ActionResult.IsSucceed, noAccount.ActionResult.Message, db.Payments.Count });
+
+            // файл базы не пишется (нет папки db): платёж не выдаётся за сохранённый
+            string dbDir = Path.Combine(Environment.CurrentDirectory, "db");
+            Directory.Move(dbDir, dbDir + ".off");
+            var unsaved = new CreatePaymentWorker { AccountNumber = "9168888888", AmountFrom = 100, AmountTo = 90, ServiceID = "100", InQueue = true };
+            try
+            {
+                unsaved.Execute();
+            }
+            finally
+            {
+                Directory.Move(dbDir + ".off", dbDir);
+            }
+            Assert.False(unsaved.ActionResult.IsSucceed);
+            PaymentDto lost = db.Payments.Single(x => x.AccountNumber == "9168888888");
+            lost.Status = PaymentStatus.Canceled;
+            db.Update(lost);
         }
 
         [Fact]

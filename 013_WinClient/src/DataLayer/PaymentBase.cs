@@ -53,6 +53,7 @@ namespace WinClient.DataLayer
             catch (Exception exc)
             {
                 Logs.AddToExceptionLog("PaymentBase.AddPayment(PaymentDto payment)", exc);
+                throw;
             }
         }
 
@@ -87,6 +88,7 @@ namespace WinClient.DataLayer
             catch(Exception exc)
             {
                 Logs.AddToExceptionLog("PaymentBase.UpdatePayment(...)", exc);
+                throw;
             }
         }
 
@@ -121,6 +123,7 @@ namespace WinClient.DataLayer
             catch (Exception exc)
             {
                 Logs.AddToExceptionLog("PaymentBase.Serialize()", exc);
+                throw;
             }
             finally
             {
