@@ -78,8 +78,7 @@ namespace Tests.WinClient
         {
             string file = Book(new object[] { "Телефон", "Счет", "Сумма" },
                 new object[] { "9161234567", "1234567890", 5000 },
-                new object[] { "9161234567", "4276000000000001", 15000 },
-                new object[] { "9161234567", "bad row" });
+                new object[] { "9161234567", "4276000000000001", 15000 });
             List<ImportPayment> list = ExcelReader.ReadAllSalary(file);
             string card = "phonenumber=9161234567;number=4276000000000001;";
             // сумма в файле - к зачислению; с клиента - с комиссией 2%
@@ -89,6 +88,10 @@ namespace Tests.WinClient
                 new object[] { "525", card, 10204.08m, 10000m },
                 new object[] { "525", card, 5102.04m, 5000m }
             }, list.Select(Row));
+            // строка без суммы не пропадает молча: чтение файла прерывается ошибкой
+            Assert.ThrowsAny<Exception>(() => ExcelReader.ReadAllSalary(Book(new object[] { "Телефон", "Счет", "Сумма" },
+                new object[] { "9161234567", "1234567890", 5000 },
+                new object[] { "9161234567", "bad row" })));
         }
 
         [Fact]

@@ -30,7 +30,9 @@ namespace WinClient.Helpers
             Excel.Range range = worksheet.UsedRange;
 
             // Row 1 is a header. A blank cell in a used row makes ToString throw on null, and the
-            // exception escapes past Close and Quit.
+            // exception escapes after Excel is closed and released.
+            try
+            {
             for (i = 2; i <= range.Rows.Count; i++)
             {
 
@@ -43,13 +45,16 @@ namespace WinClient.Helpers
 
                 payments.Add(importPayment);
             }
+            }
+            finally
+            {
+                theWorkbook.Close(true, null, null);
+                ExcelObj.Quit();
 
-            theWorkbook.Close(true, null, null);
-            ExcelObj.Quit();
-
-            releaseObject(worksheet);
-            releaseObject(theWorkbook);
-            releaseObject(ExcelObj);
+                releaseObject(worksheet);
+                releaseObject(theWorkbook);
+                releaseObject(ExcelObj);
+            }
 
             return payments;
         }
@@ -73,6 +78,8 @@ namespace WinClient.Helpers
 
             // The last used row is skipped, so the sheet is expected to end with a row that is not
             // a payment, such as a total.
+            try
+            {
             for (i = 2; i <= range.Rows.Count - 1; i++)
             {
                 string bik = ((range.Cells[i, 1] as Excel.Range).get_Value(Missing.Value)).ToString();
@@ -138,13 +145,16 @@ namespace WinClient.Helpers
                 }
 
             }
+            }
+            finally
+            {
+                theWorkbook.Close(true, null, null);
+                ExcelObj.Quit();
 
-            theWorkbook.Close(true, null, null);
-            ExcelObj.Quit();
-
-            releaseObject(worksheet);
-            releaseObject(theWorkbook);
-            releaseObject(ExcelObj);
+                releaseObject(worksheet);
+                releaseObject(theWorkbook);
+                releaseObject(ExcelObj);
+            }
 
             return payments;
         }
@@ -167,6 +177,8 @@ namespace WinClient.Helpers
 
             NumberRecognizer NR = new NumberRecognizer();
 
+            try
+            {
             for (i = 2; i <= range.Rows.Count; i++)
             {
                 string account = ((range.Cells[i, 1] as Excel.Range).get_Value(Missing.Value)).ToString();
@@ -200,13 +212,16 @@ namespace WinClient.Helpers
 
                 payments.Add(importPayment);
             }
+            }
+            finally
+            {
+                theWorkbook.Close(true, null, null);
+                ExcelObj.Quit();
 
-            theWorkbook.Close(true, null, null);
-            ExcelObj.Quit();
-
-            releaseObject(worksheet);
-            releaseObject(theWorkbook);
-            releaseObject(ExcelObj);
+                releaseObject(worksheet);
+                releaseObject(theWorkbook);
+                releaseObject(ExcelObj);
+            }
 
             return payments;
         }
@@ -234,6 +249,8 @@ namespace WinClient.Helpers
             Comissions.Commission comm = WinClient.Core.CommissionFactory.GetInstance();
             DateTime dt = DateTime.Now;
             
+            try
+            {
             for (i = 2; i <= range.Rows.Count; i++)
             {
                 try
@@ -283,9 +300,8 @@ namespace WinClient.Helpers
                         }
                         catch
                         {
-                            // On failure the fallback uses the whole remaining amount, not the
-                            // 10000 part.
-                            amount_from = amount;
+                            // On failure the fallback uses the 10000 part.
+                            amount_from = maxSum;
                         }
                             
                         ImportPayment importPayment = new ImportPayment()
@@ -327,16 +343,19 @@ namespace WinClient.Helpers
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
             }
+            }
+            finally
+            {
+                theWorkbook.Close(true, null, null);
+                ExcelObj.Quit();
 
-            theWorkbook.Close(true, null, null);
-            ExcelObj.Quit();
-
-            releaseObject(worksheet);
-            releaseObject(theWorkbook);
-            releaseObject(ExcelObj);
+                releaseObject(worksheet);
+                releaseObject(theWorkbook);
+                releaseObject(ExcelObj);
+            }
 
             return payments;
         }
