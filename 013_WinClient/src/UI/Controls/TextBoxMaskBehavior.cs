@@ -17,7 +17,7 @@ namespace WinClient.UI.Controls
 
         public static uint GetMinimumValue(DependencyObject obj)
         {
-            // Zero is the default, so a box with no maximum set rejects every non-empty edit in
+            // Zero is the default, and a maximum of zero leaves the text length unbounded in
             // the handlers.
             return (uint)obj.GetValue(MinimumValueProperty);
         }
@@ -142,7 +142,7 @@ namespace WinClient.UI.Controls
 
                     caretIndex++;
 
-                    if (!IsValueInLimits(GetMinimumValue(textBox), GetMaximumValue(textBox), newValue))
+                    if (!IsValueInLimits(0, GetMaximumValue(textBox), newValue))
                     {
                         newValue = oldValue;
                     }
@@ -219,7 +219,7 @@ namespace WinClient.UI.Controls
 
                 caretIndex ++;
 
-                if (!IsValueInLimits(GetMinimumValue(textBox), GetMaximumValue(textBox), newValue))
+                if (!IsValueInLimits(0, GetMaximumValue(textBox), newValue))
                 {
                     newValue = oldValue;
                 }
@@ -259,10 +259,10 @@ namespace WinClient.UI.Controls
 
         private static bool IsValueInLimits(uint min, uint max, string value)
         {
-            // min is a uint, so it never equals NaN and the length bounds always apply.
+            // min is a uint, so it never equals NaN; a maximum of zero means no upper bound.
             if (!min.Equals(double.NaN) && value.Length < min) return false;
 
-            if (!max.Equals(double.NaN) && value.Length > max) return false;
+            if (max > 0 && value.Length > max) return false;
 
             return true;
         }
