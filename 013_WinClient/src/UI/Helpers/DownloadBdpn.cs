@@ -51,7 +51,6 @@ namespace WinClient.UI.Helpers
                             clientWrapper.Open();
 
                             clientWrapper.ChangeDirectory(ftpfileDir);
-                            clientWrapper.GetFile(file, ArchiveDirectory + file);
 
                             Action<string, string> getDelegate = clientWrapper.GetFile;
 
@@ -63,6 +62,7 @@ namespace WinClient.UI.Helpers
                             {
                                 throw new FTPException((byte)FTPException.ErrorCerors.CantDoOperation);
                             }
+                            getDelegate.EndInvoke(ar);
                             result = true;
                         }
 
