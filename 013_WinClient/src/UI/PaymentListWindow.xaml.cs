@@ -135,7 +135,8 @@ namespace WinClient.UI
                 viewPayment.ReceiptDateTime = payment.ReceiptDateTime;
                 viewPayment.ReceiptNumber = payment.ReceiptNumber;
                 viewPayment.AccountNumber = TextHelper.FormatAccountNumber(payment.ServiceID, payment.AccountNumber);
-                viewPayment.Provider = _dataLayerManager.GetProviderByServiceId(payment.ServiceID).Label;
+                var provider = _dataLayerManager.GetProviderByServiceId(payment.ServiceID);
+                viewPayment.Provider = provider != null ? provider.Label : string.Empty;
                 viewPayment.AmountFrom = payment.AmountFrom;
                 viewPayment.AmountTo = payment.AmountTo;
                 viewPayment.Additional = additional;
@@ -230,6 +231,7 @@ namespace WinClient.UI
 
         private void Window_Closed(object sender, EventArgs e)
         {
+            PaymentBase.OnPaymentCountChange -= PaymentBase_OnPaymentCountChange;
             IsOpen = false;
         }
 
