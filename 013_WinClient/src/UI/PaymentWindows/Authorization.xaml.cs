@@ -99,20 +99,30 @@ namespace WinClient.UI.PaymentWindows
                 if (paymentPage.ProviderItem.Service_Id == "4542" || paymentPage.ProviderItem.Service_Id == "4323")
                 {
                     // Берем сумму, пересчитываем коммиссию, затраты округляем до целого вверх и подтверждаем снова
-                    int startIndex = authtext.IndexOf("К оплате без учета комиссии: ") + "К оплате без учета комиссии: ".Length;
+                    int startIndex = authtext.IndexOf("К оплате без учета комиссии: ");
                     int endIndex = authtext.LastIndexOf(" руб.");
+                    if (startIndex < 0 || endIndex < startIndex + "К оплате без учета комиссии: ".Length)
+                    {
+                        ShowAuthorizationResult(authtext, false);
+                        return;
+                    }
+                    startIndex += "К оплате без учета комиссии: ".Length;
                     string result = authtext.Substring(startIndex, endIndex - startIndex);
                     decimal amountFrom = paymentPage.AmountFrom;
                     decimal amountTo = paymentPage.AmountTo;
                     if (!String.IsNullOrEmpty(result))
                     {
                         // Tries a dot and then a comma as the decimal separator, so the amount
-                        // parses under either culture setting. If both fail, TryParse leaves
-                        // amountTo at zero, which skips the commission step below. An empty result
+                        // parses under either culture setting. If both fail, the reply is shown
+                        // and confirm stays disabled. An empty result
                         // keeps the amount already on the payment page.
                         if (!decimal.TryParse(result.Replace(",", "."), out amountTo))
                         {
-                            decimal.TryParse(result.Replace(".", ","), out amountTo);
+                            if (!decimal.TryParse(result.Replace(".", ","), out amountTo))
+                            {
+                                ShowAuthorizationResult(authtext, false);
+                                return;
+                            }
                         }
                     }
                     try
