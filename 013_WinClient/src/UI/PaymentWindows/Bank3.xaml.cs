@@ -82,6 +82,12 @@ namespace WinClient.UI.PaymentWindows
           accountNumberError.Content = "Введите номер счета";
       }
 
+      if(contractNumber.Text == string.Empty)
+      {
+        isValid = false;
+        contractNumberError.Content = "Введите номер договора";
+      }
+
       decimal paymentFrom = 0;
       decimal paymentTo = 0;
       bool fromValid = false;
