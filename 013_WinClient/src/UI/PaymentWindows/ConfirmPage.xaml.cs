@@ -132,6 +132,12 @@ namespace WinClient.UI.PaymentWindows
 
                 editPaymentWorker.Execute();
 
+                if (!editPaymentWorker.ActionResult.IsSucceed)
+                {
+                    globalError.Text = editPaymentWorker.ActionResult.Message;
+                    return;
+                }
+
                 if (!inQueue)
                     ServiceSendWorkerSheduler.Start();
             }
@@ -190,7 +196,10 @@ namespace WinClient.UI.PaymentWindows
                             // When the Online54 register is not ready, nothing is registered or
                             // printed, and no message is shown.
                             if (FiscalWorker_Online54.Ready)
-                                RegisterPayment(createPaymentWorker.Payment);
+                            {
+                                if (!RegisterPayment(createPaymentWorker.Payment))
+                                    MessageBox.Show(globalError.Text, "Ошибка фискализации!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                            }
                         }
                         else
                             Print(createPaymentWorker.Payment);  
