@@ -127,10 +127,11 @@ namespace WinClient.UI.PaymentWindows.MultiForm
                 try
                 {
                     // Expects dd.MM.yyyy positions; "05.03.2024" gives day 5, month 3, year 2024.
-                    // A YYYYMMDD value fails to parse here and falls through.
-                    strDay = str.Substring(0, 2);
-                    strMonth = str.Substring(3, 2);
-                    strYear = str.Substring(6, 4);
+                    // A YYYYMMDD value is read from yyyy.MM.dd positions instead.
+                    bool yearFirst = dateFormat == DateFormat.YYYYMMDD;
+                    strDay = yearFirst ? str.Substring(8, 2) : str.Substring(0, 2);
+                    strMonth = str.Substring(yearFirst ? 5 : 3, 2);
+                    strYear = str.Substring(yearFirst ? 0 : 6, 4);
 
                     if (Int32.TryParse(strDay, out day) &&
                         Int32.TryParse(strMonth, out month) &&
