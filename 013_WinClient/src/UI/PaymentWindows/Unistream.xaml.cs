@@ -116,7 +116,7 @@ namespace WinClient.UI.PaymentWindows
 				// The transfer parameters travel as one semicolon-separated AccountNumber string,
 				// for example "Country=KAZ;WithdrawCurrency=USD;Amount=1500.50;RfResident=1".
 				// IsChecked.Value assumes the checkbox is never in the indeterminate (null) state.
-				this.AccountNumber = $"Country={country};WithdrawCurrency={currency};Amount={summ};RfResident={(this.IsResident.IsChecked.Value ? 1 : 0)}";
+				this.AccountNumber = $"Country={country};WithdrawCurrency={currency};Amount={summ.ToString(System.Globalization.CultureInfo.InvariantCulture)};RfResident={(this.IsResident.IsChecked.Value ? 1 : 0)}";
 
 
 				// This page is passed to the authorization page, which reads the AccountNumber set
