@@ -65,7 +65,7 @@ namespace windows
         /// <param name="e"></param>
         private void Add_Click(object sender, RoutedEventArgs e)
         {
-            if (!pelranix.BlackAndWhiteLists.ExistsInBlackList(PhoneText.Text))
+            if (!pelranix.BlackAndWhiteLists.ExistsInWhiteList(PhoneText.Text))
             {
                 if (!pelranix.BlackAndWhiteLists.ExistsInBlackList(PhoneText.Text))
                 {
