@@ -106,7 +106,10 @@ namespace windows
 				if (rez)
 				{
 					Logs.AddMessageToLog("Z-отчет снят успешно");
-					ZReportBase.ZReportInfo.ReportsInBuffer++;
+					if (cs.FiscalBuffer)
+					{
+						ZReportBase.ZReportInfo.ReportsInBuffer++;
+					}
 					ZReportBase.Save();
 					if (TerminalStatus.InStatus(81L))
 					{
@@ -261,12 +264,14 @@ namespace windows
 			{
 				try
 				{
-					fp.SetZReportBuffer(IsBufferMode);
+					if (fp.SetZReportBuffer(IsBufferMode))
+					{
+						cs.FiscalBuffer = IsBufferMode;
+					}
 				}
 				catch {}
-				cs.FiscalBuffer = IsBufferMode;
 			}
-			fp.UseZReportBuffer = IsBufferMode;
+			fp.UseZReportBuffer = cs.FiscalBuffer;
 			if (IsSchedule != cs.ZReportSchedule)
 			{
 				cs.ZReportSchedule = IsSchedule;
