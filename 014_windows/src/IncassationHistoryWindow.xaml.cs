@@ -586,6 +586,8 @@ namespace windows
         /// </summary>
         private void button2_Click(object sender, RoutedEventArgs e)
         {
+            if (FullIncassations.Count == 0)
+                return;
             int i = 0;
             if (PrevI > 0)
                 i = PrevI - 1;
@@ -599,6 +601,8 @@ namespace windows
         /// </summary>
         private void button3_Click(object sender, RoutedEventArgs e)
         {
+            if (FullIncassations.Count == 0)
+                return;
             int i = PrevI + 1;
             if (i >= FullIncassations.Count)
                 i = FullIncassations.Count - 1;
