@@ -101,8 +101,10 @@ namespace windows
         XmlSerializer mySerializer = new XmlSerializer(typeof(KPPortName));
         mySerializer.Serialize(writer, this.kpportname);  
       }
-      catch
+      catch (Exception ex)
       {
+        MessageBox.Show(ex.Message);
+        return;
       }
       finally
       {
@@ -111,7 +113,7 @@ namespace windows
           writer.Close();
         }
       }
-     // The window closes even if saving failed, because errors are swallowed.
+     // The window closes only when saving succeeded.
      this.Close();
     }
   }
