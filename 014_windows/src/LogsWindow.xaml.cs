@@ -16,7 +16,7 @@ namespace windows
             try
             {
                 // Subscribed before the file is read so lines written meanwhile are still
-                // received; unsubscribed only by the close button.
+                // received; unsubscribed when the window closes.
                 Logs.AddLogEvent += AddMessage_EnentHandler;
 
                 // Today's log is found by a file name containing the short date with dots replaced
@@ -110,6 +110,12 @@ namespace windows
         {
             Logs.AddLogEvent -= AddMessage_EnentHandler;
             this.Close();
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            Logs.AddLogEvent -= AddMessage_EnentHandler;
+            base.OnClosed(e);
         }
     }
 }
