@@ -1013,7 +1013,7 @@ namespace windows
                 {
                     RestartButton_Click(this, null);
                 }
-                if (key == PinPadKeys.UpdateButton)
+                if (key == PinPadKeys.UpdateButton && UpdateButton.IsEnabled)
                 {
                     UpdateButton_Click(this, null);
                 }
