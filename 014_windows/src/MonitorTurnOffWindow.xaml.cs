@@ -112,6 +112,12 @@ namespace windows
         private void chNextDay_Unchecked(object sender, RoutedEventArgs e)
         {
             nextDay = false;
+            if (!tbBegin.Text.Contains("_") && !tbEnd.Text.Contains("_") && (begin < end))
+            {
+                btnOk.Visibility = Visibility.Visible;
+                return;
+            }
+            btnOk.Visibility = Visibility.Hidden;
         }
 
         private void chNextDay_Checked(object sender, RoutedEventArgs e)
