@@ -120,12 +120,18 @@ namespace windows {
 
         private void Button_Click(object sender, RoutedEventArgs e) {
             if (!IsTextBlockEmpty()) {
-                if (PersonData.Data.Terminal_id == Convert.ToInt64(OldTerminalNumberText.Text) && PersonData.Data.Login == OldLoginText.Text && PersonData.Data.Password == OldPasswordText.Password) {
+                long oldTerminalId;
+                if (long.TryParse(OldTerminalNumberText.Text, out oldTerminalId) && PersonData.Data.Terminal_id == oldTerminalId && PersonData.Data.Login == OldLoginText.Text && PersonData.Data.Password == OldPasswordText.Password) {
+                    long newTerminalId;
+                    if (!long.TryParse(NewTerminalNumberText.Text, out newTerminalId)) {
+                        MessageBox.Show("Введен не верный номер терминала");
+                        return;
+                    }
                     if (NewPasswordText.Password == PasswordConfirmText.Password) {
                         string string_MD5_Password = ClientServer.Security.Get_MD5(NewPasswordText.Password); //Создаем MD5 хэш пароля получеменного при ввод в клавиатуру
                         string bigConfirmPassword = ClientServer.Security.GetRandomBigPassword();
 
-                        pelranix.PersonData.SaveData(NewLoginText.Text, NewPasswordText.Password, Convert.ToInt64(NewTerminalNumberText.Text), //Сохраняем новый Login, Password, Терминал ид
+                        pelranix.PersonData.SaveData(NewLoginText.Text, NewPasswordText.Password, newTerminalId, //Сохраняем новый Login, Password, Терминал ид
                                                    string_MD5_Password, bigConfirmPassword);                        
 
                         long terminalId = TerminalData.Data.Last_transaction;
