@@ -25,7 +25,7 @@ namespace windows
 
         private static bool IsTextAllowed(string text)
         {
-            Regex regex = new Regex("[^0-9.-]+");
+            Regex regex = new Regex("[^0-9]+");
             return !regex.IsMatch(text);
         }
 
