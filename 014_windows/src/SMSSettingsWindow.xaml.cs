@@ -19,6 +19,8 @@ namespace windows
 		string PhoneNumberString = string.Empty;
 
 	    string IntervalString = string.Empty;
+
+		bool FieldsLoaded = false;
 		
 		public SMSSettingsWindow()
 		{
@@ -211,6 +213,9 @@ namespace windows
 
 		private void Window_Activated(object sender, EventArgs e)
 		{
+			if (FieldsLoaded)
+				return;
+			FieldsLoaded = true;
 			try
 			{
 			TermResume_checkBox.IsChecked = SMSConfiguration.EventsDictionary["TerminalResume"];
