@@ -480,10 +480,6 @@ namespace windows
                 hdvAcceptButton.IsEnabled = false;
                 return;
             }
-            else
-            {
-                clientSettings.HardSetDevices = true;
-            }
             // SelectedValue is the item Content, which is the enum name, because of
             // SelectedValuePath="Content".
             var valLine = new ValidatorLine()
@@ -614,6 +610,7 @@ namespace windows
                 // Reached only when all five rows pass. Any DeviceBindExeption leaves the previous
                 // binding and keeps Apply enabled.
                 HardBindingManager.Serialize(bind);
+                clientSettings.HardSetDevices = true;
             }
             catch (DeviceBindExeption de)
             {
