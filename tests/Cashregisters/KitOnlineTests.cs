@@ -18,6 +18,7 @@ namespace Tests.Cashregisters
     {
         public readonly List<byte[]> Requests = new List<byte[]>();
         public KitCommand? FailCommand;
+        public KitCommand? BadFrameCommand;
         private bool session;
 
         public void Step(SerialPort p)
@@ -32,6 +33,8 @@ namespace Tests.Cashregisters
             var reply = Answer((KitCommand)body[0]);
             var head = new byte[] { (byte)(reply.Length >> 8), (byte)reply.Length };
             var frame = new byte[] { 0xB6, 0x29 }.Concat(head).Concat(reply).Concat(Crc(head.Concat(reply))).ToArray();
+            if ((KitCommand)body[0] == BadFrameCommand)
+                frame[frame.Length - 1] ^= 0xFF;
             p.Write(frame, 0, frame.Length);
         }
 
@@ -115,6 +118,25 @@ namespace Tests.Cashregisters
                 var ex = Assert.Throws<CashregisterException>(() => online.GetCashregisterStatus());
                 Assert.Equal(CashregisterStateEnum.FNError, ex.State);
                 Assert.Equal("Нет связи с ФН", ex.Message);
+            }
+        }
+
+        [Fact]
+        public void BadReplyAfterBeginCheckIsNoAnswer()
+        {
+            var kkt = new TerminalFAStandIn();
+            using (var pair = new PtyPair(kkt.Step))
+            {
+                var online = new Kit_Online(pair.DriverPort);
+                online.Initialize();
+                Assert.Equal(CashregisterStateEnum.Succeded, online.Validate());
+
+                kkt.BadFrameCommand = KitCommand.PaymentData;
+                var ex = Assert.Throws<CashregisterException>(() => online.Check(new List<CalculationSubject> { new CalculationSubject { SubjectName = "Оплата связи", Sum = 150.5 } }, "Спасибо", 0, 0));
+                Assert.Equal(CashregisterStateEnum.NoAnswer, ex.State);
+
+                kkt.BadFrameCommand = KitCommand.BeginCheck;
+                Assert.Equal(CashregisterStateEnum.NoAnswer, online.Validate());
             }
         }
     }
