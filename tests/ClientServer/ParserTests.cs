@@ -30,6 +30,24 @@ namespace Tests.ClientServerTests
         }
 
         [Fact]
+        public void AmountWithPointIsReadUnderPointCulture()
+        {
+            var old = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                Assert.Equal(150.75m, DecimalParser.Parse("150.75"));
+                Assert.Equal(150.75m, TypeConverter.Convert("150.75"));
+                decimal sum = 0;
+                Assert.True(DecimalParser.TryParse("150.75", out sum));
+                Assert.Equal(150.75m, sum);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = old; }
+            Assert.Equal(1500.75m, InRussian(() => DecimalParser.Parse("1 500,75")));
+            Assert.Equal(1500.75m, InRussian(() => TypeConverter.Convert("1 500,75")));
+        }
+
+        [Fact]
         public void UnparsableAmountIsRejected()
         {
             decimal sum;
@@ -47,6 +65,14 @@ namespace Tests.ClientServerTests
         public void ParamValueMatchesWholeKeys(string key, string expected)
         {
             Assert.Equal(expected, new StringParser(" userid=5;id=7;sum=100,5 ").GetParamValue(key));
+        }
+
+        [Fact]
+        public void RemoveAndReplaceMatchWholeKeys()
+        {
+            var p = new StringParser("userid=5;id=7");
+            Assert.Equal("userid=5;", p.Remove("id"));
+            Assert.Equal("userid=5;id=8;", p.Replace("id", "8"));
         }
 
         [Fact]
