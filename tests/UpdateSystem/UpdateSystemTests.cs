@@ -54,6 +54,20 @@ namespace Tests.UpdateSystemTests
         }
 
         [Fact]
+        public void LockedFileFailsTreeAndCopy()
+        {
+            string from = NewFolder(), to = NewFolder();
+            System.IO.File.WriteAllText(Path.Combine(from, "a.dll"), "a");
+            System.IO.File.WriteAllText(Path.Combine(from, "b.dll"), "b");
+
+            using (new FileStream(Path.Combine(from, "a.dll"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.Throws<IOException>(() => FileManager.TreeDirectory(from));
+                Assert.False(FileManager.CopyFiles(from + "\\", to + "\\"));
+            }
+        }
+
+        [Fact]
         public void DeleteFilesStopsAtNameOutsideRoot()
         {
             string root = NewFolder();
