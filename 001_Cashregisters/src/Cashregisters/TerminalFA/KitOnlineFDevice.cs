@@ -16,7 +16,7 @@ namespace Cashregisters.TerminalFA
         private string _cashier;
 
         private PortSettings Settings { get; set; }
-        private string PornName { get; set; }
+        private string PortName { get; set; }
         private bool NotFiscally { get; set; }
         public TaxType DefaultTaxType { get; private set; }
         private byte AgentMask { get; set; }
@@ -39,7 +39,7 @@ namespace Cashregisters.TerminalFA
         {
             DefaultTaxType = TaxType.Unknown;
             Settings = null;
-            PornName = portName;
+            PortName = portName;
             RNM = INN = FN = String.Empty;
             if (!String.IsNullOrEmpty(cashier_fio))
                 _cashier = cashier_fio;
@@ -652,7 +652,7 @@ namespace Cashregisters.TerminalFA
         /// </summary>
         private SerialPort GetOpenPort()
         {
-            SerialPort port = new SerialPort(PornName);
+            SerialPort port = new SerialPort(PortName);
             port.BaudRate = 115200;
             port.StopBits = StopBits.One;
             port.Parity = Parity.None;

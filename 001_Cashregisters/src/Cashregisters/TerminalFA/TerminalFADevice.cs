@@ -24,7 +24,7 @@ namespace Cashregisters.TerminalFA
 
         private Common.PortSettings.PortSettings Settings { get; set; }
 
-        private string PornName { get; set; }
+        private string PortName { get; set; }
 
         /// <summary>
         /// Code page 866 is used for all text sent to and read from the device.
@@ -79,7 +79,7 @@ namespace Cashregisters.TerminalFA
             // return InitError while it is Unknown.
             this.DefaultTaxType = TaxType.Unknown;
             Settings = null;
-            PornName = portName;
+            PortName = portName;
 
             RNM = INN = FN = "";
         }
@@ -611,7 +611,7 @@ namespace Cashregisters.TerminalFA
         /// </summary>
         private SerialPort GetOpenPort()
         {
-            var port = new SerialPort(this.PornName);
+            var port = new SerialPort(this.PortName);
             port.BaudRate = 115200;
             port.StopBits = StopBits.One;
             port.Parity = Parity.None;
