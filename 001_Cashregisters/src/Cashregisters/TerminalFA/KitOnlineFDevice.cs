@@ -445,7 +445,7 @@ namespace Cashregisters.TerminalFA
                     byte[] command = ReadResponse(port);
                     if (command[0] == 0)
                     {
-                        TLV tlv = TLVBuilder.BuildСashierData(_cashier);
+                        TLV tlv = TLVBuilder.BuildCashierData(_cashier);
                         data = CommandGenerator.GetCommand(KitCommand.TransferCashierData, tlv.ToArray());
                         port.Write(data, 0, data.Length);
                         command = ReadResponse(port);
@@ -487,7 +487,7 @@ namespace Cashregisters.TerminalFA
                     byte[] command = ReadResponse(port);
                     if (command[0] == 0)
                     {
-                        TLV tlv = TLVBuilder.BuildСashierData(_cashier);
+                        TLV tlv = TLVBuilder.BuildCashierData(_cashier);
                         data = CommandGenerator.GetCommand(KitCommand.TransferCashierData, tlv.ToArray());
                         port.Write(data, 0, data.Length);
                         command = ReadResponse(port);

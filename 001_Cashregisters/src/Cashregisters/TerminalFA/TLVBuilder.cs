@@ -82,11 +82,11 @@ namespace Cashregisters.TerminalFA
 			return agentInfo;
 		}
 
-		public static TLV BuildСashierData(string cashier_fio)
+		public static TLV BuildCashierData(string cashier_fio)
 		{
-			var cirshierInfo = new TLV();
-			cirshierInfo.AddString(TLVType.Cashier, cashier_fio);
-			return cirshierInfo;
+			var cashierInfo = new TLV();
+			cashierInfo.AddString(TLVType.Cashier, cashier_fio);
+			return cashierInfo;
 		}
 
 		/// <summary>
