@@ -241,21 +241,21 @@ namespace Comissions
         /// <returns></returns>
         public virtual decimal GetAmountFrom(decimal amountTo)
         {
-            decimal intitalAmount = amountTo;
+            decimal initialAmount = amountTo;
 
             // Example: 3% gives 0.97; 970 / 0.97 = 1000. At 100% or more the percent part is
             // skipped and only the fixed part is added.
             decimal percentagePart = 1 - PercentCommission / 100;
             if (percentagePart > 0)
             {
-                intitalAmount = amountTo / percentagePart;
+                initialAmount = amountTo / percentagePart;
                 // Rounded to kopecks before the fixed part is added, so the result can differ from
                 // GetCommission by a rounding step.
-                intitalAmount = Math.Round(intitalAmount, 2);
+                initialAmount = Math.Round(initialAmount, 2);
             }
 
-            intitalAmount = intitalAmount + FixedCommission;
-            decimal Delta = intitalAmount - amountTo;
+            initialAmount = initialAmount + FixedCommission;
+            decimal Delta = initialAmount - amountTo;
             if (MinCommission != null && Delta < MinCommission)
             {
                 if (MinCommission.HasValue)
