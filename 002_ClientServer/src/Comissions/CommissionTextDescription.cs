@@ -7,14 +7,14 @@ namespace Comissions
     /// </summary>
     public class CommissionTextDescription
     {
-        private bool _pse;
+        private bool _paymentSummExists;
         private string _desc;
         private string _ps;
 
         public CommissionTextDescription(string text)
         {
             _desc = text;
-            _pse = false;
+            _paymentSummExists = false;
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Comissions
         /// </summary>
         public CommissionTextDescription(decimal from, decimal to, string text)
         {
-            _pse = true;
+            _paymentSummExists = true;
             _desc = text;
             _ps = String.Format("от {0} до {1}", from, to);
         }
@@ -40,7 +40,7 @@ namespace Comissions
 
         public bool PaymentSummExists
         {
-            get { return _pse; }
+            get { return _paymentSummExists; }
         }
     }
 }
