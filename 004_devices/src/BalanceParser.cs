@@ -710,7 +710,7 @@ namespace devices
                 string tmp = sSrc.Substring(sSrc.IndexOf("\"") + 1, sSrc.Length - sSrc.IndexOf("\"") - 1);
                 string end = tmp.Substring(tmp.IndexOf("\""), tmp.Length - tmp.IndexOf("\""));
                 string lang = tmp.Substring(tmp.IndexOf("\",") + 2, tmp.Length - tmp.IndexOf("\",") - 2);
-                tmp = tmp.Substring(0, tmp.IndexOf("\"") - 1);
+                tmp = tmp.Substring(0, tmp.IndexOf("\""));
 
 
                 byte[] xx = new byte[1];
