@@ -152,8 +152,8 @@ namespace devices
 
         /// <summary>
         /// Sends a real-time status request and maps the single reply byte to a text and a printer
-        /// event. Every reply byte raises OnChangePrinterStatus, so a handler must be attached or
-        /// this throws; no reply returns "printer unmount" without raising an event.
+        /// event. Every reply byte raises OnChangePrinterStatus when a handler is attached; no reply
+        /// returns "printer unmount" without raising an event.
         /// </summary>
         public string GetState()
         {
@@ -179,13 +179,13 @@ namespace devices
                     case 0x00:
                         {
                             state = "OK";
-                            this.OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
+                            this.OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.OK));
                             break;
                         }
                     case 0x7e:
                         {
                             state = "The paper has ended";
-                            this.OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotPaper));
+                            this.OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotPaper));
                             break;
                         }
                     // Near-end of paper still reports OK, so printing continues until the paper is
@@ -193,25 +193,25 @@ namespace devices
                     case 0x1e:
                         {
                             state = "The paper will be ending soon";
-                            this.OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
+                            this.OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.OK));
                             break;
                         }
                     case 0x13:
                         {
                             state = "Error";
-                            this.OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
+                            this.OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotMount));
                             break;
                         }
                     case 0xff:
                         {
                             state = "Printer is not evaluable";
-                            this.OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
+                            this.OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotMount));
                             break;
                         }
                     default:
                         {
                             state = "Status unknow";
-                            this.OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
+                            this.OnChangePrinterStatus?.Invoke(this, new EventArgsPrinter(PrinterStatus.NotMount));
                             break;
                         }
                 }
