@@ -31,7 +31,7 @@ namespace devices
             }
             byte last_error_code; string last_error_msg;
             BasePayKioskDevice.ExecuteCommand(sp, v_data, out result, 2, out last_error_code, out last_error_msg);
-            if (result != null && result[1] == 0 && result[2] == 1 && result.Length > 4)
+            if (result != null && result.Length > 4 && result[1] == 0 && result[2] == 1)
             {
                 res = result[4] == 0xF;
                 try
