@@ -33,9 +33,7 @@ namespace devices
             string statusStr;
             BasePayKioskDevice.ExecuteCommand(sp, cmd, out res, 2, out status, out statusStr);
 
-            // Length is checked after indexing bytes 1 and 2, so a reply of fewer than three bytes
-            // throws here.
-            if (res != null && res[1] == 0x00 && res[2] == 0x01 && res.Length > 4)
+            if (res != null && res.Length > 4 && res[1] == 0x00 && res[2] == 0x01)
             {
                 ret = res[4] == 30;
                 try
