@@ -11,15 +11,16 @@ namespace Tests.Devices
 {
     /// <summary>
     /// Stand-in ccTalk coin acceptor at address 2: coin ids RU100A, RU200A, RU500A, RU1K0A on
-    /// channels 1..4; an inserted coin raises the event counter of "read buffered credit" (229)
-    /// while the master inhibit (228) is open.
+    /// channels 1..4; each inserted coin raises the event counter of "read buffered credit" (229)
+    /// while the master inhibit (228) is open, and its channel leads the five buffered events.
     /// </summary>
     internal class CoinAcceptorStandIn
     {
         public readonly Queue<byte> Inserted = new Queue<byte>();
         public byte[] InhibitMask;
         private bool open;
-        private byte counter = 1, channel;
+        private byte counter = 1;
+        private readonly byte[] events = new byte[10];
 
         public void Step(SerialPort p)
         {
@@ -35,12 +36,13 @@ namespace Tests.Devices
                 case 228: open = data[0] == 1; break;
                 case 229:
                     lock (Inserted)
-                        if (open && Inserted.Count > 0)
+                        while (open && Inserted.Count > 0)
                         {
                             counter++;
-                            channel = Inserted.Dequeue();
+                            System.Array.Copy(events, 0, events, 2, 8);
+                            events[0] = Inserted.Dequeue();
                         }
-                    reply = new byte[] { counter, channel, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+                    reply = new[] { counter }.Concat(events).ToArray();
                     break;
             }
             var frame = new byte[] { 1, (byte)reply.Length, 2, 0 }.Concat(reply).ToArray();
@@ -74,6 +76,37 @@ namespace Tests.Devices
                 Assert.True(device.DesActivate());
                 cycle.Join(2000);
                 Assert.Equal(new[] { 10 }, coins);
+            }
+        }
+
+        /// <summary>
+        /// Two coins inserted between two polls are both credited.
+        /// </summary>
+        [Fact]
+        public void CoinsBetweenTwoPollsAreAllCredited()
+        {
+            var acceptor = new CoinAcceptorStandIn();
+            using (var pair = new PtyPair(acceptor.Step))
+            {
+                var device = new CoinSolveMicrocoinSP(pair.DriverPort, Country.Russia);
+                var coins = new List<int>();
+                ICoinSolve coinSolve = device;
+                coinSolve.OnGetCoin = (s, e) => { lock (coins) coins.Add(((CoinSolveEventArgsEx)e).Value); };
+                Assert.True(device.GetCoinValues() && device.Init() && device.Activate());
+
+                lock (acceptor.Inserted)
+                {
+                    acceptor.Inserted.Enqueue(4);
+                    acceptor.Inserted.Enqueue(2);
+                }
+                coinSolve.MustStop = false;
+                var cycle = new Thread(coinSolve.WorkCycle);
+                cycle.Start();
+                for (int i = 0; i < 100 && coins.Sum() < 12; i++)
+                    Thread.Sleep(50);
+                Assert.True(device.DesActivate());
+                cycle.Join(2000);
+                Assert.Equal(12, coins.Sum());
             }
         }
     }
