@@ -39,5 +39,29 @@ namespace Tests.Devices
                 Assert.Equal(new[] { 4, 3, 1 }, new[] { result[0].OutCount, result[0].UserCount, result[0].RejectCount });
             }
         }
+
+        /// <summary>
+        /// Stand-in Cube hopper MKII: a payout frame FF 07 01 02 00 count checksum, whose bytes sum to a
+        /// multiple of 256, is answered with eight bytes that carry the paid count in byte 5.
+        /// </summary>
+        [Fact]
+        public void HopperPaysOutRequestedCount()
+        {
+            using (var pair = new PtyPair(p =>
+            {
+                if (p.ReadByte() != 0xFF)
+                    return;
+                var cmd = new byte[] { 0xFF }.Concat(PtyPair.Read(p, 6)).ToArray();
+                if (cmd[1] != 7 || cmd.Sum(b => b) % 256 != 0)
+                    return;
+                var reply = new byte[] { 0xFE, 8, 1, 2, 0, cmd[5], 0 };
+                reply = reply.Concat(new[] { (byte)(256 - reply.Sum(b => b) % 256) }).ToArray();
+                p.Write(reply, 0, reply.Length);
+            }))
+            {
+                IHopper hopper = new CubeHopperMKII(pair.DriverPort);
+                Assert.Equal(3, hopper.ReturnCoins(3));
+            }
+        }
     }
 }
