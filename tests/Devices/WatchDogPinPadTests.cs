@@ -54,5 +54,28 @@ namespace Tests.Devices
             Assert.Equal(PinPadKeys.Digit_7, PinPadKeysConverter.GetKey(0x37));
             Assert.Equal(PinPadKeys.Btn_2, PinPadKeysConverter.GetKey(0x46));
         }
+
+        /// <summary>
+        /// A pad created after an activated one is disposed activates the device again.
+        /// </summary>
+        [Fact]
+        public void PinPadActivatesAgainAfterDispose()
+        {
+            var received = new List<byte>();
+            using (var pair = new PtyPair(p =>
+            {
+                var frame = PtyPair.Read(p, 11);
+                lock (received) received.AddRange(frame);
+                p.Write(new byte[] { 0x06 }, 0, 1);
+            }))
+            {
+                using (var pad = new PinPadKeyboard(pair.DriverPort))
+                    pad.Activate();
+                using (var pad = new PinPadKeyboard(pair.DriverPort))
+                    pad.Activate();
+                lock (received)
+                    Assert.Equal(44, received.Count);
+            }
+        }
     }
 }
