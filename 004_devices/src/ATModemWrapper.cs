@@ -316,42 +316,31 @@ namespace devices
                 System.Threading.Thread.Sleep(500);
                 
                 holder = ReadAnswer(spo);
-                double rez = 0;
+                double rssi = 0;
 
-                string corn = holder;
-                string tot = "OK";
-                string dem = "+CSQ: ";
-                string dai = "+CSQ";
+                string reply = holder;
  
                 try
                 {
-                    string cnrm = "";
-                    cnrm = "";
                     // Strips echo, OK and the prefix so that only "rssi,ber" is left for parsing.
-                    cnrm = corn.Replace("\r", "");
-                    corn = cnrm;
-                    cnrm = corn.Replace("\n", "");
-                    corn = cnrm;
-                    cnrm = corn.Replace("AT", "");
-                    corn = cnrm;
-                    cnrm = corn.Replace(tot, "");
-                    corn = cnrm;
-                    cnrm = corn.Replace(dem, "");
-                    corn = cnrm;
-                    cnrm = corn.Replace(dai, "");
-                    corn = cnrm;
+                    reply = reply.Replace("\r", "");
+                    reply = reply.Replace("\n", "");
+                    reply = reply.Replace("AT", "");
+                    reply = reply.Replace("OK", "");
+                    reply = reply.Replace("+CSQ: ", "");
+                    reply = reply.Replace("+CSQ", "");
                    
                     try
                     {
                         // Parsing depends on the current culture's decimal separator, so both
                         // separators are tried.
-                        rez = Math.Round(double.Parse(corn.Split(',')[0].Trim()));
+                        rssi = Math.Round(double.Parse(reply.Split(',')[0].Trim()));
                     }
                     catch
                     {
                         try
                         {
-                            rez = Math.Round(double.Parse(corn.Replace(",", ".")));
+                            rssi = Math.Round(double.Parse(reply.Replace(",", ".")));
                         }
                         catch
                         {
@@ -360,43 +349,43 @@ namespace devices
                         }
                     }
 
-                    if (rez >= 0 && rez < 5)
+                    if (rssi >= 0 && rssi < 5)
                     {
-                        percent = Math.Truncate(rez * 3.22);
+                        percent = Math.Truncate(rssi * 3.22);
                         return 0;
                     }
 
-                    if (rez >= 5 && rez < 10)
+                    if (rssi >= 5 && rssi < 10)
                     {
-                        percent = Math.Truncate(rez * 3.22);
+                        percent = Math.Truncate(rssi * 3.22);
                         return 1;
                     }
 
-                    if (rez >= 10 && rez < 15)
+                    if (rssi >= 10 && rssi < 15)
                     {
-                        percent = Math.Truncate(rez * 3.22);
+                        percent = Math.Truncate(rssi * 3.22);
                         return 2;
                     }
 
-                    if (rez >= 15 && rez < 20)
+                    if (rssi >= 15 && rssi < 20)
                     {
-                        percent = Math.Truncate(rez * 3.22);
+                        percent = Math.Truncate(rssi * 3.22);
                         return 3;
                     }
 
-                    if (rez >= 20 && rez < 25)
+                    if (rssi >= 20 && rssi < 25)
                     {
-                        percent = Math.Truncate(rez * 3.22);
+                        percent = Math.Truncate(rssi * 3.22);
                         return 4;
                     }
 
-                    if (rez >= 25 && rez < 32) 
+                    if (rssi >= 25 && rssi < 32) 
                     {
-                        percent = Math.Truncate(rez * 3.22);
+                        percent = Math.Truncate(rssi * 3.22);
                         return 5;
                     }
 
-                    if (rez == 99)
+                    if (rssi == 99)
                     {
                         percent = 0;
                         return 0;
@@ -407,7 +396,7 @@ namespace devices
                 }
                 catch (Exception)
                 {
-                    rez = 0;
+                    rssi = 0;
                 }
             }
             catch
