@@ -24,59 +24,59 @@ namespace devices
             try
             {
                 if (sSrc.Contains("ERROR")) return sSrc;
-                string srow = string.Empty;
-                string s1 = sSrc.Substring(0, sSrc.IndexOf("\""));
-                string s0 = sSrc.Substring(sSrc.IndexOf("\"") + 1, sSrc.Length - sSrc.IndexOf("\"") - 1);
-                string s2 = s0.Substring(s0.IndexOf("\""), s0.Length - s0.IndexOf("\""));
+                string decoded = string.Empty;
+                string head = sSrc.Substring(0, sSrc.IndexOf("\""));
+                string quoted = sSrc.Substring(sSrc.IndexOf("\"") + 1, sSrc.Length - sSrc.IndexOf("\"") - 1);
+                string tail = quoted.Substring(quoted.IndexOf("\""), quoted.Length - quoted.IndexOf("\""));
 
-                string s5 = s0.Substring(s0.IndexOf("\",") + 2, s0.Length - s0.IndexOf("\",") - 2);
+                string coding = quoted.Substring(quoted.IndexOf("\",") + 2, quoted.Length - quoted.IndexOf("\",") - 2);
 
                 // Keeps the quoted content and drops the closing quote.
-                s0 = s0.Substring(0, s0.IndexOf("\""));
+                quoted = quoted.Substring(0, quoted.IndexOf("\""));
 
-                byte[] b = new byte[1];
-                byte[] b2 = new byte[1024];
-                int i1 = 0;
-                string s01 = s0 + Encoding.Default.GetString(b);
-                if (s5.Contains("72"))
+                byte[] nul = new byte[1];
+                byte[] bytes = new byte[1024];
+                int count = 0;
+                string padded = quoted + Encoding.Default.GetString(nul);
+                if (coding.Contains("72"))
                 {
-                    byte bt = 0;
-                    int i, i2;
+                    byte value = 0;
+                    int i, place;
 
-                    for (i2 = 3, i = 0; i < s0.Length; i++)
+                    for (place = 3, i = 0; i < quoted.Length; i++)
                     {
-                        if (i2 == 3)
+                        if (place == 3)
                         {
-                            i2 = 2;
+                            place = 2;
                             // Hex digits are mapped as char minus 48, or minus 55 from 'A' on, so
                             // only uppercase hex digits decode correctly.
-                            bt = (byte)((s01[i] < 'A' ? (byte)s01[i] - 48 : s01[i] - 48 - 7) * 0x1000);
+                            value = (byte)((padded[i] < 'A' ? (byte)padded[i] - 48 : padded[i] - 48 - 7) * 0x1000);
                             continue;
                         }
 
-                        if (i2 == 2)
+                        if (place == 2)
                         {
-                            i2 = 1;
-                            bt += (byte)((s01[i] < 'A' ? s01[i] - 48 : s01[i] - 48 - 7) * 0x100);
+                            place = 1;
+                            value += (byte)((padded[i] < 'A' ? padded[i] - 48 : padded[i] - 48 - 7) * 0x100);
                             continue;
                         }
 
-                        if (i2 == 1)
+                        if (place == 1)
                         {
-                            i2 = 0;
-                            bt += (byte)((s01[i] < 'A' ? s01[i] - 48 : s01[i] - 48 - 7) * 0x10);
+                            place = 0;
+                            value += (byte)((padded[i] < 'A' ? padded[i] - 48 : padded[i] - 48 - 7) * 0x10);
                             continue;
                         }
 
-                        i2 = 3;
-                        bt += (byte)(s01[i] < 'A' ? s01[i] - 48 : s01[i] - 48 - 7);
-                        // Each group of four hex digits yields one output byte. b2 holds 1024
+                        place = 3;
+                        value += (byte)(padded[i] < 'A' ? padded[i] - 48 : padded[i] - 48 - 7);
+                        // Each group of four hex digits yields one output byte. bytes holds 1024
                         // bytes, so the quoted part may be up to 4096 digits long.
-                        b2[i1++] = bt;
+                        bytes[count++] = value;
                     }
 
-                    string s02 = Encoding.Default.GetString(b2);
-                    srow = s1 + s02 + s2;
+                    string text = Encoding.Default.GetString(bytes);
+                    decoded = head + text + tail;
                 }
                 else
                 {
@@ -85,7 +85,7 @@ namespace devices
 
                 // The unused tail of the 1024-byte buffer decodes as NUL characters, which are
                 // removed here.
-                return srow.Replace("\0", "");
+                return decoded.Replace("\0", "");
             }
             catch
             {
