@@ -707,49 +707,49 @@ namespace devices
                 {
                     start += sSrc[i];
                 }
-                string tmp = sSrc.Substring(sSrc.IndexOf("\"") + 1, sSrc.Length - sSrc.IndexOf("\"") - 1);
-                string end = tmp.Substring(tmp.IndexOf("\""), tmp.Length - tmp.IndexOf("\""));
-                string lang = tmp.Substring(tmp.IndexOf("\",") + 2, tmp.Length - tmp.IndexOf("\",") - 2);
-                tmp = tmp.Substring(0, tmp.IndexOf("\""));
+                string quoted = sSrc.Substring(sSrc.IndexOf("\"") + 1, sSrc.Length - sSrc.IndexOf("\"") - 1);
+                string end = quoted.Substring(quoted.IndexOf("\""), quoted.Length - quoted.IndexOf("\""));
+                string lang = quoted.Substring(quoted.IndexOf("\",") + 2, quoted.Length - quoted.IndexOf("\",") - 2);
+                quoted = quoted.Substring(0, quoted.IndexOf("\""));
 
 
-                byte[] xx = new byte[1];
-                byte[] bSrc = new byte[1024];
-                int iBCnt = 0;
-                string tmp3 = tmp + System.Text.Encoding.Default.GetString(xx);
+                byte[] nul = new byte[1];
+                byte[] bytes = new byte[1024];
+                int count = 0;
+                string padded = quoted + System.Text.Encoding.Default.GetString(nul);
                 if (lang.Contains("72"))
                 {
-                    byte by = 0;
-                    int itmp = 3;
-                    for (int i = 0; i < tmp.Length; i++)
+                    byte value = 0;
+                    int place = 3;
+                    for (int i = 0; i < quoted.Length; i++)
                     {
-                        if (itmp == 3)
+                        if (place == 3)
                         {
                             // The casts to byte keep only the low eight bits, so of each
                             // four-digit group only the last two hex digits contribute to the
                             // byte.
-                            itmp = 2;
-                            by = (byte)((tmp3[i] < 'A' ? (byte)tmp3[i] - '0' : tmp3[i] - '0' - 7) * 0x1000);
+                            place = 2;
+                            value = (byte)((padded[i] < 'A' ? (byte)padded[i] - '0' : padded[i] - '0' - 7) * 0x1000);
                         }
-                        else if (itmp == 2)
+                        else if (place == 2)
                         {
-                            itmp = 1;
-                            by += (byte)((tmp3[i] < 'A' ? tmp3[i] - '0' : tmp3[i] - '0' - 7) * 0x100);
+                            place = 1;
+                            value += (byte)((padded[i] < 'A' ? padded[i] - '0' : padded[i] - '0' - 7) * 0x100);
                         }
-                        else if (itmp == 1)
+                        else if (place == 1)
                         {
-                            itmp = 0;
-                            by += (byte)((tmp3[i] < 'A' ? tmp3[i] - '0' : tmp3[i] - '0' - 7) * 0x10);
+                            place = 0;
+                            value += (byte)((padded[i] < 'A' ? padded[i] - '0' : padded[i] - '0' - 7) * 0x10);
                         }
                         else
                         {
-                            itmp = 3;
-                            by += (byte)(tmp3[i] < 'A' ? tmp3[i] - '0' : tmp3[i] - '0' - 7);
-                            bSrc[iBCnt++] = by;
+                            place = 3;
+                            value += (byte)(padded[i] < 'A' ? padded[i] - '0' : padded[i] - '0' - 7);
+                            bytes[count++] = value;
                         }
                     }
-                    string res = System.Text.Encoding.Default.GetString(bSrc);
-                    result = start + res + end;
+                    string text = System.Text.Encoding.Default.GetString(bytes);
+                    result = start + text + end;
                 }
                 else
                 {
