@@ -714,7 +714,7 @@ namespace devices
  
             string holder = string.Empty;
             bool sended = false;
-            byte[] AT = {0x1A};
+            byte[] ctrlZ = {0x1A};
             SerialPort spo = null;
 
             try
@@ -795,7 +795,7 @@ namespace devices
                                     spo.Write(Text);
                                     // 0x1A (Ctrl+Z) ends the message text and tells the modem to
                                     // send it.
-                                    spo.Write(AT, 0, 1);
+                                    spo.Write(ctrlZ, 0, 1);
                                
                                     System.Threading.Thread.Sleep(200);
 
