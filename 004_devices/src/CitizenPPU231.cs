@@ -134,27 +134,27 @@ namespace devices
 
             if (CPort.BytesToRead != 0)
             {
-                byte[] a = new byte[CPort.BytesToRead];
-                CPort.Read(a, 0, CPort.BytesToRead);
+                byte[] reply = new byte[CPort.BytesToRead];
+                CPort.Read(reply, 0, CPort.BytesToRead);
 
-                byte b = a[a.Length - 1];
+                byte status = reply[reply.Length - 1];
 
 
                 // 0x00 means OK and 0xFF means not mounted; bit 2 means out of paper and bit 0
                 // reports OK. A byte may fire more than one event; 0x05 gives NotPaper, then OK.
-                if (b == 0x00 && changePrinterStatusHandler != null)
+                if (status == 0x00 && changePrinterStatusHandler != null)
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
-                if (b == 0xFF && changePrinterStatusHandler != null)
+                if (status == 0xFF && changePrinterStatusHandler != null)
                 {
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotMount));
                     return;
                 }
-                int mask = b & 0x04;
+                int mask = status & 0x04;
 
                 if (mask > 0 && changePrinterStatusHandler != null)
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotPaper));
 
-                mask = b & 0x01;
+                mask = status & 0x01;
 
                 if (mask > 0 && changePrinterStatusHandler != null)
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
