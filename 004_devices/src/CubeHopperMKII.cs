@@ -80,20 +80,20 @@ namespace devices
             try
             {
                 sp.BaseStream.ReadTimeout = 100;
-                byte[] WriteBuffer1 = new byte[5];
-                WriteBuffer1[0] = 255;
-                WriteBuffer1[1] = 5;
-                WriteBuffer1[2] = 1;
-                WriteBuffer1[3] = 1;
-                WriteBuffer1[4] = 250;
-                sp.Write(WriteBuffer1, 0, WriteBuffer1.Length);
-                byte[] ReadBuffer1 = new byte[6];
+                byte[] request = new byte[5];
+                request[0] = 255;
+                request[1] = 5;
+                request[2] = 1;
+                request[3] = 1;
+                request[4] = 250;
+                sp.Write(request, 0, request.Length);
+                byte[] reply = new byte[6];
 
                 try
                 {
                     for (int i = 0; i < 6; i++)
                     {
-                        ReadBuffer1[i] = (Byte)sp.BaseStream.ReadByte();
+                        reply[i] = (Byte)sp.BaseStream.ReadByte();
 
                     }
                 }
@@ -105,7 +105,7 @@ namespace devices
 
                 // Only this exact six-byte reply counts as the hopper; a short read leaves zeros
                 // and fails the match.
-                if (ReadBuffer1[0] == 254 && ReadBuffer1[1] == 6 && ReadBuffer1[2] == 1 && ReadBuffer1[3] == 1 && ReadBuffer1[4] == 1 && ReadBuffer1[5] == 249)
+                if (reply[0] == 254 && reply[1] == 6 && reply[2] == 1 && reply[3] == 1 && reply[4] == 1 && reply[5] == 249)
                 {
                     return true;
                 }
