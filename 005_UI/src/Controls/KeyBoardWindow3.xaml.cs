@@ -60,11 +60,12 @@ namespace UI.Controls
         }
 
         /// <summary>
-        /// Closing also only hides the window, leaving IsEnter false unless enter was pressed
-        /// earlier.
+        /// Closing also only hides the window and leaves IsEnter false, also after an earlier
+        /// enter.
         /// </summary>
         private void Close_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
+            IsEnter = false;
             Hide();
         }
     } 
