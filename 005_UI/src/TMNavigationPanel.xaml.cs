@@ -125,8 +125,7 @@ namespace UI
                     RightButtonBorder.Tag = new VELRELINNavigationButton_Next();
                     break;
 
-                // The right Tag is not assigned here, so it keeps whatever the previous page
-                // stored.
+                // The right button is wired to pay but stays hidden until a caller reveals it.
                 case EnumPageType.Offer:
                     LeftButtonText.Text = BUTTON_BACK;
                     RightButtonText.Text = BUTTON_PAY;
@@ -135,6 +134,7 @@ namespace UI
                     RightButtonBorder.Visibility = Visibility.Hidden;
                     CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     LeftButtonBorder.Tag = new VELRELINNavigationButton_Back();
+                    RightButtonBorder.Tag = new VELRELINNavigationButton_Pay();
 
                     break;
 
