@@ -135,11 +135,12 @@ namespace UI
                     RightButtonText.Text = BUTTON_PAY;
                     CenterButtonText.Text = BUTTON_MENU;
 
-                    // The right button gets no tag here, so it keeps the tag from the previous
-                    // screen. It is hidden for that reason.
+                    // The right button is wired to pay but stays hidden until a caller reveals
+                    // it.
                     RightButtonBorder.Visibility = Visibility.Hidden;
                     CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     LeftButtonBorder.Tag = new VELRELINNavigationButton_Back();
+                    RightButtonBorder.Tag = new VELRELINNavigationButton_Pay();
                     break;
                 case EnumPageType.NotEnable:
                     LeftButtonText.Text = BUTTON_BACK;
