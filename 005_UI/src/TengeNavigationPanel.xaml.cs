@@ -186,13 +186,14 @@ namespace UI
                     RightButtonText.Text = BUTTON_PAY;
                     CenterButtonText.Text = BUTTON_MENU;
 
-                    // Only the back and menu buttons get commands here; the right button keeps its
-                    // earlier Tag but stays hidden.
+                    // The right button is wired to pay but stays hidden until a caller reveals
+                    // it.
                     RightButtonBorder.Visibility = Visibility.Hidden;
 
                     // Setup command objects
                     CenterButtonBorder.Tag = new VELRELINNavigationButton_Menu();
                     LeftButtonBorder.Tag = new VELRELINNavigationButton_Back();
+                    RightButtonBorder.Tag = new VELRELINNavigationButton_Pay();
 
                     break;
 
