@@ -82,5 +82,30 @@ namespace Tests.UI
                 Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void FileConverterRescanReturnsEachTrackOnce()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "mt-" + Guid.NewGuid().ToString("N"));
+            var album = Path.Combine(root, "RU", "Pop", "Artist", "Album1");
+            Directory.CreateDirectory(album);
+            try
+            {
+                var wav = new byte[44 + 176400];
+                System.Text.Encoding.ASCII.GetBytes("RIFF").CopyTo(wav, 0);
+                System.Text.Encoding.ASCII.GetBytes("WAVE").CopyTo(wav, 8);
+                BitConverter.GetBytes(176400).CopyTo(wav, 28);
+                BitConverter.GetBytes(176400).CopyTo(wav, 40);
+                File.WriteAllBytes(Path.Combine(album, "song.wav"), wav);
+
+                var converter = new FileConverter(BassPlayer.Instance);
+                converter.GetFiles(root, null);
+                Assert.Single(converter.GetFiles(root, null));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
     }
 }

@@ -40,6 +40,16 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void DealtCardIsOneOfFourSuits()
+        {
+            DynamicRunner.SetCode(Scripts, @"namespace ScriptCode {
+  public class NumberGenerator { System.Random r = new System.Random(); public int GetValue(int from, int to) { return r.Next(from, to); } } }");
+            var builder = new UISlotControl.CardBuilder();
+            for (int i = 0; i < 200; i++)
+                Assert.InRange(builder.GetRandomCard().CardType, (byte)1, (byte)4);
+        }
+
+        [Fact]
         public void FullLinePaysOnceAndWildCompletesRun()
         {
             List<int> lines;
