@@ -11,7 +11,7 @@ namespace UI
         /// Set only after a page was configured without throwing; an unknown page leaves it at its
         /// previous value.
         /// </summary>
-        private EnumPageType CurrnetPage { get; set; }
+        private EnumPageType CurrentPage { get; set; }
         #region private string BUTTON... 
 
         private readonly string
@@ -26,7 +26,7 @@ namespace UI
         public GarmeBexNavigationPanel()
         {
             InitializeComponent();
-            CurrnetPage = EnumPageType.None;
+            CurrentPage = EnumPageType.None;
 
         }
         /// <summary>
@@ -145,7 +145,7 @@ namespace UI
                     // page's setup.
                     throw new ArgumentException("Некорректный аргумент");
             }
-            this.CurrnetPage = page;
+            this.CurrentPage = page;
         }
 
         /// <summary> Делегат, вызывающий при нажатии на любую из кнопок навигации. </summary>

@@ -11,7 +11,7 @@ namespace UI
     {
         #region Поля
         // Перечисление для хранения текущего открытого окна
-        private EnumPageType currnetPage;
+        private EnumPageType currentPage;
         #endregion
 
         public PlatNavigationPanel()
@@ -115,7 +115,7 @@ namespace UI
                     throw new ArgumentException("Некорректный аргумент");
             }
             // Assigned last, so the handlers only ever see a page whose layout was fully applied.
-            currnetPage = page;
+            currentPage = page;
         }
         #endregion
 
@@ -207,7 +207,7 @@ namespace UI
         {
             // The action depends on the remembered page, not on what the button shows. Pages
             // without a case here report nothing.
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Enter_Number:
                     // Every raise is guarded, so a click with no subscriber is ignored.
@@ -248,7 +248,7 @@ namespace UI
         {
             // Commission reports Back from the centre as well as from the left. Enter_Summ reports
             // Pay from the centre and the right.
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Enter_Number:
                     if (this.onNavigationButtonClick != null)
@@ -301,7 +301,7 @@ namespace UI
         {
             // Enter_Summ's Pay and FiscalCheckPreview's Next also come from here. OnLineAuth has a
             // mapping, though its layout hides the right button.
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Enter_Number:                 
                     if (this.onNavigationButtonClick != null)

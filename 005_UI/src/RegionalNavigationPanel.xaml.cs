@@ -14,7 +14,7 @@ namespace UI
         /// Last page passed to PrepareView. It starts as None and is only updated after a case
         /// succeeds.
         /// </summary>
-        private EnumPageType CurrnetPage { get; set; }
+        private EnumPageType CurrentPage { get; set; }
         /// <summary>
         /// Raised with the NavigationButton stored in the pressed image's Tag. Nothing is raised if
         /// no handler is attached.
@@ -41,7 +41,7 @@ namespace UI
         public RegionalNavigationPanel()
         {
             InitializeComponent();
-            CurrnetPage = EnumPageType.None;
+            CurrentPage = EnumPageType.None;
         }
         /// <summary>
         /// Sets picture, action and visibility of the three buttons for a payment step. Visibility
@@ -53,7 +53,7 @@ namespace UI
         {
 
 
-            // An unlisted page throws ArgumentException before CurrnetPage is changed.
+            // An unlisted page throws ArgumentException before CurrentPage is changed.
             switch (page)
             {
                 case EnumPageType.Main:
@@ -181,7 +181,7 @@ namespace UI
                 default:
                     throw new ArgumentException("Некорректный аргумент");
             }
-            CurrnetPage = page;
+            CurrentPage = page;
         }
 
         public System.Windows.Visibility LeftButtonVisibility

@@ -10,7 +10,7 @@ namespace UI
         /// Recorded only after PrepareView succeeds. It starts as None, which PrepareView itself
         /// rejects.
         /// </summary>
-        private EnumPageType CurrnetPage { get; set; }
+        private EnumPageType CurrentPage { get; set; }
         /// <summary>
         /// Raised with the NavigationButton stored in the pressed border's Tag, not with the
         /// button's text.
@@ -35,7 +35,7 @@ namespace UI
         public TMNavigationPanel()
         {
             InitializeComponent();
-            CurrnetPage = EnumPageType.None;
+            CurrentPage = EnumPageType.None;
         }
 
         /// <summary>
@@ -173,10 +173,10 @@ namespace UI
                     break;
 
                 // None and any unlisted page throw here. The text and Tags stay as they were and
-                // CurrnetPage is not updated.
+                // CurrentPage is not updated.
                 default: throw new ArgumentException("Некорректный аргумент");
             }
-            CurrnetPage = page;
+            CurrentPage = page;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace UI
     /// </summary>
     public partial class TengeNavigationPanel : UserControl
     {
-        EnumPageType CurrnetPage { get; set; }
+        EnumPageType CurrentPage { get; set; }
 
         #region OnNavigationButtonClick
 
@@ -45,7 +45,7 @@ namespace UI
 
             // No page is applied yet, so every Tag is still null and presses raise nothing until
             // PrepareView runs.
-            CurrnetPage = EnumPageType.None;
+            CurrentPage = EnumPageType.None;
         }
 
         #endregion
@@ -246,14 +246,14 @@ namespace UI
 
                     break;
 
-                // Any page without a case, including None, throws, and CurrnetPage is left
+                // Any page without a case, including None, throws, and CurrentPage is left
                 // unchanged because the assignment below is skipped.
                 default:
                     throw new ArgumentException("Некорректный аргумент");
             }
             // Set only after a case has finished without throwing, so it always holds the last
             // page that was fully applied.
-            CurrnetPage = page;
+            CurrentPage = page;
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace UI
             InitializeComponent();
         }
 
-        private EnumPageType currnetPage;
+        private EnumPageType currentPage;
 
         public event Action<NavigationButton> onNavigationButtonClick;
 
@@ -32,7 +32,7 @@ namespace UI
             // Stored before the switch because all three MouseDown handlers choose the raised
             // action from this value, so a click always maps to the page last passed here, even
             // when the switch throws.
-            currnetPage = page;
+            currentPage = page;
             // Each case sets visibility only for the borders it names; any border it leaves out
             // keeps whatever state the previous page left it in.
             switch (page)
@@ -202,7 +202,7 @@ namespace UI
         /// </summary>
         private void leftButton_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Main:
                     // The event is raised only when a handler is attached; without one the press
@@ -261,7 +261,7 @@ namespace UI
         /// </summary>
         private void centerButton_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            switch(currnetPage)
+            switch(currentPage)
             {
                 case EnumPageType.Main:
                     if (onNavigationButtonClick != null)
@@ -323,7 +323,7 @@ namespace UI
         /// </summary>
         private void rightButton_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Main:
                     if (onNavigationButtonClick != null)

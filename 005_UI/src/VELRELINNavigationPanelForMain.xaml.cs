@@ -17,7 +17,7 @@ namespace UI
         /// <summary>
         /// Текущее окно
         /// </summary>
-        private EnumPageType currnetPage;
+        private EnumPageType currentPage;
 
         /// <summary>
         /// Raised with the action matching the pressed button and the current page. Handlers check
@@ -26,7 +26,7 @@ namespace UI
         public event Action<NavigationButton> onNavigationButtonClick;
 
         /// <summary>
-        /// The panel does nothing visible until PrepareView is called. currnetPage starts at the
+        /// The panel does nothing visible until PrepareView is called. currentPage starts at the
         /// enum default, so presses before then fall through unless that default is one of the
         /// handled pages.
         /// </summary>
@@ -197,7 +197,7 @@ namespace UI
                     #endregion
                     break;
                 // Every page not listed throws, so a new EnumPageType value needs its own case
-                // here. Otherwise PrepareView fails and currnetPage is not updated.
+                // here. Otherwise PrepareView fails and currentPage is not updated.
                 default: throw new ArgumentException("Некорректный аргумент");
                 // FindProviderPages changes no visibility and does record the page. The handlers
                 // have no branch for it, so presses do nothing.
@@ -205,9 +205,9 @@ namespace UI
                     break;
             }
 
-            // This is set only after the switch succeeds. A throwing case leaves currnetPage on
+            // This is set only after the switch succeeds. A throwing case leaves currentPage on
             // the previous page, and presses keep acting on that page's rules.
-            currnetPage = page;
+            currentPage = page;
         }
 
         #region Свойства видимости кнопок
@@ -279,12 +279,12 @@ namespace UI
         #region Обработчики
 
         /// <summary>
-        /// What the left button does depends on currnetPage, not on its caption. Pages with no case
+        /// What the left button does depends on currentPage, not on its caption. Pages with no case
         /// here ignore the press.
         /// </summary>
         private void leftButton_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Main:
                     #region обработка
@@ -346,7 +346,7 @@ namespace UI
         /// </summary>
         private void centerButton_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Main:
                 case EnumPageType.Enter_Number:
@@ -409,12 +409,12 @@ namespace UI
         }
 
         /// <summary>
-        /// The right button's action comes from currnetPage. On Main it prints a duplicate receipt,
+        /// The right button's action comes from currentPage. On Main it prints a duplicate receipt,
         /// while on the entry pages it moves on.
         /// </summary>
         private void rightButton_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            switch (currnetPage)
+            switch (currentPage)
             {
                 case EnumPageType.Main:
                     #region обработка

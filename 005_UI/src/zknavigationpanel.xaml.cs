@@ -23,7 +23,7 @@ namespace UI
         /// <summary>
         /// Текущая страница
         /// </summary>
-        private EnumPageType CurrnetPage { get; set; }
+        private EnumPageType CurrentPage { get; set; }
 
        // Наименование кнопок
        private readonly string BUTTON_NEXT = "ВПЕРЕД";
@@ -44,7 +44,7 @@ namespace UI
             // them.
             this.InitializeComponent();
             // No page has been prepared yet.
-            CurrnetPage = EnumPageType.None;
+            CurrentPage = EnumPageType.None;
         }
 
         /// <summary>
@@ -171,13 +171,13 @@ namespace UI
                     CenterButtonBorder.Tag = new VELRELINNavigationButton_Back();
                     break;
                 default:
-                    // An unlisted page, None included, throws before CurrnetPage is updated, so
+                    // An unlisted page, None included, throws before CurrentPage is updated, so
                     // the recorded page stays the last valid one.
                     throw new ArgumentException("Некорректный аргумент");
             }
 
             // Recorded only after the switch completes without throwing.
-            CurrnetPage = page;
+            CurrentPage = page;
         }
 
 
