@@ -234,15 +234,15 @@ namespace MusicTerminal
 
         #region Поля класса
         /// <summary>
-        /// stream carries the song, and resouceStream carries a short embedded sound. Each has its
+        /// stream carries the song, and resourceStream carries a short embedded sound. Each has its
         /// own stop method, so both can sound at once.
         /// </summary>
-        private IntPtr stream, resouceStream;
+        private IntPtr stream, resourceStream;
         private SYNCPROC SyncPlay, SyncSimplyPlay;
         private ClientSettings settings;
 
         /// <summary>
-        /// Holds the pin for the bytes behind resouceStream, or default when no resource sound is
+        /// Holds the pin for the bytes behind resourceStream, or default when no resource sound is
         /// open.
         /// </summary>
         private global::System.Runtime.InteropServices.GCHandle _hGCFile;
@@ -448,20 +448,20 @@ namespace MusicTerminal
             StopResource();
 
             // The resource bytes are pinned because the stream is created over this memory with
-            // mem = true and reads from it while playing. The pin must outlive resouceStream and
+            // mem = true and reads from it while playing. The pin must outlive resourceStream and
             // is released only in StopResource, after the stream is freed.
             _hGCFile = GCHandle.Alloc(data, GCHandleType.Pinned);
-            resouceStream = BassWrapper.CreateStreamFromFile(true, _hGCFile.AddrOfPinnedObject(), 0, data.Length, audioOutput);
+            resourceStream = BassWrapper.CreateStreamFromFile(true, _hGCFile.AddrOfPinnedObject(), 0, data.Length, audioOutput);
 
-            if (resouceStream == IntPtr.Zero)
+            if (resourceStream == IntPtr.Zero)
             {
                 int errorCode = BassWrapper.ErrorGetCode();
                 throw new BassPlayerException("Ошибка при создании потока, код ошибки: " + errorCode);
             }
 
-            BassWrapper.SetChannelAttribute(resouceStream, BASSAttribute.BASS_ATTRIB_VOL, volume);
+            BassWrapper.SetChannelAttribute(resourceStream, BASSAttribute.BASS_ATTRIB_VOL, volume);
 
-            if (!BassWrapper.PlayChannel(resouceStream, false))
+            if (!BassWrapper.PlayChannel(resourceStream, false))
             {
                 int errorCode = BassWrapper.ErrorGetCode();
                 throw new BassPlayerException("Не удалось воспроизвести поток, код ошибки: " + errorCode);
@@ -469,16 +469,16 @@ namespace MusicTerminal
         }
 
         /// <summary>
-        /// The nested finally blocks reset resouceStream and release the pin even when stopping or
+        /// The nested finally blocks reset resourceStream and release the pin even when stopping or
         /// freeing throws. The exception still reaches the caller after that cleanup.
         /// </summary>
         public void StopResource()
         {
-            if (resouceStream != IntPtr.Zero)
+            if (resourceStream != IntPtr.Zero)
             {
                 try
                 {
-                    if (!BassWrapper.StopChannel(resouceStream))
+                    if (!BassWrapper.StopChannel(resourceStream))
                     {
                         int errorCode = BassWrapper.ErrorGetCode();
                         throw new BassPlayerException("Не удалось остановить воспроизведение потока, код ошибки: " + errorCode);
@@ -488,7 +488,7 @@ namespace MusicTerminal
                 {
                     try
                     {
-                        if (!BassWrapper.BASS_StreamFree(resouceStream))
+                        if (!BassWrapper.BASS_StreamFree(resourceStream))
                         {
                             int errorCode = BassWrapper.ErrorGetCode();
                             throw new BassPlayerException("Не удалось освободить поток, код ошибки: " + errorCode);
@@ -496,7 +496,7 @@ namespace MusicTerminal
                     }
                     finally
                     {
-                        resouceStream = IntPtr.Zero;
+                        resourceStream = IntPtr.Zero;
                         // Comparing with default(GCHandle) and resetting to it afterwards makes
                         // sure the pin is freed at most once, even if StopResource runs again.
                         if (_hGCFile != default(GCHandle))
@@ -620,7 +620,7 @@ namespace MusicTerminal
         /// <summary>
         /// Only Playing counts, so Paused and Stalled channels report false.
         /// </summary>
-        public bool IsPlayingResource() => BassWrapper.GetChannelState(resouceStream) == BassChannelState.Playing;
+        public bool IsPlayingResource() => BassWrapper.GetChannelState(resourceStream) == BassChannelState.Playing;
         public bool IsPlaying() => BassWrapper.GetChannelState(stream) == BassChannelState.Playing;
 
         public void Free()
