@@ -89,13 +89,13 @@ namespace Controls
 
             if (notifyCollection != null)
             {
-                notifyCollection.CollectionChanged -= newValueINotifyCollectionChanged_CollectionChanged;
+                notifyCollection.CollectionChanged -= ItemsSource_CollectionChanged;
             }
 
             notifyCollection = newValue as System.Collections.Specialized.INotifyCollectionChanged;
             if (notifyCollection != null)
             {
-                notifyCollection.CollectionChanged += newValueINotifyCollectionChanged_CollectionChanged;
+                notifyCollection.CollectionChanged += ItemsSource_CollectionChanged;
             }
 
             FillItems();
@@ -105,13 +105,13 @@ namespace Controls
         /// Only removals are handled here. Every visual of a removed playlist is taken off the
         /// canvas, and any selection pointing into it is cleared.
         /// </summary>
-        private void newValueINotifyCollectionChanged_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void ItemsSource_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)
             {
-                foreach (var interval in e.OldItems)
+                foreach (var oldItem in e.OldItems)
                 {
-                    var playlist = interval as Playlist;
+                    var playlist = oldItem as Playlist;
                     foreach (var item in playlist.Intervals)
                     {
                         var visual = intervals.FirstOrDefault(i => i.TimeInterval == item);
@@ -458,27 +458,27 @@ namespace Controls
                 IntervalVisual leftIntervalInQuestion = null;
                 IntervalVisual rightIntervalInQuestion = null;
 
-                var preItervalVisual = PreviousInterval(clickedTime);
+                var previousIntervalVisual = PreviousInterval(clickedTime);
 
-                if (preItervalVisual != null)
+                if (previousIntervalVisual != null)
                 {
                     // Counting on the fact that intervals aren't located in a day boundaries.
                     // E.g. if there are no items in the newValue list then this might be a source of exceptions null reference (in case of null of course).
 
-                    if (leftBound <= preItervalVisual.TimeInterval.EndTime && preItervalVisual.TimeInterval.EndTime < clickedTime)
+                    if (leftBound <= previousIntervalVisual.TimeInterval.EndTime && previousIntervalVisual.TimeInterval.EndTime < clickedTime)
                     {
-                        leftIntervalInQuestion = preItervalVisual;
+                        leftIntervalInQuestion = previousIntervalVisual;
                         leftBound = leftIntervalInQuestion.TimeInterval.EndTime;
                     }
 
                     // A click on the first day whose predecessor ends exactly at the week end
                     // touches it across the wrap.
-                    if (leftBound == 0 && preItervalVisual.TimeInterval.EndTime == dayBoundaries.Last())
+                    if (leftBound == 0 && previousIntervalVisual.TimeInterval.EndTime == dayBoundaries.Last())
                     {
-                        leftIntervalInQuestion = preItervalVisual;
+                        leftIntervalInQuestion = previousIntervalVisual;
                     }
 
-                    var postIntervalVisual = intervals.Next(preItervalVisual).Value;
+                    var postIntervalVisual = intervals.Next(previousIntervalVisual).Value;
 
                     if (clickedTime < postIntervalVisual.TimeInterval.StartTime && postIntervalVisual.TimeInterval.StartTime <= rightBound)
                     {
@@ -556,9 +556,9 @@ namespace Controls
 
                 intervalVisual.FillBlocks();
 
-                if (preItervalVisual != null)
+                if (previousIntervalVisual != null)
                 {
-                    var node = intervals.Find(preItervalVisual);
+                    var node = intervals.Find(previousIntervalVisual);
                     intervals.AddAfter(node, intervalVisual);
                 }
                 else
@@ -612,7 +612,7 @@ namespace Controls
 
         private void RightSideIncrease5Min(object sender, RoutedEventArgs e)
         {
-            RightSideIncrese(5);
+            RightSideIncrease(5);
         }
 
         private void LeftSideDecreaseHour(object sender, RoutedEventArgs e)
@@ -632,7 +632,7 @@ namespace Controls
 
         private void RightSideIncreaseHour(object sender, RoutedEventArgs e)
         {
-            RightSideIncrese(60);
+            RightSideIncrease(60);
         }
 
         /// <summary>
@@ -734,7 +734,7 @@ namespace Controls
         /// This mirrors LeftSideDecrease on the right edge. A time past 10080 wraps to the start of
         /// the week.
         /// </summary>
-        private void RightSideIncrese(int min)
+        private void RightSideIncrease(int min)
         {
             if (SelectedInterval != null)
             {
