@@ -16,11 +16,11 @@ namespace Controls
         /// </summary>
         public event Action ValueExceeded
         {
-            add { ex += value; }
-            remove { ex -= value; }
+            add { valueExceeded += value; }
+            remove { valueExceeded -= value; }
         }
 
-        private Action ex;
+        private Action valueExceeded;
 
         #region LockValue
 
@@ -86,7 +86,7 @@ namespace Controls
         /// <summary>
         /// Locking clamps a Value that is already above the cap. Unlocking leaves Value as it is.
         /// </summary>
-        private static void OnIsLockValuePropertyChanged(
+        private static void OnIsLockedPropertyChanged(
             DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             SliderWithLock slider = sender as SliderWithLock;
@@ -109,7 +109,7 @@ namespace Controls
                 new UIPropertyMetadata(((double)1), new PropertyChangedCallback(OnLockValuePropertyChanged), new CoerceValueCallback(CoerceLockValue)));
 
             IsLockedProperty = DependencyProperty.Register("IsLocked", typeof(bool), typeof(SliderWithLock),
-                new UIPropertyMetadata((false), OnIsLockValuePropertyChanged));
+                new UIPropertyMetadata((false), OnIsLockedPropertyChanged));
 
             // This replaces the inherited Value coercion, so CoerceValue below must do the
             // Minimum/Maximum clamping itself.
@@ -141,11 +141,11 @@ namespace Controls
                 {
                     if ((double)value > slider.LockValue)
                     {
-                        if (slider.ex != null)
+                        if (slider.valueExceeded != null)
                         {
-                            slider.ex();
+                            slider.valueExceeded();
                         }
-                        return ((double)slider.LockValue);
+                        return slider.LockValue;
                     }
                 }
             }
