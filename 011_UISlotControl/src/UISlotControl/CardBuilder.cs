@@ -24,14 +24,14 @@ namespace UISlotControl
                 firstMaxValue = 3;
             }
 
-            bool CardShouldBeGreate = DynamicRunner.RunCode2(0, firstMaxValue) == 1;
+            bool cardShouldBeGreater = DynamicRunner.RunCode2(0, firstMaxValue) == 1;
 
             Card card = new Card()
             {
                 CardType = (byte)DynamicRunner.RunCode2(1, 5),
                 Weight = DynamicRunner.RunCode2(0, 13)
             };
-            if (CardShouldBeGreate)
+            if (cardShouldBeGreater)
             {
                 while (card < computerCard)
                 {
