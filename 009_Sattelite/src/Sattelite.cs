@@ -91,11 +91,11 @@ namespace Sattelite
                     instance.onArgs += new ArgsQuery(instance_onArgs);
                     instance.onRestart += new RestartQuery(instance_onRestart);
                     instance.onFromReserv += new Action(instance_onFromReserv);
-                    Uri tcpSattelite = new Uri("net.pipe://localhost/SatteliteService");
+                    Uri satteliteUri = new Uri("net.pipe://localhost/SatteliteService");
                     NetNamedPipeBinding binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
                     Type serviceContractType = typeof(INetNamedPipeServiceSattelite);
                     ServiceHost selfHost = new ServiceHost(instance);
-                    selfHost.AddServiceEndpoint(serviceContractType, binding, tcpSattelite);
+                    selfHost.AddServiceEndpoint(serviceContractType, binding, satteliteUri);
                     selfHost.Open();
 
                     AddMessageToFile("Запуск спутника v.3.6.2.0");
@@ -177,9 +177,9 @@ namespace Sattelite
         {
             try
             {
-                EndpointAddress epAddrTcpClient1 = new EndpointAddress(@"net.pipe://localhost/ClientService");
+                EndpointAddress clientAddress = new EndpointAddress(@"net.pipe://localhost/ClientService");
                 NetNamedPipeBinding binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
-                factory = new ChannelFactory<INetNamedPipeServiceClient>(binding, epAddrTcpClient1);
+                factory = new ChannelFactory<INetNamedPipeServiceClient>(binding, clientAddress);
             }
             catch { }
         }
@@ -446,7 +446,6 @@ namespace Sattelite
                     }
                     //Клиент точно уже убил себя!!!
                     Process[] processes=Process.GetProcessesByName(CLIENT_PROCESS_NAME);
-                    Process[] allprocesses=Process.GetProcesses();
                     if (processes != null && processes.Length > 0)
                         foreach (Process process in processes)
                         {
@@ -500,7 +499,6 @@ namespace Sattelite
             {
                 //Уморили гигантов
                 Process[] processes = Process.GetProcessesByName(CLIENT_PROCESS_NAME);
-                Process[] allprocesses = Process.GetProcesses();
                 if (processes != null && processes.Length > 0)
                     foreach (Process process in processes)
                     {
@@ -627,12 +625,12 @@ namespace Sattelite
         {
             try
             {
-                String alogname = Environment.CurrentDirectory + "/Logs/Sattelite.txt";
-                using (FileStream alogstream = new FileStream(alogname, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
+                String logName = Environment.CurrentDirectory + "/Logs/Sattelite.txt";
+                using (FileStream logStream = new FileStream(logName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
                 {
-                    String amessage = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + " -> " + message + Environment.NewLine;
-                    byte[] adata = Encoding.Default.GetBytes(amessage);
-                    alogstream.Write(adata, 0, adata.Length);
+                    String line = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + " -> " + message + Environment.NewLine;
+                    byte[] data = Encoding.Default.GetBytes(line);
+                    logStream.Write(data, 0, data.Length);
                 }
             }
             catch
