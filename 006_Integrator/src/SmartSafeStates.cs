@@ -50,12 +50,13 @@ namespace Integrator
                 decimal realSumE;
                 string TransactionNumber;
                 string ReceiptNumber;
-                // The out values are discarded; errors are swallowed so a failed accept cannot
+                // The out values are discarded; errors are logged, not thrown, so a failed accept cannot
                 // break page loading.
                 Application.Payment_Accept(out realSumA, out realSumE, out TransactionNumber, out ReceiptNumber);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                pelranix.Logs.AddToExceptionLog("BaseSmartSafeAccept.DownloadComplete()", ex);
             }
         }
 
