@@ -380,26 +380,26 @@ namespace Integrator
 
                 using (StreamReader sr = new StreamReader(filename, Encoding.Default))
                 {
-                    string clear = string.Empty;
+                    string line = string.Empty;
 
                     // Peek returns -1 at end of file. Because the test is > 0, an empty line does
                     // not stop reading, but a line starting with character code 0 would.
                     while (sr.Peek() > 0)
                     {
-                        clear = sr.ReadLine();
+                        line = sr.ReadLine();
                         // A usable line has the form "[time]text"; words[1] is the time part. The
                         // file's date is prepended so that the line time compares as a full
                         // DateTime against TimeFrom and TimeTo, which must carry the same date.
-                        string[] words = clear.Split(new char[] { '[', ']' });
+                        string[] words = line.Split(new char[] { '[', ']' });
                         if (words.Count() > 2)
                         {
                             try
                             {
-                                string lol = dt.Date.ToShortDateString() + " " + words[1];
-                                DateTime time = Convert.ToDateTime(lol);
+                                string lineTime = dt.Date.ToShortDateString() + " " + words[1];
+                                DateTime time = Convert.ToDateTime(lineTime);
                                 if (time >= TimeFrom && time <= TimeTo)
                                 {
-                                    Result += clear;
+                                    Result += line;
                                     Result += @"<br />";
                                 }
                             }
