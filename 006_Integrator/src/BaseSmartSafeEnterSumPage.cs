@@ -92,10 +92,10 @@ namespace Integrator
                 // With nothing inserted the idle page may always refresh.
                 if (Application.CurrentPaymentSum == 0)
                     return true;
-                // The ts3 > Zero check means a clock set backwards (negative span) never blocks
+                // The sinceLastMoney > Zero check means a clock set backwards (negative span) never blocks
                 // refresh. Example: a note 10 s ago blocks refresh, one 31 s ago does not.
-                var ts3 = DateTime.Now.Subtract(this.LastMoney);
-                if ((ts3 > TimeSpan.Zero) && (ts3 < TimeSpan.FromSeconds(LastEscrow_WaitingTime)))
+                var sinceLastMoney = DateTime.Now.Subtract(this.LastMoney);
+                if ((sinceLastMoney > TimeSpan.Zero) && (sinceLastMoney < TimeSpan.FromSeconds(LastEscrow_WaitingTime)))
                     return false;
                 return true;
             }
