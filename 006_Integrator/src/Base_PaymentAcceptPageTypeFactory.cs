@@ -521,11 +521,11 @@ namespace Integrator
                     else
                     if ((obj is UI.VELRELINNavigationButton_Next))
                     {
-                        bool b = false;
+                        bool inBlackList = false;
                         // A failed blacklist lookup counts as not blacklisted.
                         try
                         {
-                            b = BlackAndWhiteLists.ExistsInBlackList(Application.CurrentAccountNumber);
+                            inBlackList = BlackAndWhiteLists.ExistsInBlackList(Application.CurrentAccountNumber);
                         }
                         catch
                         {
@@ -533,7 +533,7 @@ namespace Integrator
 
                         // A fatal terminal state or a blacklisted account sends the customer to
                         // the main menu before any money can be accepted.
-                        if (TerminalStatus.IsFatal() || b)
+                        if (TerminalStatus.IsFatal() || inBlackList)
                         {
                             Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
                         }
@@ -959,7 +959,7 @@ namespace Integrator
         /// <returns></returns>
         private bool PrintVirtualEklzFiscalCheck(string txt)
         {
-            bool r = false;
+            bool queued = false;
 
             if (FiscalizationSettingsManager.Instance.IsVeklzExists || Application.clientsettings.LegalSupport)
             {
@@ -977,7 +977,7 @@ namespace Integrator
                             Application.AsyncFakeFiscalPrint(txt, fc);
                             // True only when the receipt was queued. Otherwise the caller falls
                             // back to the plain print.
-                            r = true;
+                            queued = true;
                         }
                         else
                         {
@@ -987,7 +987,7 @@ namespace Integrator
                 }
             }
 
-            return r;
+            return queued;
         }
 
         /// <summary>
