@@ -53,9 +53,7 @@ namespace Integrator.States.SollaTro
                     {
                         Logs.AddMessageToLog("Платеж завершился неудачей!");
                         Application.ZeroCountPayments++;
-                        // ZeroCountPayments is increased here and again inside Handle, so one zero
-                        // payment through Next adds 2.
-                        Handle();
+                        Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
                     }
                     else
                         Application.CurrentPageType = new SollaTroPaymentAccept(Application);
