@@ -64,16 +64,26 @@ namespace Integrator
                             return;
                         }
                            
+                        bool sent = false;
                         try
                         {
 
-                            // Sending runs on a background thread so the UI is not blocked. The
-                            // catch only covers starting the thread, so send failures are not
-                            // reported and the success message is always shown.
-                            new Thread(delegate()
+                            // Sending runs on a background thread that is awaited; send failures
+                            // are caught and logged there, and only a sent receipt is reported
+                            // as sent.
+                            Thread sendThread = new Thread(delegate()
                                 {
-                                    Application.WebService.SendCheckToEmail(this.Page.AccountNumber, CheckText);
-                                }).Start();
+                                    try
+                                    {
+                                        sent = Application.WebService.SendCheckToEmail(this.Page.AccountNumber, CheckText);
+                                    }
+                                    catch (Exception exe)
+                                    {
+                                        Logs.AddToProgrammerLog("sendChecktoemail exc: " + exe.Message);
+                                    }
+                                });
+                            sendThread.Start();
+                            sendThread.Join();
                         }
                         catch (Exception exe)
                         {
@@ -81,7 +91,7 @@ namespace Integrator
                         }
                         finally
                         {
-                            Application.CurrentPageType = new Tenge_InformationPage(Application, "Чек был успешно отправлен на вашу почту");
+                            Application.CurrentPageType = new Tenge_InformationPage(Application, sent ? "Чек был успешно отправлен на вашу почту" : "Не удалось отправить чек на вашу почту");
                         }
                   }
 			    }				
