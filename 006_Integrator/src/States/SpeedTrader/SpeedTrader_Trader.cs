@@ -116,8 +116,7 @@ namespace Integrator.States.SpeedTrader
                 // the screen is left.
                 mmTimer.Stop();
                 mmTimer.Dispose();
-                var tmp = Page;
-                tmp.DisposeResources();
+                Page.DisposeResources();
             }
             if (obj == ControlButton.Add)
             {
@@ -135,8 +134,7 @@ namespace Integrator.States.SpeedTrader
                 }
                 mmTimer.Stop();
                 mmTimer.Dispose();
-                var tmp = Page;
-                tmp.DisposeResources();
+                Page.DisposeResources();
             }
         }
 
@@ -165,8 +163,7 @@ namespace Integrator.States.SpeedTrader
                 }
                 mmTimer.Stop();
                 mmTimer.Dispose();
-                var tmp = Page;
-                tmp.DisposeResources();
+                Page.DisposeResources();
             }
         }
 
