@@ -179,29 +179,29 @@ namespace Integrator
             // dispatcher.
             Page.Dispatcher.BeginInvoke(new ThreadStart(() =>
             {
-                var p = Page as IEnterSummPage;
+                var page = Page as IEnterSummPage;
 
-                p.CurrenSumm = Application.CurrentPaymentSum;
-                p.CurrentSummEPM = Application.CurrentPaymentSum;
+                page.CurrenSumm = Application.CurrentPaymentSum;
+                page.CurrentSummEPM = Application.CurrentPaymentSum;
 
                 #region whitelist
-                bool b = false;
+                bool inWhiteList = false;
 
                 try
                 {
                     // A whitelist lookup failure counts as not whitelisted, so commission applies.
-                    b = BlackAndWhiteLists.ExistsInWhiteList(Application.CurrentAccountNumber);
+                    inWhiteList = BlackAndWhiteLists.ExistsInWhiteList(Application.CurrentAccountNumber);
                 }
                 catch { }
 
-                if (b)
+                if (inWhiteList)
                 {
                     // Whitelisted accounts are credited the full inserted sum with no commission.
-                    p.AmountToSumm = Application.CurrentPaymentSum;
+                    page.AmountToSumm = Application.CurrentPaymentSum;
                 }
                 else
                 {
-                    p.AmountToSumm = Application.Commission.Get_Amount_To(Application.CurrentPaymentSum, Application.CurrentServiceId,
+                    page.AmountToSumm = Application.Commission.Get_Amount_To(Application.CurrentPaymentSum, Application.CurrentServiceId,
                         DateTime.Now, 0);
                 }
 
