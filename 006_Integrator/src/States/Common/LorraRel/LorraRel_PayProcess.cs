@@ -72,14 +72,14 @@ namespace Integrator.States.Common.LorraRel
             {
                 // LastLorraRelProvider must be set by an earlier screen; if it is null, the
                 // resulting exception lands in the catch and shows the connection-failure text.
-                var peyment = new ClientServer.LorraRel.KitPayment
+                var payment = new ClientServer.LorraRel.KitPayment
                 {
                     AccountNumber = Application.LorraRelAccountNumber,
                     ProviderId    = Application.LastLorraRelProvider.ProviderId,
                     Summ          = Application.LorraRelPaymentSum
                 };
 
-                var result = Application.WebService.SendLorraRelPayments(Application.CurrentLorraRelUser.PhoneNumber, Application.CurrentLorraRelUser.Password, peyment);
+                var result = Application.WebService.SendLorraRelPayments(Application.CurrentLorraRelUser.PhoneNumber, Application.CurrentLorraRelUser.Password, payment);
 
                 // Only error code 0 counts as success; any other code shows the server's own
                 // message.
