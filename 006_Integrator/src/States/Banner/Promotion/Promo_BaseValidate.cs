@@ -41,9 +41,9 @@ namespace Integrator.States.Banner.Promotion
 
 
             //Определяем последний вариант валидации, если валидор последний, то не запускаем асинхронное выполнения запроса
-            var lastValidatonType = Application.Validator.GetNextValidationResult();
-            page.SetResultValidation(lastValidatonType.GetMessage(),
-                                     lastValidatonType != ValidationResult.Yes && lastValidatonType != ValidationResult.YesWithoutCommission);
+            var lastValidationType = Application.Validator.GetNextValidationResult();
+            page.SetResultValidation(lastValidationType.GetMessage(),
+                                     lastValidationType != ValidationResult.Yes && lastValidationType != ValidationResult.YesWithoutCommission);
 
             PlaySound("CheckNumbers.wav");
 
