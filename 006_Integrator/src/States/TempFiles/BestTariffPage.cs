@@ -53,13 +53,13 @@ namespace Integrator.States.TempFiles
 
                 if (Application.PrinterForMainForm != null)
                 {
-                    string trarifText = BestTariffFacade.GetTextTariff(Application.CurrentServiceId, Application.clientsettings.Region);
-                    if (!String.IsNullOrEmpty(trarifText))
+                    string tariffText = BestTariffFacade.GetTextTariff(Application.CurrentServiceId, Application.clientsettings.Region);
+                    if (!String.IsNullOrEmpty(tariffText))
                     {
                         string text = Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine;
                         text += "Вы воспользовались информационной услугой BestTariff." + Environment.NewLine;
                         text += String.Format("Стоимость услуги составляет {0} рублей.", commission) + Environment.NewLine;
-                        text += trarifText + Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine;
+                        text += tariffText + Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine;
                         // Printing runs in the background so the screen is not held up; a receipt
                         // text that is empty means nothing is printed.
                         new Action<string>(PrintAsyncWithSleep).BeginInvoke(text, null, null);
