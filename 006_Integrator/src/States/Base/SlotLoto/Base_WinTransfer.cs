@@ -36,7 +36,7 @@ namespace Integrator.States.Base.SlotLoto
                     summk = summ;
                 // The entered number is also stored as the current account number while the
                 // payment is built.
-                Payment safe = new SafePayment(TerminalData.Data.Last_transaction,
+                SafePayment safe = new SafePayment(TerminalData.Data.Last_transaction,
                     Application.CurrentServiceId,
                     Application.CurrentAccountNumber = Page.AccountNumber,
                     summ,
@@ -48,9 +48,9 @@ namespace Integrator.States.Base.SlotLoto
                     PersonData.Data.Login,
                     "3",
                     "Выигрыш.");
-                ((SafePayment)safe).Sign = Security.GetSignForPayment(PersonData.Data.Login, PersonData.Data.PasswordMD5, PersonData.Data.Terminal_id.ToString(), safe);
+                safe.Sign = Security.GetSignForPayment(PersonData.Data.Login, PersonData.Data.PasswordMD5, PersonData.Data.Terminal_id.ToString(), safe);
                 // A failed insert is only logged; the customer still moves on.
-                if (PaymentBase.Add_Payment((SafePayment)safe))
+                if (PaymentBase.Add_Payment(safe))
                     Logs.AddMessageToLog(String.Format("Принят платеж. Транзакция {0}, чек {1}, сумма(без к.) {2}, сумма(c к.) {3}, id провайдера {4}, номер {5}", safe.TransactionNumber, safe.ReceiptNumber, safe.AmountFrom, safe.AmountTo, safe.ServiceID, safe.AccountNumber));
                 else
                     Logs.AddToProgrammerLog(String.Format("Платеж не добавлен в базу!!!. Транзакция {0}, чек {1}, сумма {2}, сервис {3}, номер {4}", safe.TransactionNumber, safe.ReceiptNumber, safe.AmountFrom, safe.ServiceID, safe.AccountNumber));
