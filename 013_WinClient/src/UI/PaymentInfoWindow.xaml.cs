@@ -36,7 +36,8 @@ namespace WinClient.UI
             dtTb.Inlines.Add(Payment.ReceiptDateTime.ToShortDateString() + " " + Payment.ReceiptDateTime.ToShortTimeString());
             ntTb.Inlines.Add(Payment.TransactionNumber.ToString());
             rnTb.Inlines.Add(Payment.ReceiptNumber.ToString());
-            prTb.Inlines.Add(proxy.GetProviderByServiceId(Payment.ServiceID).Label);
+            var provider = proxy.GetProviderByServiceId(Payment.ServiceID);
+            prTb.Inlines.Add(provider != null ? provider.Label : string.Empty);
             // Indexes the status table directly, so a status without an entry there throws instead
             // of showing a blank.
             stTb.Inlines.Add(PaymentHelper.AllStatuses[Payment.Status]);
