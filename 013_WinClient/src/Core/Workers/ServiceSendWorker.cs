@@ -266,8 +266,8 @@ namespace WinClient.Core.Workers
                             Logs.AddMessageToLog("Запрос баланса агента и лимтов точки...");
                             // The balance starts at the smallest possible decimal as a marker; it
                             // stays unchanged only when the server call fails.
-                            var balanceDecimal = new decimal(-1, -1, -1, true, 0); //-1 is invalid
-                            var limitDecimal = (decimal)0;
+                            var balanceDecimal = decimal.MinValue;
+                            var limitDecimal = 0m;
                             if (wrapper.GetAgentBalanceAndDayLimits(out balanceDecimal, out limitDecimal))
                             {
                                 GlobalApp.DayLimit = limitDecimal;
@@ -279,7 +279,7 @@ namespace WinClient.Core.Workers
                         {
                             Logs.AddMessageToLog("Запрос баланса агента в системе...");
                             string agentBalance = wrapper.GetAgentBalance();
-                            var balance = new decimal(-1, -1, -1, true, 0); //-1 is invalid
+                            var balance = decimal.MinValue;
 
 
                             // The balance string is parsed first with a dot separator in the
@@ -300,7 +300,7 @@ namespace WinClient.Core.Workers
                                 }
                             }
 
-                            if (balance != new decimal(-1, -1, -1, true, 0))
+                            if (balance != decimal.MinValue)
                             {
                                 GlobalApp.Balance = balance;
                                 _lastDateTimeBalance = DateTime.Now;
