@@ -29,8 +29,8 @@ namespace WinClient.UI.Controls
 
         private static void MinimumValueChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            TextBox _this = d as TextBox;
-            ValidateTextBox(_this);
+            TextBox textBox = d as TextBox;
+            ValidateTextBox(textBox);
         }
 
 
@@ -52,8 +52,8 @@ namespace WinClient.UI.Controls
 
         private static void MaximumValueChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            TextBox _this = d as TextBox;
-            ValidateTextBox(_this);
+            TextBox textBox = d as TextBox;
+            ValidateTextBox(textBox);
         }
 
 
@@ -92,13 +92,13 @@ namespace WinClient.UI.Controls
                 DataObject.RemovePastingHandler(e.OldValue as TextBox, TextBoxPastingEventHandler);
             }
 
-            TextBox _this = d as TextBox;
-            if (_this == null) return;
+            TextBox textBox = d as TextBox;
+            if (textBox == null) return;
 
-            _this.PreviewTextInput += TextBox_PreviewTextInput;
-            _this.PreviewKeyDown += TextBoxMaskBehavior_PreviewKeyDown;
-            DataObject.AddPastingHandler(_this, TextBoxPastingEventHandler);
-            ValidateTextBox(_this);
+            textBox.PreviewTextInput += TextBox_PreviewTextInput;
+            textBox.PreviewKeyDown += TextBoxMaskBehavior_PreviewKeyDown;
+            DataObject.AddPastingHandler(textBox, TextBoxPastingEventHandler);
+            ValidateTextBox(textBox);
         }
 
         static void TextBoxMaskBehavior_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -160,11 +160,11 @@ namespace WinClient.UI.Controls
             }
         }
 
-        private static void ValidateTextBox(TextBox _this)
+        private static void ValidateTextBox(TextBox textBox)
         {
             // Replaces the text with empty if it isn't a whole Int64 after trimming; the min/max
             // arguments go unused.
-            _this.Text = ValidateValue(GetMask(_this), _this.Text, GetMinimumValue(_this), GetMaximumValue(_this));
+            textBox.Text = ValidateValue(GetMask(textBox), textBox.Text, GetMinimumValue(textBox), GetMaximumValue(textBox));
         }
 
         private static void TextBoxPastingEventHandler(object sender, DataObjectPastingEventArgs e)
