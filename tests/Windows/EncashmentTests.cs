@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using ClientServer;
 using Tests.Pelranix;
 using windows;
@@ -34,6 +35,19 @@ namespace Tests.Windows
             Assert.Equal(500u, new EncashmentDAL(4711, Country.Russia).CurrentEncashment.TotalSumm);
             // Подпись привязана к номеру терминала: чужой файл не принимается.
             Assert.Empty(new EncashmentDAL(4712, Country.Russia).Encashments);
+        }
+
+        [Fact]
+        public void LegacySevenNoteSignDoesNotCoverTheEighthAndNinthNotes()
+        {
+            string key = (string)typeof(EncashmentSigner).GetField("privateKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            string legacySign = Security.Get_MD5("N1-1, N2-2, N3-0, N4-0, N5-0, N6-0, N7-3" + key + 4711);
+#pragma warning disable 618
+            EncashmentTerminal legacy = new EncashmentTerminal(Country.Russia, 1, 2, 0, 0, 0, 0, 3, 0, 0, false, null) { Sign = legacySign };
+            EncashmentTerminal altered = new EncashmentTerminal(Country.Russia, 1, 2, 0, 0, 0, 0, 3, 5, 0, false, null) { Sign = legacySign };
+#pragma warning restore 618
+            Assert.True(EncashmentSigner.CheckSign(legacy, 4711));
+            Assert.False(EncashmentSigner.CheckSign(altered, 4711));
         }
 
         [Fact]
