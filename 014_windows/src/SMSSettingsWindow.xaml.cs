@@ -150,6 +150,8 @@ namespace windows
 			catch
 			{
 				pelranix.Logs.AddToProgrammerLog("Ошибка при сохранении конфигурации SMS");
+				MessageBox.Show("Ошибка при сохранении конфигурации SMS");
+				return;
 			}
 
 			this.Close();
