@@ -500,7 +500,7 @@ namespace windows
                 PortName = coinSolvePort.Text,
                 Settings = coinSolvePortSettings.Model
             };
-            var wTD = new WatchDogLine()
+            var watchDogLine = new WatchDogLine()
             {
                 Model = ConverterType.GetWatchDogModel(watchDogModel.SelectedValue.ToString()),
                 PortName = watchDogPort.Text,
@@ -542,7 +542,7 @@ namespace windows
                 }
             }
 
-            if (wTD.Model != WatchDogModel.noWatchDog)
+            if (watchDogLine.Model != WatchDogModel.noWatchDog)
             {
                 if (string.IsNullOrEmpty(watchDogPort.Text))
                 {
@@ -590,7 +590,7 @@ namespace windows
                     }
                 }
 
-                bind.AddDeviceLine(wTD);
+                bind.AddDeviceLine(watchDogLine);
                 if (bind.WatchDog != null)
                 {
                     if (!watchDogPortSettings.ModelIsValid)
