@@ -35,7 +35,7 @@ namespace windows
 
 		private void Init()
 		{
-			Title_();
+			FillTitle();
 			IsBufferMode = cs.FiscalBuffer;
 			chBuffer.IsChecked = IsBufferMode;
 			IsFiscalMode = fp.IsFiscal && cs.IsFiscal;
@@ -76,7 +76,7 @@ namespace windows
 			sb.AppendLine("терминал будет принимать платежи, но без печати чека и без регистриции платежа в ФР");
 		}
 
-		private void Title_()
+		private void FillTitle()
 		{
 			StringBuilder sb = new StringBuilder();
 			sb.Append(fp.Info);
@@ -102,8 +102,8 @@ namespace windows
 			try
 			{
 				Logs.AddMessageToLog("Начало снятия Z-отчета вручную");
-				bool rez = fp.ZReport();
-				if (rez)
+				bool success = fp.ZReport();
+				if (success)
 				{
 					Logs.AddMessageToLog("Z-отчет снят успешно");
 					if (cs.FiscalBuffer)
@@ -143,7 +143,7 @@ namespace windows
 				ZReport();
 				if (cs.FiscalBuffer)
 				{
-					Title_();
+					FillTitle();
 				}
 			}
 			catch
@@ -184,17 +184,17 @@ namespace windows
 				this.Cursor = Cursors.Wait;
 				Logs.AddMessageToLog("Очистка буффера ККМ");
 
-				bool rez = fp.SetZReportBuffer(false);
+				bool success = fp.SetZReportBuffer(false);
 				if (ZReportBase.ZReportInfo.ReportsInBuffer > 0)
 				{
-					Logs.AddMessageToLog("Печать Z-отчетов из буфера ККМ: " + (rez ? "успешно" : "неуспешно"));
+					Logs.AddMessageToLog("Печать Z-отчетов из буфера ККМ: " + (success ? "успешно" : "неуспешно"));
 				}
 				fp.SetZReportBuffer(true);
-				if (rez)
+				if (success)
 				{
 					ZReportBase.ZReportInfo.ReportsInBuffer = 0;
 					ZReportBase.Save();
-					Title_();
+					FillTitle();
 				}
 			}
 			catch (Exception ex)
