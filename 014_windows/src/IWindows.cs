@@ -24,7 +24,7 @@ namespace windows
         /// <summary>
         /// Gets one log line per call.
         /// </summary>
-        void AddMessage_EnentHandler(String line);
+        void AddMessage_EventHandler(String line);
     }
 
     public interface ISecretMenuSettingsWindow : IUserPassword

@@ -17,7 +17,7 @@ namespace windows
             {
                 // Subscribed before the file is read so lines written meanwhile are still
                 // received; unsubscribed when the window closes.
-                Logs.AddLogEvent += AddMessage_EnentHandler;
+                Logs.AddLogEvent += AddMessage_EventHandler;
 
                 // Today's log is found by a file name containing the short date with dots replaced
                 // by dashes, e.g. "05.03.2024" becomes "05-03-2024". If no file matches, filepath
@@ -85,7 +85,7 @@ namespace windows
         /// <summary>
         /// May be raised on any thread; AddToLogTextboxText moves the call to the UI thread.
         /// </summary>
-        public void AddMessage_EnentHandler(string line)
+        public void AddMessage_EventHandler(string line)
         {
             AddToLogTextboxText(line);
         }
@@ -108,13 +108,13 @@ namespace windows
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Logs.AddLogEvent -= AddMessage_EnentHandler;
+            Logs.AddLogEvent -= AddMessage_EventHandler;
             this.Close();
         }
 
         protected override void OnClosed(EventArgs e)
         {
-            Logs.AddLogEvent -= AddMessage_EnentHandler;
+            Logs.AddLogEvent -= AddMessage_EventHandler;
             base.OnClosed(e);
         }
     }
