@@ -521,7 +521,7 @@ namespace Integrator
                     // начинаем с дефолтной темы
                     UIDataLayerManager.CurrentTheme = Theme.Default;
                     CurrentInterface = "QIWI";
-                    CurrentPageType = VELRELIN_IndexFactory.GetIntstance(this);
+                    CurrentPageType = VELRELIN_IndexFactory.GetInstance(this);
 
                     // а дальше - как повезет
                     switch (clientsettings.CurrentInterfaceTheme)
@@ -536,13 +536,13 @@ namespace Integrator
                         case (int)Theme.Plat:
                             UIDataLayerManager.CurrentTheme = Theme.Plat;
                             CurrentInterface = "Plat";
-                            CurrentPageType = Plat_MainFactory.GetIntstance(this, true);
+                            CurrentPageType = Plat_MainFactory.GetInstance(this, true);
                             break;
 
                         case (int)Theme.Regional:
                             UIDataLayerManager.CurrentTheme = Theme.Regional;
                             CurrentInterface = "Regional";
-                            CurrentPageType = Regional_IndexFactory.GetIntstance(this);
+                            CurrentPageType = Regional_IndexFactory.GetInstance(this);
                             break;
 
                         case (int)Theme.Tenge:
@@ -553,7 +553,7 @@ namespace Integrator
                             UIDataLayerManager.CurrentTheme = Theme.Tenge;
                             CurrentInterface = "Tenge";
                             tengeTimeHelper = TimerHelperUI.Instance;
-                            CurrentPageType = Tenge_MainFactory.GetIntstance(this, true);
+                            CurrentPageType = Tenge_MainFactory.GetInstance(this, true);
                             break;
 
                         case (int)Theme.LotoTheme:
@@ -577,7 +577,7 @@ namespace Integrator
                         case (int)Theme.PinPad:
                             UIDataLayerManager.CurrentTheme = Theme.PinPad;
                             CurrentInterface = "PinPad Theme";
-                            CurrentPageType = PinPad_IndexFactory.GetIntstance(this);
+                            CurrentPageType = PinPad_IndexFactory.GetInstance(this);
                             break;
 
                         case (int)Theme.MusicTheme:
@@ -601,7 +601,7 @@ namespace Integrator
                         case (int)Theme.SmartSafe:
                             UIDataLayerManager.CurrentTheme = Theme.SmartSafe;
                             CurrentInterface = "SmartSafeTheme";
-                            CurrentPageType = SmartSafe_IndexFactory.GetIntstance(this);
+                            CurrentPageType = SmartSafe_IndexFactory.GetInstance(this);
                             break;
 
                         case (int)Theme.TMPostTheme:
@@ -634,7 +634,7 @@ namespace Integrator
 
                             UIDataLayerManager.CurrentTheme = Theme.ZK;
                             CurrentInterface = "ZahlKult";
-                            CurrentPageType = ZK_MainFactory.GetIntstance(this, true);
+                            CurrentPageType = ZK_MainFactory.GetInstance(this, true);
                             break;
 
                         case (int)Theme.TMThemeNumber2:
@@ -666,7 +666,7 @@ namespace Integrator
                                 break;
                             UIDataLayerManager.CurrentTheme = Theme.SollaTro;
                             CurrentInterface="SollaTro";
-                            CurrentPageType=SollaTroIndexFactory.GetIntstance(this, true);
+                            CurrentPageType=SollaTroIndexFactory.GetInstance(this, true);
                             break;
                     }
                     

@@ -1647,7 +1647,7 @@ namespace Integrator
                         break;
                 }
                 Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage = null;
-                CurrentPageType = regional ? (IBaseState)Regional_IndexFactory.GetIntstance(this) : VELRELIN_IndexFactory.GetIntstance(this);
+                CurrentPageType = regional ? (IBaseState)Regional_IndexFactory.GetInstance(this) : VELRELIN_IndexFactory.GetInstance(this);
             }));
         }
 

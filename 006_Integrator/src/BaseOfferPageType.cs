@@ -70,7 +70,7 @@ using pelranix;
        }
        public override void Handle()
        {
-           Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+           Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
        }
 
        public override void DownloadComplete()
@@ -92,7 +92,7 @@ using pelranix;
            {
                if (obj is UI.PlatNavigationButton_Back)
                {
-                   Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+                   Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
                }
            }
        }

@@ -506,7 +506,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -514,7 +514,7 @@ namespace Integrator
             if (obj is UI.VELRELINNavigationButton)
             {
                 if (obj is UI.VELRELINNavigationButton_Menu)
-                    Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
                 else
                     if ((obj is UI.VELRELINNavigationButton_Back) && Application.PreviewPageType is ZK_MobileEnterNumber)
                         Application.CurrentPageType = new ZK_MobileEnterNumber(Application);
@@ -535,7 +535,7 @@ namespace Integrator
                         // the main menu before any money can be accepted.
                         if (TerminalStatus.IsFatal() || inBlackList)
                         {
-                            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
                         }
                         else
                         {
@@ -1068,7 +1068,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -1101,7 +1101,7 @@ namespace Integrator
                 if (obj is UI.VELRELINNavigationButton)
                 {
                     // Every VELRELIN navigation button leads to the main menu.
-                    Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
                 }
             }
             catch (Exception)

@@ -20,7 +20,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -32,7 +32,7 @@ namespace Integrator
 
             if (obj is VELRELINNavigationButton_Menu)
             {
-                Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
             }
 
             // The three button checks are independent ifs, not else-ifs. If one button matched
@@ -43,7 +43,7 @@ namespace Integrator
                 // sent back to the index.
                 if (TerminalStatus.IsFatal())
                 {
-                    Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
                 }
                 else
                 {

@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application,true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application,true);
         }
 
         public override void Inicialize()
@@ -30,7 +30,7 @@ namespace Integrator
         {
             if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
             {
-                Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
                 return;
             }
 

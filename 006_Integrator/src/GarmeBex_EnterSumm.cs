@@ -29,7 +29,7 @@ namespace Integrator
             {
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
                 return;
             }
 
@@ -55,7 +55,7 @@ namespace Integrator
                     {
                         Logs.AddMessageToLog("Платеж завершился неудачей!");
                         Application.ZeroCountPayments++;
-                        Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
                     }
                     else
                     {

@@ -18,7 +18,7 @@ namespace Integrator
         public override void Handle()
         {
             // Handle rebuilds the index through the factory.
-            Application.CurrentPageType = States.GarmeBexTheme.Factories.GarmeBex_IndexFactory.GetIntstance(Application, false);
+            Application.CurrentPageType = States.GarmeBexTheme.Factories.GarmeBex_IndexFactory.GetInstance(Application, false);
         }
 
         public override void Inicialize()

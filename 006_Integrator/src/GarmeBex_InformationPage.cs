@@ -14,14 +14,14 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
             // Every button is treated the same, so a notice can't lead anywhere but back to the
             // index.
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
     }
 }

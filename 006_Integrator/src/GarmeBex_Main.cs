@@ -72,7 +72,7 @@ namespace Integrator
         {
             // Both the timeout and any navigation button lead back to the index built by the
             // factory.
-            Application.CurrentPageType = Integrator.States.GarmeBexTheme.Factories.GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Integrator.States.GarmeBexTheme.Factories.GarmeBex_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)

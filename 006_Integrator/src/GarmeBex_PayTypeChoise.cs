@@ -34,7 +34,7 @@ namespace Integrator
             {
                 // Only the mobile path checks fatal terminal status before taking a payment.
                 if (TerminalStatus.IsFatal())
-                    Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application,true);
+                    Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application,true);
                 else
                     Application.CurrentPageType = new GarmeBex_EnterSumm(Application);
             }
@@ -46,7 +46,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)

@@ -29,7 +29,7 @@ namespace Integrator
 
         public void Page_onClickNoButton()
         {
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
 
         public void Page_onClickYesButton()
@@ -77,14 +77,14 @@ namespace Integrator
 
             // The kiosk returns to the index even when no printer is configured, so no receipt is
             // printed.
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
 
         #region Overrides
 
         public override void Handle()
         { 
-            Application.CurrentPageType = GarmeBex_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = GarmeBex_IndexFactory.GetInstance(Application, true);
         }
         
         public override void Inicialize()

@@ -99,7 +99,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace Integrator
             if (obj is PlatNavigationButton)
             {
                 if (obj is PlatNavigationButton_Menu)
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 return;
             }
         }

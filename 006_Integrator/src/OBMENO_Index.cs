@@ -45,7 +45,7 @@ namespace Integrator
             //но происходит глюк с обновлением)
             if (Application.CurrentPageType is OBMENO_Index)
             {
-                Application.CurrentPageType = OBMENO_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = OBMENO_IndexFactory.GetInstance(Application);
             }
         }
 

@@ -11,7 +11,7 @@ namespace Integrator
         /// The index page is reused for up to 30 minutes after it was built, then rebuilt on the
         /// next request.
         /// </summary>
-        public static OBMENO_Index GetIntstance(App app)
+        public static OBMENO_Index GetInstance(App app)
         {
             if (Page == null || DateTime.Now.Subtract(_lastCreateDate) > TimeSpan.FromMinutes(30))
             {

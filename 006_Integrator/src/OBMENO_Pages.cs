@@ -40,7 +40,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         public override void Inicialize()
@@ -79,7 +79,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = OBMENO_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = OBMENO_IndexFactory.GetInstance(Application);
                     return;
                 }
                 if (obj is VELRELINNavigationButton_FindProvider)

@@ -19,7 +19,7 @@ namespace Integrator
         public override void Handle()
         {
             // Timeout or auto-refresh returns to the Tenge start page.
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -44,7 +44,7 @@ namespace Integrator
                 // Menu and Back both abandon the entered number and go to the start page.
                 if (obj is UI.VELRELINNavigationButton_Menu || obj is UI.VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is UI.VELRELINNavigationButton_Next)
                 {
@@ -113,7 +113,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -134,7 +134,7 @@ namespace Integrator
             {
                 if (obj is UI.VELRELINNavigationButton_Menu || obj is UI.VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
             }
         }

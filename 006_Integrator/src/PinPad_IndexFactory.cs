@@ -19,7 +19,7 @@ namespace Integrator
             set;
         }
 
-        public static PinPad_Index GetIntstance(App app)
+        public static PinPad_Index GetInstance(App app)
         {
             // The page is rebuilt when none exists yet, when the advert has changed, or when the
             // cached page is older than 30 minutes.

@@ -12,7 +12,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Integrator
             {
                 if (obj is UI.PinPadNavigationButton_Back)
                 {
-                    Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
                     return;
                 }
             }

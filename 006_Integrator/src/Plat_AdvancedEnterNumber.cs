@@ -13,7 +13,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Integrator
             {
                 if (obj is UI.PlatNavigationButton_Menu || obj is UI.PlatNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is UI.PlatNavigationButton_Next)
                 {
@@ -39,7 +39,7 @@ namespace Integrator
 
                     if (pelranix.TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         return;
                     }
 

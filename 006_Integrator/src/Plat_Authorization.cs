@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -25,7 +25,7 @@ namespace Integrator
             {
                 if (obj is PlatNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
 
                 if (obj is PlatNavigationButton_Back)
@@ -76,7 +76,7 @@ namespace Integrator
                     // instead.
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         return;
                     }
                     var providerItem = Application.UIDataLayerManager.GetProviderByServiceId(Application.CurrentServiceId);

@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -27,7 +27,7 @@ namespace Integrator
             {
                 if (obj is UI.PlatNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is UI.PlatNavigationButton_Back)
                 {
@@ -90,7 +90,7 @@ namespace Integrator
                     // back to the start page.
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         return;
                     }
 
@@ -102,7 +102,7 @@ namespace Integrator
                     // instead of continuing.
                     if (0 == totalUserSum || String.IsNullOrEmpty(extAccountNumber))
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         return;
                     }
 

@@ -16,7 +16,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+			Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
 		}
 		
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -25,7 +25,7 @@ namespace Integrator
 			{
 				if (obj is PlatNavigationButton_Menu)
 				{
-					Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+					Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
 				}
 				else if (obj is PlatNavigationButton_Back)
 				{
@@ -70,7 +70,7 @@ namespace Integrator
 					// A fatal terminal status ends the flow before any provider lookup is made.
 					if (TerminalStatus.IsFatal())
 					{
-						Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+						Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
 						return;
 					}
 					ProviderItem provider =  Application.UIDataLayerManager.GetProviderByServiceId(Application.CurrentServiceId);

@@ -12,7 +12,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -21,7 +21,7 @@ namespace Integrator
             {
                 if (obj is UI.PlatNavigationButton_Menu || obj is UI.PlatNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                     return;
                 }
                 else if (obj is UI.PlatNavigationButton_Next)
@@ -31,7 +31,7 @@ namespace Integrator
                     else
                         if (pelranix.TerminalStatus.IsFatal())
                         {
-                            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                             return;
                         }
                         else

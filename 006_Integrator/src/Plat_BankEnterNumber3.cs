@@ -17,7 +17,7 @@ namespace Integrator
         }
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);        
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);        
         }
 
 
@@ -27,12 +27,12 @@ namespace Integrator
             {
                 if (obj is PlatNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);                                        
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);                                        
                     return;
                 }                
                 if (obj is PlatNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                     return;
                 }
 
@@ -48,7 +48,7 @@ namespace Integrator
                         // back to the main page.
                         if (pelranix.TerminalStatus.IsFatal())
                         {
-                            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         }
                         else
                         {

@@ -15,7 +15,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+			Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
 		}
 
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -24,7 +24,7 @@ namespace Integrator
 			{
 				if (obj is PlatNavigationButton_Menu || obj is PlatNavigationButton_Back)
 				{
-					Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+					Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
 				}
 				else if (obj is PlatNavigationButton_Next)
 				{
@@ -36,7 +36,7 @@ namespace Integrator
 					}
 					else if (TerminalStatus.IsFatal())
 					{
-						Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application);
+						Application.CurrentPageType = Plat_MainFactory.GetInstance(Application);
 					}
 					else
 					{

@@ -29,7 +29,7 @@ namespace Integrator
             {
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 return;
             }
             // Status 22 is cleared once a payment with a non-zero sum goes through.
@@ -61,7 +61,7 @@ namespace Integrator
                         {
                             Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments++;
-                            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         }
                         else
                             {
@@ -133,7 +133,7 @@ namespace Integrator
             // Accounts on the black list are sent back to the main menu before the page is set up.
             if (BlackAndWhiteLists.ExistsInBlackList(Application.CurrentAccountNumber))
             {
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 return;
             }
 

@@ -35,7 +35,7 @@ namespace Integrator
             // This page should close on fiscal completion. A timeout is logged as abnormal and
             // returns to the menu.
             pelranix.Logs.AddToProgrammerLog("Со страницы ушли по тайм-ауту. Некорректное действие!");
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -52,7 +52,7 @@ namespace Integrator
         protected override void onFiscalRequestCompleted(bool isSucces)
         {
             Application.CurrentPageType =
-                Plat_MainFactory.GetIntstance(Application, true);
+                Plat_MainFactory.GetInstance(Application, true);
         }
         protected override bool IsAccountShow
         {

@@ -15,7 +15,7 @@ namespace Integrator
 		public override void Handle()
 		{
 			CheckAndSendFiscalPayment();
-			Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+			Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
 		}
 
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -32,7 +32,7 @@ namespace Integrator
 						// Sent before switching pages so the payment is handled while this state
 						// is still current.
 						CheckAndSendFiscalPayment();
-						Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+						Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
 					}
 			}
 		}

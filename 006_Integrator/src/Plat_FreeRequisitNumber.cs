@@ -22,7 +22,7 @@ namespace Integrator
 			if (obj is UI.PlatNavigationButton)
 			{
                 if (obj is UI.PlatNavigationButton_Menu || obj is UI.PlatNavigationButton_Back)
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 else if (obj is UI.PlatNavigationButton_Next)
                 {
                     // The authorization path skips the fatal status check. Only the direct path to
@@ -31,7 +31,7 @@ namespace Integrator
                         Application.CurrentPageType = new Plat_Authorization(Application);
                     else
                         if (TerminalStatus.IsFatal())
-                            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         else
                             Application.CurrentPageType = new Plat_EnterSumm(Application);
                 }

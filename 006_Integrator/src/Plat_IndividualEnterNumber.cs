@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -30,7 +30,7 @@ namespace Integrator
                     obj is PlatNavigationButton_Back
                     )
                 {   
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                     return;
                 }
                 
@@ -81,7 +81,7 @@ namespace Integrator
                             Application.CurrentPageType = new Plat_InformationPage(Application, "Прием платежа невозможен для указанной карты. Приносим извинения за неудобство");
                         }
                         else if (pelranix.TerminalStatus.IsFatal())
-                            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         else
                         {
                             Application.CurrentPageType = new Plat_EnterSumm(

@@ -16,7 +16,7 @@ namespace Integrator
 		{
 			// Handle replaces this state with a fresh main-page instance from the factory, passing
 			// false.
-			Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, false);
+			Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, false);
 		}
 
 		public override void Inicialize()

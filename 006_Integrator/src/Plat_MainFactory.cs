@@ -12,7 +12,7 @@ namespace Integrator
         /// <summary>
         /// By default a fresh main page replaces the cached one; pass false to reuse it.
         /// </summary>
-        public static Plat_Main GetIntstance(App app, bool newObject = true)
+        public static Plat_Main GetInstance(App app, bool newObject = true)
         {
             if (Page == null || newObject) Page = new Plat_Main(app);
 

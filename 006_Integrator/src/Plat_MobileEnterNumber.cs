@@ -18,7 +18,7 @@ namespace Integrator
 
       public override void Handle()
       {
-          Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+          Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
       }
 
       protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -28,7 +28,7 @@ namespace Integrator
             // Back and menu both go to the main page, because this is the first entry step.
             if (obj is PlatNavigationButton_Menu || obj is PlatNavigationButton_Back)
             {
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
             }
             else if (obj is PlatNavigationButton_HandleMobileProviderChoise)
             {
@@ -47,7 +47,7 @@ namespace Integrator
                 {
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         return;
                     }
                     ProviderItem prov = Application.LastItem as ProviderItem;
@@ -68,7 +68,7 @@ namespace Integrator
                 {
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         return;
                     }
                     Application.CurrentPageType = new Plat_HandleMobileProviderChoise(Application);

@@ -16,7 +16,7 @@ namespace Integrator
     }
     public override void Handle()
     {
-      Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+      Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
     }
     protected override IBasePageType Pages
     {
@@ -36,7 +36,7 @@ namespace Integrator
       if (obj is PlatNavigationButton)
       {
         if (obj is PlatNavigationButton_Menu)
-          Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+          Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
       }
     }
     protected override IBasePageType MobileEnterNumber

@@ -12,7 +12,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override IBasePageType Pages
@@ -38,7 +38,7 @@ namespace Integrator
             // Only the menu button is handled; Back and Next do nothing here.
             if (obj is PlatNavigationButton && obj is PlatNavigationButton_Menu)
             {
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
             }
         }
 

@@ -20,7 +20,7 @@ namespace Integrator
 
     public override void Handle()
     {
-      Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+      Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
     }
 
     protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -29,7 +29,7 @@ namespace Integrator
       {
         if (obj is PlatNavigationButton_Menu || obj is PlatNavigationButton_Back)
         {
-          Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+          Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
         else if (obj is PlatNavigationButton_Next)
         {
@@ -37,7 +37,7 @@ namespace Integrator
           if (((ProviderItem)Application.LastItem).NeedAuthorization)
             Application.CurrentPageType = new Plat_Authorization(Application);
           else if (TerminalStatus.IsFatal())
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
           else
             Application.CurrentPageType = new Plat_EnterSumm(Application);
         }

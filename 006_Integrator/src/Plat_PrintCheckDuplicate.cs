@@ -18,7 +18,7 @@ namespace Integrator
  
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
         
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -27,7 +27,7 @@ namespace Integrator
             {
                 if (obj is PlatNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
             }
         }

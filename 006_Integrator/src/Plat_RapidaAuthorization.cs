@@ -19,7 +19,7 @@ namespace Integrator
         /// </summary>
         public override void Handle()
         {
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace Integrator
             {
                 if (obj is PlatNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is PlatNavigationButton_Back)
                 {
@@ -52,7 +52,7 @@ namespace Integrator
                     // taking a payment.
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                     }
                     else
                     {

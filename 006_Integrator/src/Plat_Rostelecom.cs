@@ -16,7 +16,7 @@ namespace Integrator
         }
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -25,7 +25,7 @@ namespace Integrator
             {
                 if (obj is PlatNavigationButton_Menu || obj is PlatNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                     return;
                 }
 
@@ -43,7 +43,7 @@ namespace Integrator
                     // When the terminal is in a fatal state, sum entry is never opened and the
                     // customer returns to main.
                     if (pelranix.TerminalStatus.IsFatal())
-                        Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                     else
                         Application.CurrentPageType = new Plat_EnterSumm(Application);
                     return;

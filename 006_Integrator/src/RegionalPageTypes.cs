@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -26,7 +26,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Menu ||
                     obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {
@@ -100,7 +100,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -109,7 +109,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Back)
                 {
@@ -149,7 +149,7 @@ namespace Integrator
                 {
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                         return;
                     }
 
@@ -234,7 +234,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -244,7 +244,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Menu ||
                     obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {
@@ -288,7 +288,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Menu ||
                     obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {
@@ -334,7 +334,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Menu ||
                     obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {

@@ -12,7 +12,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -22,7 +22,7 @@ namespace Integrator
 
             if (obj is UI.VELRELINNavigationButton_Menu || obj is UI.VELRELINNavigationButton_Back)
             {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
             else if (obj is UI.VELRELINNavigationButton_Next)
             {

@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -30,7 +30,7 @@ namespace Integrator
 			    {
                     if (_button is VELRELINNavigationButton_Menu)
                     {
-	                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+	                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     }
                     else if (_button is VELRELINNavigationButton_Back)
                     {
@@ -75,7 +75,7 @@ namespace Integrator
                         // appended.
                         if (pelranix.TerminalStatus.IsFatal())
                         {
-                            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                             return;
                         }
 
@@ -87,7 +87,7 @@ namespace Integrator
                         // CurrentAccountNumber stays unchanged.
                         if (_sum == 0 || string.IsNullOrEmpty(_xml))
                         {
-                            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                             return;
                         }
 

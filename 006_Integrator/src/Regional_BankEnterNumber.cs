@@ -21,7 +21,7 @@ namespace Integrator
         }
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);        
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);        
         }
 
 
@@ -31,12 +31,12 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;
                 }                
                 if (obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;
                 }
 

@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -27,7 +27,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {

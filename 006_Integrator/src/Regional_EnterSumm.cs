@@ -23,7 +23,7 @@ namespace Integrator
             {
                 pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
             else
             {
@@ -50,7 +50,7 @@ namespace Integrator
                         {
                             pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments++;
-                            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                         }
                         else
                         {

@@ -33,7 +33,7 @@ namespace Integrator
             {
                 pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 return;
             }
             else
@@ -64,7 +64,7 @@ namespace Integrator
                         {
                             pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments++;
-                            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                         }
                         else
                         {

@@ -46,7 +46,7 @@ namespace Integrator
         public override void Handle()
         {
             Logs.AddToProgrammerLog("Со страницы ушли по тайм-ауту. Некорректное действие!");
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -60,7 +60,7 @@ namespace Integrator
 
         protected override void onFiscalRequestCompleted(bool isSucces)
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Integrator
             // The fiscal payment is sent before leaving on timeout too, so the receipt is reported
             // even when the user walks away.
             CheckAndSendFiscalPayment();
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
 
@@ -38,7 +38,7 @@ namespace Integrator
                 if (obj is UI.VELRELINNavigationButton_Menu || obj is UI.VELRELINNavigationButton_Next)
                 {
                     CheckAndSendFiscalPayment();
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -24,7 +24,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;
                 }
                 else if (obj is VELRELINNavigationButton_Next)

@@ -35,7 +35,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)

@@ -54,7 +54,7 @@ namespace Integrator
         {
             // Rebuilds the index only when this screen is current, so idle elsewhere does not jump
             // here.
-            if (Application.CurrentPageType is Regional_Index) Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            if (Application.CurrentPageType is Regional_Index) Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
         public override void DownloadComplete()
         {

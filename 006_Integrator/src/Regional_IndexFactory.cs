@@ -15,7 +15,7 @@ namespace Integrator
         /// or when it is older than 30 minutes. The change flag is cleared after a rebuild, so one
         /// change causes one rebuild.
         /// </summary>
-        public static Regional_Index GetIntstance(App app)
+        public static Regional_Index GetInstance(App app)
         {
             if (Page == null
                 || IntegratorGlobalSettings.ThirdButtonIsChanged

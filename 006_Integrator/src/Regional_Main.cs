@@ -42,7 +42,7 @@ namespace Integrator
             // Guard so the index is created only while this page is still current, not after
             // navigation moved elsewhere.
             if (Application.CurrentPageType is Regional_Main) {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application); }
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application); }
         }
 
         protected override IBasePageType Pages
@@ -71,7 +71,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_FindProvider)
                 {

@@ -25,7 +25,7 @@ namespace Integrator
 
         public override void Handle()
         { 
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_HandleMobileProviderChoise && !RecognizeByBDPN)
                 {

@@ -26,6 +26,6 @@ namespace Integrator
 			Page.SettingsButtonClick -= Page_SettingsButtonClick;
 		}
 
-		protected override IBasePageType IndexPage => Regional_IndexFactory.GetIntstance(Application);
+		protected override IBasePageType IndexPage => Regional_IndexFactory.GetInstance(Application);
 	}
 }

@@ -24,7 +24,7 @@ namespace Integrator
 
         protected override IBasePageType IndexPage
         {
-            get { return Regional_IndexFactory.GetIntstance(Application); }
+            get { return Regional_IndexFactory.GetInstance(Application); }
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Integrator
 			}
 		}
 
-		public override void Handle() => Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+		public override void Handle() => Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
 
 		#region Overrides of BaseForm
 
@@ -67,7 +67,7 @@ namespace Integrator
 			if (obj is VELRELINNavigationButton)
 			{
 				if (obj is VELRELINNavigationButton_Menu)
-					Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+					Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
 			}
 
 		}

@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override IBasePageType Pages

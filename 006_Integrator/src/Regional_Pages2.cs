@@ -46,7 +46,7 @@ namespace Integrator
         protected override IBasePageType NotEnable(string label) { return new Regional_InformationPage(Application, label); }
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
         protected override IBasePageType Validate { get { return new Regional_Validate(Application); } }
     }

@@ -50,7 +50,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
 

@@ -22,7 +22,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         public override bool MayBeRefresh
@@ -51,7 +51,7 @@ namespace Integrator
                 {
                     if (obj is UI.VELRELINNavigationButton_Menu)
                     {
-                        Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     }
                 }
             }

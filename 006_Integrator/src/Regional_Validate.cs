@@ -30,7 +30,7 @@ namespace Integrator {
         /// navigate next to the menu page (dependent on provider type)
         /// </summary>
         public override void Handle() {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Integrator {
 
                 if (obj is VELRELINNavigationButton_Menu) {
                     
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;
                 }
 
@@ -90,7 +90,7 @@ namespace Integrator {
                     // A fatal terminal state or a blacklisted account returns to the index page
                     // without payment.
                     if (TerminalStatus.IsFatal() || anti_stop) {
-                        Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                         return;
                     }
 

@@ -19,7 +19,7 @@ namespace Integrator
         public override void Handle()
         {
             Prize();
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -29,7 +29,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Next)
                 {
                     Prize();
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

@@ -24,7 +24,7 @@ namespace Integrator
             // Prize runs before navigation, so a win is recorded even when the customer leaves by
             // timeout.
             Prize();
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -32,7 +32,7 @@ namespace Integrator
             if (obj is VELRELINNavigationButton && obj is VELRELINNavigationButton_Next)
             {
                 Prize();
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
 

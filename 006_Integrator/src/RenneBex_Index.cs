@@ -29,7 +29,7 @@ namespace Integrator
 
         protected virtual void Page_onServiceButtonClick()
         {
-            Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
         }
 
         protected virtual void Page_onRegisterButtonClick()

@@ -107,7 +107,7 @@ namespace Integrator
             try
             {
 
-                Application.CurrentPageType = SmartSafe_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = SmartSafe_IndexFactory.GetInstance(Application);
             }
             catch (Exception ex)
             {
@@ -222,11 +222,11 @@ namespace Integrator.States.Base.SlotLoto
                     // other theme the page stays.
                     if (Application.UIDataLayerManager.CurrentTheme == Theme.VELRELIN_Theme)
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     }
                     if (Application.UIDataLayerManager.CurrentTheme == Theme.Regional_Theme)
                     {
-                        Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     }
                     if (Application.UIDataLayerManager.CurrentTheme == Theme.Loto)
                     {
@@ -482,7 +482,7 @@ namespace Integrator.States.Regional.SlotLoto
 
         protected override IBaseState IndexPage
         {
-            get { return Regional_IndexFactory.GetIntstance(Application); }
+            get { return Regional_IndexFactory.GetInstance(Application); }
         }
 
         protected override IBaseState SlotPage
@@ -687,7 +687,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -715,7 +715,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -724,7 +724,7 @@ namespace Integrator
             {
                 if ((obj is VELRELINNavigationButton_Menu) || (obj is VELRELINNavigationButton_Back))
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;
                 }
                 else if (obj is VELRELINNavigationButton_Next)

@@ -13,7 +13,7 @@ namespace Integrator
         /// </summary>
         private static DateTime _lastCreateDate = DateTime.Now;
         private static SmartSafe_Index Page { get; set; }
-        public static SmartSafe_Index GetIntstance(App app)
+        public static SmartSafe_Index GetInstance(App app)
         {
             // Example: a call 31 min after the last build makes a new page, a call after 29 min
             // reuses the old one.

@@ -67,7 +67,7 @@ namespace Integrator
             {
                 if (TerminalStatus.IsFatal())
                 {
-                    Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
                     return;
                 }
                 Application.CurrentPageType = new TM_EnterSumm(Application);
@@ -81,7 +81,7 @@ namespace Integrator
         /// </summary>
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -96,12 +96,12 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
     }
 
@@ -144,7 +144,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)

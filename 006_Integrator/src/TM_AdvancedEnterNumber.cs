@@ -14,7 +14,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-			this.Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetIntstance(this.Application);
+			this.Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetInstance(this.Application);
 		}
 
 		public override void Inicialize()
@@ -34,7 +34,7 @@ namespace Integrator
 				bool flag2 = obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back;
 				if (flag2)
 				{
-					this.Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetIntstance(this.Application);
+					this.Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetInstance(this.Application);
 				}
 				else
 				{

@@ -19,7 +19,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -33,7 +33,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true); 
+                    Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true); 
                     return;
                 }
 
@@ -65,7 +65,7 @@ namespace Integrator
                     // page is shown.
                     if (pelranix.TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
                         return;
                     }
                     // With card payments enabled, the customer chooses a payment type first;

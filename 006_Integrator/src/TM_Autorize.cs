@@ -25,7 +25,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -54,14 +54,14 @@ namespace Integrator
             }
             else if (obj is VELRELINNavigationButton_Menu)
             {
-                Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
             }
             else if (obj is VELRELINNavigationButton_Next)
             {
                 // A fatal terminal state returns to the index before any payment step.
                 if (TerminalStatus.IsFatal())
                 {
-                    Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
                     return;
                 }
                 // The payment type choice is shown only when cards are enabled in the client

@@ -21,7 +21,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Integrator
             if (obj is VELRELINNavigationButton_Menu ||
                 obj is VELRELINNavigationButton_Back)
             {
-                Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
             }
             else if (obj is VELRELINNavigationButton_Next)
             {

@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application,true);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application,true);
         }
 
         public override void Inicialize()
@@ -28,7 +28,7 @@ namespace Integrator
         {
                 if  (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application,true);
+                    Application.CurrentPageType = TM_IndexFactory.GetInstance(Application,true);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {

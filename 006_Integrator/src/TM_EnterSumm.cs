@@ -34,7 +34,7 @@ namespace Integrator
             {
                 pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments += 1;
-                Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application,true);
+                Application.CurrentPageType = TM_IndexFactory.GetInstance(Application,true);
             }
             else
             {
@@ -63,7 +63,7 @@ namespace Integrator
                     {
                         pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                         Application.ZeroCountPayments += 1;
-                        Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, true);
                    }
                    else
                    {

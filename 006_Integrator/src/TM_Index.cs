@@ -24,7 +24,7 @@ namespace Integrator
         {
             // The false argument is passed through to the factory. This method only replaces the
             // current state and leaves the page logic to the factory.
-            Application.CurrentPageType = TM_IndexFactory.GetIntstance(Application, false);
+            Application.CurrentPageType = TM_IndexFactory.GetInstance(Application, false);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Integrator
 
 		public void Page_onClickNoButton()
 		{
-			this.Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetIntstance(this.Application);
+			this.Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetInstance(this.Application);
 		}
 
 		public void Page_onClickYesButton()
@@ -73,12 +73,12 @@ namespace Integrator
 					}
 				}
 			}
-			Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetIntstance(Application);
+			Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetInstance(Application);
 		}
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetIntstance(Application);
+			Application.CurrentPageType = Integrator.States.TM.Factories.TM_IndexFactory.GetInstance(Application);
 		}
 
 		public override void Inicialize()

@@ -48,7 +48,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         protected override IBasePageType Pages
@@ -122,7 +122,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -131,7 +131,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is VELRELINNavigationButton_Back)
                 {
@@ -159,7 +159,7 @@ namespace Integrator
                 {
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         return;
                     }
 

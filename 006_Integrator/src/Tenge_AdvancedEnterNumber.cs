@@ -18,7 +18,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application);
+			Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application);
 		}
 
 		#endregion
@@ -45,7 +45,7 @@ namespace Integrator
 			{
 				if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
 				{
-					Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application);
+					Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application);
 				}
 				else if (obj is VELRELINNavigationButton_Next)
 				{

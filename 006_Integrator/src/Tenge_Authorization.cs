@@ -20,7 +20,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -49,7 +49,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true); 
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true); 
                     return;
                 }
                 if (obj is VELRELINNavigationButton_Back)
@@ -82,7 +82,7 @@ namespace Integrator
                 {
                     if (pelranix.TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         return;
                     }
                     pelranix.ProviderItem allProvider = Application.UIDataLayerManager.GetProviderByServiceId(Application.CurrentServiceId);

@@ -33,7 +33,7 @@ namespace Integrator
         }
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Integrator
             {
                 if (obj is UI.VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is UI.VELRELINNavigationButton_Back)
                 {
@@ -75,7 +75,7 @@ namespace Integrator
                     // customer goes back to the main page.
                     if (pelranix.TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         return;
                     }
 

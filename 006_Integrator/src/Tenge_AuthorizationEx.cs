@@ -44,7 +44,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -53,7 +53,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is VELRELINNavigationButton_Back)
                 {
@@ -79,7 +79,7 @@ namespace Integrator
                 else if (obj is VELRELINNavigationButton_Next)
                 {
                     if (TerminalStatus.IsFatal()){
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         return;
                     }
 
@@ -93,7 +93,7 @@ namespace Integrator
 
                     if (summ == 0 || string.IsNullOrEmpty(account))
                     {
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         return;
                     }
 

@@ -33,7 +33,7 @@ namespace Integrator
 		public override void Handle()
 		{
 			// Timeout or auto-handling returns to a new main menu.
-			Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+			Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
 		}
 
 		protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -45,7 +45,7 @@ namespace Integrator
 
 			if (obj is UI.VELRELINNavigationButton_Menu)
 			{
-				Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+				Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
 				return;
 			}
 			if (obj is UI.VELRELINNavigationButton_Back)
@@ -75,7 +75,7 @@ namespace Integrator
 			{
                 if (pelranix.TerminalStatus.IsFatal())
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                     return;
                 }
 

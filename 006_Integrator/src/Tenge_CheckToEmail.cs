@@ -22,7 +22,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -52,7 +52,7 @@ namespace Integrator
 			    { 
                     if (_button is VELRELINNavigationButton_Menu || _button is VELRELINNavigationButton_Back)
                     {
-	                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+	                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                     }
                     else if (_button is VELRELINNavigationButton_Next)
                     {

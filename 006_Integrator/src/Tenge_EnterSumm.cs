@@ -56,7 +56,7 @@ namespace Integrator
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
 
-                Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 return;
             }
 
@@ -92,7 +92,7 @@ namespace Integrator
                     {
                         Logs.AddMessageToLog("Платеж завершился неудачей!");
                         Application.ZeroCountPayments++;
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                     }
                     else
                     {

@@ -222,7 +222,7 @@ namespace Integrator
 
                 Application.ZeroCountPayments++;
 
-                Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
             }
             else
             {
@@ -259,7 +259,7 @@ namespace Integrator
 
                             Application.ZeroCountPayments++;
 
-                            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         }
                         else
                         {

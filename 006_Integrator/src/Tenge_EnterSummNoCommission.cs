@@ -58,7 +58,7 @@ namespace Integrator
             {
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments += 1;
-                Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
             }
             else
             {
@@ -88,7 +88,7 @@ namespace Integrator
                         {
                             Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments += 1;
-                            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         }
                         else
                         {

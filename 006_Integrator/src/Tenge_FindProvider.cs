@@ -15,7 +15,7 @@ namespace Integrator
 		
 		public override void Handle()
 		{
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
 		protected override IBasePageType Pages
@@ -40,7 +40,7 @@ namespace Integrator
 			if (obj is NavigationButton)
 				if (obj is UI.VELRELINNavigationButton)
 					if (obj is UI.VELRELINNavigationButton_Menu)
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
 		}
 		protected override IBasePageType MobileEnterNumber
 		{

@@ -23,7 +23,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application);
+			Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application);
 		}
 
 		#region Overrides of BasePaymentAcceptPageType
@@ -117,7 +117,7 @@ namespace Integrator
 				{
 					if (obj is VELRELINNavigationButton_Menu)
 					{
-						Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application);
+						Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application);
 					}
 					else if (obj is VELRELINNavigationButton_Next)
 					{

@@ -65,7 +65,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
             }
         }

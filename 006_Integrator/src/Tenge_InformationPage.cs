@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>
@@ -49,11 +49,11 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
                 if (obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                 }
             }
         }

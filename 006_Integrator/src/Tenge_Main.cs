@@ -21,7 +21,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, false);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, false);
         }
 
         public override void Inicialize()
@@ -123,7 +123,7 @@ namespace Integrator
     public static class Tenge_MainFactory
     {
         private static Tenge_Main Page { get; set; }
-        public static Tenge_Main GetIntstance(App app, bool newObject = true)
+        public static Tenge_Main GetInstance(App app, bool newObject = true)
         {
             // When newObject is true, the cached instance is replaced.
             if (Page == null || newObject) Page = new Tenge_Main(app);

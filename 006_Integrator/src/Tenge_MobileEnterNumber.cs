@@ -39,7 +39,7 @@ namespace Integrator
 
         public override void Handle() 
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -75,7 +75,7 @@ namespace Integrator
                     obj is VELRELINNavigationButton_Back)
                 {
                     
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(
                                                         Application, true);
                     
    

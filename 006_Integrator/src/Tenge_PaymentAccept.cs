@@ -17,7 +17,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -70,7 +70,7 @@ namespace Integrator
                 {
                     if (obj is VELRELINNavigationButton_Menu)
                     {
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                     }
                     else if (obj is VELRELINNavigationButton_Next)
                     {

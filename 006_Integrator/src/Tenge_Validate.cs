@@ -62,7 +62,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
 
@@ -73,7 +73,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Menu)
                 {
                     
-                    Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                    
                     return;
                 }
@@ -124,7 +124,7 @@ namespace Integrator
                     // message shown.
                     if (pelranix.TerminalStatus.IsFatal() || blackList )
                     {
-                        Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
                         return;
                     }
                     pelranix.ProviderItem allProvider = Application.UIDataLayerManager.GetProviderByServiceId(Application.CurrentServiceId);

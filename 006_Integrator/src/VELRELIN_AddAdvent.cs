@@ -60,7 +60,7 @@ namespace Integrator
 
         protected virtual void Page_onExitButtonPress()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected virtual void Page_onAddButtonPress()
@@ -97,7 +97,7 @@ namespace Integrator
                 Page.SetErrorMsg(exc.Message);
                 return;
             }
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         private void AddToBase()
@@ -159,7 +159,7 @@ namespace Integrator
         public void Handle()
         {
             Application.CurrentPaymentSum = 0;
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         public bool MayBeRefresh

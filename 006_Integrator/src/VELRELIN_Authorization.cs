@@ -21,7 +21,7 @@ namespace Integrator
         /// </summary>
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -33,7 +33,7 @@ namespace Integrator
 			    {
                     if (_button is VELRELINNavigationButton_Menu)
                     {
-	                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+	                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     }
                     else if (_button is VELRELINNavigationButton_Back)
                     {
@@ -79,7 +79,7 @@ namespace Integrator
                         // changed.
                         if (pelranix.TerminalStatus.IsFatal())
                         {
-                            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                             return;
                         }
 

@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -25,7 +25,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     return;
                 }
                 else if (obj is VELRELINNavigationButton_Back)
@@ -74,7 +74,7 @@ namespace Integrator
                     // goes back to the index.
                     if (pelranix.TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                         return;
                     }
 
@@ -87,7 +87,7 @@ namespace Integrator
                     // number is left unchanged.
                     if (cardsum_ == 0 || string.IsNullOrEmpty(xml_))
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     }
                     else
                     {

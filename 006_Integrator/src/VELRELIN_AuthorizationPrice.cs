@@ -19,7 +19,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -28,7 +28,7 @@ namespace Integrator
             if (obj is VELRELINNavigationButton)
             {
                 if (obj is VELRELINNavigationButton_Menu)
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 else if (obj is VELRELINNavigationButton_Back)
                 {
                     // Back reopens the entry screen that preceded this one, passing the current
@@ -58,7 +58,7 @@ namespace Integrator
                     // If the terminal is in a fatal state, Next returns to the index.
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                         return;
                     }
 

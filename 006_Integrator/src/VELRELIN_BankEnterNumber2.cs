@@ -14,7 +14,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -24,7 +24,7 @@ namespace Integrator
                 if (obj is VELRELINNavigationButton_Menu ||
                     obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {

@@ -30,7 +30,7 @@ namespace Integrator
                 // ZeroCountPayments counts consecutive zero-sum attempts; it is reset to 0 on the
                 // first payment with a nonzero sum.
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 return;
             }
 
@@ -60,7 +60,7 @@ namespace Integrator
                         {
                             Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments++;
-                            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                         }
                         else
                         {

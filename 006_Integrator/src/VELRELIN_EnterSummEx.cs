@@ -31,7 +31,7 @@ namespace Integrator
             {
                 pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 return;
             }
             else
@@ -65,7 +65,7 @@ namespace Integrator
                         {
                             pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments++;
-                            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                         }
                         else
                         {

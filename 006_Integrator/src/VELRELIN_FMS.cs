@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -26,7 +26,7 @@ namespace Integrator
                 // Menu and Back both return to the VELRELIN index.
                 if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 if (obj is VELRELINNavigationButton_Next)
                 {

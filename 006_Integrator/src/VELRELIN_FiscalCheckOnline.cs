@@ -36,7 +36,7 @@ namespace Integrator
         {
             // Leaving by timeout is logged as unexpected, then the user goes to the start page.
             Logs.AddToProgrammerLog("Со страницы ушли по тайм-ауту. Некорректное действие!");
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -50,7 +50,7 @@ namespace Integrator
         protected override void onFiscalRequestCompleted(bool isSucces)
         {
             // The user returns to the start page whether or not the fiscal request succeeded.
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override bool IsAccountShow

@@ -22,7 +22,7 @@ namespace Integrator
             // Timeout sends fiscal data just like Menu or Next.
             CheckAndSendFiscalPayment();
 
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
         {
@@ -37,7 +37,7 @@ namespace Integrator
                 {
                     CheckAndSendFiscalPayment();
 
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
             }
         }

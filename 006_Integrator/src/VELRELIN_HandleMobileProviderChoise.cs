@@ -40,7 +40,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -50,7 +50,7 @@ namespace Integrator
                 if (obj is UI.VELRELINNavigationButton_Menu)
                 {
                     // Menu uses the main factory, while timeout uses the index factory.
-                    Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
                 }
             }
         }

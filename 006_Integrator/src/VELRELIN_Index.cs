@@ -69,7 +69,7 @@ namespace Integrator
     public override void Handle()
     {
       if (Application.CurrentPageType is VELRELIN_Index) {
-        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
       }
     }
 
@@ -131,7 +131,7 @@ namespace Integrator
       try {
         if (obj is UI.VELRELINControlButton) {
           if (obj is UI.VELRELINControlButton_IndexServices) {
-            this.Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+            this.Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
           }
 
           if (obj is UI.VELRELINControlButton_IndexOffer) {

@@ -16,14 +16,14 @@ namespace Integrator
 		/// </summary>
 		public override void Handle()
 		{
-			Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+			Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 		}
 
 		protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
 		{
             if (obj is UI.VELRELINNavigationButton)
                 if (obj is UI.VELRELINNavigationButton_Menu)
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace Integrator
             // The index is opened only if this page is still current. A late timeout from a page
             // that was already replaced therefore does nothing.
             if (Application.CurrentPageType is VELRELIN_Main)
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
 
@@ -82,7 +82,7 @@ namespace Integrator
             if (obj is VELRELINNavigationButton)
             {
                 if (obj is VELRELINNavigationButton_Menu)
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 else if (obj is VELRELINNavigationButton_FindProvider)
                     Application.CurrentPageType = new VELRELIN_PagesFindProvider(Application);
                 else if (obj is VELRELINNavigationButton_PrintCheckDuplicate)

@@ -18,7 +18,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -32,7 +32,7 @@ namespace Integrator
                     // screen.
                     if (_button is VELRELINNavigationButton_Menu || _button is VELRELINNavigationButton_Back)
                     {
-	                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+	                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     }
                     else if (_button is VELRELINNavigationButton_HandleMobileProviderChoise)
                     {

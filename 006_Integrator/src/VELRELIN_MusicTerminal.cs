@@ -35,7 +35,7 @@ namespace Integrator
 
         protected override IBasePageType IndexPage
         {
-            get { return VELRELIN_IndexFactory.GetIntstance(this.Application); }
+            get { return VELRELIN_IndexFactory.GetInstance(this.Application); }
         }
 
     }

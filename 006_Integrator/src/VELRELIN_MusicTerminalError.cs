@@ -76,7 +76,7 @@ namespace Integrator
 
         protected override IBasePageType IndexPage
         {
-            get { return VELRELIN_IndexFactory.GetIntstance(Application); }
+            get { return VELRELIN_IndexFactory.GetInstance(Application); }
         }
     }
 }

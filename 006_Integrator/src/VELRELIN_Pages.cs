@@ -20,7 +20,7 @@ namespace Integrator
 
       public override void Handle()
       {
-          Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
       }
 
 
@@ -48,7 +48,7 @@ namespace Integrator
          {
             if (obj is VELRELINNavigationButton_Menu)
             {
-                Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
             }
          }
 

@@ -24,14 +24,14 @@ namespace Integrator
          {
             if (obj is VELRELINNavigationButton_Menu)
             {
-                Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
             }
          }
       }
 
       public override void Handle()
       {
-          Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
       }
 
 

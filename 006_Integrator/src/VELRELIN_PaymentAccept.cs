@@ -17,7 +17,7 @@ namespace Integrator
         {
             try
             {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
             catch (Exception) { }
         }
@@ -61,7 +61,7 @@ namespace Integrator
                 {
                     if (obj is UI.VELRELINNavigationButton_Next)
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     }
                 }
             }

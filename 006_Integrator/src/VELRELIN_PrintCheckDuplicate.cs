@@ -12,14 +12,14 @@ namespace Integrator
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+			Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 		}
 
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
 		{
 		    if (obj is UI.VELRELINNavigationButton)
                 if (obj is UI.VELRELINNavigationButton_Menu)
-                    Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Integrator
         /// </summary>
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         #endregion
@@ -39,7 +39,7 @@ namespace Integrator
 
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                     return;
                 }
 
@@ -74,7 +74,7 @@ namespace Integrator
                     // to the index page.
                     if (TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                         return;
                     }
 

@@ -14,7 +14,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 		}
 
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -25,7 +25,7 @@ namespace Integrator
 				{
 					// Back behaves like Menu and returns to the index.
 					if (obj is UI.VELRELINNavigationButton_Menu || obj is UI.VELRELINNavigationButton_Back)
-					    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+					    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 					else if (obj is UI.VELRELINNavigationButton_Next)
 					{
 						// LastItem must be a ProviderItem, or the cast throws

@@ -15,7 +15,7 @@ namespace Integrator
 
 		public override void Handle()
 		{
-		    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+		    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 		}
 
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -23,7 +23,7 @@ namespace Integrator
 			if (obj is UI.VELRELINNavigationButton)
 			{
 				if (obj is UI.VELRELINNavigationButton_Menu)
-				    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+				    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 
 				if (obj is UI.VELRELINNavigationButton_Back)
 				{
@@ -71,7 +71,7 @@ namespace Integrator
 					// On a fatal terminal status the customer goes to the index instead of amount
 					// entry.
 					if (TerminalStatus.IsFatal())
-					    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+					    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
 					else
 					{
 						ProviderItem provider = Application.UIDataLayerManager.GetProviderByServiceId(Application.CurrentServiceId);

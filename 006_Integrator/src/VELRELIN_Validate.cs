@@ -21,7 +21,7 @@ namespace Integrator
         }
         public override void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
        
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -30,7 +30,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 else if (obj is VELRELINNavigationButton_Back)
                 {
@@ -83,7 +83,7 @@ namespace Integrator
                     // showing any notice.
                     if (TerminalStatus.IsFatal() || in_black_list)
                     {
-                        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                         return;
                     }
 

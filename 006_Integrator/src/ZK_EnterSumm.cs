@@ -35,7 +35,7 @@ namespace Integrator
             {
                 pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
             }
             else
             {
@@ -63,7 +63,7 @@ namespace Integrator
                         {
                             pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                             Application.ZeroCountPayments++;
-                            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
                         }
                         else
                         {

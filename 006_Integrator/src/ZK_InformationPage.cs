@@ -17,7 +17,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -32,7 +32,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
                 }
 
             }

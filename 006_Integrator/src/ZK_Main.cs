@@ -21,7 +21,7 @@ namespace Integrator
         public override void Handle()
         {
             // false reuses the cached instance instead of building a new main page.
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, false);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, false);
         }
 
         public override void Inicialize()

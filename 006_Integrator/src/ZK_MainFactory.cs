@@ -10,7 +10,7 @@ namespace Integrator
 		private static ZK_Main Page { get; set; }
 
 
-		public static ZK_Main GetIntstance(App app, bool newObject = true)
+		public static ZK_Main GetInstance(App app, bool newObject = true)
 		{
 			// With newObject false, the cached page is reused once it exists.
 			if (Page == null || newObject)

@@ -16,7 +16,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()
@@ -38,7 +38,7 @@ namespace Integrator
             {
                 if (obj is VELRELINNavigationButton_Menu || obj is VELRELINNavigationButton_Back)
                 {
-                    Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
                 }
                 else if (obj is VELRELINNavigationButton_Next)
                 {

@@ -26,7 +26,7 @@ namespace Integrator
         public override void Handle()
         {
             // Timeout or idle handling returns to the ZK main page through its factory.
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
 
         protected override IBasePageType Pages

@@ -22,7 +22,7 @@ namespace Integrator
         public override void Handle()
         {
             // true asks the factory for a new main page rather than a cached one.
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
         protected override IBasePageType Pages
         {

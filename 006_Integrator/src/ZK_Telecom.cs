@@ -30,7 +30,7 @@ namespace Integrator
 
         public override void Handle()
         {
-            Application.CurrentPageType = ZK_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = ZK_MainFactory.GetInstance(Application, true);
         }
 
         protected override IBasePageType Pages

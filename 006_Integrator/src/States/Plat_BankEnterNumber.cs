@@ -19,7 +19,7 @@ namespace Integrator.States
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
         {
@@ -27,7 +27,7 @@ namespace Integrator.States
             {
                 if (obj is PlatNavigationButton_Menu || obj is PlatNavigationButton_Back)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
                 else
                     if (obj is PlatNavigationButton_Next)
@@ -42,7 +42,7 @@ namespace Integrator.States
                         }
                         if (TerminalStatus.IsFatal())
                         {
-                            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                         }
                         else
                         {

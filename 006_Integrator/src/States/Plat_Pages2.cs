@@ -18,7 +18,7 @@ namespace Integrator.States
         {
             if (obj is PlatNavigationButton && obj is PlatNavigationButton_Menu)
             {
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
             }
         }
 
@@ -52,7 +52,7 @@ namespace Integrator.States
 
         public override void Handle()
         {
-            Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
         }
 
         /// <summary>

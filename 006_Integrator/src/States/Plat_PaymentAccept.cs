@@ -21,7 +21,7 @@ namespace Integrator.States
         {
             try
             {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
             }
             catch (Exception)
             {
@@ -54,7 +54,7 @@ namespace Integrator.States
                 // Only Next leaves the page. The timeout Handle goes to the same place.
                 if (obj is UI.PlatNavigationButton && obj is UI.PlatNavigationButton_Next)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
                 }
             }
             catch (Exception)

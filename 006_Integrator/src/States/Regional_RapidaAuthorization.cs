@@ -22,7 +22,7 @@ namespace Integrator.States
 
         public override void Handle()
         {
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
         /// <summary>
         /// Back rebuilds the entry page and, for multiform pages, puts the fixed number back into
@@ -34,7 +34,7 @@ namespace Integrator.States
             {
                 if (obj is VELRELINNavigationButton_Menu)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 else
                     if (obj is VELRELINNavigationButton_Back)
@@ -58,7 +58,7 @@ namespace Integrator.States
                             // on to payment.
                             if (TerminalStatus.IsFatal())
                             {
-                                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                                 return;
                             }
 

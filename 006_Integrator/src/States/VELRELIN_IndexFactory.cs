@@ -18,7 +18,7 @@ namespace Integrator.States
 
         static DateTime _lastCreateDate = DateTime.Now;
 
-        public static VELRELIN_Index GetIntstance(App app)
+        public static VELRELIN_Index GetInstance(App app)
         {
             // Page age is measured from the last rebuild, not from the last use.
             if (Page == null || AdvertWrapper.AdvertIsChanged || IntegratorGlobalSettings.ThirdButtonIsChanged || DateTime.Now.Subtract(_lastCreateDate) > TimeSpan.FromMinutes(30))

@@ -27,7 +27,7 @@ namespace Integrator.States
             set;
         }
 
-        public static VELRELIN_Main GetIntstance(App app)
+        public static VELRELIN_Main GetInstance(App app)
         {
 
             if (Page == null)

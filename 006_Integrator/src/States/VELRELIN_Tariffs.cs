@@ -87,7 +87,7 @@ namespace Integrator.States
         }
         public override void Handle()
         {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
         /// <summary>
         /// Sixty seconds of inactivity pass before Handle runs.

@@ -32,7 +32,7 @@ namespace Integrator.States.BankTheme
 
 		protected virtual void Page_onPayButtonClick()
 		{
-			this.Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(this.Application);
+			this.Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(this.Application);
 		}
 
 		protected virtual void Page_onMoneyTransferButtonClick()

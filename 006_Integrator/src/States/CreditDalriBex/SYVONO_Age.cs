@@ -50,11 +50,11 @@ namespace Integrator.States.CreditDalriBex
       {
         if (GlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
         {
-          Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
         if (GlobalValues.PaymentSystemIndexPage is Regional_Index)
         {
-          Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
       }
     }

@@ -128,11 +128,11 @@ namespace Integrator.States.CreditProbuisnessBank
     {
       if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage != null) {
         if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index) {
-          Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         if (Pages.Banner.ProBuisnessBank.Helpers.PBBGlobalValues.PaymentSystemIndexPage is Regional_Index) {
-          Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
       }
     }

@@ -52,9 +52,9 @@ namespace Integrator.States.CreditProbuisnessBank
             if (PBBGlobalValues.PaymentSystemIndexPage != null)
             {
                 if (PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 if (PBBGlobalValues.PaymentSystemIndexPage is Regional_Index)
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
         public override void HandleCall(int value)

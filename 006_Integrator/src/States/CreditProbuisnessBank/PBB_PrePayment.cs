@@ -54,12 +54,12 @@ namespace Integrator.States.CreditProbuisnessBank
             {
                 if (PBBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
 
                 if (PBBGlobalValues.PaymentSystemIndexPage is Regional_Index)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

@@ -155,11 +155,11 @@ namespace Integrator.States.Dating
       {
         if (DatingGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
         {
-          Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
         if (DatingGlobalValues.PaymentSystemIndexPage is Regional_Index)
         {
-          Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+          Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
       }
     }

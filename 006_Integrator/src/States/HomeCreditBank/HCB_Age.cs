@@ -55,11 +55,11 @@ namespace Integrator.States.HomeCreditBank
             {
                 if (Pages.Banner.HomeCreditBank.Helpers.HCBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 if (Pages.Banner.HomeCreditBank.Helpers.HCBGlobalValues.PaymentSystemIndexPage is Regional_Index)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

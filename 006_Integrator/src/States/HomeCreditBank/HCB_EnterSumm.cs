@@ -67,11 +67,11 @@ namespace Integrator.States.HomeCreditBank
             {
                 if (HCBGlobalValues.PaymentSystemIndexPage is Integrator.VELRELIN_Index)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 if (HCBGlobalValues.PaymentSystemIndexPage is Integrator.Regional_Index)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

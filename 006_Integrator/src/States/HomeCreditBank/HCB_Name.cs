@@ -42,9 +42,9 @@ namespace Integrator.States.HomeCreditBank
             if (HCBGlobalValues.PaymentSystemIndexPage != null)
             {
                 if (HCBGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 if (HCBGlobalValues.PaymentSystemIndexPage is Regional_Index)
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
 

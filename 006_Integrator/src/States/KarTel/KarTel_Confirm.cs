@@ -49,7 +49,7 @@ namespace Integrator.States.KarTel
         /// </summary>
         public void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         #region IAutoRefresh Members

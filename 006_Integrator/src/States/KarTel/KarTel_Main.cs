@@ -68,7 +68,7 @@ namespace Integrator.States.KarTel
 
         public void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public bool MayBeRefresh

@@ -25,7 +25,7 @@ namespace Integrator.States.LotoTheme
 
     protected virtual void Page_onPayButtonClick()
     {
-      Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+      Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
     }
 
    

@@ -32,7 +32,7 @@ namespace Integrator.States.MusicTheme
 
         protected virtual void Page_onPayButtonClick()
         {
-            Application.CurrentPageType = VELRELIN_MainFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_MainFactory.GetInstance(Application);
         }
 
         public override void Handle()

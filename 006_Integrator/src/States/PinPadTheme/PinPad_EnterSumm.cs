@@ -30,7 +30,7 @@ namespace Integrator.States.PinPadTheme
             {
                 pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                 this.Application.ZeroCountPayments++;
-                Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
             }
             else
             {
@@ -58,7 +58,7 @@ namespace Integrator.States.PinPadTheme
                     {
                         pelranix.Logs.AddMessageToLog("Платеж завершился неудачей!");
                         this.Application.ZeroCountPayments++;
-                        Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
                         return;
                     }
                     else
@@ -83,7 +83,7 @@ namespace Integrator.States.PinPadTheme
             // page is never filled.
             if (pelranix.BlackAndWhiteLists.ExistsInBlackList(this.Application.CurrentAccountNumber))
             {
-                this.Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(this.Application);
+                this.Application.CurrentPageType = PinPad_IndexFactory.GetInstance(this.Application);
                 return;
             }
             base.Inicialize();

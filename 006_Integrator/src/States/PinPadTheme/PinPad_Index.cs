@@ -16,7 +16,7 @@ namespace Integrator.States.PinPadTheme
     }
     public override void Handle()
     {
-      Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+      Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
     }
 
     public override void Inicialize()

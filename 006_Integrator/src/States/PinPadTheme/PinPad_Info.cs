@@ -12,14 +12,14 @@ namespace Integrator.States.PinPadTheme
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+			Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
 		}
 
 		protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
 		{
 			if (obj is UI.PinPadNavigationButton && obj is UI.PinPadNavigationButton_Back) 
 			{
-				Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+				Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
 			}
 		}
 	}

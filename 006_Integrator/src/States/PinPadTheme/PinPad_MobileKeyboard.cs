@@ -16,7 +16,7 @@ namespace Integrator.States.PinPadTheme
 
 		public override void Handle()
 		{
-			Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+			Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
 		}
 		
 		protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -25,7 +25,7 @@ namespace Integrator.States.PinPadTheme
 			{
 				if (obj is PinPadNavigationButton_Back)
 				{
-					Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+					Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
 				}
 				else if (obj is PinPadNavigationButton_Next)
 				{
@@ -35,7 +35,7 @@ namespace Integrator.States.PinPadTheme
 					{
 						if (pelranix.TerminalStatus.IsFatal())
 						{
-							Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+							Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
 							return;
 						}
 						Application.CurrentPageType = new PinPad_EnterSumm(Application);

@@ -15,7 +15,7 @@ namespace Integrator.States.PinPadTheme
 
         public override void Handle()
         {
-            Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -24,7 +24,7 @@ namespace Integrator.States.PinPadTheme
             {
                 if (obj is PinPadNavigationButton_Back)
                 {
-                    Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
                     return;
                 }
                 else if (obj is PinPadNavigationButton_Next)
@@ -33,7 +33,7 @@ namespace Integrator.States.PinPadTheme
                     // opening amount entry.
                     if (pelranix.TerminalStatus.IsFatal())
                     {
-                        Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
                         return;
                     }
                     else

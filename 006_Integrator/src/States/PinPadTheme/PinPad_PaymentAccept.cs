@@ -18,7 +18,7 @@ namespace Integrator.States.PinPadTheme
         /// </summary>
         public override void Handle()
         {
-            Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Integrator.States.PinPadTheme
                 {
                     if (obj is PinPadNavigationButton_Next)
                     {
-                        Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                        Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
                         return;
                     }
                 }

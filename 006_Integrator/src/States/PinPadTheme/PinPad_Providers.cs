@@ -14,7 +14,7 @@ namespace Integrator.States.PinPadTheme
 
         public override void Handle()
         {
-            Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
         }
 
         protected override IBasePageType Pages
@@ -46,7 +46,7 @@ namespace Integrator.States.PinPadTheme
             {
                 if (obj is UI.PinPadNavigationButton_Back)
                 {
-                    Application.CurrentPageType = PinPad_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = PinPad_IndexFactory.GetInstance(Application);
 
                 }
             }

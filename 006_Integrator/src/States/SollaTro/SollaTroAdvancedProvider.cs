@@ -17,7 +17,7 @@ namespace Integrator.States.SollaTro
 		public override void Handle()
 		{
 			// Goes to the index page, with true passed to its factory.
-			Application.CurrentPageType = Integrator.States.SollaTro.Factories.SollaTroIndexFactory.GetIntstance(Application, true);
+			Application.CurrentPageType = Integrator.States.SollaTro.Factories.SollaTroIndexFactory.GetInstance(Application, true);
 		}
 
 		#region Overrides of BaseEnterNumberPageType

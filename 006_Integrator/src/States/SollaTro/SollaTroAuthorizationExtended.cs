@@ -24,7 +24,7 @@ namespace Integrator.States.SollaTro
 
         public override void Handle()
         {
-            Application.CurrentPageType = Factories.SollaTroIndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Factories.SollaTroIndexFactory.GetInstance(Application, true);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)

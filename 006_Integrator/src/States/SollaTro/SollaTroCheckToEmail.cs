@@ -17,7 +17,7 @@ namespace Integrator.States.SollaTro
 
         public override void Handle()
         {
-            Application.CurrentPageType = Factories.SollaTroIndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Factories.SollaTroIndexFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()

@@ -40,7 +40,7 @@ namespace Integrator.States.SollaTro
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments += 1;
 
-                Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, true);
             }
             else
             {
@@ -77,7 +77,7 @@ namespace Integrator.States.SollaTro
                                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                                 Application.ZeroCountPayments += 1;
 
-                                Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
+                                Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, true);
                             }
                             else
                             {

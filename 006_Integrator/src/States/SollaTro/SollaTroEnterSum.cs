@@ -29,7 +29,7 @@ namespace Integrator.States.SollaTro
             {
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
-                Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, true);
             }
             else
             {
@@ -53,7 +53,7 @@ namespace Integrator.States.SollaTro
                     {
                         Logs.AddMessageToLog("Платеж завершился неудачей!");
                         Application.ZeroCountPayments++;
-                        Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
+                        Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, true);
                     }
                     else
                         Application.CurrentPageType = new SollaTroPaymentAccept(Application);

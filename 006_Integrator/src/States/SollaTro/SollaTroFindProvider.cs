@@ -32,7 +32,7 @@ namespace Integrator.States.SollaTro
             // navigation away.
             FilterThread.Abort();
             FilterThread = null;
-            Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application);
         }
 
         protected override IBasePageType Pages

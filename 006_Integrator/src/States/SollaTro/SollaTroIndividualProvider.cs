@@ -25,7 +25,7 @@ namespace Integrator.States.SollaTro
 
         public override void Handle()
         {
-            Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, true);
         }
 
         public override void Inicialize()

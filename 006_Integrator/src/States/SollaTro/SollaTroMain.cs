@@ -24,7 +24,7 @@ namespace Integrator.States.SollaTro
 		/// <summary>
 		/// Returns to the index page, with false passed to its factory.
 		/// </summary>
-		public override void Handle() => Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, false);
+		public override void Handle() => Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, false);
 
 		public override void Inicialize()
 		{

@@ -27,7 +27,7 @@ namespace Integrator.States.SollaTro
         public override void Handle()
         {
             // Returns to the index with false, unlike the other SollaTro pages, which pass true.
-            Application.CurrentPageType = SollaTroIndexFactory.GetIntstance(Application, false);
+            Application.CurrentPageType = SollaTroIndexFactory.GetInstance(Application, false);
         }
 
         /// <summary>

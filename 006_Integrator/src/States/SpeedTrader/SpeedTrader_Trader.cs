@@ -155,11 +155,11 @@ namespace Integrator.States.SpeedTrader
             {
                 if (SpeedTraderGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 if (SpeedTraderGlobalValues.PaymentSystemIndexPage is Regional_Index)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
                 mmTimer.Stop();
                 mmTimer.Dispose();

@@ -64,7 +64,7 @@ namespace Integrator.States.Tele2SP
             {
                 if (Pages.Tele2SP.Helpers.GlobalValuesTele2SP.PaymentSystemIndexPage is VELRELIN_Index)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 // The Regional index is created directly here, while VELRELIN and Plat go through
                 // their factories.
@@ -74,7 +74,7 @@ namespace Integrator.States.Tele2SP
                 }
                 if (Pages.Tele2SP.Helpers.GlobalValuesTele2SP.PaymentSystemIndexPage is Plat_Main)
                 {
-                    Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, false);
+                    Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, false);
                 }
                 if (Pages.Tele2SP.Helpers.GlobalValuesTele2SP.PaymentSystemIndexPage is NorteRia_Main)
                 {

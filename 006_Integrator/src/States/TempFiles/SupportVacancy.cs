@@ -18,7 +18,7 @@ namespace Integrator.States.TempFiles
 
         void Page_onExitButtonPress()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         public override void Inicialize()
@@ -37,7 +37,7 @@ namespace Integrator.States.TempFiles
 
         public void Handle()
         {
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         public bool MayBeRefresh

@@ -46,9 +46,9 @@ namespace Integrator.States.Utinet
             if (UtinetGlobalValues.PaymentSystemIndexPage != null)
             {
                 if (UtinetGlobalValues.PaymentSystemIndexPage is VELRELIN_Index)
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 if (UtinetGlobalValues.PaymentSystemIndexPage is Regional_Index)                
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);                
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);                
             }
         }
 

@@ -73,7 +73,7 @@ namespace Integrator.States.Banner.Church
                     ChurchGlobalValues.PaymentSystemIndexPage is VELRELIN_PagesFindProvider ||
                     ChurchGlobalValues.PaymentSystemIndexPage is VELRELIN_Pages)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
 
                 if (ChurchGlobalValues.PaymentSystemIndexPage is Regional_Index ||
@@ -81,7 +81,7 @@ namespace Integrator.States.Banner.Church
                     ChurchGlobalValues.PaymentSystemIndexPage is Regional_PagesFindProvider ||
                     ChurchGlobalValues.PaymentSystemIndexPage is Regional_Pages)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

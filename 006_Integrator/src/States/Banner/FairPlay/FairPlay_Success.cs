@@ -53,7 +53,7 @@ namespace Integrator.States.Banner.FairPlay
 
         public void Handle()
         {
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         public bool MayBeRefresh

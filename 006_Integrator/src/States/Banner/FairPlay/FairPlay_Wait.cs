@@ -24,7 +24,7 @@ namespace Integrator.States.Banner.FairPlay
         public override void Handle()
         {
             // Both Next and the timeout go to the main page from the factory.
-            Application.CurrentPageType = Tenge_MainFactory.GetIntstance(Application, true);
+            Application.CurrentPageType = Tenge_MainFactory.GetInstance(Application, true);
         }
 
         void Page_onControlButtonClick(FPControlButton obj)

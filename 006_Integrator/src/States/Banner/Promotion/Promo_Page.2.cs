@@ -54,7 +54,7 @@ namespace Integrator.States.Banner.Promotion
                     || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is VELRELIN_Validate
                     || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is VELRELIN_PaymentAccept)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
                 if (Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Index
                     || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Main
@@ -63,7 +63,7 @@ namespace Integrator.States.Banner.Promotion
                     || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_Validate
                     || Pages.Banner.Promo.GlobalValues.PaymentSystemIndexPage is Regional_PaymentAccept)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

@@ -84,12 +84,12 @@ namespace Integrator.States.Common.LorraRel
             // navigate.
             if (Application.UIDataLayerManager.CurrentTheme == Theme.VELRELIN)
             {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
 
             if (Application.UIDataLayerManager.CurrentTheme == Theme.Regional)
             {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
 
             if (Application.UIDataLayerManager.CurrentTheme == Theme.NorteRia)
@@ -104,7 +104,7 @@ namespace Integrator.States.Common.LorraRel
 
             if (Application.UIDataLayerManager.CurrentTheme == Theme.Plat)
             {
-                Application.CurrentPageType = Plat_MainFactory.GetIntstance(Application, true);
+                Application.CurrentPageType = Plat_MainFactory.GetInstance(Application, true);
             }
 
             if (Application.UIDataLayerManager.CurrentTheme == Theme.Tele2Russia)

@@ -44,9 +44,9 @@ namespace Integrator.States.Common.Qiwi
             // Only the VELRELIN and Regional themes have a return target. Under any other theme, Back
             // and timeout do nothing.
             if(Application.UIDataLayerManager.CurrentTheme==pelranix.Theme.VELRELIN)
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             if (Application.UIDataLayerManager.CurrentTheme == pelranix.Theme.Regional)
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
 
     }

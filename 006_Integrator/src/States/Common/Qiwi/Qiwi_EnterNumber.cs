@@ -35,12 +35,12 @@ namespace Integrator.States.Common.Qiwi
             // it stays put.
             if (Application.UIDataLayerManager.CurrentTheme == Theme.VELRELIN)
             {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
 
             if (Application.UIDataLayerManager.CurrentTheme == Theme.Regional)
             {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
     }

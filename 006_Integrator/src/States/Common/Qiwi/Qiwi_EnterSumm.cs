@@ -47,12 +47,12 @@ namespace Integrator.States.Common.Qiwi
 
                 if (Application.UIDataLayerManager.CurrentTheme == Theme.Plat)
                 {
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
 
                 if (Application.UIDataLayerManager.CurrentTheme == Theme.SMS)
                 {
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;
                 }
 

@@ -22,11 +22,11 @@ namespace Integrator.States.Common.Qiwi
     public override void Handle()
     {
       if (Application.UIDataLayerManager.CurrentTheme == pelranix.Theme.VELRELIN) {
-        Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+        Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
       }
 
       if (Application.UIDataLayerManager.CurrentTheme == pelranix.Theme.Regional) {
-        Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+        Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
       }
     }
 

@@ -10,7 +10,7 @@ namespace Integrator.States.GarmeBexTheme.Factories
         /// The default newObject = true always replaces the cache; pass false to reuse the existing
         /// page.
         /// </summary>
-        public static GarmeBex_Index GetIntstance(App app, bool newObject = true)
+        public static GarmeBex_Index GetInstance(App app, bool newObject = true)
         {
             if (Page == null || newObject)
                 Page = new GarmeBex_Index(app);         

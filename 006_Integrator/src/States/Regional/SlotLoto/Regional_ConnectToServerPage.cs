@@ -16,7 +16,7 @@ namespace Integrator.States.Regional.SlotLoto
 
         protected override IBaseState IndexPage
         {
-            get { return Regional_IndexFactory.GetIntstance(Application); }
+            get { return Regional_IndexFactory.GetInstance(Application); }
         }
 
 

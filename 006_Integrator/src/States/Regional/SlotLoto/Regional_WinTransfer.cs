@@ -18,7 +18,7 @@ namespace Integrator.States.Regional.SlotLoto
         {
             // Prize is called before leaving, so a timeout still pays the win out.
             Prize();
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
         {
@@ -27,7 +27,7 @@ namespace Integrator.States.Regional.SlotLoto
                 if (obj is VELRELINNavigationButton_Next)
                 {
                     Prize();
-                    Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                 }
             }
         }

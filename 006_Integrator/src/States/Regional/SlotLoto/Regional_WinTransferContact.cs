@@ -15,7 +15,7 @@ namespace Integrator.States.Regional.SlotLoto
         public override void Handle()
         {
             Prize();
-            Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
         }
         
         protected override void nPage_onNavigationButtonClick(UI.NavigationButton obj)
@@ -24,7 +24,7 @@ namespace Integrator.States.Regional.SlotLoto
                 && obj is UI.VELRELINNavigationButton_Next)
             {
                 Prize();
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
     }

@@ -21,7 +21,7 @@ namespace Integrator.States.TM.Factories
         /// newObject defaults to true, so a new page is built on each call unless the caller asks
         /// to reuse the cached one.
         /// </summary>
-        public static IBaseState GetIntstance(App app, bool newObject = true)
+        public static IBaseState GetInstance(App app, bool newObject = true)
         {
             if (Page == null || newObject)
             {

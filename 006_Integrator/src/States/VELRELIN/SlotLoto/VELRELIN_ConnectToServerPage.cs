@@ -12,7 +12,7 @@ namespace Integrator.States.VELRELIN.SlotLoto
 
         protected override IBaseState IndexPage
         {
-            get {return VELRELIN_IndexFactory.GetIntstance(Application);}
+            get {return VELRELIN_IndexFactory.GetInstance(Application);}
         }
 
         protected override IBaseState SelectGamePage

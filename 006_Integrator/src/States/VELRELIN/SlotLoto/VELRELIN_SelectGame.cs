@@ -17,7 +17,7 @@ namespace Integrator.States.VELRELIN.SlotLoto
         protected override IBaseState IndexPage
         {
             // The index comes from a factory, while every other target is built new on each read.
-            get { return VELRELIN_IndexFactory.GetIntstance(Application); }
+            get { return VELRELIN_IndexFactory.GetInstance(Application); }
         }
 
         protected override IBaseState SlotPage

@@ -12,7 +12,7 @@ namespace Integrator.States.VELRELIN.SlotLoto
         {
             // Timeout also credits the winnings before returning to the index.
             Prize();
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
         protected override void nPage_onNavigationButtonClick(NavigationButton obj)
@@ -22,7 +22,7 @@ namespace Integrator.States.VELRELIN.SlotLoto
                 if (obj is VELRELINNavigationButton_Next)
                 {
                     Prize();
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
             }
         }

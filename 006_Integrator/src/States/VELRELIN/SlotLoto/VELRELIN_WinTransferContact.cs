@@ -19,7 +19,7 @@ namespace Integrator.States.VELRELIN.SlotLoto
         {
             Prize();
             
-            Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+            Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
         }
 
 
@@ -31,7 +31,7 @@ namespace Integrator.States.VELRELIN.SlotLoto
                 {
                     Prize();
 
-                    Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                    Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace Integrator.States.Banner.StoLoto.Pages
                 global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is VELRELIN_Pages
                )
             {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
             // Separate ifs rather than else-if, so an origin matching neither family leaves the
             // page as it is.
@@ -53,7 +53,7 @@ namespace Integrator.States.Banner.StoLoto.Pages
                 global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is Regional_Pages
                 )
             {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
 

@@ -67,13 +67,13 @@ namespace Integrator.States.Banner.StoLoto.Pages
                 || global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is VELRELIN_Main
                 || global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is VELRELIN_Pages)
             {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
             if (global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is Regional_Index
                 || global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is Regional_Main 
                 || global::Pages.Banner.StoLoto.Helpers.SLGlobalValues.PaymentSystemIndexPage is Regional_Pages)
             {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
 

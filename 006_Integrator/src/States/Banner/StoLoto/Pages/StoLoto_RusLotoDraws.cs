@@ -135,14 +135,14 @@ namespace Integrator.States.Banner.StoLoto.Pages
                 SLGlobalValues.PaymentSystemIndexPage is VELRELIN_Main ||
                 SLGlobalValues.PaymentSystemIndexPage is VELRELIN_Pages)
             {
-                Application.CurrentPageType = VELRELIN_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
 
             if (SLGlobalValues.PaymentSystemIndexPage is Regional_Index ||
                 SLGlobalValues.PaymentSystemIndexPage is Regional_Main ||
                 SLGlobalValues.PaymentSystemIndexPage is Regional_Pages)
             {
-                Application.CurrentPageType = Regional_IndexFactory.GetIntstance(Application);
+                Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
         }
 
