@@ -19,7 +19,7 @@ namespace ClientServer
             return invoiceProviders.Contains(serviceId);
         }
 
-        public static bool IsСhoiceProvider(string serviceId)
+        public static bool IsChoiceProvider(string serviceId)
         {
             return choiceProviders.Contains(serviceId);
         }

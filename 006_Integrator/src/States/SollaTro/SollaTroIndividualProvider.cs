@@ -61,7 +61,7 @@ namespace Integrator.States.SollaTro
                         // stays.
                         if (obj is SollaTroNavigationButton_Next)
                         {
-                            if (Invoice.IsСhoiceProvider((Application.LastItem as ProviderItem).Service_Id))
+                            if (Invoice.IsChoiceProvider((Application.LastItem as ProviderItem).Service_Id))
                             {
                                 Application.CurrentPageType = new SollaTroAuthorizationChoice(Application);
                             }
