@@ -119,10 +119,10 @@ namespace WinClient.UI
 
             // Unknown stored values fall to the warning mode, the same default Save_Click writes
             // when neither of the other two buttons is checked.
-            var сondSendingMode = (PaymentSendMode) clientSettings.PaymentSendMode;
-            if (сondSendingMode == PaymentSendMode.EnableAnyBalance)
+            var condSendingMode = (PaymentSendMode) clientSettings.PaymentSendMode;
+            if (condSendingMode == PaymentSendMode.EnableAnyBalance)
                 enableAnyBalance.IsChecked = true;
-            else if (сondSendingMode == PaymentSendMode.DisableInsufficienBalance)
+            else if (condSendingMode == PaymentSendMode.DisableInsufficienBalance)
                 disableInsufficienBalance.IsChecked = true;
             else
                 reportInsufficienBalance.IsChecked = true;
@@ -236,7 +236,7 @@ namespace WinClient.UI
 
             // Port names are read once when the window opens, so a port connected later appears
             // only after reopening the window.
-            cbKitСomPorts.ItemsSource = System.IO.Ports.SerialPort.GetPortNames();
+            cbKitComPorts.ItemsSource = System.IO.Ports.SerialPort.GetPortNames();
 
             cbTaxMode.ItemsSource = fz54_Tax;
             cbTaxMode.DisplayMemberPath = "Value";
@@ -258,7 +258,7 @@ namespace WinClient.UI
             // A stored value that is not among the current items, such as a port no longer
             // present, leaves the box unselected, and Save_Click then keeps the old stored value
             // instead of clearing it.
-            cbKitСomPorts.SelectedValue = clientSettings.FiscalOnlinePort54;
+            cbKitComPorts.SelectedValue = clientSettings.FiscalOnlinePort54;
             cbTaxMode.SelectedValue = clientSettings.TaxMode;
             cbAgentType.SelectedValue = clientSettings.AgentType;
             cbNdsType.SelectedValue = clientSettings.NdsRate;
@@ -417,8 +417,8 @@ namespace WinClient.UI
 
             // Each 54-FZ field is kept unchanged when nothing is selected, so saving never clears
             // a stored port, tax system, agent type or VAT rate.
-            if (cbKitСomPorts.SelectedValue != null)
-                clientSettings.FiscalOnlinePort54 = cbKitСomPorts.SelectedValue.ToString();
+            if (cbKitComPorts.SelectedValue != null)
+                clientSettings.FiscalOnlinePort54 = cbKitComPorts.SelectedValue.ToString();
 
             if (cbTaxMode.SelectedValue != null)
                 clientSettings.TaxMode = (int)cbTaxMode.SelectedValue;
@@ -625,7 +625,7 @@ namespace WinClient.UI
         {
             // All four fields are required, so the VAT rate must be chosen even though the
             // comparison below only uses tax system and agent type.
-            if (cbKitСomPorts.SelectedValue == null || cbTaxMode.SelectedValue == null || cbAgentType.SelectedValue == null || cbNdsType.SelectedValue == null)
+            if (cbKitComPorts.SelectedValue == null || cbTaxMode.SelectedValue == null || cbAgentType.SelectedValue == null || cbNdsType.SelectedValue == null)
             {
                 MessageBox.Show("Укажите все необходимые параметры");
                 return;
@@ -633,7 +633,7 @@ namespace WinClient.UI
 
             string err = null;
 
-            var port = cbKitСomPorts.SelectedValue.ToString();
+            var port = cbKitComPorts.SelectedValue.ToString();
             var taxMode = (int)cbTaxMode.SelectedValue;
             var agentType = (int)cbAgentType.SelectedValue;
             int ndd = (int)cbNdsType.SelectedValue;
