@@ -8,7 +8,7 @@ namespace pelranix
     /// Ответы спутнику: каждый вызов спутника передаётся подписчику программы (статусы, можно ли
     /// перезагружать, жива ли программа, освободить ресурсы). Без подписчика - безопасный ответ.
     /// </summary>
-    /// <remarks>Контракты канала (INetNamedPipeServiceClient, INetNamedPipeServiceSattelite) - общий файл спутника 009_Sattelite\src\NetNamedPipeContracts.cs.</remarks>
+    /// <remarks>Контракты канала (INetNamedPipeServiceClient, INetNamedPipeServiceSattelite) - общий файл спутника Sattelite\src\NetNamedPipeContracts.cs.</remarks>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class NetNamedPipeServiceClient : INetNamedPipeServiceClient
     {
