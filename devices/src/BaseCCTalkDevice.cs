@@ -496,19 +496,21 @@ namespace devices
                                 }
                                 else
                                 {
-                                    if (needReset)
-                                        Init();
+                                    // The cycle runs only while acceptance is on, so after Init
+                                    // closes the master inhibit it is opened again.
+                                    if (needReset && Init())
+                                        Activate();
                                 }
                             }
                             else
                             {
-                                // Client error 4 triggers a device reset followed by Init. Init
-                                // leaves the master inhibit at 0, so acceptance stays off until
-                                // Activate is called again.
+                                // Client error 4 triggers a device reset followed by Init, and
+                                // acceptance is opened again as after a restart.
                                 if (client.LastErrorId == 4)
                                 {
                                     Reset();
-                                    Init();
+                                    if (Init())
+                                        Activate();
                                 }
                             }
                         }

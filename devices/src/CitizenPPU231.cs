@@ -141,7 +141,7 @@ namespace devices
 
 
                 // 0x00 means OK and 0xFF means not mounted; bit 2 means out of paper and bit 0
-                // reports OK. A byte may fire more than one event; 0x05 gives NotPaper, then OK.
+                // reports OK. Out of paper outranks the OK bit, so 0x05 gives NotPaper only.
                 if (status == 0x00 && changePrinterStatusHandler != null)
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.OK));
                 if (status == 0xFF && changePrinterStatusHandler != null)
@@ -152,7 +152,10 @@ namespace devices
                 int mask = status & 0x04;
 
                 if (mask > 0 && changePrinterStatusHandler != null)
+                {
                     OnChangePrinterStatus(this, new EventArgsPrinter(PrinterStatus.NotPaper));
+                    return;
+                }
 
                 mask = status & 0x01;
 

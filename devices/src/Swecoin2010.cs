@@ -35,8 +35,7 @@ namespace devices
         }
 
         /// <summary>
-        /// Pads the text with a leading CRLF and a trailing line, then cuts. It waits 100 ms before
-        /// reading status so the printer has time to answer.
+        /// Pads the text with a leading CRLF and a trailing line, then cuts and reads the status.
         /// </summary>
         public void Print(string text)
         {
@@ -51,7 +50,6 @@ namespace devices
             var subMessage = System.Text.Encoding.Default.GetBytes(text);
             CPort.Write(subMessage, 0, subMessage.Length);
             Cut();
-            System.Threading.Thread.Sleep(100);
             CheckStatus();
         }
         public void CheckStatus()
@@ -61,9 +59,10 @@ namespace devices
                 byte.Parse("05",System.Globalization.NumberStyles.AllowHexSpecifier),
                 byte.Parse("01",System.Globalization.NumberStyles.AllowHexSpecifier)
             };
-            // The status is read right after writing with no wait. If nothing has arrived yet, no
-            // event is raised.
+            // The status is read 100 ms after the request, so the printer has time to answer. If
+            // nothing has arrived by then, no event is raised.
             CPort.Write(cmdStatus, 0, cmdStatus.Length);
+            System.Threading.Thread.Sleep(100);
             try
             {
                 if (CPort.BytesToRead != 0)

@@ -59,5 +59,46 @@ namespace Tests.Devices
                     Assert.Equal(expected, received.ToArray());
             }
         }
+
+        /// <summary>
+        /// The printers answer a status request a little later: the answer is read after it has come,
+        /// and paper out with the ready bit set is reported as paper out.
+        /// </summary>
+        [Fact]
+        public void PrinterStatusIsReadWhenItComesAndPaperOutOutranksReady()
+        {
+            var last = new List<byte>();
+            using (var pair = new PtyPair(p =>
+            {
+                last.Add((byte)p.ReadByte());
+                if (last.Count >= 3 && last.Skip(last.Count - 3).SequenceEqual(new byte[] { 0x1B, 0x05, 0x01 }))
+                {
+                    Thread.Sleep(20);
+                    p.Write(new byte[] { 3 }, 0, 1);
+                }
+            }))
+            {
+                var statuses = new List<PrinterStatus>();
+                var swecoin = new Swecoin2010(pair.DriverPort);
+                swecoin.OnChangePrinterStatus = (s, e) => statuses.Add(e.Status);
+                swecoin.Print("Чек");
+                Assert.Equal(PrinterStatus.NotPaper, Assert.Single(statuses));
+                swecoin.Dispose();
+            }
+
+            using (var pair = new PtyPair(p =>
+            {
+                if (p.ReadByte() == 0x76)
+                    p.Write(new byte[] { 0x05 }, 0, 1);
+            }))
+            {
+                var statuses = new List<PrinterStatus>();
+                var citizen = new CitizenPPU231(pair.DriverPort);
+                citizen.OnChangePrinterStatus = (s, e) => statuses.Add(e.Status);
+                citizen.Get_State();
+                Assert.Equal(PrinterStatus.NotPaper, Assert.Single(statuses));
+                citizen.Dispose();
+            }
+        }
     }
 }
