@@ -1,5 +1,7 @@
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using ClientServer;
 using Tests.Pelranix;
 using windows;
@@ -86,6 +88,29 @@ namespace Tests.Windows
             Assert.Equal(1u, dal.CurrentEncashment.Nominal2);
             EncashmentCoinDAL coinDal = new EncashmentCoinDAL(new IncassationCoinBaseSingleton("key", 4711, Country.Kazakhstan), 4711, Country.Kazakhstan);
             Assert.Equal(20u, coinDal.CurrentEncashment.TotalSumm);
+        }
+
+        /// <summary>
+        /// An old incassation file that holds objects of some other type is refused before any of them is built.
+        /// </summary>
+        [Fact]
+        public void OldIncassationFileOfAnotherTypeIsRefusedUnread()
+        {
+            string dir = WorkDir.Fresh();
+            using (FileStream fs = File.Create(Path.Combine(dir, "db", "Incassations.dat")))
+                new BinaryFormatter().Serialize(fs, new Probe());
+            Probe.Built = false;
+            Assert.Throws<System.Exception>(() => new IncassationBaseSingleton("key", 4711, Country.KAZAHSTAN));
+            Assert.False(Probe.Built);
+        }
+
+        [System.Serializable]
+        private class Probe
+        {
+            public static bool Built;
+
+            [OnDeserialized]
+            private void Read(StreamingContext context) { Built = true; }
         }
     }
 }

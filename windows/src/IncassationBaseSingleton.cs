@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
 using ClientServer;
@@ -192,6 +193,7 @@ namespace windows
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new IncassationBinder();
                 stream = File.OpenRead(filename);
 			    Incassation = (IncassationBaseSingleton)formatter.Deserialize(stream);
                 Incassation._terminal_id = terminal_id;
@@ -353,4 +355,27 @@ namespace windows
             return File.Exists(Environment.CurrentDirectory + "/db/Incassations.dat");
         }
     }
+
+	/// <summary>
+	/// Допускает при чтении файлов инкассаций (купюр и монет) только типы, из которых они состоят
+	/// </summary>
+	internal sealed class IncassationBinder : SerializationBinder
+	{
+		private static readonly Type[] AllowedTypes = { typeof(IncassationBaseSingleton), typeof(Incassation), typeof(List<Incassation>),
+			typeof(IncassationCoinBaseSingleton), typeof(IncassationCoin), typeof(List<IncassationCoin>), typeof(List<string>), typeof(Country), typeof(Guid) };
+
+		/// <summary>
+		/// Имя типа сравнивается без версий сборок; любой другой тип останавливает чтение
+		/// </summary>
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			string name = assemblyName == null ? string.Empty : assemblyName.Split(',')[0].Trim();
+			foreach (Type type in AllowedTypes)
+			{
+				if (type.Assembly.GetName().Name == name && type.FullName.Split(',')[0] == (typeName ?? string.Empty).Split(',')[0])
+					return type;
+			}
+			throw new SerializationException("Type is not allowed: " + typeName);
+		}
+	}
 }

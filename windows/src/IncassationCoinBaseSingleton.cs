@@ -173,6 +173,7 @@ namespace windows
 				System.Runtime.Serialization.Formatters.Binary.
 					 BinaryFormatter br = new System.Runtime.Serialization.
 					 Formatters.Binary.BinaryFormatter();
+				br.Binder = new IncassationBinder();
 				//Чтение из файла
 				stream = File.OpenRead(filename);
 
