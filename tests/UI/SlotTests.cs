@@ -37,6 +37,11 @@ namespace Tests.UI
         public void ScriptWithErrorIsRejected()
         {
             Assert.Throws<InvalidOperationException>(() => DynamicRunner.SetCode("namespace ScriptCode { class X { int } }", Scripts));
+
+            // a number script that throws deals no cards, so the games are not offered
+            DynamicRunner.SetCode(Scripts, @"namespace ScriptCode {
+  public class NumberGenerator { public int GetValue(int from, int to) { throw new System.Exception(); } } }");
+            Assert.False(DynamicRunner.IsReady);
         }
 
         [Fact]

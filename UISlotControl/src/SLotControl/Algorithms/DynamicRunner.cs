@@ -101,6 +101,17 @@ namespace SLotControl.Algorithms
                     return false;
                 }
 
+                // The number script deals the cards; one that failed to compile or throws would
+                // give 0 on every call, and the card game would wait forever for a different card.
+                try
+                {
+                    myMethod2.Invoke(run2, new object[] { 0, 13 });
+                }
+                catch
+                {
+                    return false;
+                }
+
                 return true;
             }
         }
