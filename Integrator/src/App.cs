@@ -790,8 +790,12 @@ namespace Integrator
                             else
                             {
                                 pelranix.Logs.AddMessageToLog("Ошибка при распаковке архива " + file);
+                                fileUpdate = false;
                             }
                         }
+                    }
+                    if (fileUpdate)
+                    {
                         clientsettings.LastBdpnUpdate = DateTime.Now;
                         clientsettings.BdpnDownloadCount = 0;
                         pelranix.BDPN.Instanse.Load();

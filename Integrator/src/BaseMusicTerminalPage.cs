@@ -221,9 +221,10 @@ namespace Integrator
                 }
 
             }
-            catch
+            catch (System.Exception ex)
             {
-                pelranix.Logs.AddToProgrammerLog("Оплата музыкального терминала");
+                pelranix.Logs.AddToProgrammerLog("Оплата музыкального терминала: платеж на сумму " + this.PaymentSumm + " не сохранен");
+                pelranix.Logs.AddToExceptionLog(ex);
             }
             finally
             {

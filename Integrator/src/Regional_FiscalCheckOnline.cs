@@ -20,7 +20,7 @@ namespace Integrator
             // The payment is still open only when the previous screen was amount entry. In that
             // case the validator is stopped and the payment is accepted before the base class
             // finishes the download handling.
-            if (Application.PreviewPageType is Regional_EnterSumm)
+            if (Application.PreviewPageType is Regional_EnterSumm || Application.PreviewPageType is Regional_EnterSummEx)
             {
                 // A failure to stop the validator is only logged, so the payment is still
                 // accepted.
@@ -68,7 +68,7 @@ namespace Integrator
         /// </summary>
         protected override bool IsAccountShow
         {
-            get { return Application.PreviewPageType is Regional_EnterSumm; }
+            get { return Application.PreviewPageType is Regional_EnterSumm || Application.PreviewPageType is Regional_EnterSummEx; }
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Integrator
         {
             // Only when coming from amount entry: the validator is switched off and the payment
             // accepted before the base class loads the receipt.
-            if (Application.PreviewPageType is VELRELIN_EnterSumm)
+            if (Application.PreviewPageType is VELRELIN_EnterSumm || Application.PreviewPageType is VELRELIN_EnterSummEx)
             {
                 try
                 {
@@ -56,7 +56,7 @@ namespace Integrator
         protected override bool IsAccountShow
         {
             // The account is shown only for payments that came through amount entry.
-            get { return Application.PreviewPageType is VELRELIN_EnterSumm; }
+            get { return Application.PreviewPageType is VELRELIN_EnterSumm || Application.PreviewPageType is VELRELIN_EnterSummEx; }
         }
     }
 }

@@ -28,7 +28,10 @@ namespace UI
         public void PrepareView(EnumPageType page)
         {
             // A case sets only the elements it names. Any element it leaves out keeps whatever
-            // visibility and caption an earlier page gave it.
+            // visibility and caption an earlier page gave it; only what LegalSupportPay changed on
+            // the left button is put back when another page follows it.
+            if (currentPage == EnumPageType.LegalSupportPay && page != EnumPageType.LegalSupportPay)
+                SetText2(EnumNavigationButtonNorteRia.Back);
             switch (page)
             {
                 // Index and Main, like Validate_Confirm and OnLineAuth below, hide the three real
@@ -363,8 +366,8 @@ namespace UI
         }
 
         /// <summary>
-        /// Only LegalSupportPay has an effect. Both captions get the same word, the left arrow
-        /// switches from the first polygon to the second, and both second text lines appear.
+        /// LegalSupportPay: both captions get the same word, the left arrow switches from the first
+        /// polygon to the second, and both second text lines appear. Back puts the left button back.
         /// </summary>
         private void SetText2(EnumNavigationButtonNorteRia button)
         {
@@ -372,11 +375,17 @@ namespace UI
             {
                 this.LeftButtonText.Text = "ОПЛАТИТЬ";
                 this.RightButtonText.Text = "ОПЛАТИТЬ";
-                // No other shown code sets these polygons or second text lines, so they stay like
-                // this after leaving this page.
+                // PrepareView puts these back through the Back branch when another page follows.
                 this.leftPoligon1.Visibility = Visibility.Hidden;
                 this.leftPoligon2.Visibility = Visibility.Visible;
                 this.RightButtonText2.Visibility = this.LeftButtonText2.Visibility = Visibility.Visible;
+            }
+            else if (button == EnumNavigationButtonNorteRia.Back)
+            {
+                this.LeftButtonText.Text = "НАЗАД";
+                this.leftPoligon1.Visibility = Visibility.Visible;
+                this.leftPoligon2.Visibility = Visibility.Hidden;
+                this.RightButtonText2.Visibility = this.LeftButtonText2.Visibility = Visibility.Hidden;
             }
 
         }

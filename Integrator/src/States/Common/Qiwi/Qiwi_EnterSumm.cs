@@ -45,12 +45,12 @@ namespace Integrator.States.Common.Qiwi
                 Logs.AddMessageToLog("Платеж завершился неудачей!");
                 Application.ZeroCountPayments++;
 
-                if (Application.UIDataLayerManager.CurrentTheme == Theme.Plat)
+                if (Application.UIDataLayerManager.CurrentTheme == Theme.VELRELIN)
                 {
                     Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
                 }
 
-                if (Application.UIDataLayerManager.CurrentTheme == Theme.SMS)
+                if (Application.UIDataLayerManager.CurrentTheme == Theme.Regional)
                 {
                     Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
                     return;

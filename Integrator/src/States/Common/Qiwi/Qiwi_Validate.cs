@@ -25,17 +25,17 @@ namespace Integrator.States.Common.Qiwi
         }
 
         /// <summary>
-        /// The timeout target depends on the theme; a theme other than Plat or SMS leaves the
+        /// The timeout target depends on the theme; a theme other than VELRELIN or Regional leaves the
         /// current page in place.
         /// </summary>
         public override void Handle()
         {
-            if (Application.UIDataLayerManager.CurrentTheme == Theme.Plat)
+            if (Application.UIDataLayerManager.CurrentTheme == Theme.VELRELIN)
             {
                 Application.CurrentPageType = VELRELIN_IndexFactory.GetInstance(Application);
             }
 
-            if (Application.UIDataLayerManager.CurrentTheme == Theme.SMS)
+            if (Application.UIDataLayerManager.CurrentTheme == Theme.Regional)
             {
                 Application.CurrentPageType = Regional_IndexFactory.GetInstance(Application);
             }
