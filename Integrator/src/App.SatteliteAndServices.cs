@@ -45,7 +45,7 @@ namespace Integrator
                     {
                         using (MailMessage message = new MailMessage())
                         {
-                            message.From = new MailAddress("terminal-logs@mail.example");
+                            message.From = new MailAddress(clientsettings.LogsMailLogin);
                             message.To.Add(new MailAddress(email));
                             message.Subject = "Логи терминала " + PersonData.Data.Terminal_id;
                             message.Body = "Для просмотра логов терминала, сохраните прикрепленный файл, и измените его разрешение на .zip";
@@ -57,7 +57,7 @@ namespace Integrator
                             client.EnableSsl = true;
                             client.UseDefaultCredentials = false;
                             client.Credentials = new
-                                System.Net.NetworkCredential("terminal-logs@mail.example", "SMTP_PASSWORD_PLACEHOLDER");
+                                System.Net.NetworkCredential(clientsettings.LogsMailLogin, clientsettings.LogsMailPassword);
                             client.DeliveryMethod = SmtpDeliveryMethod.Network;
                             client.Send(message);
                             Logs.AddMessageToLog("Логи терминала были отправлены на email " + email);

@@ -74,15 +74,15 @@ namespace Pages.Banner.SpeedTrader.Helpers
         }
 
         /// <summary>
-        /// Writes login and password as two plain text lines to trader.bin, separate from the
-        /// encrypted trader.dat.
+        /// Writes login and password as two lines to trader.bin, separate from the encrypted
+        /// trader.dat; the password line is protected with DPAPI for this machine (base64).
         /// </summary>
         public static void WriteData(string Login, string Password)
         {
             using (StreamWriter writer = new StreamWriter(Environment.CurrentDirectory + @"\SpeedTrader\config\trader.bin"))
             {
                 writer.WriteLine(Login);
-                writer.WriteLine(Password);
+                writer.WriteLine(Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.LocalMachine)));
             }
         }
 
