@@ -38,8 +38,8 @@ namespace pelranix
         public string RouterServices { get { return Get("RouterServices", string.Empty); } set { Set("RouterServices", value); } }
         public string City { get { return Get("City", string.Empty); } set { Set("City", value); } }
         /// <summary>Почтовый ящик и пароль, с которых уходят логи терминала на email</summary>
-        public string LogsMailLogin { get { return Get("LogsMailLogin", string.Empty); } set { Set("LogsMailLogin", value); } }
-        public string LogsMailPassword { get { return Get("LogsMailPassword", string.Empty); } set { Set("LogsMailPassword", value); } }
+        public string LogsMailLogin { get { return Get("LogsMailLogin", string.Empty); } }
+        public string LogsMailPassword { get { return Get("LogsMailPassword", string.Empty); } }
         public string FirmwareName { get { return Get("FirmwareName", string.Empty); } set { Set("FirmwareName", value); } }
         public string PinPadPort { get { return Get("PinPadPort", string.Empty); } set { Set("PinPadPort", value); } }
         public string SixthProvider { get { return Get("SixthProvider", string.Empty); } set { Set("SixthProvider", value); } }

@@ -25,8 +25,8 @@ namespace Integrator.States.Common.Qiwi
         }
 
         /// <summary>
-        /// The timeout target depends on the theme; a theme other than VELRELIN or Regional leaves the
-        /// current page in place.
+        /// The timeout target depends on the theme; a theme other than VELRELIN or Regional leaves
+        /// the current page in place.
         /// </summary>
         public override void Handle()
         {
