@@ -92,10 +92,11 @@ namespace Tests.Devices
         }
 
         /// <summary>
-        /// Two coins inserted between two polls are both credited.
+        /// Two coins inserted between two polls are both credited, and so is a coin after the device
+        /// restarts while acceptance is on.
         /// </summary>
         [Fact]
-        public void CoinsBetweenTwoPollsAreAllCredited()
+        public void CoinsBetweenTwoPollsAndAfterARestartAreAllCredited()
         {
             var acceptor = new CoinAcceptorStandIn();
             using (var pair = new PtyPair(acceptor.Step))
@@ -116,44 +117,18 @@ namespace Tests.Devices
                 cycle.Start();
                 for (int i = 0; i < 100 && coins.Sum() < 12; i++)
                     Thread.Sleep(50);
-                Assert.True(device.DesActivate());
-                cycle.Join(2000);
                 Assert.Equal(12, coins.Sum());
-            }
-        }
-
-        /// <summary>
-        /// A device that restarts while acceptance is on takes coins again once the cycle has seen it.
-        /// </summary>
-        [Fact]
-        public void CoinAfterDeviceRestartIsCredited()
-        {
-            var acceptor = new CoinAcceptorStandIn();
-            using (var pair = new PtyPair(acceptor.Step))
-            {
-                var device = new CoinSolveMicrocoinSP(pair.DriverPort, Country.Russia);
-                var coins = new List<int>();
-                ICoinSolve coinSolve = device;
-                coinSolve.OnGetCoin = (s, e) => { lock (coins) coins.Add(((CoinSolveEventArgsEx)e).Value); };
-                Assert.True(device.GetCoinValues() && device.Init() && device.Activate());
-                lock (acceptor.Inserted)
-                    acceptor.Inserted.Enqueue(4);
-                coinSolve.MustStop = false;
-                var cycle = new Thread(coinSolve.WorkCycle);
-                cycle.Start();
-                for (int i = 0; i < 100 && coins.Count == 0; i++)
-                    Thread.Sleep(50);
 
                 acceptor.Restart();
                 // the coin goes in once the cycle has seen the restart (a poll every 200 ms)
                 Thread.Sleep(1000);
                 lock (acceptor.Inserted)
-                    acceptor.Inserted.Enqueue(2);
-                for (int i = 0; i < 60 && coins.Count < 2; i++)
+                    acceptor.Inserted.Enqueue(1);
+                for (int i = 0; i < 60 && coins.Sum() < 13; i++)
                     Thread.Sleep(50);
                 Assert.True(device.DesActivate());
                 cycle.Join(2000);
-                Assert.Equal(new[] { 10, 2 }, coins);
+                Assert.Equal(13, coins.Sum());
             }
         }
     }
