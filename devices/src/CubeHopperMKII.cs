@@ -21,7 +21,7 @@ namespace devices
         private byte[] ReadBuffer;
 
         public CubeHopperMKII(string pName, PortSettings settings = null)
-            : base(pName, DeviceType.BillAcc, true)
+            : base(pName, DeviceType.Hopper, true)
         {
             if (settings != null)
                 PortSettingsSetter.SetPortSettings(CPort, settings);
@@ -31,7 +31,7 @@ namespace devices
         }
 
         public CubeHopperMKII()
-            : base(null, DeviceType.BillAcc, true)
+            : base(null, DeviceType.Hopper, true)
         { }
 
         /// <summary>

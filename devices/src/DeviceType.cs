@@ -18,7 +18,7 @@ namespace devices
     None = 9,
     // другие имена тех же типов
     KKM = Printer, PRINTER = Printer, printer = Printer, PrinterRod80mm = Printer,
-    BillAcc = Wallet, BillAcceptor = Wallet, BillValidator = ICTWallet,
+    BillAcceptor = Wallet, BillValidator = ICTWallet,
     CoinSolve = CoinReceptacle, Validator = CoinReceptacle, coinAddapter = CoinReceptacle,
     LCDM10 = Dispenser, WDT = WatchDog,
 	}

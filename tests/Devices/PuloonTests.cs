@@ -59,8 +59,10 @@ namespace Tests.Devices
                 p.Write(reply, 0, reply.Length);
             }))
             {
-                IHopper hopper = new CubeHopperMKII(pair.DriverPort);
+                var hopper = new CubeHopperMKII(pair.DriverPort);
                 Assert.Equal(3, hopper.ReturnCoins(3));
+                // хоппер открывает порт с настройками хоппера, а не купюроприёмника
+                Assert.Equal(DeviceType.Hopper, hopper.DT);
             }
         }
     }

@@ -103,6 +103,10 @@ namespace Tests.WinClient
             List<ImportPayment> list = ExcelReader.ReadAllUniversal(file);
             Assert.Equal(new[] { new object[] { "101", "9031234567", 100m, 95m }, new object[] { "650", "40817810000000000001", 1000m, 980m } },
                 list.Select(Row));
+            // строка данных без суммы не пропадает молча, как заголовок
+            Assert.ThrowsAny<Exception>(() => ExcelReader.ReadAllUniversal(Book(new object[] { "Провайдер", "Номер", "Сумма" },
+                new object[] { "101", "9031234567", 100 },
+                new object[] { "650", "40817810000000000001" })));
         }
     }
 }

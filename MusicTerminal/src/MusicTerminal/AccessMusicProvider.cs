@@ -977,14 +977,14 @@ namespace MusicTerminal
 
         /// <summary>
         /// Deletes the rows of a table whose Name is not among the given names, restricted by extra
-        /// equality filters. An empty name list returns without deleting anything, so passing no
-        /// names never empties a table.
+        /// equality filters. An empty name list deletes every row that matches the filters; with no
+        /// filters it returns without deleting anything, so passing no names never empties a table.
         /// </summary>
         private void DeleteUnexists(string tableName, IEnumerable<string> elements, OleDbConnection cn, OleDbTransaction tr, Dictionary<string, object> parameters = null)
         {
             // Count() runs several times over the enumerable, which may be a deferred LINQ query.
             // Each run re-evaluates it.
-            if (elements.Count() == 0) { return; }
+            if (elements.Count() == 0 && parameters == null) { return; }
 
             // One ? is built per name, for example three names give "?, ?, ?". Jet limits the
             // number of parameters in one statement, so very long lists can fail.
@@ -994,7 +994,7 @@ namespace MusicTerminal
                 parameterString += ", ?";
             }
 
-            string query = string.Format("DELETE FROM {0} WHERE Name NOT IN ({1})", tableName, parameterString);
+            string query = string.Format(elements.Count() == 0 ? "DELETE FROM {0} WHERE 1 = 1" : "DELETE FROM {0} WHERE Name NOT IN ({1})", tableName, parameterString);
             if (parameters != null)
             {
                 foreach (var p in parameters)
@@ -1090,7 +1090,7 @@ namespace MusicTerminal
         /// missing ones. Existing matching rows keep their IDs, so queue, rating and order rows
         /// that reference them survive. Deletes cascade through the foreign keys, including
         /// Playlist and Rating. An empty song list deletes nothing, because DeleteUnexists skips
-        /// empty lists.
+        /// an empty list that has no filters.
         /// </summary>
         public void UpdateSongs(List<Song> songs, Action<int> notification)
         {
@@ -1231,10 +1231,8 @@ namespace MusicTerminal
                                     else
                                     {
                                         authorID = idAuthor.First().Key;
-                                        // Albums absent for this author are removed. If the author
-                                        // has no albums in the input, nothing is deleted, because
-                                        // the name list is empty. Old albums therefore survive
-                                        // when every song of the author loses its album.
+                                        // Albums absent for this author are removed, all of them
+                                        // when the author has no albums in the input.
                                         DeleteUnexists("[Album]", albums.Select(a => a.Key), cn, tr, new Dictionary<string, object>() { { "AuthorID", authorID } });
 
                                         using (OleDbCommand cmd = new OleDbCommand("SELECT ID, Name FROM Album WHERE AuthorID = ?", cn, tr))

@@ -381,7 +381,9 @@ namespace WinClient.Helpers
             DateTime dt = DateTime.Now;
 
             // Reading starts at row 1. A header row fails to parse and is dropped by the catch
-            // below.
+            // below; a later row that fails to parse fails the read.
+            try
+            {
             for (i = 1; i <= range.Rows.Count; i++)
             {
                 try
@@ -412,16 +414,20 @@ namespace WinClient.Helpers
                 }
                 catch (Exception)
                 {
-
+                    if (i > 1)
+                        throw;
                 }
             }
+            }
+            finally
+            {
+                theWorkbook.Close(true, null, null);
+                ExcelObj.Quit();
 
-            theWorkbook.Close(true, null, null);
-            ExcelObj.Quit();
-
-            releaseObject(worksheet);
-            releaseObject(theWorkbook);
-            releaseObject(ExcelObj);
+                releaseObject(worksheet);
+                releaseObject(theWorkbook);
+                releaseObject(ExcelObj);
+            }
 
             return payments;
         }

@@ -18,11 +18,11 @@ namespace Integrator.States.CreditDalriBex
     }
     void Page_onControlButtonClick(ControlButton obj)
     {
-      if (obj == ControlButton.back)
+      if (obj == ControlButton.Back)
       {
         Application.CurrentPageType = new SYVONO_Name(Application);
       }
-      if (obj == ControlButton.next)
+      if (obj == ControlButton.Next)
       {
         Application.CurrentPageType = new SYVONO_Phone(Application);
       }

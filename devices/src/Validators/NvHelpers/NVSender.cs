@@ -55,7 +55,7 @@ namespace devices.Validators.NvHelpers
             catch(Exception ex)
             {
                 pelranix.Logs.AddToProgrammerLog("NvSender exception: " + ex.Message);
-                return new KeyValuePair<NvResult, byte[]>(NvResult.FAIL, null);
+                return new KeyValuePair<NvResult, byte[]>(NvResult.Fail, null);
             }
         }
     }

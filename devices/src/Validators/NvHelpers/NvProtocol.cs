@@ -88,7 +88,6 @@ namespace devices.Validators.NvHelpers
     CommandCannotBeProcessed = 0xF5,
     SoftwareError = 0xF6,
     Fail = 0xF8,
-    FAIL = Fail,
     KeyNotSet = 0xFA,
   }
 }

@@ -3,6 +3,6 @@ namespace Pages.Banner.DalriBex.Helpers
     /// <summary>Кнопки страниц кредитного баннера DalriBex</summary>
     public enum ControlButton
     {
-        Back, back, Next, next, Center, CreditInfo, Payment, ReturnPayment
+        Back, Next, Center, CreditInfo, Payment, ReturnPayment
     }
 }
